@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using com.Quabenor.Desktop.Database.Engine.Attributes;
+using com.Quabenor.Desktop.Database.Engine.Models;
+using System.Diagnostics;
+using System.IO;
+
+namespace com.Quabenor.Desktop.Database.Models
+{
+    [Serializable]
+    [DebuggerDisplay("DownloadManagerModel = {ID},{Name}")]
+    public class DownloadManagerModel : BaseObjectModel, IModel
+    {
+        #region VERSION 2.0
+        public enum TransferStatusType { None = 0, Pending, Transferring, Completed };
+
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public List<int> PenTypes { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        public string PenTypesString
+        {
+            get {
+                string retString = "";
+                PenTypes.ForEach(foo => { retString += (foo.ToString() + ","); });
+                return retString;
+            }
+        }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string Locale { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string DownloadFileGUID { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string DownloadURL { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string InfoURL { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string Name { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string Description { get; set; }
+        
+        [FieldDefinition(FieldType=FieldDefinitionType.STRING_NULLABLE)]
+        public string FileName { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        public string FolderName { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        public string PathName
+        {
+            get
+            {
+                return Path.Combine(FolderName, FileName);
+            }
+        }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public TransferStatusType TransferStatus { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public bool AutoInstall { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string DownloadID { get; set; }
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string DownloadVersion { get; set; }
+        #endregion
+    }
+}

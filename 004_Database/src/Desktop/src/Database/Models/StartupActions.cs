@@ -1,0 +1,18 @@
+using System;
+using com.Quabenor.Desktop.Database.Engine.Models;
+using com.Quabenor.Desktop.Database.Engine.Attributes;
+
+namespace com.Quabenor.Desktop.Database.Models
+{
+    [Serializable]
+    public class StartupActionModel : BaseObjectModel, IModel
+    {
+        public const string ACTION_REMOVEPEN = "REMOVEPEN";
+        public const string ACTION_INSTALLLDTRAY = "INSTALLLDTRAY";
+
+        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        public string Action { get; set; }
+        [FieldDefinition(FieldType=FieldDefinitionType.STRING_NULLABLE)]
+        public string Payload { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.prilatro.gardetix.engine
+{
+    public interface IStroke
+    {
+        int PointCount { get; }
+    }
+}

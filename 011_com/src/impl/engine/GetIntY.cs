@@ -1,0 +1,4 @@
+namespace com.prilatro.gardetix.engine
+{
+    public delegate int GetIntY (uint i);
+}

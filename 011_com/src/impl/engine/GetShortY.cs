@@ -1,0 +1,4 @@
+namespace com.prilatro.gardetix.engine
+{
+    public delegate short GetShortY (uint i);
+}

@@ -1,0 +1,29 @@
+using System.Runtime.InteropServices;
+using com.prilatro.gardetix.engine;
+using com.prilatro.gardetix.impl.engine;
+using com.prilatro.gardetix.hwr;
+
+namespace com.prilatro.gardetix.impl.hwr
+{
+    public sealed class ITagListInvoker
+    {
+        // Methods
+        private const int GET_ITERATOR = 0;
+
+    // Classes
+        [StructLayout(LayoutKind.Sequential)]
+        private struct GetParameters
+        {
+            internal unsafe void* engine;
+            internal unsafe void* target;
+        }
+
+        // Public
+
+    // Constructors
+        public ITagListInvoker()
+        {
+        }
+
+    }
+}

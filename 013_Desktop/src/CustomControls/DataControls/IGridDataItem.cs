@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace com.Quabenor.Desktop.CustomControls.DataControls
+{
+    internal interface IGridDataItem
+    {
+        IGridDataItem Instance { get; }
+    }
+}

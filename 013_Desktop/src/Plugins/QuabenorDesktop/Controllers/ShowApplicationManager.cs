@@ -1,0 +1,15 @@
+using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Views;
+
+namespace com.Quabenor.Desktop.Controllers.Commands
+{
+    public class ShowApplicationManager : GenericViewCommand<AppManagerForm>
+    {
+        public const string CommandName = "ShowApplicationManager";
+
+        public ShowApplicationManager(object[] controls)
+            : base(controls, CommandName, MetricsTable.MetricNames.application_manager)
+        {
+        }
+    }
+}

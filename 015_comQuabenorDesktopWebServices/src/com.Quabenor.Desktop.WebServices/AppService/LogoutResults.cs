@@ -1,0 +1,8 @@
+using CookComputing.XmlRpc;
+
+namespace com.Quabenor.Desktop.WebServices.GalvoNia
+{
+	public class LogoutResults : StandardResults
+	{
+	}
+} 

@@ -1,0 +1,5 @@
+using CookComputing.XmlRpc;
+
+namespace com.Quabenor.Desktop.WebServices.GalvoNia
+{
+}
