@@ -10,16 +10,16 @@ namespace com.Quabenor.Desktop.API.Notebooks
     [global::System.Diagnostics.DebuggerDisplay("Stroke Points= {Points.Length}, Duration= {Duration}")]
     public class Stroke : IStroke
     {
-        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.fieldTypeBLOB)]
+        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.Optional)]
         public ulong StartTime { get; set; }
 
-        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.fieldTypeBLOB)]
+        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.Optional)]
         public ulong EndTime { get; set; }
 
-        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.fieldTypeBLOB)]
+        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.Optional)]
         public Point[] Points { get; set; }
 
-        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.fieldTypeBLOB)]
+        [global::com.Quabenor.Desktop.Database.Engine.Attributes.FieldDefinition(FieldType=Database.Engine.Attributes.FieldDefinitionType.Optional)]
         public long Duration
         {
             get { return (long)(this.EndTime - this.StartTime); }
