@@ -14,7 +14,7 @@ using RuntimeError = com.prilatro.gardetix.@internal.runtime.RuntimeError;
 
 namespace com.prilatro.gardetix.impl.engine
 {
-public sealed partial class IInkTransmitterInvoker
+public sealed unsafe partial class IInkTransmitterInvoker
 {
 	private const int IFACE = 165;
 	private const int IDX_emit = 0, IDX_getStrokeCount = 1, IDX_getPointCount = 2, IDX_getXValuesAsFloat = 3, IDX_getYValuesAsFloat = 4;
@@ -27,6 +27,17 @@ public sealed partial class IInkTransmitterInvoker
 	public float[] GetYValuesAsFloat (com.prilatro.gardetix.engine.EngineObject target, int strokeIndex, int valueOffset, int valueCount)
 	{
 		return GetValuesAsFloat (IDX_getYValuesAsFloat, target, strokeIndex, valueOffset, valueCount);
+	}
+
+	private float[] GetValuesAsFloat (int index, EngineObject target, int strokeIndex, int valueOffset, int valueCount)
+	{
+		float[] values = new float[valueCount];
+		fixed (float* v = values)
+		{
+			Parameters4 p = new Parameters4 { strokeIndex = strokeIndex, valueOffset = valueOffset, valueCount = valueCount, values = v };
+			Invocation.Void (target, IFACE, index, &p, sizeof (Parameters4));
+		}
+		return values;
 	}
 
 	#region Marshalling structures

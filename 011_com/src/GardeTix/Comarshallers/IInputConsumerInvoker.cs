@@ -14,10 +14,30 @@ using RuntimeError = com.prilatro.gardetix.@internal.runtime.RuntimeError;
 
 namespace com.prilatro.gardetix.impl.engine
 {
-public sealed class IInputConsumerInvoker
+public sealed unsafe class IInputConsumerInvoker
 {
 	private const
 	int CLEAR = 0, SET_SOURCE = 1, GET_SOURCE = 2;
+
+	private const int IFACE = 163;
+
+	public void Clear (EngineObject target, bool keepMemory)
+	{
+		ClearParameters p = new ClearParameters { keepMemory = (byte) (keepMemory ? 1 : 0) };
+		Invocation.Void (target, IFACE, CLEAR, &p, sizeof (ClearParameters));
+	}
+
+	public void SetSource (EngineObject target, IInput source)
+	{
+		SetSourceParameters p = new SetSourceParameters { source = source == null ? null : source.NativeReference };
+		Invocation.Void (target, IFACE, SET_SOURCE, &p, sizeof (SetSourceParameters));
+	}
+
+	public IInput GetSource (EngineObject target)
+	{
+		GetSourceParameters p = new GetSourceParameters ();
+		return (IInput) Invocation.Object (target, IFACE, GET_SOURCE, &p, sizeof (GetSourceParameters));
+	}
 
 	#region Marshalling structures
 	#region ClearParameters

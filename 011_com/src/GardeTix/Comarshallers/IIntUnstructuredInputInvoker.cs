@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 
 using com.prilatro.gardetix.interop;
+using com.prilatro.gardetix.engine;
 
 using NativeError = com.prilatro.gardetix.impl.interop.NativeError;
 using NativeObject = com.prilatro.gardetix.impl.interop.NativeObject;
@@ -13,10 +14,95 @@ using RuntimeError = com.prilatro.gardetix.@internal.runtime.RuntimeError;
 
 namespace com.prilatro.gardetix.impl.engine
 {
-public sealed class IIntUnstructuredInputInvoker : IUnstructuredInputInvoker
+public sealed unsafe class IIntUnstructuredInputInvoker : IUnstructuredInputInvoker
 {
 	private const
 	int SET_COORDINATE_RESOLUTION = 1, SET_GUIDE_BOX = 2, SET_GUIDE_LINES_1 = 3, SET_GUIDE_LINES_2 = 4, SET_GUIDE_LINES_3 = 5, SET_MULTIPLE_GUIDE_LINES_1 = 6, SET_MULTIPLE_GUIDE_LINES_2 = 7, SET_MULTIPLE_GUIDE_LINES_3 = 8, ADD_STROKE = 9;
+
+	private const int IFACE = 157;
+
+	public void SetCoordinateResolution (EngineObject target, int resolution)
+	{
+		SetCoordinateResolutionParameters p = new SetCoordinateResolutionParameters { resolution = resolution };
+		Invocation.Void (target, IFACE, SET_COORDINATE_RESOLUTION, &p, sizeof (SetCoordinateResolutionParameters));
+	}
+
+	public void SetGuideBox (EngineObject target, int x, int y, int width, int height)
+	{
+		SetGuideBoxParameters p = new SetGuideBoxParameters { x = x, y = y, width = width, height = height };
+		Invocation.Void (target, IFACE, SET_GUIDE_BOX, &p, sizeof (SetGuideBoxParameters));
+	}
+
+	public void SetGuideLines (EngineObject target, int baseline)
+	{
+		SetGuideLines1Parameters p = new SetGuideLines1Parameters { baseline = baseline };
+		Invocation.Void (target, IFACE, SET_GUIDE_LINES_1, &p, sizeof (SetGuideLines1Parameters));
+	}
+
+	public void SetGuideLines (EngineObject target, int baseline, int toMidline)
+	{
+		SetGuideLines2Parameters p = new SetGuideLines2Parameters { baseline = baseline, toMidline = toMidline };
+		Invocation.Void (target, IFACE, SET_GUIDE_LINES_2, &p, sizeof (SetGuideLines2Parameters));
+	}
+
+	public void SetGuideLines (EngineObject target, int baseline, int toMidline, int toAscender, int toDescender)
+	{
+		SetGuideLines3Parameters p = new SetGuideLines3Parameters { baseline = baseline, toMidline = toMidline, toAscender = toAscender, toDescender = toDescender };
+		Invocation.Void (target, IFACE, SET_GUIDE_LINES_3, &p, sizeof (SetGuideLines3Parameters));
+	}
+
+	public void SetMultipleGuideLines (EngineObject target, uint count, int firstBaseline, int gap)
+	{
+		SetMultipleGuideLines1Parameters p = new SetMultipleGuideLines1Parameters { count = count, firstBaseline = firstBaseline, gap = gap };
+		Invocation.Void (target, IFACE, SET_MULTIPLE_GUIDE_LINES_1, &p, sizeof (SetMultipleGuideLines1Parameters));
+	}
+
+	public void SetMultipleGuideLines (EngineObject target, uint count, int firstBaseline, int gap, int toMidline)
+	{
+		SetMultipleGuideLines2Parameters p = new SetMultipleGuideLines2Parameters { count = count, firstBaseline = firstBaseline, gap = gap, toMidline = toMidline };
+		Invocation.Void (target, IFACE, SET_MULTIPLE_GUIDE_LINES_2, &p, sizeof (SetMultipleGuideLines2Parameters));
+	}
+
+	public void SetMultipleGuideLines (EngineObject target, uint count, int firstBaseline, int gap, int toMidline, int toAscender, int toDescender)
+	{
+		SetMultipleGuideLines3Parameters p = new SetMultipleGuideLines3Parameters { count = count, firstBaseline = firstBaseline, gap = gap, toMidline = toMidline, toAscender = toAscender, toDescender = toDescender };
+		Invocation.Void (target, IFACE, SET_MULTIPLE_GUIDE_LINES_3, &p, sizeof (SetMultipleGuideLines3Parameters));
+	}
+
+	public void AddStroke (EngineObject target, IIntStroke stroke)
+	{
+		AddStroke (target, () => (uint) stroke.PointCount, i => stroke.GetX ((int) i), i => stroke.GetY ((int) i));
+	}
+
+	public void AddStroke (EngineObject target, GetPointCount getPointCount, GetIntX getX, GetIntY getY)
+	{
+		int[] x = new int[getPointCount ()], y = new int[x.Length];
+		for (uint i = 0; i < x.Length; i++)
+		{
+			x[i] = getX (i);
+			y[i] = getY (i);
+		}
+		AddStroke (target, x, y);
+	}
+
+	public void AddStroke (EngineObject target, int[] x, int[] y)
+	{
+		AddStroke (target, x, 0, 1, y, 0, 1, (uint) x.Length);
+	}
+
+	public void AddStroke (EngineObject target, int[] x, uint xOffset, int[] y, uint yOffset, uint count)
+	{
+		AddStroke (target, x, xOffset, 1, y, yOffset, 1, count);
+	}
+
+	public void AddStroke (EngineObject target, int[] x, uint xOffset, uint xStride, int[] y, uint yOffset, uint yStride, uint count)
+	{
+		fixed (int* px = x, py = y)
+		{
+			AddStrokeParameters p = new AddStrokeParameters { x = px + xOffset, xByteStride = xStride * (uint) sizeof (int), y = py + yOffset, yByteStride = yStride * (uint) sizeof (int), pointCount = count };
+			Invocation.Void (target, IFACE, ADD_STROKE, &p, sizeof (AddStrokeParameters));
+		}
+	}
 
 	#region Marshalling structures
 	#region SetCoordinateResolutionParameters

@@ -116,6 +116,20 @@ namespace com.prilatro.gardetix.impl.engine
         [return: MarshalAs (UnmanagedType.U1)]
         private static extern bool voSetProperty (void* engine, void* obj, int property, void* address, uint size);
 
+        public static void* CreateEngine (uint version, sbyte[] certificate)
+        {
+            fixed (sbyte* bytes = certificate)
+            {
+                voCertificate c = new voCertificate ();
+                c.bytes = (IntPtr) bytes;
+                c.length = (uint) certificate.Length;
+                IntPtr result = voCreateEngine (version, ref c, IntPtr.Zero);
+                if (result == IntPtr.Zero)
+                    GetError (null);
+                return (void*) result;
+            }
+        }
+
         public static void DestroyEngine (void* engine)
         {
             bool status = voDestroyEngine (engine);

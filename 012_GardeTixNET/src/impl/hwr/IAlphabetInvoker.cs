@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class IAlphabetInvoker
+    public sealed unsafe class IAlphabetInvoker
     {
         // Methods
         private const int GET_SYMBOL_COUNT = 0;
@@ -29,6 +29,26 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 400;
+
+        public uint GetSymbolCount(EngineObject target)
+        {
+            GetSymbolCountParameters p = new GetSymbolCountParameters();
+            return (uint)Invocation.Int(target, IFACE, GET_SYMBOL_COUNT, &p, sizeof(GetSymbolCountParameters));
+        }
+
+        public string GetSymbolAt(EngineObject target, uint index)
+        {
+            return Invocation.Text(GetSymbolAt(target, index, null));
+        }
+
+        public byte[] GetSymbolAt(EngineObject target, uint index, Charset charset)
+        {
+            voString str = new voString();
+            GetSymbolAtParameters p = new GetSymbolAtParameters { charset = Invocation.Ref(charset), str = &str, index = index };
+            return Invocation.Bytes(target, IFACE, GET_SYMBOL_AT, &p, sizeof(GetSymbolAtParameters), &str);
+        }
+
 
     // Constructors
         public IAlphabetInvoker()

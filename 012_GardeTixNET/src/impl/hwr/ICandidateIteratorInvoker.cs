@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ICandidateIteratorInvoker : IIteratorInvoker
+    public sealed unsafe class ICandidateIteratorInvoker : IIteratorInvoker
     {
         // Methods
         private const int GET_LABEL = 2;
@@ -29,6 +29,32 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 355;
+
+        public string GetLabel(EngineObject target)
+        {
+            return Invocation.Text(GetLabel(target, null));
+        }
+
+        public byte[] GetLabel(EngineObject target, Charset charset)
+        {
+            voString str = new voString();
+            GetLabelParameters p = new GetLabelParameters { charset = Invocation.Ref(charset), label = &str };
+            return Invocation.Bytes(target, IFACE, GET_LABEL, &p, sizeof(GetLabelParameters), &str);
+        }
+
+        public float GetNormalizedRecognitionScore(EngineObject target)
+        {
+            GetNormalizedRecognitionScoreSegmentsParameters p = new GetNormalizedRecognitionScoreSegmentsParameters();
+            return Invocation.Float(target, IFACE, GET_NORMALIZED_RECOGNITION_SCORE, &p, sizeof(GetNormalizedRecognitionScoreSegmentsParameters));
+        }
+
+        public SegmentIterator GetSegments(EngineObject target)
+        {
+            GetNormalizedRecognitionScoreSegmentsParameters p = new GetNormalizedRecognitionScoreSegmentsParameters();
+            return (SegmentIterator)Invocation.Object(target, IFACE, GET_SEGMENTS, &p, sizeof(GetNormalizedRecognitionScoreSegmentsParameters));
+        }
+
 
     // Constructors
         public ICandidateIteratorInvoker()

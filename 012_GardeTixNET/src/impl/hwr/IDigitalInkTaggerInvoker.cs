@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class IDigitalInkTaggerInvoker
+    public sealed unsafe class IDigitalInkTaggerInvoker
     {
         // Methods
         private const int GET_DETECTION_SENSITIVITY = 0;
@@ -36,6 +36,26 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 403;
+
+        public float GetDetectionSensitivity(EngineObject target, TagType type)
+        {
+            GetDetectionSensitivityParameters p = new GetDetectionSensitivityParameters { tagType = (int)type };
+            return Invocation.Float(target, IFACE, GET_DETECTION_SENSITIVITY, &p, sizeof(GetDetectionSensitivityParameters));
+        }
+
+        public void SetDetectionSensitivity(EngineObject target, TagType type, float sensitivity)
+        {
+            SetDetectionSensitivityParameters p = new SetDetectionSensitivityParameters { tagType = (int)type, sensitivity = sensitivity };
+            Invocation.Void(target, IFACE, SET_DETECTION_SENSITIVITY, &p, sizeof(SetDetectionSensitivityParameters));
+        }
+
+        public TagList GetTags(EngineObject target)
+        {
+            GetTagsParameters p = new GetTagsParameters();
+            return (TagList)Invocation.Object(target, IFACE, GET_TAGS, &p, sizeof(GetTagsParameters));
+        }
+
 
     // Constructors
         public IDigitalInkTaggerInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class IDigitalTextMatcherInvoker
+    public sealed unsafe class IDigitalTextMatcherInvoker
     {
         // Methods
         private const int MATCHES = 0;
@@ -21,6 +21,23 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 358;
+
+        public bool Matches(EngineObject target, string str)
+        {
+            return Matches(target, null, Invocation.Text(str));
+        }
+
+        public bool Matches(EngineObject target, Charset charset, byte[] text)
+        {
+            fixed (byte* bytes = text)
+            {
+                voString str = new voString { bytes = bytes, byteCount = text.Length };
+                MatchesParameters p = new MatchesParameters { charset = Invocation.Ref(charset), str = &str };
+                return Invocation.Bool(target, IFACE, MATCHES, &p, sizeof(MatchesParameters));
+            }
+        }
+
 
     // Constructors
         public IDigitalTextMatcherInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class IRecognitionResultInvoker
+    public sealed unsafe class IRecognitionResultInvoker
     {
         // Methods
         private const int GET_RESEMBLANCE_SCORE = 0;
@@ -20,6 +20,20 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 354;
+
+        public float GetResemblanceScore(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return Invocation.Float(target, IFACE, GET_RESEMBLANCE_SCORE, &p, sizeof(GetParameters));
+        }
+
+        public CandidateIterator GetCandidates(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return (CandidateIterator)Invocation.Object(target, IFACE, GET_CANDIDATES, &p, sizeof(GetParameters));
+        }
+
 
     // Constructors
         public IRecognitionResultInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ISegmentIteratorInvoker : IIteratorInvoker
+    public sealed unsafe class ISegmentIteratorInvoker : IIteratorInvoker
     {
         // Methods
         private const int GET_INPUT_RANGE = 2;
@@ -29,6 +29,33 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 356;
+
+        public voInputRangeElement[] GetInputRange(EngineObject target)
+        {
+            voInputRange range = new voInputRange();
+            GetInputRangeParameters p = new GetInputRangeParameters { range = &range };
+            return Invocation.Range(target, IFACE, GET_INPUT_RANGE, &p, sizeof(GetInputRangeParameters), &range);
+        }
+
+        public uint GetSelectedCandidateIndex(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return (uint)Invocation.Int(target, IFACE, GET_SELECTED_CANDIDATE_INDEX, &p, sizeof(GetParameters));
+        }
+
+        public float GetResemblanceScore(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return Invocation.Float(target, IFACE, GET_RESEMBLANCE_SCORE, &p, sizeof(GetParameters));
+        }
+
+        public CandidateIterator GetCandidates(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return (CandidateIterator)Invocation.Object(target, IFACE, GET_CANDIDATES, &p, sizeof(GetParameters));
+        }
+
 
     // Constructors
         public ISegmentIteratorInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ITagIteratorInvoker : IIteratorInvoker
+    public sealed unsafe class ITagIteratorInvoker : IIteratorInvoker
     {
         // Methods
         private const int GET_TYPE = 2;
@@ -28,6 +28,27 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 405;
+
+        public TagType GetType(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return (TagType)Invocation.Int(target, IFACE, GET_TYPE, &p, sizeof(GetParameters));
+        }
+
+        public voInputRangeElement[] GetInputRange(EngineObject target)
+        {
+            voInputRange range = new voInputRange();
+            GetInputRangeParameters p = new GetInputRangeParameters { range = &range };
+            return Invocation.Range(target, IFACE, GET_INPUT_RANGE, &p, sizeof(GetInputRangeParameters), &range);
+        }
+
+        public float GetScore(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return Invocation.Float(target, IFACE, GET_SCORE, &p, sizeof(GetParameters));
+        }
+
 
     // Constructors
         public ITagIteratorInvoker()

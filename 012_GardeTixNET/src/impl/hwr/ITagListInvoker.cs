@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ITagListInvoker
+    public sealed unsafe class ITagListInvoker
     {
         // Methods
         private const int GET_ITERATOR = 0;
@@ -19,6 +19,14 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 404;
+
+        public TagIterator GetIterator(EngineObject target)
+        {
+            GetParameters p = new GetParameters();
+            return (TagIterator)Invocation.Object(target, IFACE, GET_ITERATOR, &p, sizeof(GetParameters));
+        }
+
 
     // Constructors
         public ITagListInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ITrainerInvoker
+    public sealed unsafe class ITrainerInvoker
     {
         // Methods
         private const int RECORD_SAMPLE = 0;
@@ -21,6 +21,23 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 357;
+
+        public void RecordSample(EngineObject target, string label)
+        {
+            RecordSample(target, null, Invocation.Text(label));
+        }
+
+        public void RecordSample(EngineObject target, Charset charset, byte[] label)
+        {
+            fixed (byte* bytes = label)
+            {
+                voString str = new voString { bytes = bytes, byteCount = label.Length };
+                RecordSampleParameters p = new RecordSampleParameters { charset = Invocation.Ref(charset), label = &str };
+                Invocation.Void(target, IFACE, RECORD_SAMPLE, &p, sizeof(RecordSampleParameters));
+            }
+        }
+
 
     // Constructors
         public ITrainerInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class ITrainingResultProviderInvoker
+    public sealed unsafe class ITrainingResultProviderInvoker
     {
         // Methods
         private const int GET_RESULT = 0;
@@ -19,6 +19,14 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 402;
+
+        public Resource GetResult(EngineObject target)
+        {
+            GetResultParameters p = new GetResultParameters();
+            return (Resource)Invocation.Object(target, IFACE, GET_RESULT, &p, sizeof(GetResultParameters));
+        }
+
 
     // Constructors
         public ITrainingResultProviderInvoker()

@@ -5,7 +5,7 @@ using com.prilatro.gardetix.hwr;
 
 namespace com.prilatro.gardetix.impl.hwr
 {
-    public sealed class IWordIteratorInvoker : IIteratorInvoker
+    public sealed unsafe class IWordIteratorInvoker : IIteratorInvoker
     {
         // Methods
         private const int GET = 2;
@@ -21,6 +21,20 @@ namespace com.prilatro.gardetix.impl.hwr
         }
 
         // Public
+        private const int IFACE = 353;
+
+        public string Get(EngineObject target)
+        {
+            return Invocation.Text(Get(target, null));
+        }
+
+        public byte[] Get(EngineObject target, Charset charset)
+        {
+            voString str = new voString();
+            GetParameters p = new GetParameters { charset = Invocation.Ref(charset), str = &str };
+            return Invocation.Bytes(target, IFACE, GET, &p, sizeof(GetParameters), &str);
+        }
+
 
     // Constructors
         public IWordIteratorInvoker()

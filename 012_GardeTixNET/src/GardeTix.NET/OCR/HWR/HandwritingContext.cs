@@ -26,7 +26,7 @@ namespace com.prilatro.gardetix.hwr
 
         static HandwritingContext()
         {
-            ServiceInitializer.Initialize();
+            com.prilatro.gardetix.impl.hwr.ServiceInitializer.Initialize();
         }
 
         /// <summary>

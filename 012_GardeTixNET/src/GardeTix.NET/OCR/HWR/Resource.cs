@@ -17,7 +17,7 @@ namespace com.prilatro.gardetix.hwr
 
         static Resource()
         {
-            ServiceInitializer.Initialize();
+            com.prilatro.gardetix.impl.hwr.ServiceInitializer.Initialize();
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ public sealed partial class Charset : EngineObject
             {
                 throw new System.NullReferenceException("invalid parent engine: null is not allowed");
             }
-            return new Charset(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 101U));
+            return new Charset(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 101));
         }
 public static Charset Create(Engine engine, CodedCharacterSet codedCharacterSet, CharacterEncodingScheme characterEncodingScheme, char defaultCharacter)
 {

@@ -10,7 +10,7 @@ if (engine == null)
 {
 throw new System.NullReferenceException("invalid parent engine: null is not allowed");
 }
-return new FloatUnstructuredInput(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 104U));
+return new FloatUnstructuredInput(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 104));
 }
 [Obsolete("Obsoleted as of 4.3.4.0, - it no longer has any influence on the recognition")]
 public void SetCoordinateResolution(float resolution)

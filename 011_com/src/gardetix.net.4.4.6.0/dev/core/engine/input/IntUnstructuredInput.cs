@@ -10,7 +10,7 @@ if (engine == null)
 {
 throw new System.NullReferenceException("invalid parent engine: null is not allowed");
 }
-return new IntUnstructuredInput(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 105U));
+return new IntUnstructuredInput(engine, com.prilatro.gardetix.impl.engine.Library.CreateObject(engine.NativeReference, 105));
 }
 [Obsolete("Obsoleted as of 4.3.4.0, - it no longer has any influence on the recognition")]
 public void SetCoordinateResolution(int resolution)
