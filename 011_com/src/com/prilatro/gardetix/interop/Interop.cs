@@ -5,22 +5,12 @@ namespace com.prilatro.gardetix.interop
 
 namespace com.prilatro.gardetix.impl.interop
 {
-    internal static class NativeError
-    {
-    }
-
-    internal static class NativeObject
-    {
-    }
-
-    internal static class NativeSearchableIterator
-    {
-    }
+    internal static class NativeError { }
+    internal static class NativeObject { }
+    internal static class NativeSearchableIterator { }
 }
 
 namespace com.prilatro.gardetix.@internal.runtime
 {
-    internal static class RuntimeError
-    {
-    }
+    internal static class RuntimeError { }
 }
