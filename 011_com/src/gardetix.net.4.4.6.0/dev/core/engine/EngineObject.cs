@@ -79,11 +79,6 @@ namespace com.prilatro.gardetix.engine
             iIteratorInvoker.Next(this);
         }
 
-        public new Iterator Clone()
-        {
-            return (Iterator)base.Clone();
-        }
-
         internal unsafe Iterator(Engine engine, void* reference) : base(engine, reference)
         {
         }
