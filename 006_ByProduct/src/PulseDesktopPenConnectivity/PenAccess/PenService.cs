@@ -6,12 +6,11 @@ using System.Threading;
 using GARTATRO.PenCommSdk;
 using GARTATRO.PenCommSdk.Interop;
 using GARTATRO.PenCommSdk.PulseExceptions;
-using GARTATRO.PenCommSdk.Interop.PenAPI;
+using static GARTATRO.PenCommSdk.Interop.PenAPI;
 
 using com.Quabenor.Desktop.PenCommLD;
 
 using com.Quabenor.Desktop.Pen.Exceptions;
-using com.Quabenor.Desktop.Pen.Internal;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Utilities.Threads;
 
@@ -1836,7 +1835,7 @@ namespace com.Quabenor.Desktop.Pen
 
         public static bool SetPenletGroupName(Int64 penDatabaseID, String GUID, String newValue)
         {
-            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.GroupName, newValue);
+            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Group, newValue);
         }
 
         public static bool SetPenletGroupVersion(Int64 penDatabaseID, String GUID, String newValue)
@@ -1851,22 +1850,22 @@ namespace com.Quabenor.Desktop.Pen
 
         public static bool SetPenletName(Int64 penDatabaseID, String GUID, String newValue)
         {
-            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Title, newValue);
+            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Name, newValue);
         }
 
         public static bool SetPenletVersion(Int64 penDatabaseID, String GUID, String newValue)
         {
-            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.LSPVersion, newValue);
+            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Version, newValue);
         }
 
         public static bool SetPenletLocked(Int64 penDatabaseID, String GUID, bool newValue)
         {
-            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.LockMask, newValue ? "true" : "false");
+            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Locked, newValue ? "true" : "false");
         }
          
         public static bool SetPenletPrivate(Int64 penDatabaseID, String GUID, bool newValue)
         {
-            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.PrivacyMask, newValue ? "true" : "false");
+            return SetPenletProperty(penDatabaseID, GUID, PenletAttribType.Private, newValue ? "true" : "false");
         }
 
         public static bool SetPenletProperties(Int64 penID, String penletGUID, String groupName, String groupVersion, String category, String name, String version, bool? locked, bool? priv)
@@ -1879,7 +1878,7 @@ namespace com.Quabenor.Desktop.Pen
             PenletAttribPairs attribs = new PenletAttribPairs();
 
             if (!String.IsNullOrEmpty(groupName))
-                attribs.Add(new PenletAttribPair(PenletAttribType.GroupName, groupName));
+                attribs.Add(new PenletAttribPair(PenletAttribType.Group, groupName));
 
             if (!String.IsNullOrEmpty(groupVersion))
                 attribs.Add(new PenletAttribPair(PenletAttribType.GroupVersion, groupVersion));
@@ -1888,16 +1887,16 @@ namespace com.Quabenor.Desktop.Pen
                 attribs.Add(new PenletAttribPair(PenletAttribType.Category, category));
 
             if (!String.IsNullOrEmpty(name))
-                attribs.Add(new PenletAttribPair(PenletAttribType.Title, name));
+                attribs.Add(new PenletAttribPair(PenletAttribType.Name, name));
 
             if (!String.IsNullOrEmpty(version))
-                attribs.Add(new PenletAttribPair(PenletAttribType.LSPVersion, version));
+                attribs.Add(new PenletAttribPair(PenletAttribType.Version, version));
 
             if (locked != null)
-                attribs.Add(new PenletAttribPair(PenletAttribType.LockMask, locked.ToString().ToLower()));
+                attribs.Add(new PenletAttribPair(PenletAttribType.Locked, locked.ToString().ToLower()));
 
             if (priv != null)
-                attribs.Add(new PenletAttribPair(PenletAttribType.PrivacyMask, priv.ToString().ToLower()));
+                attribs.Add(new PenletAttribPair(PenletAttribType.Private, priv.ToString().ToLower()));
 
             if (attribs.Count == 0)
                 return true;

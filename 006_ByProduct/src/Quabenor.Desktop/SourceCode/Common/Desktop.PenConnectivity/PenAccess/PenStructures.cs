@@ -8,7 +8,6 @@ using GARTATRO.PenCommSdk.PulseExceptions;
 using com.Quabenor.Desktop.PenCommLD;
 
 using com.Quabenor.Desktop.Pen.Exceptions;
-using com.Quabenor.Desktop.Pen.Internal;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Plugins;
 using com.Quabenor.Desktop.Utilities.Threads;
