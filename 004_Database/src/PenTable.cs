@@ -6,6 +6,7 @@ using System.Reflection;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
+using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Common.Controls.Objects;
@@ -83,7 +84,7 @@ namespace com.Quabenor.Desktop.Database.Tables
         {
              public QuerySelectPenByName (string penName, bool caseSensitive)
             {
-                ObjectQueryOperator equalityOperator = (caseSensitive) ? ObjectQueryOperator.Equals : ObjectQueryOperator.EqualsIgnoreCase;
+                ObjectQueryOperator equalityOperator = (caseSensitive) ? ObjectQueryOperator.Equals : ObjectQueryOperator.StringEqualsCaseInsensitive;
 
                 ObjectQueryFilterItem queryItem = new ObjectQueryFilterItem()
                 {

@@ -8,8 +8,6 @@ using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Common.Debugging;
-using com.Quabenor.Desktop.Database.Util;
-using com.Quabenor.Desktop.API.Exceptions;
 
 namespace com.Quabenor.Desktop.Database.Tables
 {

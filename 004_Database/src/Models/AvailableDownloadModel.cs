@@ -14,13 +14,13 @@ namespace com.Quabenor.Desktop.Database.Models
     [System.Diagnostics.DebuggerDisplay("AvailableDownloadModel = {ID}, DownloadGUID = {DownloadGUID}")]
     public class AvailableDownloadModel : BaseObjectModel, IModel
     {
-        [FieldDefinition(FieldType = FieldDefinitionType.String)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadGUID { get; set; } 
 
-        [FieldDefinition(FieldType = FieldDefinitionType.String)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.String)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Version { get; set; }
     }
 }

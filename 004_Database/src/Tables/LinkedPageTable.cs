@@ -1,7 +1,6 @@
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
-using com.Quabenor.Desktop.Database.Engine.TableManagers.Attributes;
 using com.Quabenor.Desktop.Database.Models;
 using System;
 using System.Collections.Generic;

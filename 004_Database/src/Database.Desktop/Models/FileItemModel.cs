@@ -39,28 +39,28 @@ namespace com.Quabenor.Desktop.Database.Models
         /// Gets or sets the transfer action.
         /// </summary>
         /// <value>The transfer action.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.SimpleString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public TransferActionType TransferAction { get; set; }
 
         /// <summary>
         /// Gets or sets the transfer order.
         /// </summary>
         /// <value>The transfer order.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.SimpleString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public int TransferOrder { get; set; }
 
         /// <summary>
         /// Gets or sets the file folder.
         /// </summary>
         /// <value>The file folder.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.SimpleString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string FileFolder { get; set; }
 
         /// <summary>
         /// Gets the file path.
         /// </summary>
         /// <value>The file path.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.Ignored)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string FilePath
         {
             get
@@ -80,7 +80,7 @@ namespace com.Quabenor.Desktop.Database.Models
         /// Gets the file extension.
         /// </summary>
         /// <value>The file extension.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.Ignored)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string FileExtension
         {
             get
@@ -100,7 +100,7 @@ namespace com.Quabenor.Desktop.Database.Models
         /// Gets or sets the download date time.
         /// </summary>
         /// <value>The download date time.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.SimpleString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public DateTime DownloadDateTime { get; set; }
 
         #endregion

@@ -42,13 +42,13 @@ namespace com.Quabenor.Desktop.Database.Models
         /// Gets or sets the pen ID.
         /// </summary>
         /// <value>The pen ID.</value>
-        [FieldDefinition(FieldType = FieldDefinitionType.ForeignKeyType, ForeignKeyTable=typeof(PenTable), ForeignKeyFieldName="ID", Name="FK_Pen_PenID")]
+        [FieldDefinition(FieldType = FieldDefinitionType.ForeignKey, ForeignKeyTable=typeof(PenTable), ForeignKeyFieldName="ID", Name="FK_Pen_PenID")]
         public long PenID { get; set; }
 
         /// <summary>
         /// Gets or sets the transfer status.
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.SimpleString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public TransferStatusType TransferStatus { get; set; }
 
         #endregion

@@ -6,7 +6,6 @@ using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
-using com.Quabenor.Desktop.Database.Engine.TableManagers.Helpers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Utilities.Helpers;
 using ModelType = com.Quabenor.Desktop.Database.Models.TestPageModel;
@@ -136,7 +135,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof (FileItemModel).GetProperty("GroupName"),
                     Value = groupName,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 
                 base.BuildSimpleQuery(filterItem);
@@ -157,14 +156,14 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("PenType"),
                     Value = penType,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("Locale"),
                     Value = locale,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 BuiltQuery.AddLast(secondLayer);
@@ -184,21 +183,21 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("GroupName"),
                     Value = groupName,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("PenType"),
                     Value = penType,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("Locale"),
                     Value = locale,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 BuiltQuery.AddLast(secondLayer);
@@ -218,21 +217,21 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("GUID"),
                     Value = groupName,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("PenType"),
                     Value = penType,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("Locale"),
                     Value = locale,
-                    QueryOperator = ObjectQueryOperator.EqualTo,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);
                 BuiltQuery.AddLast(secondLayer);

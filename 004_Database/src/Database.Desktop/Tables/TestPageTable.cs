@@ -5,7 +5,6 @@ using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
-using com.Quabenor.Desktop.Database.Engine.TableManagers.Helpers;
 using com.Quabenor.Desktop.Database.Models;
 
 

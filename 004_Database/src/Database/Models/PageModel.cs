@@ -31,13 +31,13 @@ namespace com.Quabenor.Desktop.Database.Models
 		/// <summary>
 		/// Name of the page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public string PageName { get; set; }
 
 		/// <summary>
 		/// Page number
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public int PageNumber { get; set; }
 
         /// <summary>
@@ -50,80 +50,80 @@ namespace com.Quabenor.Desktop.Database.Models
         /// Auto-Sync with Source Notebook
         /// </summary>
         /// <remarks>New in 2.0: This should be 0 for all 1.x pages(in the database)</remarks>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public bool? AutoSyncWithSourceNotebook { get; set; }
 
         /// <summary>
         /// Source Notebook ID
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public long? SourceNotebookID { get; set; }
 
         /// <summary>
         /// Source Page ID
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public long? SourcePageID { get; set; }
 
         /// <summary>
         /// Background image for the page(any 24x40 png image stored in
         /// images sub folder
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string BackgroundImageName { get; set; }
 
         /// <summary>
         /// Page size
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public SizeF PageSize { get; set; }
 		
 		/// <summary>
 		/// Page rotation
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public int Rotation { get; set; }
 
 		/// <summary>
 		/// Strok start time of page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public ulong StrokeStartTime { get; set; }
 
 		/// <summary>
 		/// Stroke end time of page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public ulong StrokeEndTime { get; set; }
 
         /// <summary>
         /// List of Strokes in the page
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public List<IStroke> Strokes { get; set; }
 
         /// <summary>
         /// List of media items in the page
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public List<MediaItem> MediaItems { get; set; }
 
         /// <summary>
         /// Time(client clock) of last page update
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public ulong LastPageUpdateTime { get; set; }
 
         /// <summary>
         /// Start address of Evmetix page from convert library addresslist.
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public ulong EvmetixPageAddress { get; set; }
 
         /// <summary>
         /// Offset of page created from covert library
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public PointF EvmetixPageOffset { get; set; }
 
 		/// <summary>

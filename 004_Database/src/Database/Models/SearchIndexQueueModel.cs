@@ -15,7 +15,7 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// Application Search Level
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public SearchLevel Searchlevel { get; set; }
 
         /// <summary>
@@ -30,19 +30,19 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// Notebook id associated with this page
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public long NotebookID { get; set; }
 		
 		/// <summary>
 		/// RTC of Page(Rounded to 10s of second granluarity)
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public ulong RTCTimeOfPage { get; set; }
 
         /// <summary>
         /// Priority of rebuild.
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public int Priority { get; set; }
 
 

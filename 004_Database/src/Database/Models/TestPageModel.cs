@@ -35,13 +35,13 @@ namespace com.Quabenor.Desktop.Database.Models
 		/// <summary>
 		/// Name of the page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new string PageName { get; set; }
 
 		/// <summary>
 		/// Page number
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new int PageNumber { get; set; }
 
         /// <summary>
@@ -53,78 +53,78 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// Auto-Sync with Source Notebook
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public new bool? AutoSyncWithSourceNotebook { get; set; }
 
         /// <summary>
         /// Source Notebook ID
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public new long? SourceNotebookID { get; set; }
 
         /// <summary>
         /// Source Page ID
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public new long? SourcePageID { get; set; }
         /// <summary>
         /// Background image for the page(any 24x40 png image stored in
         /// images sub folder
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public new string BackgroundImageName { get; set; }
 
         /// <summary>
         /// Page size
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.UnsignedNumeric)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public new SizeF PageSize { get; set; }
 		/// <summary>
 		/// Page rotation
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new int Rotation { get; set; }
 
 		/// <summary>
 		/// Strok start time of page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new ulong StrokeStartTime { get; set; }
 
 		/// <summary>
 		/// Stroke end time of page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new ulong StrokeEndTime { get; set; }
 
 		/// <summary>
 		/// List of Strokes in the page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new List<IStroke> Strokes { get; set; }
 
 		/// <summary>
 		/// List of media items in the page
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new List<MediaItem> MediaItems { get; set; }
 
 		/// <summary>
 		/// Time(client clock) of last page update
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new ulong LastPageUpdateTime { get; set; }
 
 		/// <summary>
 		/// Start address of Evmetix page from convert library addresslist.
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new ulong EvmetixPageAddress { get; set; }
 
 		/// <summary>
 		/// Offset of page created from covert library
 		/// </summary>
-		[FieldDefinition(FieldType = FieldDefinitionType.Numeric)]
+		[FieldDefinition(FieldType = FieldDefinitionType.Optional)]
 		public new PointF EvmetixPageOffset { get; set; }
 
 		/// <summary>

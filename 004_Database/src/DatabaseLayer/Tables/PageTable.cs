@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.Quabenor.Desktop.Database.Engine;
-using com.Quabenor.Desktop.Database.Engine.Channels;
-using com.Quabenor.Desktop.Database.Engine.Files.Editable;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
-using com.Quabenor.Desktop.Database.Engine.Tile;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Common.Debugging.Logging;
@@ -283,7 +280,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PageModel).GetProperty("StrokeStartTime"),
                     Value = endTime,
-                    QueryOperator = ObjectQueryOperator.LessThanOrEqual
+                    QueryOperator = ObjectQueryOperator.LessThanOrEquals
 
                 };
                 objectAndFilter.AddLast(objectFilter);
@@ -295,7 +292,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PageModel).GetProperty("StrokeEndTime"),
                     Value = startTime,
-                    QueryOperator = ObjectQueryOperator.GreaterThanOrEqual
+                    QueryOperator = ObjectQueryOperator.GreaterThanOrEquals
                 };
                 objectAndFilter.AddLast(objectFilter);
 

@@ -398,14 +398,14 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
                 conditions0.AddLast(condition0);
                 condition0 = new ObjectQueryFilterItem
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("IsFavorite"),
                                      Value = true,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -430,7 +430,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                      {
                                          PropertyInfo = typeof (NotebookModel).GetProperty("PenID"),
                                          Value = penID.Value,
-                                         QueryOperator = ObjectQueryOperator.EqualTo
+                                         QueryOperator = ObjectQueryOperator.Equals
                                      };
                     conditions0.AddLast(condition0);
                 }
@@ -441,7 +441,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                      {
                                          PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                          Value = state,
-                                         QueryOperator = ObjectQueryOperator.EqualTo
+                                         QueryOperator = ObjectQueryOperator.Equals
                                      };
                     conditions0.AddLast(condition0);
                 }
@@ -450,7 +450,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("Name"),
                                      Value = notebookName,
-                                     QueryOperator = caseSensitive ? ObjectQueryOperator.EqualTo : ObjectQueryOperator.EqualToIgnoreCase
+                                     QueryOperator = caseSensitive ? ObjectQueryOperator.Equals : ObjectQueryOperator.StringEqualsCaseInsensitive
                                  };
                 conditions0.AddLast(condition0);
 
@@ -471,14 +471,14 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
                 conditions0.AddLast(condition0);
                 condition0 = new ObjectQueryFilterItem
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Current,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -489,7 +489,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Current,
-                                     QueryOperator = ObjectQueryOperator.NotEqualTo
+                                     QueryOperator = ObjectQueryOperator.NotEquals
                                  };
                 conditions1.AddLast(condition0);
 
@@ -497,7 +497,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Pencast,
-                                     QueryOperator = ObjectQueryOperator.NotEqualTo
+                                     QueryOperator = ObjectQueryOperator.NotEquals
                                  };
                 conditions1.AddLast(condition0);
 
@@ -517,7 +517,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
                 conditions0.AddLast(condition0);
 
@@ -525,7 +525,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("GUID"),
                                      Value = GUID,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -533,7 +533,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("NotebookFirstTransferTime"),
                                      Value = time,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -557,7 +557,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
                 conditions0.AddLast(condition0);
 
@@ -565,7 +565,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Pencast,
-                                     QueryOperator = ObjectQueryOperator.NotEqualTo
+                                     QueryOperator = ObjectQueryOperator.NotEquals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -598,7 +598,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("LatestStrokeTime"),
                                      Value = startTime,
-                                     QueryOperator = ObjectQueryOperator.GreaterThanOrEqualTo
+                                     QueryOperator = ObjectQueryOperator.GreaterThanOrEquals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -606,7 +606,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("PenID"),
                                      Value = penID,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -626,7 +626,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
                 conditions0.AddLast(condition0);
 
@@ -634,7 +634,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Current,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
 
@@ -644,7 +644,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = NotebookModel.NotebookState.Archived,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions1.AddLast(condition0);
 
@@ -667,7 +667,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                      {
                                          PropertyInfo = typeof (NotebookModel).GetProperty("PenID"),
                                          Value = penID,
-                                         QueryOperator = ObjectQueryOperator.EqualTo
+                                         QueryOperator = ObjectQueryOperator.Equals
                                      };
                     conditions0.AddLast(condition0);
                 }
@@ -676,7 +676,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = state,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
                 conditions0.AddLast(condition0);
                 BuiltQuery.AddLast(conditions0);
@@ -701,7 +701,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                                            PropertyInfo =
                                                                typeof (NotebookModel).GetProperty("PenID"),
                                                            Value = penID,
-                                                           QueryOperator = ObjectQueryOperator.EqualTo
+                                                           QueryOperator = ObjectQueryOperator.Equals
                                                        };
 
                 conditions0.AddLast(condition0);
@@ -710,7 +710,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("GUID"),
                                      Value = notebookGUID,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
 
                 conditions0.AddLast(condition0);
@@ -719,7 +719,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof (NotebookModel).GetProperty("State"),
                                      Value = state,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
 
                 conditions0.AddLast(condition0);
@@ -728,7 +728,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                  {
                                      PropertyInfo = typeof(NotebookModel).GetProperty("Copy"),
                                      Value = copy,
-                                     QueryOperator = ObjectQueryOperator.EqualTo
+                                     QueryOperator = ObjectQueryOperator.Equals
                                  };
 
                 conditions0.AddLast(condition0);

@@ -78,21 +78,21 @@ namespace com.Quabenor.Desktop.Database.Tables
                     {
                         PropertyInfo = typeof(RecordingsModel).GetProperty("PenID"),
                         Value = penID,
-                        QueryOperator = ObjectQueryOperator.IsEqualTo
+                        QueryOperator = ObjectQueryOperator.Equals
                     };
                 andQueryFilter.AddLast(penIDFilter);
                 penIDFilter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(RecordingsModel).GetProperty("StartTime"),
                     Value = time,
-                    QueryOperator = ObjectQueryOperator.IsLessThanOrEqualTo
+                    QueryOperator = ObjectQueryOperator.LessThanOrEquals
                 };
                 andQueryFilter.AddLast(penIDFilter);
                 penIDFilter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(RecordingsModel).GetProperty("EndTime"),
                     Value = time,
-                    QueryOperator = ObjectQueryOperator.IsGreaterThanOrEqualTo
+                    QueryOperator = ObjectQueryOperator.GreaterThanOrEquals
                 };
                 andQueryFilter.AddLast(penIDFilter);
                 BuiltQuery.AddLast(andQueryFilter);
@@ -113,14 +113,14 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(RecordingsModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.IsEqualTo
+                    QueryOperator = ObjectQueryOperator.Equals
                 };
                 andQueryFilter.AddLast(penIDFilter);
                 penIDFilter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(RecordingsModel).GetProperty("RecordingGUID"),
                     Value = recordingGUID,
-                    QueryOperator = ObjectQueryOperator.IsEqualTo
+                    QueryOperator = ObjectQueryOperator.Equals
                 };
                 andQueryFilter.AddLast(penIDFilter);
                 BuiltQuery.AddLast(andQueryFilter);
@@ -139,7 +139,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(RecordingsModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.IsEqualTo
+                    QueryOperator = ObjectQueryOperator.Equals
                 };
                 BuildSimpleQuery(queryFilter);
             }

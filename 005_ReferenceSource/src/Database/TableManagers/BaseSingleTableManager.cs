@@ -248,7 +248,6 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
         #endregion
 
         #region Database Events
-        public delegate void DatabaseLoadErrorEvent(ref Boolean retry, ref Boolean ignoreFailure, Exception e);
         public abstract void DestroyInstance();
 
         public event DatabaseLoadErrorEvent DatabaseLoadError;

@@ -20,7 +20,7 @@ namespace com.Quabenor.Desktop.Database.Tables {
                     var qItem1 = new ObjectQueryFilterItem {
                         PropertyInfo = typeof (SearchIndexQueueModel).GetProperty("Searchlevel"),
                         Value = level,
-                        QueryOperator = ObjectQueryOperator.And
+                        QueryOperator = ObjectQueryOperator.Equals
                     };
 
                     BuildSimpleQuery(qItem1);

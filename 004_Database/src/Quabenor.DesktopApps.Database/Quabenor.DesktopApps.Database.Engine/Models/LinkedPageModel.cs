@@ -11,16 +11,16 @@ namespace com.Quabenor.Desktop.Database.Models
     public class LinkedPageModel : BaseObjectModel, IModel
     {
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt64, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "NotebookID", Name = "FK_NBSRC_NBID")]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "NotebookID", Name = "FK_NBSRC_NBID")]
         public Int64 SourceNotebookID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt64, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "ID", Name = "FK_NBSRC_PAGEID")]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "ID", Name = "FK_NBSRC_PAGEID")]
         public Int64 SourcePageID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt64, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "NotebookID", Name = "FK_NBDEST_NBID")]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "NotebookID", Name = "FK_NBDEST_NBID")]
         public Int64 DestNotebookID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt64, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "ID", Name = "FK_NBDEST_PAGEID")]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required, ForeignKeyTable = typeof(PageTable), ForeignKeyFieldName = "ID", Name = "FK_NBDEST_PAGEID")]
         public Int64 DestPageID { get; set; }
 
     }

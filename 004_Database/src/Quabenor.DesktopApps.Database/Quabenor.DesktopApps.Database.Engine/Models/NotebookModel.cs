@@ -11,52 +11,52 @@ namespace com.Quabenor.Desktop.Database.Models
     [DebuggerDisplay("NotebookModel = {ID},{Name}")]
     public class NotebookModel : BaseObjectModel, IModel
     {
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt64,
+        [FieldDefinition(FieldType = FieldDefinitionType.Required,
             ForeignKeyTable = typeof(PenTable),
             ForeignKeyFieldName = "ID",
             Name = "FK_Pen_PenID")]
         public Int64 PenID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegBoolean)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public Boolean IsFavorite { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public String Name { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public String GUID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt32)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public Int32 TotalPages { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegInt32)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public Int32? ActivePages { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt32)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public Int32 Copy { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt32)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public NotebookState State { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public String NotebookIcon { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegDateTime)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public DateTime? LastViewed { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegInt64)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public Int64 NotebookFirstTransferTime { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegUInt64)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public UInt64 EarliestStrokeTime { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.RegUInt64)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public UInt64 LatestStrokeTime { get; set; }
 
         /// <summary>
         /// Return the full path to the AFD template file for the notebook.
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.RegString)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public String AFDTemplateFile
         {
             get
@@ -69,7 +69,7 @@ namespace com.Quabenor.Desktop.Database.Models
             }
         }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.NotNullInt32)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Required)]
         public Int32 FirstAllowedNotebookPageNumber { get; set; }
 
         public enum NotebookState

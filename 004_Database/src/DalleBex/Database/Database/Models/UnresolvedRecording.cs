@@ -24,15 +24,15 @@ namespace com.Quabenor.Desktop.Database.Models
         public int NotebookCopy { get; set; }
         [FieldDefinition(FieldType = FieldDefinitionType.PrimaryKey, Name = "PK_NOTEBOOKREV")]
         public int ArchiveRevision { get; set; }
-        [FieldDefinition(FieldType = FieldDefinitionType.Field)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public UInt64 StrokeStartTime { get; set; }
-        [FieldDefinition(FieldType = FieldDefinitionType.Field)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public UInt64 StrokeEndTime { get; set; }
-        [FieldDefinition(FieldType = FieldDefinitionType.Field)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public Int64 SessionOffsetTime { get; set; }
         [FieldDefinition(FieldType = FieldDefinitionType.PrimaryKey, Name = "PK_SESSION")]
         public Int64 SessionID { get; set; }
-        [FieldDefinition(FieldType = FieldDefinitionType.Field)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public int LogicalPageNumber { get; set; }
         #endregion
 

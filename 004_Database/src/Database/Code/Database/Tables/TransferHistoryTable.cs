@@ -242,7 +242,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                      {
                                          PropertyInfo = typeof(TransferHistoryModel).GetProperty("TransferAttempts"),
                                          Value = allowFailed ? 0 : 1,
-                                         QueryOperator = allowFailed ? ObjectQueryOperator.IntegerGTE : ObjectQueryOperator.IntegerGT
+                                         QueryOperator = allowFailed ? ObjectQueryOperator.GreaterThanOrEquals : ObjectQueryOperator.GreaterThan
                                      };
                     filterGroup1.AddLast(filterItem);
                 }
@@ -300,7 +300,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(TransferHistoryModel).GetProperty("TransferAttempts"),
                     Value = 0,
-                    QueryOperator = ObjectQueryOperator.IntegerLT
+                    QueryOperator = ObjectQueryOperator.LessThan
                 };
 
                 filterGroup1.AddLast(filterItem);

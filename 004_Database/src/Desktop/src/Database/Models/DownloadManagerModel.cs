@@ -15,10 +15,10 @@ namespace com.Quabenor.Desktop.Database.Models
         public enum TransferStatusType { None = 0, Pending, Transferring, Completed };
 
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public List<int> PenTypes { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string PenTypesString
         {
             get {
@@ -28,31 +28,31 @@ namespace com.Quabenor.Desktop.Database.Models
             }
         }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Locale { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadFileGUID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadURL { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string InfoURL { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Name { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Description { get; set; }
         
-        [FieldDefinition(FieldType=FieldDefinitionType.STRING_NULLABLE)]
+        [FieldDefinition(FieldType=FieldDefinitionType.Optional)]
         public string FileName { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string FolderName { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING_NULLABLE)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string PathName
         {
             get
@@ -61,16 +61,16 @@ namespace com.Quabenor.Desktop.Database.Models
             }
         }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public TransferStatusType TransferStatus { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public bool AutoInstall { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadID { get; set; }
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string DownloadVersion { get; set; }
         #endregion
     }

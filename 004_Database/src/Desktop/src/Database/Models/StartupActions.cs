@@ -10,9 +10,9 @@ namespace com.Quabenor.Desktop.Database.Models
         public const string ACTION_REMOVEPEN = "REMOVEPEN";
         public const string ACTION_INSTALLLDTRAY = "INSTALLLDTRAY";
 
-        [FieldDefinition(FieldType = FieldDefinitionType.STRING)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Action { get; set; }
-        [FieldDefinition(FieldType=FieldDefinitionType.STRING_NULLABLE)]
+        [FieldDefinition(FieldType=FieldDefinitionType.Optional)]
         public string Payload { get; set; }
     }
 }

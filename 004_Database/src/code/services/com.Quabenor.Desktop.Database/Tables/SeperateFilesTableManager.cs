@@ -5,9 +5,7 @@ using com.Quabenor.Desktop.Database.Engine.Exceptions;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
-using com.Quabenor.Desktop.Database.Engine.Serializers;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
-using com.Quabenor.Desktop.Database.Engine.TableManagers.Attributes;
 
 namespace com.Quabenor.Desktop.Database.Tables {
     public abstract class SeperateFilesTableManager<ModelType, TableType> : BaseSeperatedFilesTableManager<ModelType>

@@ -11,7 +11,6 @@ using com.Quabenor.Desktop.Database.Models;
 using System.Linq.Expressions;
 
 using com.Quabenor.Desktop.Utilities.Helpers;
-using com.Quabenor.Desktop.API.Applications;
 using com.Quabenor.Common.Debugging.Logging;
 
 namespace com.Quabenor.Desktop.Database.Tables
@@ -195,7 +194,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
 
                 BuildSimpleQuery(penIDFilterItem);
@@ -218,7 +217,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("ID"),
                     Value = penApplicationID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
 
                 BuildSimpleQuery(idFilterItem);
@@ -247,7 +246,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("GUID"),
                     Value = penletGUID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(fileItem);
 
@@ -256,7 +255,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(fileItem);
 
@@ -293,7 +292,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("ID"),
                     Value = penApplicationID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(idFilterItem);
 
@@ -302,7 +301,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(idFilterItem);
 
@@ -324,7 +323,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(idFilterItem);
 
@@ -333,7 +332,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("GroupName"),
                     Value = groupName,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(idFilterItem);
 
@@ -355,7 +354,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(filterItem);
 
@@ -364,7 +363,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("TransferStatus"),
                     Value = status,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(filterItem);
 
@@ -386,7 +385,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("PenID"),
                     Value = penID,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(filterItem);
 
@@ -395,7 +394,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("GroupName"),
                     Value = groupName,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(filterItem);
 
@@ -404,7 +403,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PenFileItemModel).GetProperty("TransferStatus"),
                     Value = status,
-                    QueryOperator = ObjectQueryOperator.AreEqual,
+                    QueryOperator = ObjectQueryOperator.Equals,
                 };
                 andExpression.AddLast(filterItem);
 

@@ -11,6 +11,11 @@ namespace com.Quabenor.Desktop.Database.Engine.Attributes
     public enum FieldDefinitionType
     {
         /// <summary>
+        /// No flag set.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
         /// Flag indicates that this column is a index and the primary key for a Model.
         /// It must implement "IComparison" when a field, and, "Comparison" when a collection.
         /// It is always required.

@@ -2,7 +2,6 @@ using System;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Engine.Attributes;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Values;
 
 namespace com.Quabenor.Desktop.Database.Models
 {

@@ -16,19 +16,19 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// The name of the metric
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Regular)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Name { get; set; }
 
         /// <summary>
         /// The value of the metric
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Regular)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public string Value { get; set; }
 
         /// <summary>
         /// The type of the metric value for collection purposes
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Regular)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public MetricType MetricGroupType { get; set; }
 
         public enum MetricType

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using com.Quabenor.Desktop.Database.Engine.Attributes;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Values;
 
 namespace com.Quabenor.Desktop.Database.Models
 {
@@ -36,57 +35,57 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// The file name of the recording
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public string Name { get; set; }
         /// <summary>
         /// Pen session start time 
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Virtual ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public long? PenSessionStartTime { get; set; }
         /// <summary>
         /// The duration start time 
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public long StartTime { get; set; }
         /// <summary>
         /// The duration end time 
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public long EndTime { get; set; }
         /// <summary>
         /// When the recording was recorded
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public DateTime DateRecorded { get; set; }                
         /// <summary>
         /// The duration of the recording, in millis
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public long DurationInMilliseconds { get; set; }
         /// <summary>
         /// The Size of the recording, in bytes
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public long Size { get; set; }       
         /// <summary>
         /// The recording GUID
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public string RecordingGUID { get; set; }
         /// <summary>
         /// The Audioclips in this recording
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]        
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]        
         public List<AudioClip> AudioClips { get; set; }
         /// <summary>
         /// The number of audio clips 
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Virtual ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public int NumClips { get { return AudioClips.Count; } }
         /// <summary>
         /// The number of bookmarks 
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Virtual)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public int NumBookmarks { get { return Bookmarks == null ? 0 : Bookmarks.Count; } }
 
 
@@ -100,19 +99,19 @@ namespace com.Quabenor.Desktop.Database.Models
         /// <summary>
         /// They bookmarks in the recording        
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Virtual)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public List<Bookmark> Bookmarks { get; set; }
 
         /// <summary>
         /// The pages associated with this recording
         /// </summary>
-        [FieldDefinition(FieldType = FieldDefinitionType.Virtual)]
+        [FieldDefinition(FieldType = FieldDefinitionType.Optional)]
         public List<RecordingNotebookPage> Pages { get; set; }
 
         /// <summary>
         /// Whetehr or not the recording is still on the pen 
         /// </summary>
-        [FieldDefinition( FieldType = FieldDefinitionType.Regular ) ]
+        [FieldDefinition( FieldType = FieldDefinitionType.Optional ) ]
         public bool OnPen { get; set; }
         
         /// <summary>

@@ -1,0 +1,26 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace com.Quabenor.Common.Controls.Objects
+{
+    /// <summary>
+    /// Makes deep copies of serializable objects.
+    /// </summary>
+    public static class ObjectCloner
+    {
+        public static T DeepClone<T>(T source)
+        {
+            if (source == null)
+            {
+                return default(T);
+            }
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, source);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
+            }
+        }
+    }
+}
