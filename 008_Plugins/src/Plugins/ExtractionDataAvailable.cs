@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.Quabenor.Desktop.Database.Models;
-using com.Quabenor.Desktop.Evmetix;
 
 namespace com.Quabenor.Desktop.Plugins
 {
