@@ -1,8 +1,9 @@
 // Stand-in for the smartpen SDK's managed wrapper (GARTATRO.PenCommSdk, over the native PenCommSdk.dll and the pen host
 // service): one docked pen whose content is the folder named by the environment variable PENCOMM_PEN_FOLDER. The folder
 // appearing/going is the pen attaching/detaching. pen.ini (Key=Value) holds its info, properties (0x8011=name ...) and
-// clock; penlets/<class>/ a penlet (penlet.ini, its file, data/); notebooks/<guid>/ a notebook's AFD content, strokes in
-// data/<copy>/<page>.<ext>. A transfer zips a notebook folder, or a penlet's data folder, into the destination file.
+// clock; penlets/ (always there) holds a folder per penlet class (penlet.ini, the penlet file, data/); notebooks/<guid>/
+// holds a notebook's AFD content, strokes in data/<copy>/<page>.<ext>. A transfer zips a notebook folder, or a penlet's
+// data folder, into the destination file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -348,8 +349,7 @@ namespace GARTATRO.PenCommSdk
         {
             return RemoveUserData() && Io(() =>
             {
-                if (Directory.Exists(PenletsFolder))
-                    Directory.Delete(PenletsFolder, true);
+                Array.ForEach(Directory.GetDirectories(PenletsFolder), d => Directory.Delete(d, true));
                 Ini.Set(InfoFile, "UserTimeOffset", null);
                 return true;
             });
@@ -478,8 +478,6 @@ namespace GARTATRO.PenCommSdk
         internal List<PenletItem> Read()
         {
             var items = new List<PenletItem>();
-            if (!Directory.Exists(_pen.PenletsFolder))
-                return items;
             foreach (string folder in Directory.GetDirectories(_pen.PenletsFolder))
             {
                 Dictionary<string, string> ini = Ini.Read(Path.Combine(folder, "penlet.ini"));

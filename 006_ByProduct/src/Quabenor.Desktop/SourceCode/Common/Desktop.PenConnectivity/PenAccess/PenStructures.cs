@@ -16,6 +16,15 @@ namespace com.Quabenor.Desktop.Pen
 {
     public static partial class PenService
     {
+        /// <summary>
+        /// The pen's major type (0 while the pen reports none).
+        /// </summary>
+        public enum PenType
+        {
+            UnSet = 0,
+            Pencil = 1
+        }
+
         public class PenHardwareData
         {
             public string SerialNumber { get; private set; }
