@@ -182,12 +182,14 @@ namespace GARTATRO.PenCommSdk
             return (PenHandle)Interlocked.Increment(ref _lastHandle);
         }
 
-        internal void Change(PulsePen pen, bool attach)
+        internal void Change(PulsePen pen, bool attach, bool announce = true)
         {
             lock (_pens)
             {
                 if (attach) _pens.Add(pen); else _pens.Remove(pen);
             }
+            if (!announce)
+                return;
             if (_logFile != null)
                 File.AppendAllText(_logFile, String.Format("{0:u} pen {1} {2}{3}{4}", DateTime.Now, pen.PenHandle, attach ? "attached" : "detached", pen.Dfu ? " (DFU)" : "", Environment.NewLine));
             PulsePenChangeCallback handler = pen.Dfu ? (attach ? PulsePenAttachDfuEvent : PulsePenDetachDfuEvent) : (attach ? PulsePenAttachNormalEvent : PulsePenDetachNormalEvent);
@@ -385,11 +387,11 @@ namespace GARTATRO.PenCommSdk
             return open;
         }
 
-        /// <summary>The pen leaves normal mode and comes back as a DFU device with a new handle.</summary>
+        /// <summary>The pen leaves normal mode (unannounced) and comes back as a DFU device with a new handle.</summary>
         public bool FirmwareDetach()
         {
             Io(() => true);
-            _owner.Change(this, false);
+            _owner.Change(this, false, false);
             _owner.Change(new PulsePen(_owner, Folder, true), true);
             return true;
         }
