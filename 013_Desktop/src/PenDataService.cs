@@ -326,7 +326,7 @@ namespace com.Quabenor.Desktop.Services
 						Strings.SMARTPEN_TRANSFER_ERROR_TITLE);
 					if (result == DialogResult.Cancel)
 					{
-                        PenService.ChangePenState(PenState.TransferCompleteToDesktop, e.StateSpecificArgs);
+                        PenService.ChangePenState(PenState.TransferringToPen, e.StateSpecificArgs);
                         return;
 					}
 				}
@@ -463,7 +463,7 @@ namespace com.Quabenor.Desktop.Services
             if( extractArgs.ItemsToTransfer.Count < 1)
             {
                 Logger.LogCategory("!!! No items to be transferred.", LoggerCategory);
-                PenService.ChangePenState(PenState.TransferCompletedToPen, e.StateSpecificArgs);
+                PenService.ChangePenState(PenState.TransferFromPenCompleted, e.StateSpecificArgs);
                 return;
             }
 
@@ -482,7 +482,7 @@ namespace com.Quabenor.Desktop.Services
 				Logger.LogCategory(
 					"No Smartpen Extraction Handlers defined to handle the data for smartpen " + e.StateSpecificArgs.DatabaseID,
 					LoggerCategory);
-				PenService.ChangePenState(PenState.TransferCompletedToPen, e.StateSpecificArgs);
+				PenService.ChangePenState(PenState.TransferFromPenCompleted, e.StateSpecificArgs);
 				return;
 			}
 
@@ -535,7 +535,7 @@ namespace com.Quabenor.Desktop.Services
 			//Changes state to transfer completed, unless the smartpen was removed
 			if (!penRemoved)
 			{
-				PenService.ChangePenState(PenState.TransferCompletedToPen, e.StateSpecificArgs);
+				PenService.ChangePenState(PenState.TransferFromPenCompleted, e.StateSpecificArgs);
 			}
 		}
 
@@ -550,19 +550,19 @@ namespace com.Quabenor.Desktop.Services
 				penRemoved = false;
 				HandleTransferFromPen(e);
 			}
-            else if (e.NewState == PenState.TransferCompletedToPen)
+            else if (e.NewState == PenState.TransferFromPenCompleted)
             {
-                PenService.ChangePenState(PenState.TransferCompleteToDesktop, e.StateSpecificArgs);
+                PenService.ChangePenState(PenState.TransferringToPen, e.StateSpecificArgs);
             }
-            else if (e.NewState == PenState.TransferCompleteToDesktop)
-            {
-                PenService.ChangePenState(PenState.PenIdle, e.StateSpecificArgs);
-            }
-            else if (e.NewState == PenState.PenIdle)
+            else if (e.NewState == PenState.TransferringToPen)
             {
                 PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
             }
-			else if (e.NewState == PenState.PenRemovedDuringTransfer)
+            else if (e.NewState == PenState.Idle)
+            {
+                PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
+            }
+			else if (e.NewState == PenState.Removing)
 			{
 				penRemoved = true;
 			}

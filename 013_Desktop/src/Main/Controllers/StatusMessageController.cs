@@ -111,12 +111,12 @@ namespace com.Quabenor.Desktop.Controllers
         {
             switch (e.NewState)
             {
-                case PenState.SHUTTING_DOWN:
+                case PenState.FirmwareCheck:
                     {
                         MainForm.StatusController.StatusMessageService.ClearMessage("PenDetected");
                     } break;
 
-                case PenState.DETECTED:
+                case PenState.Verifying:
                     {
                         PenService.VerificationPenEventArgs e2 = (PenService.VerificationPenEventArgs)e.StateSpecificArgs;
 
@@ -126,12 +126,12 @@ namespace com.Quabenor.Desktop.Controllers
                         }
                     } break;
 
-                case PenState.DETECTION_STOPPED:
+                case PenState.Ignoring:
                     {
                         MainForm.StatusController.StatusMessageService.ClearMessage("PenDetected");
                     } break;
 
-                case PenState.DISCONNECTED:
+                case PenState.Removing:
                     {
                         MainForm.StatusController.StatusMessageService.ClearMessage("PenDetected");
                     } break;

@@ -61,12 +61,12 @@ namespace com.Quabenor.Desktop.Controllers
         {
             switch (e.NewState)
             {
-                case PenState.STABLE:
+                case PenState.Verified:
                     long penID = e.StateSpecificArgs.DatabaseID.Value;
                     PenSelectorService.SetPenConnected(PenTable.GetPenName(penID));
                     break;
 
-                case PenState.UNPLUGGED:
+                case PenState.Removing:
                     if (e.StateSpecificArgs.DatabaseID.HasValue)
                     {
                         long penID1 = e.StateSpecificArgs.DatabaseID.Value;
@@ -78,51 +78,51 @@ namespace com.Quabenor.Desktop.Controllers
                     }
                     break;
 
-                case PenState.DOCKED:
+                case PenState.Initializing:
                     PenService.PenInitializeEventArgs penInitializeEventArgs = (PenService.PenInitializeEventArgs)e.StateSpecificArgs;
                     UpdatePenletList(penInitializeEventArgs.DatabaseID.Value);
                     UpdatePenPropertiesInDatabase(penInitializeEventArgs.DatabaseID.Value);
 
                     PenService.PenStateEventArgs args = new PenService.PenStateEventArgs(penInitializeEventArgs.DatabaseID, penInitializeEventArgs.PenDockedDateTime.Value, penInitializeEventArgs.PenDockedRTCTime.Value);
-                    PenService.ChangePenState(PenState.DOCKED_POST_DB, args);
+                    PenService.ChangePenState(PenState.CheckForUnfinishedGroupInstall, args);
                     break;
 
-                case PenState.POST_INIT:
-                    PenService.ChangePenState(PenState.PRE_DB_UPDATE, e.StateSpecificArgs);
+                case PenState.TransferComplete:
+                    PenService.ChangePenState(PenState.CheckForAvailablePenInstalls, e.StateSpecificArgs);
                     break;
 
-                case PenState.PRE_DB_UPDATE:
+                case PenState.CheckForAvailablePenInstalls:
                     WaitCallback callback = (obj) =>
                         {
                             CheckForAvailablePenInstalls(e.StateSpecificArgs.DatabaseID.Value);
 
-                            PenService.ChangePenState(PenState.GENERIC_POLLING, e.StateSpecificArgs);
+                            PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
                         };
 
                     CurrentCultureThreadPool.CultureQueueUserWorkItem(callback);
                     break;
 
-                case PenState.DOCKED_POST_DB:
+                case PenState.CheckForUnfinishedGroupInstall:
                     if (e.StateSpecificArgs.DatabaseID != null)
                     {
                         if (CheckForUnfinishedGroupInstall(e.StateSpecificArgs.DatabaseID.Value))
                         {
                             long penID2 = e.StateSpecificArgs.DatabaseID.Value;
-                            PenStateController.QueueStateForPen(penID2, PenState.INITIALIZATON_POLLING, e.StateSpecificArgs);
+                            PenStateController.QueueStateForPen(penID2, PenState.Initialized, e.StateSpecificArgs);
 
-                            PenService.ChangePenState(PenState.GENERIC_POLLING, e.StateSpecificArgs);
+                            PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
                             break;
                         }
                     }
-                    PenService.ChangePenState(PenState.INITIALIZATON_POLLING, e.StateSpecificArgs);
+                    PenService.ChangePenState(PenState.Initialized, e.StateSpecificArgs);
                     break;
 
-                case PenState.COMPLETE:
+                case PenState.TransferPenlets:
                     FileItemInstallerController.Instance.StartPenQueueProcessing((int)e.StateSpecificArgs.DatabaseID.Value);
                     break;
 
-                case PenState.ERROR:
-                    PenService.ChangePenState(PenState.GENERIC_POLLING, e.StateSpecificArgs);
+                case PenState.Error:
+                    PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
                     break;
             }
         }

@@ -1160,7 +1160,7 @@ namespace com.Quabenor.Desktop.Views
                 {
                     UpdatePenCommands();
                 }
-                if (e.NewState == Pen.PenState.Connected)
+                if (e.NewState == Pen.PenState.Verified)
                 {
                     UpdatePenCommands();
                 }

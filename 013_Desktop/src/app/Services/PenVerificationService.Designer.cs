@@ -35,7 +35,7 @@ namespace com.Quabenor.Desktop.Services {
 
         private static void PenService_PenStateChanged(object sender, PenService.PenStateChangedEventArgs e)
         {
-            if (e.NewState == PenState.PenDocking)
+            if (e.NewState == PenState.Verifying)
             {
                 Logger.LogCategory("Waiting for mainform initialization to complete", "PenVerificationService");
 
@@ -55,13 +55,13 @@ namespace com.Quabenor.Desktop.Services {
                             penVerificationService.ValidatePen(penEventArgs);
                         if (updatedPenEventArgs != null)
                         {
-                            PenService.ChangePenState(PenState.PenValid, updatedPenEventArgs);
+                            PenService.ChangePenState(PenState.Verified, updatedPenEventArgs);
                         }
                         else
                         {
                             var ignoringPenEventArgs = new PenService.IgnoringPenEventArgs(penEventArgs);
 
-                            PenService.ChangePenState(PenState.IgnoringPen, ignoringPenEventArgs);
+                            PenService.ChangePenState(PenState.Ignoring, ignoringPenEventArgs);
                         }
                     };
                 com.Quabenor.Desktop.Utilities.Threads.CurrentCultureThreadPool.CultureQueueUserWorkItem(

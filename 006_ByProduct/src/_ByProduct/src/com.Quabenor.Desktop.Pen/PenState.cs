@@ -96,5 +96,10 @@ namespace com.Quabenor.Desktop.Pen
         /// Defines a pen state where penlet transfer is complete
         /// </summary>
         TransferPenletsCompleted,
+
+        /// <summary>
+        /// Defines a pen state wherein the pen failed a check (e.g. its firmware) and is left alone.
+        /// </summary>
+        Error,
     }
 }

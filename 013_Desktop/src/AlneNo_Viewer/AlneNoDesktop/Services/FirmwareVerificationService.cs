@@ -55,7 +55,7 @@ namespace com.Quabenor.Desktop.Services
         private static void PenService_PenStateChanged(object sender,
             PenService.PenStateChangedEventArgs e)
         {
-            if (e.NewState == PenState.ShuttingDown)
+            if (e.NewState == PenState.FirmwareCheck)
             {
                 long penDbId = e.StateSpecificArgs.DatabaseID.Value;
 
@@ -63,13 +63,13 @@ namespace com.Quabenor.Desktop.Services
                 if (!String.IsNullOrEmpty(PenTable.GetUpdatingGroupNameForPen(penDbId)))
                 {
                     Logger.LogCategory("Skipping Firmware Verification because of unfinished group transfer", "FirmwareVerification");
-                    PenService.ChangePenState(PenState.ShutdownCompleted, e.StateSpecificArgs);
+                    PenService.ChangePenState(PenState.Initializing, e.StateSpecificArgs);
                     return;
                 }
                 FirmwareVerificationResult result = VerifyFirmwareVersion(e.StateSpecificArgs.DatabaseID);
                 if (result == FirmwareVerificationResult.FirmwareGood)
                 {
-                    PenService.ChangePenState(PenState.ShutdownCompleted, e.StateSpecificArgs);
+                    PenService.ChangePenState(PenState.Initializing, e.StateSpecificArgs);
                 }
                 else
                 {

@@ -113,7 +113,7 @@ namespace com.Quabenor.Desktop.Controllers
                         }
                     } break;
 
-                case PenState.Disconnected:
+                case PenState.Removing:
                     {
                         if (e.StateSpecificArgs.DatabaseID != null)
                         {

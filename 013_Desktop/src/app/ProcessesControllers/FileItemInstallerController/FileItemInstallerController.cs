@@ -89,7 +89,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
         {
             // only care about disconnect event - safe to assume this is for a Supernova since
             // that's the only type the application currently supports
-            if (e.NewState == PenState.RequiresSupernovaPenReconnect)
+            if (e.NewState == PenState.Removing)
             {
                 // given there may be file system games being played - do this on a worker thread
                 if (e.StateSpecificArgs.DatabaseID.HasValue)
@@ -156,7 +156,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
             }
 
             PenService.PenStateEventArgs args = new PenService.PenStateEventArgs(e.PenID, null, null);
-            PenService.ChangePenState(PenState.FinishedRequiresSupernovaPenReleaseComponents, args);
+            PenService.ChangePenState(PenState.TransferPenletsCompleted, args);
 
         }
 
@@ -266,7 +266,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
                 // start up the queue processor in case it wasn't already started - processor
                 // will only run queue if there are items in the pen's queue
-                PenStateController.QueueStateForPen(penID, PenState.ReadyToInstall);
+                PenStateController.QueueStateForPen(penID, PenState.TransferPenlets);
             }
         }
 
@@ -419,7 +419,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                     // start up the queue processor in case it wasn't already started
                     if (startPenQueueProcessing)
                     {
-                        PenStateController.QueueStateForPen(penID, PenState.ReadyToInstall);
+                        PenStateController.QueueStateForPen(penID, PenState.TransferPenlets);
                     }
                 }
             }
