@@ -182,6 +182,15 @@ namespace GARTATRO.PenCommSdk
             return (PenHandle)Interlocked.Increment(ref _lastHandle);
         }
 
+        internal void Replace(PulsePen gone, PulsePen pen, bool announceGone)
+        {
+            lock (_pens)
+            {
+                Change(gone, false, announceGone);
+                Change(pen, true);
+            }
+        }
+
         internal void Change(PulsePen pen, bool attach, bool announce = true)
         {
             lock (_pens)
@@ -391,8 +400,7 @@ namespace GARTATRO.PenCommSdk
         public bool FirmwareDetach()
         {
             Io(() => true);
-            _owner.Change(this, false, false);
-            _owner.Change(new PulsePen(_owner, Folder, true), true);
+            _owner.Replace(this, new PulsePen(_owner, Folder, true), false);
             return true;
         }
 
@@ -407,8 +415,7 @@ namespace GARTATRO.PenCommSdk
             });
             if (callback != null)
                 callback(PenHandle, 1, 1, IntPtr.Zero);
-            _owner.Change(this, false);
-            _owner.Change(new PulsePen(_owner, Folder, false), true);
+            _owner.Replace(this, new PulsePen(_owner, Folder, false), true);
             return true;
         }
     }
