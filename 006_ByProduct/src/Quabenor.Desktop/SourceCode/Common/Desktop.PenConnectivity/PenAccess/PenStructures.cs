@@ -8,7 +8,6 @@ using GARTATRO.PenCommSdk.PulseExceptions;
 using com.Quabenor.Desktop.PenCommLD;
 
 using com.Quabenor.Desktop.Pen.Exceptions;
-using com.Quabenor.Desktop.Pen.Internal;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Plugins;
 using com.Quabenor.Desktop.Utilities.Threads;
@@ -17,6 +16,15 @@ namespace com.Quabenor.Desktop.Pen
 {
     public static partial class PenService
     {
+        /// <summary>
+        /// The pen's major type (0 while the pen reports none).
+        /// </summary>
+        public enum PenType
+        {
+            UnSet = 0,
+            Pencil = 1
+        }
+
         public class PenHardwareData
         {
             public string SerialNumber { get; private set; }
