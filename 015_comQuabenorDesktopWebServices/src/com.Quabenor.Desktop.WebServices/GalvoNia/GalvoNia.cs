@@ -504,6 +504,8 @@ namespace com.Quabenor.Desktop.WebServices.GalvoNia
 
 		static void setupDebug(IXmlRpcProxy proxy)
 		{
+			if (_saveRequests || _saveResponses)
+				new Tracer(_saveFolder, _saveRequests, _saveResponses).Attach(proxy);
 		}
 
 		#endregion
