@@ -1,7 +1,7 @@
 // Stand-in for the GalvoNia account and update server that GalvoNia (015) calls: XML-RPC "ld.submitAction"(action, header)
 // at <endpoint>UserService, PenService, FileService and ApplicationService, on 127.0.0.1 over HTTP, or HTTPS on the same
 // port (GalvoNia always logs in over HTTPS; the certificate, server.pfx, is self-signed for 127.0.0.1 and localhost).
-// Accounts, logins, pen registrations and notifications live in memory; uploaded files are stored under
+// Accounts (e-mail addresses in lower case), logins, pen registrations and notifications live in memory; uploaded files are stored under
 // <data>/uploads/<email>/<type>/. Desktop updates come from <updates>/<platform>/<version>[-mandatory].<ext> and pen
 // applications from <updates>/penapps/*.app (key=value lines, PenApplication member names); no folder, none offered.
 // Start: mono GalvoNiaServer.exe [port (8088)] [data folder (GalvoNiaData)] [updates folder]
@@ -29,7 +29,7 @@ namespace GalvoNiaServer
         }
 
         static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
-        readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, Account> _accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, string> _tokens = new Dictionary<string, string>(); // token -> e-mail
         readonly Dictionary<string, string> _pens = new Dictionary<string, string>(); // pen serial -> owner's e-mail
         readonly Dictionary<string, string> _pending = new Dictionary<string, string>(); // "register:"/"unregister:" + serial -> e-mail
@@ -110,12 +110,15 @@ namespace GalvoNiaServer
                     if (headers.TryGetValue("Expect", out string expect) && expect.StartsWith("100"))
                         Write(stream, "HTTP/1.1 100 Continue\r\n\r\n");
                     var body = new byte[headers.TryGetValue("Content-Length", out string length) ? int.Parse(length) : 0];
-                    for (int read = 0; read < body.Length;)
-                        read += stream.Read(body, read, body.Length - read);
+                    for (int read = 0, n; read < body.Length; read += n)
+                        if ((n = stream.Read(body, read, body.Length - read)) == 0)
+                            throw new IOException("Connection closed");
                     Interlocked.Increment(ref Requests);
 
-                    byte[] answer = Answer(request[0], Uri.UnescapeDataString(request[1]), headers, body, out int status);
-                    Write(stream, "HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: " + (status == 200 ? "text/xml" : "text/plain")
+                    string path = Uri.UnescapeDataString(request[1]);
+                    byte[] answer = Answer(request[0], path, headers, body, out int status);
+                    Write(stream, "HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: "
+                        + (status != 200 ? "text/plain" : path.StartsWith("/xmlrpc/") ? "text/xml" : path.StartsWith("/registerPen") ? "text/html" : "application/octet-stream")
                         + "\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
                     stream.Write(answer, 0, answer.Length);
                     stream.Flush();
@@ -132,7 +135,7 @@ namespace GalvoNiaServer
             status = 200;
             string[] parts = path.Split(new[] { '/' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (method == "POST" && parts.Length == 2 && parts[0] == "xmlrpc" && new[] { "UserService", "PenService", "FileService", "ApplicationService" }.Contains(parts[1]))
-                return Encoding.UTF8.GetBytes(XmlRpc(body));
+                return Encoding.UTF8.GetBytes(XmlRpc(body, parts[1]));
             lock (_accounts)
             {
                 if (method == "POST" && parts.Length == 2 && parts[0] == "upload" && _uploads.TryGetValue(parts[1], out string folder))
@@ -147,7 +150,7 @@ namespace GalvoNiaServer
             return Encoding.UTF8.GetBytes("Not found: " + path);
         }
 
-        string XmlRpc(byte[] body)
+        string XmlRpc(byte[] body, string service)
         {
             object result;
             try
@@ -156,37 +159,41 @@ namespace GalvoNiaServer
                 object[] args = call.Element("params").Elements("param").Select(p => Parse(p.Element("value"))).ToArray();
                 if ((string)call.Element("methodName") != "ld.submitAction")
                     throw new InvalidOperationException("Unknown method " + (string)call.Element("methodName"));
+                string action = (string)args[0];
+                if (service != (action.Contains("Pen") && action != "checkForPenApplications" ? "PenService" : action == "uploadFile" ? "FileService"
+                    : action == "checkForDesktopUpdates" ? "ApplicationService" : "UserService"))
+                    throw new InvalidOperationException(service + " does not offer " + action);
                 lock (_accounts)
-                    result = Act((string)args[0], (Dictionary<string, object>)args[1]);
-                return new XElement("methodResponse", new XElement("params", new XElement("param", Value(result)))).ToString();
+                    result = Act(action, (Dictionary<string, object>)args[1]);
+                return new XElement("methodResponse", new XElement("params", new XElement("param", Value(result)))).ToString(SaveOptions.DisableFormatting);
             }
             catch (Exception ex)
             {
                 var fault = new Dictionary<string, object> { { "faultCode", 1 }, { "faultString", ex.Message } };
-                return new XElement("methodResponse", new XElement("fault", Value(fault))).ToString();
+                return new XElement("methodResponse", new XElement("fault", Value(fault))).ToString(SaveOptions.DisableFormatting);
             }
         }
 
         Dictionary<string, object> Act(string action, Dictionary<string, object> header)
         {
             Func<string, string> h = name => header.TryGetValue(name, out object v) ? (string)v : "";
-            string serial = h("penSerial");
+            string serial = h("penSerial"), user = h("desktopUser").ToLowerInvariant(), newUser = h("email").ToLowerInvariant();
             var result = Code(0, "OK");
             Account account;
             switch (action)
             {
                 case "createAccount":
-                    if (_accounts.ContainsKey(h("email")))
-                        return Code(-3, "An account already exists for " + h("email"));
-                    _accounts[h("email")] = new Account { Password = h("password"), UniqueID = Guid.NewGuid().ToString("N") };
-                    return LoggedIn(h("email"));
+                    if (_accounts.ContainsKey(newUser))
+                        return Code(-3, "An account already exists for " + newUser);
+                    _accounts[newUser] = new Account { Password = h("password"), UniqueID = Guid.NewGuid().ToString("N") };
+                    return LoggedIn(newUser);
                 case "login":
-                    bool tokenValid = _tokens.TryGetValue(h("existingToken"), out string tokenUser) && string.Equals(tokenUser, h("desktopUser"), StringComparison.OrdinalIgnoreCase);
-                    if (!_accounts.TryGetValue(h("desktopUser"), out account) || (account.Password != h("password") && !tokenValid))
+                    bool tokenValid = _tokens.TryGetValue(h("existingToken"), out string tokenUser) && tokenUser == user;
+                    if (!_accounts.TryGetValue(user, out account) || (account.Password != h("password") && !tokenValid))
                         return Code(-2, "Invalid e-mail address or password");
-                    return LoggedIn(h("desktopUser"));
+                    return LoggedIn(user);
                 case "forgotPassword":
-                    return _accounts.ContainsKey(h("desktopUser")) ? Code(0, "A password reminder was sent to " + h("desktopUser")) : Code(-2, "No account for " + h("desktopUser"));
+                    return _accounts.ContainsKey(user) ? Code(0, "A password reminder was sent to " + user) : Code(-2, "No account for " + user);
                 case "checkForDesktopUpdates":
                     string dir = _updates == null ? null : Path.Combine(_updates, h("platform"));
                     var newest = dir == null || !Directory.Exists(dir) ? null : Directory.GetFiles(dir)

@@ -42,7 +42,7 @@ namespace Desktop.Tests
         public void AccountCreateLoginLogoutAndWrongPassword()
         {
             GalvoNia.Initialize(_server.Endpoint, true, true, Path.Combine(_dir, "trace"));
-            var created = GalvoNia.CreateAccount(new CreateAccountHeader { desktopUser = "ann@example.com", email = "ann@example.com", password = "secret" });
+            var created = GalvoNia.CreateAccount(new CreateAccountHeader { desktopUser = "Ann@example.com", email = "Ann@example.com", password = "secret" });
             Assert.Equal(0, created.returnCode);
             Assert.Equal(-3, GalvoNia.CreateAccount(new CreateAccountHeader { email = "ann@example.com", password = "x" }).returnCode);
 
