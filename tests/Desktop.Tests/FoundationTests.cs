@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,6 +8,9 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Serialization;
+using com.Quabenor.Desktop.Database.Models;
+using com.Quabenor.Desktop.Updates;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.Security;
 using com.Quabenor.Desktop.Utilities.WebClient;
@@ -172,23 +176,46 @@ namespace Desktop.Tests
         }
 
         [Fact]
-        public void DrmAcceptsSignedBundleFilesAndRefusesChangedOne()
+        public void BundleIsReadAndItsSignedFilesVerifiedAndAChangedFileRefused()
         {
             var signer = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "signer.pfx"), "test");
-            var key = (RSACryptoServiceProvider)signer.PrivateKey;
             string folder = TestFolders.New();
             string penlet = Path.Combine(folder, "app.jar");
             File.WriteAllText(penlet, "penlet");
-            string signature = Convert.ToBase64String(key.SignHash(DRMHelper.GetSHA1HashForFile(penlet), CryptoConfig.MapNameToOID("SHA1")));
-            string bom = Path.Combine(folder, "Bom.xml");
-            File.WriteAllText(bom, "<bom version=\"1\"><file name=\"app.jar\" subject=\"" + signer.Subject + "\" signature=\"" + signature + "\"/></bom>");
+            var key = (RSACryptoServiceProvider)signer.PrivateKey;
+            var bom = new BillOfMaterials { FileList = new List<BillOfMaterialsFileEntry> { new BillOfMaterialsFileEntry {
+                Name = "app.jar", Subject = signer.Subject,
+                Signature = Convert.ToBase64String(key.SignHash(DRMHelper.GetSHA1HashForFile(penlet), CryptoConfig.MapNameToOID("SHA1"))) } } };
+            var info = new UpdateInfo { Name = "Games" };
+            info.GroupList.Add(new UpdateGroup { Name = "Sudoku", PenTypes = "1,2,x", FileList = { new UpdateFile("app.jar") { FileType = BaseFileItemModel.FileTypes.PenApp } } });
+            string bundlePath = Path.Combine(folder, "games.bundle");
+            var zip = new LSZipFile(bundlePath);
+            foreach (var part in new object[] { info, bom })
+            {
+                string file = Path.Combine(folder, part is UpdateInfo ? "update.xml" : "Bom.xml");
+                using (var stream = File.Create(file))
+                    new XmlSerializer(part.GetType()).Serialize(stream, part);
+                zip.AddItem(file, "", true);
+            }
+            zip.AddItem(penlet, "", true);
+
+            var bundle = new UpdateBundle(bundlePath);
+            Assert.True(bundle.Read());
+            Assert.True(bundle.DoesBundleContainBOM());
+            UpdateGroup group = bundle.GetUpdateInfo().GroupList.Single();
+            Assert.Equal(new[] { 1, 2 }, group.PenTypeList);
+            Assert.Equal(BaseFileItemModel.FileTypes.PenApp, group.FileList.Single().FileType);
+            string extracted = Path.Combine(folder, "extracted");
+            bundle.ExtractFiles(extracted);
             var publicCert = DRMHelper.GetX509FromBase64(Convert.ToBase64String(signer.Export(X509ContentType.Cert)));
-            var certificates = new System.Collections.Generic.List<DRMHelper.CertificateSubject> { new DRMHelper.CertificateSubject(publicCert.Subject, publicCert) };
+            var certificates = new List<DRMHelper.CertificateSubject> { new DRMHelper.CertificateSubject(publicCert.Subject, publicCert) };
+            string extractedBom = Path.Combine(extracted, "Bom.xml");
+            Assert.Equal(new[] { Path.Combine(extracted, "app.jar") }, DRMHelper.GetValidFilesFromBOM(extractedBom, extracted, certificates, false));
 
-            Assert.Equal(new[] { penlet }, DRMHelper.GetValidFilesFromBOM(bom, folder, certificates, false));
-
-            File.AppendAllText(penlet, " changed");
-            Assert.Throws<DRMException>(() => DRMHelper.GetValidFilesFromBOM(bom, folder, certificates, false));
+            File.AppendAllText(Path.Combine(extracted, "app.jar"), " changed");
+            Assert.Throws<DRMException>(() => DRMHelper.GetValidFilesFromBOM(extractedBom, extracted, certificates, false));
+            zip.RemoveItem("update.xml");
+            Assert.Null(UpdateBundle.GetUpdateInfo(bundlePath));
         }
     }
 }
