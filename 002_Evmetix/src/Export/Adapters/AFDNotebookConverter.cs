@@ -24,7 +24,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
             Logger.LogCategory("Transferred AFD '" + sourceAFD + "' is version '" + sb.ToString()+ "'", "AFDCONVERTOR");
 
             //already latest version, no conversion required, so no destination file will exist.
-            if (sb.Equals("2.5"))
+            if (sb.ToString().Equals("2.5"))
             {
                 Logger.LogCategory("No conversion required for afd '" + sourceAFD + "'", "AFDCONVERTOR");
                 return false;

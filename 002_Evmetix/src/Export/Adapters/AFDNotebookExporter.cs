@@ -339,7 +339,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
                 {
                     long ignoreLocation = -1;
                     AFDGfxElementPtr elt = AFDGraphicsCollection.IteratorGetNextElement(gfxEnumerator, ref ignoreLocation);
-                    if (AFDGraphicsElement.getType(elt) == AFD_GFX_TYPE.BITMAP)
+                    if (AFDGraphicsElement.getType(elt) == Afd.GraphicsElementType.GFX_IMAGE)
                     {
                         StringBuilder imagename = new StringBuilder(255);
                         AFDGraphicsElement.getImageFilename(elt, imagename, imagename.Capacity);

@@ -29,4 +29,14 @@ namespace com.Quabenor.Desktop.Evmetix.Afd
         GFX_DOTCODE,
         GFX_NONE=13
     }
+
+    public enum DocType
+    {
+        EVMETIX_DOCTYPE_PAGENOTE
+    }
+
+    public enum DocOpenMode
+    {
+        EVMETIX_DOC_OPEN_READ_ONLY_XML_PTEMPLATES
+    }
 }

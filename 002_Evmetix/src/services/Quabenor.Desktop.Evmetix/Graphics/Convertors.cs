@@ -2,11 +2,8 @@ namespace com.Quabenor.Desktop.Evmetix.Graphics
 {
     using System.Drawing;
     using com.Quabenor.Desktop.API;
-    using com.Quabenor.Desktop.API.Exceptions;
-    using com.Quabenor.Desktop.Graphics;
     using com.Quabenor.Desktop.Evmetix.Afd;
     using com.Quabenor.Desktop.Evmetix.Afd.Wrappers;
-    using com.Quabenor.Desktop.Evmetix.Document;
 
     public class Convertors
     {

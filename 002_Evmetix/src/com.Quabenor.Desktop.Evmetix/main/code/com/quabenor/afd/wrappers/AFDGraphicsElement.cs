@@ -1,0 +1,25 @@
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
+{
+    ///<summary>
+    // Static methods for wrapping the elements of a GraphicsCollection
+    ///</summary>
+    internal static class AFDGraphicsElement{
+
+        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        static extern GraphicsElementType gfxeGetType(AFDGfxElementPtr element);
+
+        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        static extern bool gfxeGetImageFilename(AFDGfxElementPtr element, StringBuilder fileNameBuf, int sizeBuf);
+
+        internal static GraphicsElementType getType(AFDGfxElementPtr element){
+            return gfxeGetType(element);
+        }
+
+        internal static bool getImageFilename(AFDGfxElementPtr element, StringBuilder fileNameBuf, int sizeBuf){
+            return gfxeGetImageFilename(element, fileNameBuf, sizeBuf);
+        }
+    }
+}
