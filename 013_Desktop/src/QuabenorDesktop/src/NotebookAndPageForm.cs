@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using com.Quabenor.Common.Controls.Debugging;
 using com.Quabenor.Common.Controls.UI;
 using com.Quabenor.Common.Controls.UI.Accessibility;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
 using com.Quabenor.Common.Debugging;
 using com.Quabenor.Defs;

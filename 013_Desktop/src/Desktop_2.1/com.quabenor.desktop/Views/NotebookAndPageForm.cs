@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting; 
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.CustomControls;

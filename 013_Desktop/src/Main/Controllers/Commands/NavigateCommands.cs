@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Database.Models;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;

@@ -7,7 +7,7 @@ using com.Quabenor.Desktop.Controllers;
 using com.Quabenor.Desktop.Controllers.Commands;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using Graphics = System.Drawing.Graphics;
 using Pen = System.Drawing.Pen;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;

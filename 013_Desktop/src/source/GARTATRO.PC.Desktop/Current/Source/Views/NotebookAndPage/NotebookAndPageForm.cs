@@ -47,7 +47,7 @@ using com.Quabenor.Desktop.Views.Shortcuts;
 using com.Quabenor.Common.Controls.CallHome;
 using com.Quabenor.Common.Controls.Notifications;
 using com.Quabenor.Common.Controls.UI;
-using com.Quabenor.Common.Controls.UI.DesktopListView;
+using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Common.Controls.UI.DesktopTabControl;
 using com.Quabenor.Common.Controls.UI.PageViewer;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
