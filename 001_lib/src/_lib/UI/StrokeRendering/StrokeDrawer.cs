@@ -256,12 +256,12 @@ namespace com.Quabenor.Common.Controls.UI.StrokeRendering {
 				int start = firstStroke;
 				int end = lastStroke ?? gpi.SubpathCount;
 				int pointsSoFar = 0;
-				GraphicsContainer gc = g.BeginContainer();
+				GraphicsState gc = g.Save(); // Mono: BeginContainer drops the page transform
 				SetupStrokeDrawerQuality(g, quick, antiAlias);
 				for (int p = start; p <= end; p++) {
 					DrawHighlightsAndStrokes(firstHighlightStroke, ref pointsSoFar, g, strokeScale, highlightsToApply, strokesWithHighlighting, gpi, strokePen, p);
 				}
-				g.EndContainer(gc);
+				g.Restore(gc);
 			}
 		}
 	}

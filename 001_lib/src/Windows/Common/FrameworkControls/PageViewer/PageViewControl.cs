@@ -873,7 +873,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
         /// <param name="height"></param>
         protected void DrawBackground(Graphics g, int width, int height)
         {
-            var prev = g.BeginContainer();
+            var prev = g.Save(); // Mono: BeginContainer drops the page transform
             g.InterpolationMode = InterpolationMode.HighQualityBilinear;
             g.CompositingQuality = CompositingQuality.HighSpeed;
             g.SmoothingMode = SmoothingMode.None;
@@ -883,7 +883,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
                 g.DrawImage(_backgroundImage, 0, 0, width, height);
                 g.DrawRectangle(Pens.LightGray, -1, -1, width-1, height-1);
             }
-            g.EndContainer(prev);
+            g.Restore(prev);
         }
 
         private void CreateScrollBars()
