@@ -1,10 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using System.Threading;
+using com.Quabenor.Common.Controls.DataControls;
 using com.Quabenor.Common.Controls.GraphicsUtilities;
+using com.Quabenor.Common.Controls.UI;
+using com.Quabenor.Common.Controls.UI.DesktopImageContainer;
 using com.Quabenor.Common.Controls.UI.PageViewer;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
+using com.Quabenor.Common.Controls.UI.StrokeRendering;
+using com.Quabenor.Common.Controls.UI.StrokeRendering.Highlighting;
 using Xunit;
 
 namespace Desktop.Tests
@@ -13,10 +20,11 @@ namespace Desktop.Tests
     {
         private class TestHighlight : PointHighlightArea
         {
-            public TestHighlight(int? start, int? end) : base(start, end)
+            public TestHighlight(int? start, int? end, int zOrder = 1000, float width = 10f) : base(start, end)
             {
                 BuildID("1");
-                HighlightPen = new Pen(Color.Red, 10f);
+                HighlightPen = new Pen(Color.Red, width);
+                ZOrder = zOrder;
             }
 
             public override string GetBaseHighlightID()
@@ -99,6 +107,221 @@ namespace Desktop.Tests
                     Assert.Equal(Color.White.ToArgb(), Ink(b, 70, 110).ToArgb());
                 }
             }
+        }
+
+        [Fact]
+        public void GraphicsPathHelperConvertsBetweenPointsAndStrokes()
+        {
+            var path = new GraphicsPath();
+            foreach (int n in new[] { 3, 2, 4 })
+            {
+                path.StartFigure();
+                var points = new PointF[n];
+                for (int i = 0; i < n; i++)
+                    points[i] = new PointF(i * 10, path.PointCount);
+                path.AddLines(points);
+            }
+
+            int start, end, stroke, count;
+            GraphicsPathHelper.StrokeNumberToPointNumber(path, 1, out start, out end);
+            Assert.Equal(new[] { 3, 4 }, new[] { start, end });
+            GraphicsPathHelper.PointNumberToStrokeNumber(path, 4, out stroke);
+            Assert.Equal(1, stroke);
+            GraphicsPathHelper.PointNumberToStrokeNumber(path, 5, out stroke);
+            Assert.Equal(2, stroke);
+            GraphicsPathHelper.GetPointsForStrokeNumber(path, 2, out count);
+            Assert.Equal(3, count);
+
+            GraphicsPath left;
+            GraphicsPathHelper.GraphicsPathLeft(path, out left, 5);
+            using (var gpi = new GraphicsPathIterator(left))
+                Assert.Equal(2, gpi.SubpathCount);
+            Assert.Equal(5, left.PointCount);
+        }
+
+        [Fact]
+        public void StrokeDrawerDrawsHighlightsUnderAndOverTheStrokes()
+        {
+            var path = new GraphicsPath();
+            path.StartFigure();
+            path.AddLines(new[] { new PointF(10, 20), new PointF(50, 20), new PointF(90, 20) });
+            path.StartFigure();
+            path.AddLines(new[] { new PointF(10, 60), new PointF(50, 60), new PointF(90, 60) });
+            var highlights = new Dictionary<string, PointHighlightArea>
+            {
+                { "under", new TestHighlight(0, 2, 500, 12f) },
+                { "over", new TestHighlight(3, 5, 1600, 12f) }
+            };
+            using (var b = new Bitmap(100, 80))
+            {
+                using (var g = Graphics.FromImage(b))
+                {
+                    g.Clear(Color.White);
+                    StrokeDrawer.DrawStrokes(g, new Pen(Color.Black, 2f), path, 0, null, 1f, highlights, false, false);
+                }
+                Assert.Equal(Color.Black.ToArgb(), b.GetPixel(50, 20).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), b.GetPixel(50, 24).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), b.GetPixel(50, 60).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void StrokeHighlighterTracksHighlightsStartingAndEndingAtPoints()
+        {
+            var a = new TestHighlight(10, 20, 1000);
+            var c = new TestHighlight(15, 30, 1100);
+            var actions = new SortedDictionary<int, PointHighlightArea> { { a.ZOrder, a }, { c.ZOrder, c } };
+            var active = new SortedDictionary<int, PointHighlightArea>();
+            StrokeHighlighter.SetHighlightingForPoint(10, actions, active);
+            StrokeHighlighter.SetHighlightingForPoint(15, actions, active);
+            Assert.Equal(new PointHighlightArea[] { a, c }, active.Values);
+            StrokeHighlighter.SetHighlightingForPoint(20, actions, active);
+            Assert.Equal(new PointHighlightArea[] { c }, active.Values);
+
+            int? next;
+            SortedDictionary<int, PointHighlightArea> toApply;
+            var source = new Dictionary<string, PointHighlightArea> { { "a", a }, { "c", c } };
+            Assert.True(StrokeHighlighter.GetNextHighlights(12, 18, out next, out toApply, source));
+            Assert.Equal(2, toApply.Count);
+            Assert.False(StrokeHighlighter.GetNextHighlights(31, 40, out next, out toApply, source));
+            Assert.Null(next);
+            Assert.Empty(toApply);
+        }
+
+        private class TestListView : DesktopListView
+        {
+            public void Draw(DrawListViewItemEventArgs e)
+            {
+                OnDrawItem(e);
+            }
+        }
+
+        private static Bitmap Solid(Color color)
+        {
+            var b = new Bitmap(40, 50);
+            using (var g = Graphics.FromImage(b))
+                g.Clear(color);
+            return b;
+        }
+
+        [Fact]
+        public void DesktopListViewShowsThumbnailsInGroupsWithSelection()
+        {
+            var list = new TestListView { Size = new Size(300, 200), ImageSize = 50, EmptyStackImageKey = "empty" };
+            list.ImageContainerList = new DesktopImageList { { "1", Solid(Color.Red) }, { "2", Solid(Color.Green) }, { "empty", Solid(Color.Blue) } };
+            var first = new ListViewGroup("a", "First");
+            var later = new ListViewGroup("b", "Later");
+            list.Groups.AddRange(new[] { first, later });
+            Func<string, string, ListViewGroup, int, bool, DesktopListView.DesktopListViewItemData> add = (text, key, group, page, stacked) =>
+            {
+                var item = new ListViewItem(text, key, group);
+                item.Tag = new DesktopListView.DesktopListViewItemData(item) { PageNumber = page, IsStacked = stacked };
+                list.Items.Add(item);
+                return (DesktopListView.DesktopListViewItemData)item.Tag;
+            };
+            var stack = add("3..5", "", later, 3, true);
+            var two = add("2", "2", first, 2, false);
+            var one = add("1", "1", first, 1, false);
+
+            list.ListViewItemSorter = new DesktopListView.PageSorter();
+            list.Sort();
+            Assert.Equal(new[] { "1", "2", "3..5" }, new[] { ((ListView)list).Items[0].Text, ((ListView)list).Items[1].Text, ((ListView)list).Items[2].Text });
+            Assert.Equal(5, stack.GetLastStackedPage());
+
+            stack.Item.Selected = true;
+            Assert.False(stack.Item.Selected);
+            one.Item.Selected = true;
+            Assert.Equal(one.Item, list.SelectedItems[0]);
+
+            using (var b = new Bitmap(200, 100))
+            {
+                using (var g = Graphics.FromImage(b))
+                {
+                    g.Clear(Color.White);
+                    list.Draw(new DrawListViewItemEventArgs(g, one.Item, new Rectangle(0, 0, 100, 100), 0, ListViewItemStates.Selected));
+                    list.Draw(new DrawListViewItemEventArgs(g, stack.Item, new Rectangle(100, 0, 100, 100), 2, 0));
+                }
+                Assert.Equal(Color.Red.ToArgb(), b.GetPixel(50, 50).ToArgb());
+                var glow = b.GetPixel(28, 50);
+                Assert.True(glow.B > glow.R);
+                Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(150, 50).ToArgb());
+            }
+        }
+
+        private class TestStatusWindow : StatusWindow
+        {
+            public void ClickAt(int x)
+            {
+                OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, 10, 0));
+                OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
+            }
+        }
+
+        [Fact]
+        public void StatusWindowShowsMessageWithProgressAndRaisesPreviousNext()
+        {
+            using (var status = new TestStatusWindow { Size = new Size(300, 30), AllowProgressBar = true, MessageText = "Transferring", NextPreviousEnabled = true })
+            {
+                status.ProgressMax = 10;
+                status.ProgressValue = 5;
+                using (var b = Render(status))
+                {
+                    Assert.Equal(Color.FromArgb(120, 108, 255).ToArgb(), b.GetPixel(60, 23).ToArgb());
+                    Assert.Equal(Color.FromArgb(211, 238, 255).ToArgb(), b.GetPixel(200, 23).ToArgb());
+                    Assert.True(Ink(b, 150, 12).R < 150);
+                }
+
+                var clicks = new List<string>();
+                var done = new AutoResetEvent(false);
+                status.NextButtonClick += (s, e) => { clicks.Add("next"); done.Set(); };
+                status.PreviousButtonClick += (s, e) => { clicks.Add("previous"); done.Set(); };
+                status.MessageClick += (s, e) => { clicks.Add("message"); done.Set(); };
+                foreach (int x in new[] { 290, 5, 150 })
+                {
+                    status.ClickAt(x);
+                    Assert.True(done.WaitOne(5000));
+                }
+                Assert.Equal(new[] { "next", "previous", "message" }, clicks);
+            }
+        }
+
+        [Fact]
+        public void MultiColumnCellsShowTextAndProgress()
+        {
+            var grid = new DataGridView { Size = new Size(300, 120), RowHeadersVisible = false, ColumnHeadersVisible = false, AllowUserToAddRows = false };
+            var column = new DataGridViewMultiColumn { Name = "status", Width = 200 };
+            grid.Columns.Add(column);
+            grid.Rows.Add(2);
+            grid.CellFormatting += (s, e) =>
+            {
+                var cell = (DataGridViewMultiCell)grid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                var data = new DataGridViewMultiCell.ValueData();
+                if (e.RowIndex == 0)
+                {
+                    data.View = DataGridViewMultiCell.ViewType.Text;
+                    data.TextValues.Text = "Installed";
+                }
+                else
+                {
+                    data.View = DataGridViewMultiCell.ViewType.ProgressBar;
+                    data.ProgressBarValues.BytesCurrent = 50;
+                    data.ProgressBarValues.BytesTotal = 100;
+                }
+                cell.CurrentValue = data;
+                e.Value = data;
+                e.FormattingApplied = true;
+            };
+            using (var b = Render(grid))
+            {
+                var row0 = grid.GetCellDisplayRectangle(0, 0, false);
+                var row1 = grid.GetCellDisplayRectangle(0, 1, false);
+                Assert.True(Ink(b, row0.X + 20, row0.Y + row0.Height / 2).R < 150);
+                var done = b.GetPixel(row1.X + 40, row1.Y + row1.Height / 2);
+                var free = b.GetPixel(row1.X + 160, row1.Y + row1.Height / 2);
+                Assert.True(done.G > 150 && done.R < 150);
+                Assert.True(free.R > 150 && Math.Abs(free.R - free.G) < 20);
+            }
+            Assert.Equal(DataGridViewMultiCell.ViewType.ProgressBar, ((DataGridViewMultiCell)grid.Rows[1].Cells[0]).CurrentViewType);
         }
     }
 }

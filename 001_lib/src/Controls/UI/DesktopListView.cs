@@ -70,6 +70,8 @@ namespace com.Quabenor.Common.Controls.UI
             ImageSize = 236;
             InitializeComponent();
             _desktopListViewItems = new DesktopListViewItemCollection(this);
+            // Mono: each ListViewItemCollection keeps its own list, so the list view is given this one as its items
+            typeof(ListView).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(this, _desktopListViewItems);
         }
 
         protected override void Dispose(bool disposing)
