@@ -323,5 +323,32 @@ namespace Desktop.Tests
             }
             Assert.Equal(DataGridViewMultiCell.ViewType.ProgressBar, ((DataGridViewMultiCell)grid.Rows[1].Cells[0]).CurrentViewType);
         }
+
+        [Fact]
+        public void VistaButtonsPaintCloseTheirDialogAndCheckLikeTabs()
+        {
+            using (var form = new Form())
+            {
+                var ok = new VistaGlowButton { Size = new Size(80, 30), BackgroundColor = Color.Navy, DialogResult = DialogResult.OK };
+                var library = new VistaCheckedButton { IsChecked = true };
+                var online = new VistaCheckedButton();
+                library.CheckedEffect.AllowUncheckOnClick = false;
+                form.Controls.AddRange(new Control[] { ok, library, online });
+                form.Show();
+
+                using (var b = Render(ok))
+                    Assert.Equal(Color.Navy.ToArgb(), b.GetPixel(40, 25).ToArgb());
+                ok.PerformClick();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+
+                online.PerformClick();
+                Assert.True(online.IsChecked);
+                Assert.False(library.IsChecked);
+                library.PerformClick();
+                library.PerformClick();
+                Assert.True(library.IsChecked);
+                Assert.False(online.IsChecked);
+            }
+        }
     }
 }

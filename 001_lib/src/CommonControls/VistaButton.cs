@@ -191,7 +191,7 @@ namespace com.Quabenor.Common.Controls.UI
             }
         }
 
-        private void DrawImageAndText(Graphics g)
+        protected void DrawImageAndText(Graphics g)
         {
             var area = new Rectangle(TextOffset.X, TextOffset.Y, Width - TextOffset.X, Height - TextOffset.Y);
             if (_image != null)

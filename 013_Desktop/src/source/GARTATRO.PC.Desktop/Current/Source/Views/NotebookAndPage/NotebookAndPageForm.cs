@@ -48,7 +48,7 @@ using com.Quabenor.Common.Controls.CallHome;
 using com.Quabenor.Common.Controls.Notifications;
 using com.Quabenor.Common.Controls.UI;
 using static com.Quabenor.Common.Controls.UI.DesktopListView;
-using com.Quabenor.Common.Controls.UI.DesktopTabControl;
+using static com.Quabenor.Common.Controls.UI.DesktopTabControl;
 using com.Quabenor.Common.Controls.UI.PageViewer;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
 using com.Quabenor.Desktop.Evmetix.DotGrid;
