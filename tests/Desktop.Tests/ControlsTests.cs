@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Threading;
+using com.Quabenor.Common.Controls;
 using com.Quabenor.Common.Controls.DataControls;
 using com.Quabenor.Common.Controls.GraphicsUtilities;
 using com.Quabenor.Common.Controls.UI;
@@ -248,7 +249,7 @@ namespace Desktop.Tests
             }
         }
 
-        private class TestStatusWindow : StatusWindow
+        private class TestStatusWindow : EnhancedStatusWindow
         {
             public void ClickAt(int x)
             {
@@ -257,13 +258,35 @@ namespace Desktop.Tests
             }
         }
 
-        [Fact]
-        public void StatusWindowShowsMessageWithProgressAndRaisesPreviousNext()
+        private static void WaitFor(Func<bool> condition)
         {
-            using (var status = new TestStatusWindow { Size = new Size(300, 30), AllowProgressBar = true, MessageText = "Transferring", NextPreviousEnabled = true })
+            for (int i = 0; i < 250 && !condition(); i++)
             {
-                status.ProgressMax = 10;
-                status.ProgressValue = 5;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void StatusWindowShowsMessagesWithProgressAndStepsThroughThem()
+        {
+            using (var handler = new MultiStatusHandler())
+            using (var status = new TestStatusWindow { Size = new Size(300, 30), AllowProgressBar = true })
+            {
+                status.CreateControl();
+                handler.OnStatusMessageChanged += (reason, group, text, action, count, value, max, current) =>
+                {
+                    if (current)
+                        status.TransitionToText(text, EnhancedStatusWindow.TransitionEffect.None, value, max);
+                    status.NextPreviousEnabled = count > 1;
+                };
+                handler.OnStatusMessageRotated += (group, text, action, count, value, max) => status.TransitionToText(text, EnhancedStatusWindow.TransitionEffect.DownNext, value, max);
+                status.NextButtonClick += (s, e) => handler.ShowNextMessage();
+                status.PreviousButtonClick += (s, e) => handler.ShowPreviousMessage();
+
+                handler.AddMessage("copy", "Transferring", 5, 10);
+                handler.AddMessage("search", "Searching");
                 using (var b = Render(status))
                 {
                     Assert.Equal(Color.FromArgb(120, 108, 255).ToArgb(), b.GetPixel(60, 23).ToArgb());
@@ -271,17 +294,38 @@ namespace Desktop.Tests
                     Assert.True(Ink(b, 150, 12).R < 150);
                 }
 
-                var clicks = new List<string>();
-                var done = new AutoResetEvent(false);
-                status.NextButtonClick += (s, e) => { clicks.Add("next"); done.Set(); };
-                status.PreviousButtonClick += (s, e) => { clicks.Add("previous"); done.Set(); };
-                status.MessageClick += (s, e) => { clicks.Add("message"); done.Set(); };
-                foreach (int x in new[] { 290, 5, 150 })
-                {
-                    status.ClickAt(x);
-                    Assert.True(done.WaitOne(5000));
-                }
-                Assert.Equal(new[] { "next", "previous", "message" }, clicks);
+                status.ClickAt(290);
+                WaitFor(() => status.MessageText == "Searching" && status.ProgressMax == null);
+                status.ClickAt(5);
+                WaitFor(() => status.MessageText == "Transferring" && status.ProgressValue == 5);
+            }
+        }
+
+        [Fact]
+        public void StatusMessagesUpdateByGroupExpireAfterTheirShowingsAndEmpty()
+        {
+            using (var handler = new MultiStatusHandler())
+            {
+                var shown = new List<string>();
+                int empty = 0;
+                handler.OnStatusMessageRotated += (group, text, action, count, value, max) => shown.Add(text);
+                handler.OnStatusMessageEmpty += () => empty++;
+
+                handler.AddMessage("copy", "Copying", 1, 4);
+                handler.AddMessage("saved", "Saved", 1);
+                handler.AddMessage("copy", "Copying", 2, 4);
+                Assert.Equal(2, handler.MessageCount());
+                handler.ShowNextMessage();
+                handler.ShowNextMessage();
+                Assert.Equal(new[] { "Saved", "Copying" }, shown);
+                Assert.Equal(1, handler.MessageCount());
+
+                handler.AddMessage("search", "Searching");
+                handler.ClearMessage("copy");
+                Assert.Equal("Searching", handler.GetCurrentMessage().MessageText);
+                handler.ClearMessage("search");
+                Assert.Equal(1, empty);
+                Assert.Null(handler.GetCurrentMessage());
             }
         }
 
