@@ -13,6 +13,7 @@ using com.Quabenor.Common.Controls.UI.PageViewer;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
 using com.Quabenor.Common.Controls.UI.StrokeRendering;
 using com.Quabenor.Common.Controls.UI.StrokeRendering.Highlighting;
+using com.Quabenor.Desktop.API.Notebooks;
 using Xunit;
 
 namespace Desktop.Tests
@@ -35,19 +36,19 @@ namespace Desktop.Tests
         }
 
         // Page units are 677 a inch; a 170x220 control shows the 8.5x11 inch page at 20 pixels a inch.
-        private static PointF In(float x, float y)
+        private static Point In(float x, float y)
         {
-            return new PointF(x * 677f, y * 677f);
+            return new Point((int)(x * 677f), (int)(y * 677f));
         }
 
         private static GraphicsPath TwoStrokes()
         {
-            var path = new GraphicsPath();
-            path.StartFigure();
-            path.AddLines(new[] { In(3, 5.5f), In(4, 5.5f), In(5, 5.5f) });
-            path.StartFigure();
-            path.AddLines(new[] { In(3, 7), In(4, 7), In(5, 7) });
-            return path;
+            var strokes = new List<IStroke>
+            {
+                new Stroke { Points = new[] { In(3, 5.5f), In(4, 5.5f), In(5, 5.5f) } },
+                new Stroke { Points = new[] { In(3, 7), In(4, 7), In(5, 7) } }
+            };
+            return new SimpleStrokeRenderer().CreateStrokeGraphicsPathFromStrokeData(strokes);
         }
 
         private static Bitmap Render(Control control)
