@@ -395,5 +395,35 @@ namespace Desktop.Tests
                 Assert.False(online.IsChecked);
             }
         }
+
+        private class TestSearchBox : TextBoxWithButton
+        {
+            public void ClickAt(int x, int y)
+            {
+                OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            }
+        }
+
+        [Fact]
+        public void SearchBoxShowsGhostTextUntilTypedAndRaisesItsImageClick()
+        {
+            using (var box = new TestSearchBox { Size = new Size(150, 24), ButtonImage = Solid(Color.Red), GhostText = "Search all" })
+            {
+                Assert.Equal("", box.Text);
+                Assert.Equal("Search all", box.TextBox.Text);
+                box.Text = "ink";
+                Assert.Equal("ink", box.Text);
+                box.Text = "";
+                Assert.Equal("Search all", box.TextBox.Text);
+
+                int clicks = 0;
+                box.ImageMouseClick += (s, e) => clicks++;
+                box.ClickAt(130, 12);
+                box.ClickAt(20, 12);
+                box.ImageButtonEnabled = false;
+                box.ClickAt(130, 12);
+                Assert.Equal(1, clicks);
+            }
+        }
     }
 }
