@@ -128,7 +128,7 @@ namespace com.Quabenor.Common.Controls.UI
             Invalidate();
         }
 
-        protected GraphicsPath GetButtonPath(Rectangle r)
+        private GraphicsPath GetButtonPath(Rectangle r)
         {
             var path = new GraphicsPath();
             int d = Math.Min(CornerRadius * 2, Math.Min(r.Width, r.Height));
