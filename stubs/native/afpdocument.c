@@ -1,16 +1,18 @@
 /* Stand-in for afpdocument_win32_dyn_2.5.0.0_20.dll, the notebook-document (AFD) library that 002_Evmetix wraps;
-   it exports only the functions that the wrappers call. A document is one text file, a record a line:
-     AFD 2.5                    the version (first line); then "guid 0x1f", "title Text", "author Text", "pattern main.pattern"
-     range 1 9                  page addresses: page p of copy c lies at 1st + c * (number of pages) + p (1st = 1 without range)
-     page 4000 5000 1 pages/0   a page template (the n-th is page n-1): width, height, has a pattern, base path
-     area pages/0 0 4 0 0 4000 0 4000 5000 0 5000
-                                a shape of the templates at that base path: feature level, n, then n "x y"
-                                (level 0 is the page's umbrella area: its bounds crop the page)
-     image pages/0 bg.eps       a bitmap of the templates at that base path
-     stroke 1 1000 2 10 10 0 20 20 8
-                                a stroke on page address 1 begun at time 1000: n, then n "x y d" (d: ms since it began)
-     file userdata/lsac_data/bg.png 1234   a resource file: its size, a newline, then its bytes
-   Coordinates are in AU (1 AU = 0.0375 mm, 677 to the inch). Strokes lie under "data", user data files under "userdata/". */
+   it exports only the functions that the wrappers call. A document is a zip archive (entries stored or deflated,
+   written stored), as the program expects of an AFD, e.g. a pen's notebook folder zipped. Its entries:
+     document             text records, a line each:
+       AFD 2.5            the version; then "guid 0x1f", "title Text", "author Text", "pattern main.pattern"
+       range 1 9          page addresses: page p of copy c lies at 1st + c * (number of pages) + p (1st = 1 without it)
+       page 4000 5000 1 pages/0   a page template (the n-th is page n-1): width, height, has a pattern, base path
+       area pages/0 0 4 0 0 4000 0 4000 5000 0 5000
+                          a shape of the templates at that base path: feature level, n, then n "x y"
+                          (level 0 is the page's umbrella area: its bounds crop the page)
+       image pages/0 bg.eps       a bitmap of the templates at that base path
+     data/<copy>/<page>.stf       the strokes of a page, a line each: "stroke <time> <n>" then n "x y d"
+                          (d: ms since the stroke began)
+     any other entry      a resource file (user data under userdata/, e.g. userdata/lsac_data/bg.png)
+   Coordinates are in AU (1 AU = 0.0375 mm, 677 to the inch). */
 #include <errno.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -24,7 +26,7 @@ typedef struct { Coll *c; int pos; } Iter;
 typedef struct { char kind; char path[512]; unsigned long long a, b; Shape *shape; char *data; long len; } Item; /* data: bytes or image name */
 typedef struct Doc Doc;
 typedef struct { Doc *doc; int nbr, w, h, pattern; char base[256]; } Template;
-typedef struct { Doc *doc; long long pa; } PageInstance;
+typedef struct { Doc *doc; long long pa; int copy, page; } PageInstance;
 typedef struct { Doc *doc; char path[512]; } File;
 struct Doc
 {
@@ -155,27 +157,221 @@ static void *own(Doc *doc, void *p)
     return doc->owned[doc->nowned++] = p;
 }
 
-static Doc *doc_read(const char *path)
+/* raw deflate (RFC 1951), for deflated zip entries */
+typedef struct { const unsigned char *in; long inlen, inpos; unsigned long bitbuf; int bitcnt, err; unsigned char *out; long outlen, outpos; } Inflate;
+typedef struct { short count[16], symbol[320]; } Huffman;
+static const short lbase[29] = { 3, 4, 5, 6, 7, 8, 9, 10, 11, 13, 15, 17, 19, 23, 27, 31, 35, 43, 51, 59, 67, 83, 99, 115, 131, 163, 195, 227, 258 };
+static const short lext[29] = { 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5, 0 };
+static const short dbase[30] = { 1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537, 2049, 3073,
+                                 4097, 6145, 8193, 12289, 16385, 24577 };
+static const short dext[30] = { 0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13 };
+static const short order[19] = { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
+
+static int bits(Inflate *s, int need)
 {
-    FILE *f = fopen(path, "rb");
-    if (!f)
-        return NULL;
-    Doc *doc = doc_new(path);
-    char *line = NULL, s[512], s2[256];
-    size_t cap = 0;
-    unsigned long long a, b;
-    int w, h, n, off;
-    long len;
-    if (getline(&line, &cap, f) < 4 || sscanf(line, "AFD %15s", doc->version) != 1)
+    unsigned long val = s->bitbuf;
+    while (s->bitcnt < need)
     {
-        doc_free(doc);
-        doc = NULL;
-        errno = EINVAL;
+        val |= (unsigned long)(s->inpos < s->inlen ? s->in[s->inpos++] : (s->err = 1, 0)) << s->bitcnt;
+        s->bitcnt += 8;
     }
-    while (doc && getline(&line, &cap, f) > 0)
+    s->bitbuf = val >> need;
+    s->bitcnt -= need;
+    return val & ((1UL << need) - 1);
+}
+
+static void huffman(Huffman *h, const short *length, int n)
+{
+    short offs[16] = { 0 };
+    memset(h->count, 0, sizeof h->count);
+    for (int i = 0; i < n; i++)
+        h->count[length[i]]++;
+    for (int len = 1; len < 15; len++)
+        offs[len + 1] = offs[len] + h->count[len];
+    for (int i = 0; i < n; i++)
+        if (length[i])
+            h->symbol[offs[length[i]]++] = i;
+}
+
+static int decode(Inflate *s, const Huffman *h)
+{
+    int code = 0, first = 0, index = 0;
+    for (int len = 1; len < 16; len++)
     {
-        line[strcspn(line, "\r\n")] = 0;
-        if (!strncmp(line, "guid ", 5))
+        code |= bits(s, 1);
+        if (code - h->count[len] < first)
+            return h->symbol[index + (code - first)];
+        index += h->count[len];
+        first = (first + h->count[len]) << 1;
+        code <<= 1;
+    }
+    s->err = 1;
+    return 256;
+}
+
+static void codes(Inflate *s, const Huffman *lencode, const Huffman *distcode)
+{
+    int sym, len, dsym;
+    while (!s->err && (sym = decode(s, lencode)) != 256)
+    {
+        if (sym < 256)
+            len = 1, dsym = -1;
+        else if (sym - 257 < 29 && (len = lbase[sym - 257] + bits(s, lext[sym - 257]), dsym = decode(s, distcode)) < 30)
+            dsym = dbase[dsym] + bits(s, dext[dsym]);
+        else
+            break;
+        if (s->outpos + len > s->outlen || dsym > s->outpos)
+            break;
+        for (; len--; s->outpos++)
+            s->out[s->outpos] = dsym < 0 ? sym : s->out[s->outpos - dsym];
+    }
+}
+
+static int inflate_raw(const unsigned char *in, long inlen, unsigned char *out, long outlen)
+{
+    Inflate s = { in, inlen, 0, 0, 0, 0, out, outlen, 0 };
+    Huffman lencode, distcode;
+    short lengths[320];
+    int last, type, n;
+    do
+    {
+        last = bits(&s, 1);
+        type = bits(&s, 2);
+        if (type == 0)
+        {
+            s.bitbuf = s.bitcnt = 0;
+            n = s.inpos + 4 <= inlen ? in[s.inpos] | in[s.inpos + 1] << 8 : -1;
+            s.inpos += 4;
+            if (n < 0 || s.inpos + n > inlen || s.outpos + n > outlen)
+                return -1;
+            memcpy(out + s.outpos, in + s.inpos, n);
+            s.inpos += n;
+            s.outpos += n;
+            continue;
+        }
+        if (type == 1)
+        {
+            for (int i = 0; i < 320; i++)
+                lengths[i] = i < 144 ? 8 : i < 256 ? 9 : i < 280 ? 7 : i < 288 ? 8 : 5;
+            huffman(&lencode, lengths, 288);
+            huffman(&distcode, lengths + 288, 30);
+        }
+        else if (type == 2)
+        {
+            int nlen = bits(&s, 5) + 257, ndist = bits(&s, 5) + 1, ncode = bits(&s, 4) + 4, sym, rep;
+            memset(lengths, 0, sizeof lengths);
+            for (int i = 0; i < ncode; i++)
+                lengths[order[i]] = bits(&s, 3);
+            huffman(&lencode, lengths, 19);
+            for (int i = 0; i < nlen + ndist && !s.err;)
+            {
+                if ((sym = decode(&s, &lencode)) < 16)
+                {
+                    lengths[i++] = sym;
+                    continue;
+                }
+                short len = sym == 16 && i > 0 ? lengths[i - 1] : 0;
+                rep = sym == 16 ? 3 + bits(&s, 2) : sym == 17 ? 3 + bits(&s, 3) : 11 + bits(&s, 7);
+                if ((sym == 16 && i == 0) || i + rep > nlen + ndist)
+                    return -1;
+                while (rep--)
+                    lengths[i++] = len;
+            }
+            huffman(&lencode, lengths, nlen);
+            huffman(&distcode, lengths + nlen, ndist);
+        }
+        else
+            return -1;
+        codes(&s, &lencode, &distcode);
+    } while (!last && !s.err);
+    return s.err || s.outpos != outlen ? -1 : 0;
+}
+
+/* zip archive */
+typedef struct { char name[512]; unsigned crc, size, offset; } ZipEntry;
+
+static unsigned rd(const unsigned char *p, int n)
+{
+    unsigned v = 0;
+    while (n--)
+        v = v << 8 | p[n];
+    return v;
+}
+
+static void wr(FILE *f, unsigned v, int n)
+{
+    for (; n--; v >>= 8)
+        fputc(v & 0xff, f);
+}
+
+static unsigned crc32(const unsigned char *p, size_t n)
+{
+    unsigned c = ~0u;
+    while (n--)
+    {
+        c ^= *p++;
+        for (int k = 0; k < 8; k++)
+            c = c >> 1 ^ (0xEDB88320u & -(c & 1));
+    }
+    return ~c;
+}
+
+static void zip_add(FILE *f, ZipEntry **cd, int *n, const char *name, const char *data, size_t len)
+{
+    *cd = realloc(*cd, (*n + 1) * sizeof(ZipEntry));
+    ZipEntry *e = &(*cd)[(*n)++];
+    snprintf(e->name, sizeof e->name, "%s", name);
+    e->crc = crc32((const unsigned char *)data, len);
+    e->size = len;
+    e->offset = ftell(f);
+    wr(f, 0x04034b50, 4);
+    wr(f, 20, 4);          /* version needed, flags */
+    wr(f, 0, 2);           /* stored */
+    wr(f, 0x210000, 4);    /* 1980-01-01 00:00 */
+    wr(f, e->crc, 4);
+    wr(f, len, 4);
+    wr(f, len, 4);
+    wr(f, strlen(name), 4);
+    fputs(name, f);
+    fwrite(data, 1, len, f);
+}
+
+static void zip_end(FILE *f, ZipEntry *cd, int n)
+{
+    long start = ftell(f);
+    for (int i = 0; i < n; i++)
+    {
+        wr(f, 0x02014b50, 4);
+        wr(f, 20 | 20 << 16, 4); /* version made by, needed */
+        wr(f, 0, 4);             /* flags, stored */
+        wr(f, 0x210000, 4);
+        wr(f, cd[i].crc, 4);
+        wr(f, cd[i].size, 4);
+        wr(f, cd[i].size, 4);
+        wr(f, strlen(cd[i].name), 4);
+        wr(f, 0, 10);            /* comment, disk, attributes */
+        wr(f, cd[i].offset, 4);
+        fputs(cd[i].name, f);
+    }
+    long size = ftell(f) - start;
+    wr(f, 0x06054b50, 4);
+    wr(f, 0, 4);
+    wr(f, n | n << 16, 4);
+    wr(f, size, 4);
+    wr(f, start, 4);
+    wr(f, 0, 2);
+}
+
+static void read_records(Doc *doc, char *text, const char *strokePath)
+{
+    char *save = NULL, s[512], s2[256];
+    unsigned long long a;
+    int w, h, n, off;
+    for (char *line = strtok_r(text, "\r\n", &save); line; line = strtok_r(NULL, "\r\n", &save))
+    {
+        if (sscanf(line, "AFD %15s", doc->version) == 1 || sscanf(line, "range %lld %lld", &doc->start, &doc->stop) == 2)
+            ;
+        else if (!strncmp(line, "guid ", 5))
             snprintf(doc->guid, sizeof doc->guid, "%s", line + 5);
         else if (!strncmp(line, "title ", 6))
             snprintf(doc->title, sizeof doc->title, "%s", line + 6);
@@ -183,61 +379,111 @@ static Doc *doc_read(const char *path)
             snprintf(doc->author, sizeof doc->author, "%s", line + 7);
         else if (!strncmp(line, "pattern ", 8))
             snprintf(doc->pattern, sizeof doc->pattern, "%s", line + 8);
-        else if (sscanf(line, "range %lld %lld", &doc->start, &doc->stop) == 2)
-            ;
         else if (sscanf(line, "page %d %d %d %255s", &w, &h, &n, s) == 4)
             add_template(doc, doc->nt, w, h, n, s);
         else if (sscanf(line, "area %511s %llu %d%n", s, &a, &n, &off) == 3)
             add_item(doc, 'a', s, a, 0, shape_read(line + off, n, 0), NULL, 0);
         else if (sscanf(line, "image %511s %255s", s, s2) == 2)
             add_item(doc, 'i', s, 0, 0, NULL, strdup(s2), strlen(s2) + 1);
-        else if (sscanf(line, "stroke %llu %llu %d%n", &a, &b, &n, &off) == 3)
-            add_item(doc, 's', "data", a, b, shape_read(line + off, n, 1), NULL, 0);
-        else if (sscanf(line, "file %511s %ld", s, &len) == 2)
-        {
-            char *data = malloc(len + 1);
-            add_item(doc, 'f', s, 0, 0, NULL, data, fread(data, 1, len, f));
-        }
+        else if (sscanf(line, "stroke %llu %d%n", &a, &n, &off) == 2)
+            add_item(doc, 's', strokePath, 0, a, shape_read(line + off, n, 1), NULL, 0);
     }
-    free(line);
+}
+
+static Doc *doc_read(const char *path)
+{
+    FILE *f = fopen(path, "rb");
+    if (!f)
+        return NULL;
+    fseek(f, 0, SEEK_END);
+    long size = ftell(f), e = size - 22;
+    unsigned char *z = malloc(size + 1);
+    rewind(f);
+    size = fread(z, 1, size, f);
     fclose(f);
+    while (e >= 0 && rd(z + e, 4) != 0x06054b50)
+        e--;
+    Doc *doc = e < 0 ? NULL : doc_new(path);
+    int found = 0;
+    for (long i = 0, n = doc ? rd(z + e + 10, 2) : 0, p = doc ? rd(z + e + 16, 4) : 0; i < n && p + 46 <= size; i++)
+    {
+        unsigned method = rd(z + p + 10, 2), csize = rd(z + p + 20, 4), usize = rd(z + p + 24, 4), nlen = rd(z + p + 28, 2);
+        long at = rd(z + p + 42, 4);
+        char name[512];
+        snprintf(name, sizeof name, "%.*s", (int)nlen, z + p + 46);
+        p += 46 + nlen + rd(z + p + 30, 2) + rd(z + p + 32, 2);
+        at += at + 30 <= size ? 30 + rd(z + at + 26, 2) + rd(z + at + 28, 2) : size;
+        char *data = calloc(usize + 1, 1);
+        if (name[nlen - 1] == '/' || at + csize > size || (method == 0 ? !memcpy(data, z + at, usize) : method != 8 || inflate_raw(z + at, csize, (unsigned char *)data, usize)))
+            free(data);
+        else if (!strcmp(name, "document") || under(name, "data", 1))
+        {
+            found |= !strcmp(name, "document");
+            read_records(doc, data, name);
+            free(data);
+        }
+        else
+            add_item(doc, 'f', name, 0, 0, NULL, data, usize);
+    }
+    free(z);
+    if (!found)
+    {
+        if (doc)
+            doc_free(doc);
+        errno = EINVAL;
+        return NULL;
+    }
     return doc;
 }
 
 static int doc_write(Doc *doc, const char *path)
 {
-    FILE *f = fopen(path, "wb");
+    FILE *f = fopen(path, "wb"), *m;
     if (!f)
         return errno;
-    fprintf(f, "AFD %s\nguid %s\ntitle %s\nauthor %s\npattern %s\nrange %lld %lld\n",
-            doc->version, doc->guid, doc->title, doc->author, doc->pattern, doc->start, doc->stop);
-    for (int i = 0; i < doc->nt; i++)
-        fprintf(f, "page %d %d %d %s\n", doc->t[i]->w, doc->t[i]->h, doc->t[i]->pattern, doc->t[i]->base);
-    for (int i = 0; i < doc->ni; i++)
+    ZipEntry *cd = NULL;
+    int n = 0;
+    char *buf;
+    size_t len;
+    for (int i = -1; i < doc->ni; i++)
     {
-        Item *it = &doc->items[i];
-        if (it->kind == 'i')
-            fprintf(f, "image %s %s\n", it->path, it->data);
-        else if (it->kind == 'f')
+        Item *it = i < 0 ? NULL : &doc->items[i];
+        int first = it && it->kind == 's';
+        for (int j = 0; first && j < i; j++)
+            first = !(doc->items[j].kind == 's' && !strcmp(doc->items[j].path, it->path));
+        if (it && it->kind == 'f')
+            zip_add(f, &cd, &n, it->path, it->data, it->len);
+        if (it && !first)
+            continue;
+        m = open_memstream(&buf, &len);
+        if (!it)
         {
-            fprintf(f, "file %s %ld\n", it->path, it->len);
-            fwrite(it->data, 1, it->len, f);
-            fputc('\n', f);
+            fprintf(m, "AFD %s\nguid %s\ntitle %s\nauthor %s\npattern %s\nrange %lld %lld\n",
+                    doc->version, doc->guid, doc->title, doc->author, doc->pattern, doc->start, doc->stop);
+            for (int j = 0; j < doc->nt; j++)
+                fprintf(m, "page %d %d %d %s\n", doc->t[j]->w, doc->t[j]->h, doc->t[j]->pattern, doc->t[j]->base);
         }
-        else
+        for (int j = 0; j < doc->ni; j++)
         {
-            if (it->kind == 'a')
-                fprintf(f, "area %s %llu %d", it->path, it->a, it->shape->n);
+            Item *r = &doc->items[j];
+            if (!it && r->kind == 'i')
+                fprintf(m, "image %s %s", r->path, r->data);
+            else if (!it && r->kind == 'a')
+                fprintf(m, "area %s %llu %d", r->path, r->a, r->shape->n);
+            else if (it && r->kind == 's' && !strcmp(r->path, it->path))
+                fprintf(m, "stroke %llu %d", r->b, r->shape->n);
             else
-                fprintf(f, "stroke %llu %llu %d", it->a, it->b, it->shape->n);
-            for (int j = 0; j < it->shape->n; j++)
-                if (it->kind == 'a')
-                    fprintf(f, " %d %d", it->shape->v[j].x, it->shape->v[j].y);
-                else
-                    fprintf(f, " %d %d %d", it->shape->v[j].x, it->shape->v[j].y, it->shape->v[j].d);
-            fputc('\n', f);
+                continue;
+            for (int k = 0; r->shape && k < r->shape->n; k++)
+                fprintf(m, r->kind == 'a' ? " %d %d" : " %d %d %d", r->shape->v[k].x, r->shape->v[k].y, r->shape->v[k].d);
+            fputc('\n', m);
         }
+        fclose(m);
+        zip_add(f, &cd, &n, it ? it->path : "document", buf, len);
+        free(buf);
     }
+    zip_end(f, cd, n);
+    free(cd);
     return fclose(f) ? errno : 0;
 }
 
@@ -296,12 +542,23 @@ int docAddPageTemplate(Doc *doc, int page, int width, int height, int hasPattern
     return 0;
 }
 
+long long docGetPAFromPageAndCopy(Doc *doc, int page, int copy) { return doc->start + (long long)copy * doc->nt + page; }
+
+int docGetPageNumberFromPA(Doc *doc, long long pa, int *copy, int *page)
+{
+    if (doc->nt == 0 || pa < doc->start)
+        return 0;
+    *copy = (pa - doc->start) / doc->nt;
+    *page = (pa - doc->start) % doc->nt;
+    return 1;
+}
+
 PageInstance *docCreatePageInstance(Doc *doc, int page, int copy)
 {
     if (page < 0 || page >= doc->nt)
         return NULL;
     PageInstance *pi = own(doc, malloc(sizeof(PageInstance)));
-    *pi = (PageInstance){ doc, doc->start + (long long)copy * doc->nt + page };
+    *pi = (PageInstance){ doc, docGetPAFromPageAndCopy(doc, page, copy), copy, page };
     return pi;
 }
 
@@ -311,19 +568,13 @@ int docGetNumberOfPageTemplates(Doc *doc) { return doc->nt; }
 
 int docSaveStrokes(Doc *doc, long long pa, Coll *strokes, long long penId)
 {
+    int copy, page;
+    char path[64];
+    if (!docGetPageNumberFromPA(doc, pa, &copy, &page))
+        return errno = EINVAL, 0;
+    snprintf(path, sizeof path, "data/%d/%d.stf", copy, page);
     for (int i = 0; i < strokes->n; i++)
-        add_item(doc, 's', "data", pa, strokes->e[i].id, shape_copy(strokes->e[i].shape), NULL, 0);
-    return 1;
-}
-
-long long docGetPAFromPageAndCopy(Doc *doc, int page, int copy) { return doc->start + (long long)copy * doc->nt + page; }
-
-int docGetPageNumberFromPA(Doc *doc, long long pa, int *copy, int *page)
-{
-    if (doc->nt == 0 || pa < doc->start)
-        return 0;
-    *copy = (pa - doc->start) / doc->nt;
-    *page = (pa - doc->start) % doc->nt;
+        add_item(doc, 's', path, 0, strokes->e[i].id, shape_copy(strokes->e[i].shape), NULL, 0);
     return 1;
 }
 
@@ -444,8 +695,10 @@ unsigned long long piGetPageAddress(PageInstance *pi) { return pi->pa; }
 Coll *piLoadStrokes(PageInstance *pi, unsigned long long penId)
 {
     Coll *c = calloc(1, sizeof *c);
+    char prefix[64];
+    int n = snprintf(prefix, sizeof prefix, "data/%d/%d.", pi->copy, pi->page);
     for (int i = 0; i < pi->doc->ni; i++)
-        if (pi->doc->items[i].kind == 's' && pi->doc->items[i].a == (unsigned long long)pi->pa)
+        if (pi->doc->items[i].kind == 's' && !strncmp(pi->doc->items[i].path, prefix, n))
             coll_add(c, pi->doc->items[i].b, shape_copy(pi->doc->items[i].shape), NULL);
     return c;
 }

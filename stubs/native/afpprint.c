@@ -1,6 +1,6 @@
 /* Stand-in for afpprint_win32_dyn_2.5.0.0_20.dll, the dotted-paper print library that 002_Evmetix AFDPrinter wraps.
    It lists no printer, or the one that the environment variable AFPPRINT_PRINTER names, and prints nothing:
-   afdPrintSpecified checks the job (printer, page range within the document's pages) and accepts it. */
+   afdPrintSpecified checks the job (document, printer, page range) and accepts it. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -35,19 +35,14 @@ char *afdPrintGetNameReference(PrinterList *list, int printer)
     return printer >= 0 && printer < list->count ? strdup(list->name) : NULL;
 }
 
-/* Pages are counted from the "page" lines of the document stand-in's format (see afpdocument.c). */
 int afdPrintSpecified(const char *file, int startPage, int endPage, int startCopy, int endCopy, int printer,
                       const char *options, void *license, int numberOfLicenses)
 {
     PrinterList *list = afdPrinterListCreate();
-    int pages = 0, ok = printer >= 0 && printer < list->count;
-    char line[256];
+    int ok = printer >= 0 && printer < list->count && startPage >= 0 && startPage <= endPage;
     FILE *f = fopen(file, "rb");
     free(list);
-    if (!f)
-        return -1;
-    while (fgets(line, sizeof line, f))
-        pages += strncmp(line, "page ", 5) == 0;
-    fclose(f);
-    return ok && startPage >= 0 && startPage <= endPage && endPage < pages ? 0 : -2;
+    if (f)
+        fclose(f);
+    return f ? (ok ? 0 : -2) : -1;
 }

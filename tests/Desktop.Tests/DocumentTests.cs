@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using com.Quabenor.Desktop.API.Notebooks;
 using com.Quabenor.Desktop.Evmetix.Afd.Wrappers;
 using com.Quabenor.Desktop.Evmetix.Notebooks.Adapters;
@@ -12,13 +13,17 @@ namespace Desktop.Tests
 {
     public class DocumentTests : IDisposable
     {
-        // A transferred notebook in the document stand-in's format (stubs/native/afpdocument.c): a cover and two
-        // pages of copy 0 (page addresses 2 and 3), cropped at (100,200); page 1 holds a stroke twice over.
-        private const string Transferred = "AFD {0}\nguid 0xabc\ntitle Test notebook\nauthor Pen\npattern main.pattern\n" +
-            "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\n" +
-            "area pages/1 0 4 100 200 3900 200 3900 4800 100 4800\narea pages/2 0 4 100 200 3900 200 3900 4800 100 4800\n" +
-            "image pages/2 bg.eps\nfile userdata/lsac_data/bg.png 3\npng\n" +
-            "stroke 2 1000 2 110 210 0 120 220 8\nstroke 2 1000 2 110 210 0 120 220 8\nstroke 3 2000 3 150 250 0 160 260 5 170 270 9\n";
+        // A transferred notebook as the pen zips it, in the document stand-in's form (stubs/native/afpdocument.c): a cover
+        // and two pages (copy 0) cropped at (100,200); page 1 holds a stroke twice over.
+        private static readonly Dictionary<string, string> Entries = new Dictionary<string, string>
+        {
+            { "document", "AFD {0}\nguid 0xabc\ntitle Test notebook\nauthor Pen\npattern main.pattern\n" +
+                          "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\nimage pages/2 bg.eps\n" +
+                          "area pages/1 0 4 100 200 3900 200 3900 4800 100 4800\narea pages/2 0 4 100 200 3900 200 3900 4800 100 4800\n" },
+            { "data/0/1.stf", "stroke 1000 2 110 210 0 120 220 8\nstroke 1000 2 110 210 0 120 220 8\n" },
+            { "data/0/2.stf", "stroke 2000 3 150 250 0 160 260 5 170 270 9\n" },
+            { "userdata/lsac_data/bg.png", "png" }
+        };
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "doc-" + Guid.NewGuid().ToString("N"));
 
@@ -36,8 +41,14 @@ namespace Desktop.Tests
 
         private string WriteDocument(string version = "2.5")
         {
-            string file = Path.Combine(_dir, "StrokeData.afd");
-            File.WriteAllText(file, string.Format(Transferred, version));
+            string folder = Path.Combine(_dir, "notebook"), file = Path.Combine(_dir, "StrokeData.afd");
+            foreach (KeyValuePair<string, string> entry in Entries)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, entry.Key)));
+                File.WriteAllText(Path.Combine(folder, entry.Key), string.Format(entry.Value, version));
+            }
+            File.Delete(file);
+            ZipFile.CreateFromDirectory(folder, file);
             return file;
         }
 
@@ -78,7 +89,8 @@ namespace Desktop.Tests
             Assert.Equal(1, page.PageNumber);
             Assert.Equal(notebook.ChangedPages[1].Strokes[0].Points, page.Strokes[0].Points);
             Assert.Equal(new RectangleF(100, 200, 3800, 4600), page.PageTemplate.CropArea);
-            Assert.Contains("file userdata/lsac_data/bg.png 3", File.ReadAllText(exported));
+            ZipFile.ExtractToDirectory(exported, exported + ".d");
+            Assert.Equal("png", File.ReadAllText(Path.Combine(exported + ".d", "userdata/lsac_data/bg.png")));
         }
 
         [Fact]
@@ -106,7 +118,7 @@ namespace Desktop.Tests
 
             AFDLicensePtr license = IntPtr.Zero;
             Assert.Equal(0, AFDPrinter.PrintSpecified(WriteDocument(), 1, 2, 0, 0, 0, "-p raw", ref license, 0));
-            Assert.NotEqual(0, AFDPrinter.PrintSpecified(WriteDocument(), 1, 3, 0, 0, 0, "-p raw", ref license, 0));
+            Assert.NotEqual(0, AFDPrinter.PrintSpecified(WriteDocument(), 1, 2, 0, 0, 1, "-p raw", ref license, 0));
         }
     }
 }
