@@ -94,6 +94,28 @@ namespace Desktop.Tests
         }
 
         [Fact]
+        public void ExportedPagesOfAPaperNotebookGoIntoACopyOfItsStrippedTemplate()
+        {
+            string template = Path.Combine(_dir, "template.afd");
+            File.Copy(WriteDocument(), template);
+            Assert.True(AFDNotebookConverter.StripStrokes(template));
+            Notebook notebook = AFDNotebookAdapter.GetNotebook(WriteDocument(), 7, "0xapp", 0);
+            notebook.NotebookTemplateFile = template;
+            string exported = Path.Combine(_dir, "export.afd");
+
+            var exporter = new AFDNotebookExporter(notebook, exported, new List<long> { 2 });
+            while (exporter.ExportNextPage())
+            {
+            }
+            Assert.Equal("", exporter.SaveAndClose());
+
+            Assert.Empty(AFDNotebookAdapter.GetNotebook(template, null, "0xapp", 0).ChangedPages);
+            Notebook.PageInstance page = Assert.Single(AFDNotebookAdapter.GetNotebook(exported, null, "0xapp", 0).ChangedPages);
+            Assert.Equal(2, page.PageNumber);
+            Assert.Equal(notebook.ChangedPages[1].Strokes[0].Points, page.Strokes[0].Points);
+        }
+
+        [Fact]
         public void ConvertToCurrentVersionConvertsAnOlderDocumentAndLeavesACurrentOneAlone()
         {
             string converted = Path.Combine(_dir, "converted.afd");
