@@ -23,7 +23,7 @@ typedef struct { int n; Vertex v[]; } Shape;
 typedef struct { unsigned long long id; Shape *shape; char *name; } Entry;
 typedef struct { int n; Entry *e; } Coll; /* area, stroke and graphics collections */
 typedef struct { Coll *c; int pos; } Iter;
-typedef struct { char kind; char path[512]; unsigned long long a, b; Shape *shape; char *data; long len; } Item; /* data: bytes or image name */
+typedef struct { char kind; char path[512]; unsigned long long id; Shape *shape; char *data; long len; } Item; /* id: level or time */
 typedef struct Doc Doc;
 typedef struct { Doc *doc; int nbr, w, h, pattern; char base[256]; } Template;
 typedef struct { Doc *doc; long long pa; int copy, page; } PageInstance;
@@ -62,31 +62,31 @@ static Shape *shape_read(char *p, int n, int withTime)
     return s;
 }
 
-static Coll *coll_add(Coll *c, unsigned long long id, Shape *s, const char *name)
+static void coll_add(Coll *c, unsigned long long id, Shape *s, const char *name)
 {
     c->e = realloc(c->e, (c->n + 1) * sizeof(Entry));
     c->e[c->n++] = (Entry){ id, s, name ? strdup(name) : NULL };
-    return c;
 }
 
 static void coll_free(Coll **c)
 {
-    for (int i = 0; *c && i < (*c)->n; i++)
+    if (!*c)
+        return;
+    for (int i = 0; i < (*c)->n; i++)
     {
         free((*c)->e[i].shape);
         free((*c)->e[i].name);
     }
-    if (*c)
-        free((*c)->e);
+    free((*c)->e);
     free(*c);
     *c = NULL;
 }
 
-static void add_item(Doc *doc, char kind, const char *path, unsigned long long a, unsigned long long b, Shape *s, char *data, long len)
+static void add_item(Doc *doc, char kind, const char *path, unsigned long long id, Shape *s, char *data, long len)
 {
     doc->items = realloc(doc->items, (doc->ni + 1) * sizeof(Item));
     Item *it = &doc->items[doc->ni++];
-    *it = (Item){ kind, "", a, b, s, data, len };
+    *it = (Item){ kind, "", id, s, data, len };
     snprintf(it->path, sizeof it->path, "%s", path);
 }
 
@@ -382,11 +382,11 @@ static void read_records(Doc *doc, char *text, const char *strokePath)
         else if (sscanf(line, "page %d %d %d %255s", &w, &h, &n, s) == 4)
             add_template(doc, doc->nt, w, h, n, s);
         else if (sscanf(line, "area %511s %llu %d%n", s, &a, &n, &off) == 3)
-            add_item(doc, 'a', s, a, 0, shape_read(line + off, n, 0), NULL, 0);
+            add_item(doc, 'a', s, a, shape_read(line + off, n, 0), NULL, 0);
         else if (sscanf(line, "image %511s %255s", s, s2) == 2)
-            add_item(doc, 'i', s, 0, 0, NULL, strdup(s2), strlen(s2) + 1);
+            add_item(doc, 'i', s, 0, NULL, strdup(s2), strlen(s2) + 1);
         else if (sscanf(line, "stroke %llu %d%n", &a, &n, &off) == 2)
-            add_item(doc, 's', strokePath, 0, a, shape_read(line + off, n, 1), NULL, 0);
+            add_item(doc, 's', strokePath, a, shape_read(line + off, n, 1), NULL, 0);
     }
 }
 
@@ -396,44 +396,64 @@ static Doc *doc_read(const char *path)
     if (!f)
         return NULL;
     fseek(f, 0, SEEK_END);
-    long size = ftell(f), e = size - 22;
+    long size = ftell(f), e = size - 22, p;
     unsigned char *z = malloc(size + 1);
     rewind(f);
     size = fread(z, 1, size, f);
     fclose(f);
     while (e >= 0 && rd(z + e, 4) != 0x06054b50)
         e--;
-    Doc *doc = e < 0 ? NULL : doc_new(path);
-    int found = 0;
-    for (long i = 0, n = doc ? rd(z + e + 10, 2) : 0, p = doc ? rd(z + e + 16, 4) : 0; i < n && p + 46 <= size; i++)
+    Doc *doc = doc_new(path);
+    int found = 0, n = e < 0 ? 0 : rd(z + e + 10, 2);
+    for (p = e < 0 ? 0 : rd(z + e + 16, 4); n-- > 0 && p + 46 + rd(z + p + 28, 2) <= size;
+         p += 46 + rd(z + p + 28, 2) + rd(z + p + 30, 2) + rd(z + p + 32, 2))
     {
-        unsigned method = rd(z + p + 10, 2), csize = rd(z + p + 20, 4), usize = rd(z + p + 24, 4), nlen = rd(z + p + 28, 2);
-        long at = rd(z + p + 42, 4);
-        char name[512];
-        snprintf(name, sizeof name, "%.*s", (int)nlen, z + p + 46);
-        p += 46 + nlen + rd(z + p + 30, 2) + rd(z + p + 32, 2);
+        long method = rd(z + p + 10, 2), csize = rd(z + p + 20, 4), usize = rd(z + p + 24, 4), at = rd(z + p + 42, 4);
+        char name[512], *data = calloc(usize + 1, 1);
+        snprintf(name, sizeof name, "%.*s", (int)rd(z + p + 28, 2), z + p + 46);
         at += at + 30 <= size ? 30 + rd(z + at + 26, 2) + rd(z + at + 28, 2) : size;
-        char *data = calloc(usize + 1, 1);
-        if (name[nlen - 1] == '/' || at + csize > size || (method == 0 ? !memcpy(data, z + at, usize) : method != 8 || inflate_raw(z + at, csize, (unsigned char *)data, usize)))
-            free(data);
-        else if (!strcmp(name, "document") || under(name, "data", 1))
+        int ok = *name && name[strlen(name) - 1] != '/' && at + csize <= size &&
+                 (method == 0 ? csize == usize && memcpy(data, z + at, usize)
+                              : method == 8 && !inflate_raw(z + at, csize, (unsigned char *)data, usize));
+        if (ok && (!strcmp(name, "document") || under(name, "data", 1)))
         {
             found |= !strcmp(name, "document");
             read_records(doc, data, name);
-            free(data);
         }
-        else
-            add_item(doc, 'f', name, 0, 0, NULL, data, usize);
+        else if (ok)
+        {
+            add_item(doc, 'f', name, 0, NULL, data, usize);
+            continue;
+        }
+        free(data);
     }
     free(z);
     if (!found)
     {
-        if (doc)
-            doc_free(doc);
+        doc_free(doc);
+        doc = NULL;
         errno = EINVAL;
-        return NULL;
     }
     return doc;
+}
+
+static void write_records(FILE *m, Doc *doc, char kind, const char *path)
+{
+    for (int i = 0; i < doc->ni; i++)
+    {
+        Item *r = &doc->items[i];
+        if (r->kind != kind || (path && strcmp(r->path, path)))
+            continue;
+        if (kind == 'i')
+            fprintf(m, "image %s %s", r->path, r->data);
+        else if (kind == 'a')
+            fprintf(m, "area %s %llu %d", r->path, r->id, r->shape->n);
+        else
+            fprintf(m, "stroke %llu %d", r->id, r->shape->n);
+        for (int k = 0; r->shape && k < r->shape->n; k++)
+            fprintf(m, kind == 'a' ? " %d %d" : " %d %d %d", r->shape->v[k].x, r->shape->v[k].y, r->shape->v[k].d);
+        fputc('\n', m);
+    }
 }
 
 static int doc_write(Doc *doc, const char *path)
@@ -445,42 +465,32 @@ static int doc_write(Doc *doc, const char *path)
     int n = 0;
     char *buf;
     size_t len;
-    for (int i = -1; i < doc->ni; i++)
+    m = open_memstream(&buf, &len);
+    fprintf(m, "AFD %s\nguid %s\ntitle %s\nauthor %s\npattern %s\nrange %lld %lld\n",
+            doc->version, doc->guid, doc->title, doc->author, doc->pattern, doc->start, doc->stop);
+    for (int i = 0; i < doc->nt; i++)
+        fprintf(m, "page %d %d %d %s\n", doc->t[i]->w, doc->t[i]->h, doc->t[i]->pattern, doc->t[i]->base);
+    write_records(m, doc, 'a', NULL);
+    write_records(m, doc, 'i', NULL);
+    fclose(m);
+    zip_add(f, &cd, &n, "document", buf, len);
+    free(buf);
+    for (int i = 0; i < doc->ni; i++)
     {
-        Item *it = i < 0 ? NULL : &doc->items[i];
-        int first = it && it->kind == 's';
-        for (int j = 0; first && j < i; j++)
-            first = !(doc->items[j].kind == 's' && !strcmp(doc->items[j].path, it->path));
-        if (it && it->kind == 'f')
+        Item *it = &doc->items[i];
+        int j = 0;
+        while (it->kind == 's' && j < i && !(doc->items[j].kind == 's' && !strcmp(doc->items[j].path, it->path)))
+            j++;
+        if (it->kind == 's' && j == i) /* the first stroke of its page writes the page's entry */
+        {
+            m = open_memstream(&buf, &len);
+            write_records(m, doc, 's', it->path);
+            fclose(m);
+            zip_add(f, &cd, &n, it->path, buf, len);
+            free(buf);
+        }
+        else if (it->kind == 'f')
             zip_add(f, &cd, &n, it->path, it->data, it->len);
-        if (it && !first)
-            continue;
-        m = open_memstream(&buf, &len);
-        if (!it)
-        {
-            fprintf(m, "AFD %s\nguid %s\ntitle %s\nauthor %s\npattern %s\nrange %lld %lld\n",
-                    doc->version, doc->guid, doc->title, doc->author, doc->pattern, doc->start, doc->stop);
-            for (int j = 0; j < doc->nt; j++)
-                fprintf(m, "page %d %d %d %s\n", doc->t[j]->w, doc->t[j]->h, doc->t[j]->pattern, doc->t[j]->base);
-        }
-        for (int j = 0; j < doc->ni; j++)
-        {
-            Item *r = &doc->items[j];
-            if (!it && r->kind == 'i')
-                fprintf(m, "image %s %s", r->path, r->data);
-            else if (!it && r->kind == 'a')
-                fprintf(m, "area %s %llu %d", r->path, r->a, r->shape->n);
-            else if (it && r->kind == 's' && !strcmp(r->path, it->path))
-                fprintf(m, "stroke %llu %d", r->b, r->shape->n);
-            else
-                continue;
-            for (int k = 0; r->shape && k < r->shape->n; k++)
-                fprintf(m, r->kind == 'a' ? " %d %d" : " %d %d %d", r->shape->v[k].x, r->shape->v[k].y, r->shape->v[k].d);
-            fputc('\n', m);
-        }
-        fclose(m);
-        zip_add(f, &cd, &n, it ? it->path : "document", buf, len);
-        free(buf);
     }
     zip_end(f, cd, n);
     free(cd);
@@ -574,7 +584,7 @@ int docSaveStrokes(Doc *doc, long long pa, Coll *strokes, long long penId)
         return errno = EINVAL, 0;
     snprintf(path, sizeof path, "data/%d/%d.stf", copy, page);
     for (int i = 0; i < strokes->n; i++)
-        add_item(doc, 's', path, 0, strokes->e[i].id, shape_copy(strokes->e[i].shape), NULL, 0);
+        add_item(doc, 's', path, strokes->e[i].id, shape_copy(strokes->e[i].shape), NULL, 0);
     return 1;
 }
 
@@ -646,7 +656,7 @@ int fileCopy(File *dest, File *src)
             continue;
         snprintf(path, sizeof path, "%s%s", dest->path, it.path + strlen(src->path));
         char *data = it.data ? memcpy(malloc(it.len + 1), it.data, it.len) : NULL;
-        add_item(dest->doc, it.kind, path, it.a, it.b, shape_copy(it.shape), data, it.len);
+        add_item(dest->doc, it.kind, path, it.id, shape_copy(it.shape), data, it.len);
         copied++;
     }
     return copied ? 0 : -1;
@@ -671,7 +681,7 @@ static Coll *load(Template *t, char kind)
     Coll *c = calloc(1, sizeof *c);
     for (int i = 0; i < t->doc->ni; i++)
         if (t->doc->items[i].kind == kind && !strcmp(t->doc->items[i].path, t->base))
-            coll_add(c, t->doc->items[i].a, shape_copy(t->doc->items[i].shape), t->doc->items[i].data);
+            coll_add(c, t->doc->items[i].id, shape_copy(t->doc->items[i].shape), t->doc->items[i].data);
     return c;
 }
 
@@ -679,7 +689,7 @@ static int save(Template *t, char kind, Coll *c)
 {
     remove_items(t->doc, kind, t->base, 0);
     for (int i = 0; i < c->n; i++)
-        add_item(t->doc, kind, t->base, c->e[i].id, 0, shape_copy(c->e[i].shape),
+        add_item(t->doc, kind, t->base, c->e[i].id, shape_copy(c->e[i].shape),
                  c->e[i].name ? strdup(c->e[i].name) : NULL, c->e[i].name ? strlen(c->e[i].name) + 1 : 0);
     return 1;
 }
@@ -699,7 +709,7 @@ Coll *piLoadStrokes(PageInstance *pi, unsigned long long penId)
     int n = snprintf(prefix, sizeof prefix, "data/%d/%d.", pi->copy, pi->page);
     for (int i = 0; i < pi->doc->ni; i++)
         if (pi->doc->items[i].kind == 's' && !strncmp(pi->doc->items[i].path, prefix, n))
-            coll_add(c, pi->doc->items[i].b, shape_copy(pi->doc->items[i].shape), NULL);
+            coll_add(c, pi->doc->items[i].id, shape_copy(pi->doc->items[i].shape), NULL);
     return c;
 }
 
