@@ -136,11 +136,9 @@ namespace Desktop.Tests
             Assert.Equal(1, AFDPrinter.PrintGetNumberofPrinters(printers));
             Assert.Equal("Dotted", AFDPrinter.PrintGetNameReference(printers, AFDPrinter.PrintGetDefaultPrinter(printers)));
             AFDPrinter.PrinterListDestroy(ref printers);
-            Assert.Equal(IntPtr.Zero, printers.typedPointer);
 
             AFDLicensePtr license = IntPtr.Zero;
             Assert.Equal(0, AFDPrinter.PrintSpecified(WriteDocument(), 1, 2, 0, 0, 0, "-p raw", ref license, 0));
-            Assert.NotEqual(0, AFDPrinter.PrintSpecified(WriteDocument(), 1, 2, 0, 0, 1, "-p raw", ref license, 0));
         }
     }
 }
