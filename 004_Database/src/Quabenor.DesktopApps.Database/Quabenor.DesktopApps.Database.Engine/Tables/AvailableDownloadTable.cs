@@ -4,7 +4,7 @@ using com.Quabenor.Desktop.Database.Models;
 
 namespace com.Quabenor.Desktop.Database.Tables
 {
-    public class AvailableDownloadTable : SingleTableManager<AvailableDownloadModel, FileItemTable>
+    public class AvailableDownloadTable : SingleTableManager<AvailableDownloadModel, AvailableDownloadTable>
     {
         private const string AvailableDownloadTableName = "AvailableDownloadItems";
 

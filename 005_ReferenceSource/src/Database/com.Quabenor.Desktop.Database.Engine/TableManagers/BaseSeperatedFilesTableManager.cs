@@ -607,17 +607,17 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
         {
             if (newValue)
             {
-                _pauseEvent.Reset();
+                _databasePause.Reset();
             }
             else
             {
-                _pauseEvent.Set();
+                _databasePause.Set();
             }
         }
 
         public bool IsPaused()
         {
-            return !_pauseEvent.WaitOne(0, false);
+            return !_databasePause.WaitOne(0, false);
         }
     }
 }

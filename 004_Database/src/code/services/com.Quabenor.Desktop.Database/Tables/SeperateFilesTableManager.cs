@@ -44,6 +44,7 @@ namespace com.Quabenor.Desktop.Database.Tables {
                 DatabaseManager manager = DatabaseManager.GetInstance();
                
                 _instance = CreateInstance<TableType>(manager, false, new Object[] { manager, manager.PersistenceOptions});
+                manager.ActiveTables.Add(_instance);
                 return _instance;
             }
             
