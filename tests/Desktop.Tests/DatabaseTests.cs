@@ -67,6 +67,8 @@ namespace Desktop.Tests
             PageModel page = PageTable.CreateInstance().CreateRow();
             page.NotebookID = notebookID;
             page.PageNumber = pageNumber;
+            page.StrokeStartTime = 10;
+            page.StrokeEndTime = 20;
             page.Strokes = new List<IStroke> { new Stroke { StartTime = 10, EndTime = 20, Points = new[] { new Point(1, 2), new Point(3, 4) } } };
             PageTable.CreateInstance().UpdateItem(page);
             return page;
@@ -117,6 +119,8 @@ namespace Desktop.Tests
             Assert.Equal(new[] { 5 }, PageTable.GetPagesAfterPageNumber(notebook.ID, 2).Rows.Values.Select(p => p.PageNumber));
             Assert.Equal(first.ID, PageTable.GetPageByPageNumber(notebook.ID, 1).ID);
             Assert.False(PageTable.NotebookHasPages(otherPen.ID + 100));
+            Assert.Equal(3, PageTable.GetPagesForNotebookWithStrokesBetween(notebook.ID, 15, 30).Rows.Count);
+            Assert.Empty(PageTable.GetPagesForNotebookWithStrokesBetween(notebook.ID, 21, 30).Rows);
 
             Assert.Equal(new[] { "Journal", "Old" }, NotebookTable.SelectAllNotebooks(pen.ID).Rows.Values.Select(n => n.Name).OrderBy(n => n));
             Assert.Equal("Old", NotebookTable.SelectNotebooksByState(pen.ID, NotebookModel.NotebookState.Archived).GetFirstValue().Name);

@@ -280,7 +280,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PageModel).GetProperty("StrokeStartTime"),
                     Value = endTime,
-                    QueryOperator = ObjectQueryOperator.LessThanOrEquals
+                    QueryOperator = ObjectQueryOperator.GreaterThan
 
                 };
                 objectAndFilter.AddLast(objectFilter);
@@ -292,7 +292,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     PropertyInfo = typeof(PageModel).GetProperty("StrokeEndTime"),
                     Value = startTime,
-                    QueryOperator = ObjectQueryOperator.GreaterThanOrEquals
+                    QueryOperator = ObjectQueryOperator.LessThan
                 };
                 objectAndFilter.AddLast(objectFilter);
 
