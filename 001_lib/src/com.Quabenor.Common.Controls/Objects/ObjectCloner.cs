@@ -10,10 +10,6 @@ namespace com.Quabenor.Common.Controls.Objects
     {
         public static T DeepClone<T>(T source)
         {
-            if (source == null)
-            {
-                return default(T);
-            }
             using (MemoryStream stream = new MemoryStream())
             {
                 BinaryFormatter formatter = new BinaryFormatter();

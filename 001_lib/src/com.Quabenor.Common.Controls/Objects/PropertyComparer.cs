@@ -17,7 +17,7 @@ namespace com.Quabenor.Common.Controls.Objects
         {
             _fieldNames = new List<string>(fieldNames);
             _descending = descending;
-            _cultureInfo = cultureInfo ?? CultureInfo.CurrentCulture;
+            _cultureInfo = cultureInfo;
         }
 
         public int Compare(T x, T y)
