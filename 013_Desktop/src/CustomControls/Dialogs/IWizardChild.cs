@@ -7,7 +7,8 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
         Previous = 0,
         Next = 1,
         Finish = 2,
-        Cancel = 3
+        Cancel = 3,
+        None = 4
     }
 
     public delegate void ChildWizardButtonClickedEvent(object buttonEnum, EventArgs args);

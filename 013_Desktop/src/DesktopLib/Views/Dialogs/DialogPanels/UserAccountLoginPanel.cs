@@ -115,7 +115,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
         /// </summary>
         public override bool ProcessWizardButton(WizardButton button)
         {
-            if (button == WizardButton.Cancel || button == WizardButton.Back)
+            if (button == WizardButton.Cancel || button == WizardButton.Previous)
                 return true;
 
             //Verify contents and return if valid.

@@ -1,0 +1,53 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Utilities.Windows;
+
+namespace com.Quabenor.Desktop.CustomControls.Dialogs
+{
+    /// <summary>
+    /// The desktop's modal dialog: a close button, a button bar at the bottom, shown one at a time through DialogManager.
+    /// </summary>
+    public class BaseDialog : Form
+    {
+        protected Button btnClose;
+        protected Panel pnlDialogButtons;
+        protected DialogManager.LockHandle _lockHandle;
+
+        public BaseDialog()
+        {
+            btnClose = new Button { Name = "btnClose", Text = "X", FlatStyle = FlatStyle.Flat, Size = new Size(24, 24), Anchor = AnchorStyles.Top | AnchorStyles.Right };
+            btnClose.Location = new Point(ClientSize.Width - btnClose.Width, 0);
+            btnClose.Click += (sender, e) => Close();
+            pnlDialogButtons = new Panel { Name = "pnlDialogButtons", Dock = DockStyle.Bottom, Height = 45 };
+            Controls.Add(btnClose);
+            Controls.Add(pnlDialogButtons);
+            StartPosition = FormStartPosition.CenterParent;
+            ShowInTaskbar = false;
+        }
+
+        public DialogResult Show(Form parentWindow)
+        {
+            DialogManager manager = DialogManager.CreateInstance();
+            DialogManager.LockHandle lockHandle = manager.Lock();
+            try
+            {
+                return Show(parentWindow, lockHandle);
+            }
+            finally
+            {
+                manager.Unlock(lockHandle);
+            }
+        }
+
+        public DialogResult Show(Form parentWindow, DialogManager.LockHandle lockHandle)
+        {
+            _lockHandle = lockHandle;
+            if (parentWindow != null && parentWindow.InvokeRequired)
+            {
+                return (DialogResult)parentWindow.Invoke(new Func<DialogResult>(() => ShowDialog(parentWindow)));
+            }
+            return ShowDialog(parentWindow);
+        }
+    }
+}

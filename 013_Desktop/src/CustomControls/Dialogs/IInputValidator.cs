@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace com.Quabenor.Common.Controls.Dialogs
+{
+    public interface IInputValidator
+    {
+        void Initialize(Control controlToValidate, Control messageControl);
+    }
+}
