@@ -1,11 +1,5 @@
 using System.Threading;
 using System.Windows.Forms;
-using com.Quabenor.Common.Controls.LayoutCanvas;
-using com.Quabenor.Common.Controls.LayoutCanvas.Events;
-using com.Quabenor.Desktop.AppDomainExtensions;
-using com.Quabenor.Desktop.Controls.LayoutCanvas.Shapes;
-using com.Quabenor.Desktop.Emulation.Helpers;
-using com.Quabenor.Desktop.Helpers;
 using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Resources.Art;
 using com.Quabenor.Common.Controls;

@@ -6,12 +6,9 @@ using System.Windows.Forms;
 using com.Quabenor.Common.Controls.UI;
 using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
-using com.Quabenor.Desktop.Database.Model;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Utilities;
-using com.Quabenor.Desktop.Utilities.Print;
 using com.Quabenor.Desktop.Graphics;
-using bcIntf;
 using com.Quabenor.Desktop.Views;
 
 namespace com.Quabenor.Desktop.Views {

@@ -17,12 +17,8 @@ using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.DesktopSettings;
-using com.Quabenor.Desktop.DocumentSurface;
-using com.Quabenor.Desktop.Provider.MyPenPlugin;
-using com.Quabenor.Desktop.Resources.Images;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
-using com.Quabenor.Desktop.Utilities.CustomTools;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.WebServices;
 

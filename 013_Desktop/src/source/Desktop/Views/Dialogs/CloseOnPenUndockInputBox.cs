@@ -2,7 +2,7 @@ using com.Quabenor.Common.Controls.Dialogs;
 using com.Quabenor.Desktop.Pen;
 using System;
 using System.Windows.Forms;
-using com.Quabenor.Desktop.Utilities.Windows.DialogManager;
+using static com.Quabenor.Desktop.Utilities.Windows.DialogManager;
 
 namespace com.Quabenor.Desktop.Views.Dialogs
 {

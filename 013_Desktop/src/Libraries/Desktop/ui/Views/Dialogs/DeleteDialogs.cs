@@ -2,20 +2,16 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Definitions.Enums;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Views.InputValidators;
 using com.Quabenor.Common.Debugging;
 
-using InputBox = com.Quabenor.Common.Controls.Dialogs.InputBox;
+using InputBox = com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using System.Drawing;
 using com.Quabenor.Common.Controls.UI;
 using com.Quabenor.Desktop.Utilities.Windows;
 using com.Quabenor.Desktop.CustomControls.Dialogs;
-using com.Quabenor.Desktop.Updates.Transcription;
-using com.Quabenor.Desktop.Common.Definitions;
 using com.Quabenor.Desktop.Database.Engine;
-using com.Quabenor.Desktop.Exceptions;
 using com.Quabenor.Desktop.Resources.Art;
 
 namespace com.Quabenor.Desktop.Views.Dialogs

@@ -1,15 +1,13 @@
 using System;
 using System.Windows.Forms;
 using com.Quabenor.Common.Controls.UI;
-using com.Quabenor.Desktop.Database.Definitions;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Definitions.Enums;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Views.InputValidators;
 using com.Quabenor.Common.Debugging;
 
-using InputBox = com.Quabenor.Common.Controls.Dialogs.InputBox;
+using InputBox = com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using com.Quabenor.Desktop.Utilities.Windows;
 
 namespace com.Quabenor.Desktop.Views.Dialogs

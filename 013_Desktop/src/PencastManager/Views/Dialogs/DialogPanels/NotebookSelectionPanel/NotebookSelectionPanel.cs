@@ -11,7 +11,6 @@ using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Utilities.FileSystem;
-using com.Quabenor.Desktop.Utilities.TranslationSupport;
 
 namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
 {

@@ -22,7 +22,6 @@ using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Common.Debugging.Logging;
 
 
-using com.Quabenor.Desktop.Exceptions;
 using com.Quabenor.Desktop.Graphics.PageRenderer;
 using com.Quabenor.Desktop.Graphics.PageRenderer.Graphics;
 using com.Quabenor.Desktop.Graphics.PageRenderer.Utils;
@@ -31,33 +30,19 @@ using com.Quabenor.Desktop.Graphics.Strokes;
 using com.Quabenor.Desktop.Graphics.Thumbnails;
 
 using com.Quabenor.Desktop.Plugins.PenPlugins;
-using com.Quabenor.Desktop.Resources.Icons;
 using com.Quabenor.Desktop.Services;
-using com.Quabenor.Desktop.Sharing;
 using com.Quabenor.Desktop.Updates;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
-using com.Quabenor.Desktop.Utilities.Dax;
-using com.Quabenor.Desktop.Views.Csi;
-using com.Quabenor.Desktop.WebServices.DataContractEntities;
-using com.Quabenor.Desktop.Views.Commons;
 using com.Quabenor.Desktop.Views.Dialogs;
 using com.Quabenor.Desktop.Views.Highlights;
-using com.Quabenor.Desktop.Views.Shortcuts;
-using com.Quabenor.Common.Controls.CallHome;
-using com.Quabenor.Common.Controls.Notifications;
 using com.Quabenor.Common.Controls.UI;
 using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using static com.Quabenor.Common.Controls.UI.DesktopTabControl;
 using com.Quabenor.Common.Controls.UI.PageViewer;
 using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
-using com.Quabenor.Desktop.Evmetix.DotGrid;
 using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Resources.Strings;
-using com.Quabenor.Desktop.Utilities.MIF;
-using com.Quabenor.Desktop.Utilities.PDF;
-using com.Quabenor.Desktop.Views.Csi.Panels.Committed;
-using Category=com.Quabenor.Desktop.Database.Models.Category;
 
 
 
