@@ -6,7 +6,6 @@ using com.Quabenor.Desktop.Database.Models;
 using System.Xml.XPath;
 using System.Threading;
 
-using com.Quabenor.Debugging;
 
 
 namespace com.Quabenor.Desktop.Plugins.DesktopPlugins

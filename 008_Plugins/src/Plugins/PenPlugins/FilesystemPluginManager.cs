@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using com.Quabenor.Desktop.Evmetix;
 using com.Quabenor.Desktop.Database.Models;
 
-using com.Quabenor.Debugging;
 
-using com.Quabenor.Desktop.Graphics;
 
 
 namespace com.Quabenor.Desktop.Plugins.PenPlugins

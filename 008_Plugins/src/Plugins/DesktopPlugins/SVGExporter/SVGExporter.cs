@@ -11,17 +11,8 @@ using System.Threading;
 
 using com.Quabenor.Common.Controls.UI;
 using com.Quabenor.Desktop.Database;
-using com.Quabenor.Desktop.API.Database;
-using com.Quabenor.Desktop.Controls;
-using com.Quabenor.Desktop.Database.DBEvents;
-using com.Quabenor.Desktop.Database.DataAccess;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.API.Notebooks;
-using com.Quabenor.Desktop.API.Notebooks.Changes;
-using com.Quabenor.Desktop.Graphics;
-using com.Quabenor.Desktop.API.Tabs;
-using com.Quabenor.Desktop.API.Utilities;
-using com.Quabenor.Desktop.Managers;
 using com.Quabenor.Desktop.API;
 
 namespace com.Quabenor.Desktop.Plugins.DesktopPlugins

@@ -795,7 +795,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     if (!notebookStateToCheck.ContainsKey(key))
                     {
                         NotebookModel notebook = NotebookTable.GetNotebookByGuidAndCopyAndState(penID, item.Value.NotebookGUID,
-                                                                                    item.Value.NotebookCopy, NotebookModel.NotebookState.Open);
+                                                                                    item.Value.NotebookCopy, NotebookModel.NotebookState.Current);
                         //There should only ever be 1 notebook with this state really, but opening a notebook on the pen may prduce 2 for 10 seconds or so
                         ulong? lastTransferTime = TransferHistoryTable.GetLastSuccessTransferTimeForNotebook(penID, item.Value.NotebookGUID,
                                                                                                         item.Value.NotebookCopy, 0);
@@ -884,7 +884,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                 foreach (UnresolvedRecording unresolvedClip in clipsToProcess.Rows.Values)
                 {
                     //Make sure they are from the correct notebook
-                    NotebookModel unresnotebook = NotebookTable.GetNotebookByGuidAndCopyAndState(penID, unresolvedClip.NotebookGUID,unresolvedClip.NotebookCopy,NotebookModel.NotebookState.Open);
+                    NotebookModel unresnotebook = NotebookTable.GetNotebookByGuidAndCopyAndState(penID, unresolvedClip.NotebookGUID,unresolvedClip.NotebookCopy,NotebookModel.NotebookState.Current);
                     if (unresnotebook == null || unresnotebook.ID !=  notebookID)
                     {
                         continue;

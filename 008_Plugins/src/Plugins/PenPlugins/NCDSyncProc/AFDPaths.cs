@@ -1,14 +1,7 @@
 using System.IO;
 using com.Quabenor.Desktop.API;
-using com.Quabenor.Desktop.API.Pen;
-using com.Quabenor.Desktop.API.Database;
-using com.Quabenor.Desktop.API.Utilities;
 using com.Quabenor.Desktop.Database;
-using com.Quabenor.Desktop.Database.DataAccess;
-using com.Quabenor.Desktop.Graphics;
 using com.Quabenor.Desktop.Database.Engine;
-using com.Quabenor.Desktop.Settings;
-using com.Quabenor.Desktop.Controls;
 using System.Xml.Serialization;
 
 namespace com.Quabenor.Desktop.Plugins.PenPlugins

@@ -108,7 +108,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
         {
 
             string iconname = "Active.png";
-            if (notebookState == NotebookModel.NotebookState.ARCHIVED)
+            if (notebookState == NotebookModel.NotebookState.Archived)
             {
                 iconname = "Archive.png";
             }
@@ -131,7 +131,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
 
             if (File.Exists(srcIconName))
             {
-                destIconName = Path.Combine(desticonFolder, CreateIconName(extractedNotebook, NotebookModel.NotebookState.ACTIVE));
+                destIconName = Path.Combine(desticonFolder, CreateIconName(extractedNotebook, NotebookModel.NotebookState.Current));
                 if (!Directory.Exists(Path.GetDirectoryName(destIconName)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(destIconName));
@@ -161,7 +161,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
             srcIconName = Path.Combine(iconFolder, "Archive.png");
             if (File.Exists(srcIconName))
             {
-                destIconName = Path.Combine(desticonFolder, CreateIconName(extractedNotebook, NotebookModel.NotebookState.ARCHIVED));
+                destIconName = Path.Combine(desticonFolder, CreateIconName(extractedNotebook, NotebookModel.NotebookState.Archived));
                 if (!File.Exists(destIconName))
                 {
                     try
@@ -650,14 +650,14 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
             NotebookModel notebookModel = null;
             if (createInCurrent)
             {
-                notebookModel = NotebookTable.GetNotebookByGuidAndCopyAndState(penID, guid, copy, NotebookModel.NotebookState.ACTIVE);
+                notebookModel = NotebookTable.GetNotebookByGuidAndCopyAndState(penID, guid, copy, NotebookModel.NotebookState.Current);
             }
 
             if (notebookModel == null)
             {
                 NotebookTable notebookTable = NotebookTable.CreateInstance();
                 notebookModel = notebookTable.CreateRow();
-                notebookModel.State = createInCurrent ? NotebookModel.NotebookState.ACTIVE : NotebookModel.NotebookState.ARCHIVED;
+                notebookModel.State = createInCurrent ? NotebookModel.NotebookState.Current : NotebookModel.NotebookState.Archived;
                 notebookModel.Name = notebookName;
                 notebookModel.GUID = guid;
                 notebookModel.Copy = copy;
@@ -744,7 +744,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
             }
 
             //change icon in case it was archived
-            notebookModel.NotebookIcon = CreateIconName(extractedNotebook, NotebookModel.NotebookState.ACTIVE);
+            notebookModel.NotebookIcon = CreateIconName(extractedNotebook, NotebookModel.NotebookState.Current);
             notebookModel.ActivePages += newPageCount;
             NotebookTable.CreateInstance().UpdateItem(notebookModel);
 
