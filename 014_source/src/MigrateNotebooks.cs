@@ -71,7 +71,7 @@ namespace MigrationTool.MigrationStages
             newEntry.PageID = page.ID;
             newEntry.Priority = 100;
             newEntry.RTCTimeOfPage = page.StrokeEndTime;
-            newEntry.Searchlevel = SearchIndexQueueModel.SearchLevel.SEARCH;
+            newEntry.Searchlevel = SearchIndexQueueModel.SearchLevel.Minimum;
             return newEntry;
         }
 
@@ -183,7 +183,7 @@ namespace MigrationTool.MigrationStages
             };
             args = data;
             args.DataExtracted.SourceExtractiontype = SourceExtractiontype.NOTEBOOK;
-            if (notebook.NotebookState == NotebookModel.NotebookState.ARCHIVED)
+            if (notebook.NotebookState == NotebookModel.NotebookState.Archived)
             {
                 args.ImportAsArchived = true;
             }
@@ -282,7 +282,7 @@ namespace MigrationTool.MigrationStages
             {
                 NotebookMigrationData newnotebook = new NotebookMigrationData()
                 {
-                    NotebookState = notebook.IsRetired ? NotebookModel.NotebookState.ARCHIVED : NotebookModel.NotebookState.ACTIVE,
+                    NotebookState = notebook.IsRetired ? NotebookModel.NotebookState.Archived : NotebookModel.NotebookState.Current,
                     NotebookCopy = 0,
                     NotebookGUID = notebook.NotebookSerialNo,
                     NotebookName = notebook.NotebookName,

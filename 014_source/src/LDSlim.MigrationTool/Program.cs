@@ -243,7 +243,7 @@ namespace MigrationTool
 
                     }
                 }
-                DatabaseManager.CreateInstance(MigrationDefinitions.DestinationDatabaseLocation, DatabasePersistenceOptions.DatabaseMode | DatabasePersistenceOptions.LegacyAssemblyDuringDeserialization);
+                DatabaseManager.CreateInstance(MigrationDefinitions.DestinationDatabaseLocation, DatabasePersistenceOptions.Default);
 
                 try
                 {

@@ -82,7 +82,7 @@ namespace com.Quabenor.Desktop.Database.Engine.DataWriters
         public override Type BindToType(string assemblyName, string typeName)
         {
             //Get the version number of the entry assembly
-            String executingAssemblyFullName = Assembly.GetEntryAssembly().FullName;
+            String executingAssemblyFullName = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).FullName;
             String executingAssemblyVersion = VersionBinder.GetVersionNumberFromFullName(executingAssemblyFullName);
             String assemblyNameReplaced = VersionBinder.InjectVersionInAssemblyOrTypeName(assemblyName, executingAssemblyVersion);
             String typeNameReplaced = VersionBinder.InjectVersionInAssemblyOrTypeName(typeName, executingAssemblyVersion);

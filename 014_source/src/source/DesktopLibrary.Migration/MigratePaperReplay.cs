@@ -10,7 +10,6 @@ using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
-using com.Quabenor.Desktop.Database.Engine.FileMangement.FileTypeHandlers;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Plugins.PenPlugins;

@@ -274,7 +274,11 @@ namespace MigrationTool
 			}
 			finally
 			{
-				if (this.InvokeRequired)
+				if (this.IsDisposed)
+				{
+					// runLD closed the window: nothing left to show (Mono's InvokeRequired stays true after the close)
+				}
+				else if (this.InvokeRequired)
 				{
 					this.Invoke(new MethodInvoker(() =>
 					{

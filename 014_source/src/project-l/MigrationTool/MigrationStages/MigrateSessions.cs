@@ -6,6 +6,7 @@ using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Plugins.PenPlugins;
 using com.Quabenor.Desktop.Utilities;
+using FileSystem = com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.LDSlim.DAL;
 using com.Quabenor.LDSlim.Model;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;

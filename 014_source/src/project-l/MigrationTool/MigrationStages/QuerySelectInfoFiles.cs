@@ -12,7 +12,7 @@ namespace MigrationTool.MigrationStages
         {
             var filter = new FileQueryFilterItem
             {
-                FilenameWildcard = "*.Info",
+                FilenameWildcard = "*.info",
                 Recursive = true,
                 IncludeRootFolder = false
             };
