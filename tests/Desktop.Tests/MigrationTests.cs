@@ -132,5 +132,29 @@ namespace Desktop.Tests
             Assert.False(Directory.Exists(Path.Combine(Old, "library")));
             Assert.True(File.Exists(Path.Combine(Dest, "Log", "1_7_LD.log")));
         }
+
+        [Fact]
+        public void CommandLineSkipsStagesStopsOnUnknownOptionsAndEndsWithoutOldData()
+        {
+            WriteOldData();
+            foreach (string option in new[] { "--Help", "--Bogus" }) // --Help is not among the allowed options either: both show the help box
+                using (Process tool = Run(option + " --Destination " + Path.Combine(_root, "other")))
+                {
+                    Assert.False(tool.WaitForExit(5000));
+                    tool.Kill();
+                    Assert.False(Directory.Exists(Path.Combine(_root, "other")));
+                }
+
+            Directory.CreateDirectory(Path.Combine(Dest, "Log"));
+            RunToEnd("--Source " + Path.Combine(_root, "missing") + " --Destination " + Dest);
+            Assert.True(File.Exists(Path.Combine(Dest, "Log", "Migration_1.7.Lock")));
+            Assert.Empty(PenTable.GetAllPens());
+
+            RunToEnd("--Source " + Old + " --Destination " + Dest + " --IgnoreNotebooks --IgnoreSessions --IgnoreSearch --IgnorePaperReplay");
+            long penID = PenTable.GetPenBySerialNumber(Serials[0]).ID;
+            Assert.Equal(2, PenTable.GetAllPens().Count);
+            Assert.False(NotebookTable.SelectAllNotebooks(penID).HasData());
+            Assert.False(RecordingsTable.GetAllRecordingsForPen(penID).HasData());
+        }
     }
 }
