@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -41,7 +40,7 @@ namespace Desktop.Tests
                 // the document stand-in's text, ended by an empty zip (its end record) for the plug-in's resource extraction
                 foreach (string file in new[] { Path.Combine(book, "StrokeData.afd"), Path.Combine(Dest, "Downloads", guid) }) // the paper product's template: the desktop's download
                     WriteBinary(file, w => { w.Write(afd.ToCharArray()); w.Write(0x06054B50); w.Write(new byte[12]); w.Write(afd.Length); w.Write((short)0); });
-                WriteBinary(Path.Combine(book, "grids", "PA-0.0.0.0.2.grid"), w => Grid(w, 1000, 50));
+                WriteBinary(Path.Combine(book, "grids", "PA-0.0.0.0.2.grid"), Grid);
                 string folder = Path.Combine(Old, "library", serial, "userdata", session);
                 WriteBinary(Path.Combine(folder, "Session.info"), w =>
                 {
@@ -63,15 +62,15 @@ namespace Desktop.Tests
             Write(Path.Combine(Old, "Log", "LD.log"), "old log");
         }
 
-        // A big-endian grid file: 4000x5000 AU in 100x100 cells, each written at the same cell time.
-        private static void Grid(BinaryWriter w, long created, int cellTime)
+        // A big-endian grid file made at 1000 ms: 4000x5000 AU in 100x100 cells, each written at cell time 50 (5 s).
+        private static void Grid(BinaryWriter w)
         {
             Action<byte[]> be = b => { Array.Reverse(b); w.Write(b); };
             be(BitConverter.GetBytes((ushort)0xCE11)); w.Write((byte)1); w.Write((byte)0); be(BitConverter.GetBytes(2UL));
             be(BitConverter.GetBytes(4000)); be(BitConverter.GetBytes(5000)); be(BitConverter.GetBytes((short)100)); be(BitConverter.GetBytes((short)100));
-            be(BitConverter.GetBytes(created)); be(BitConverter.GetBytes((short)100));
+            be(BitConverter.GetBytes(1000L)); be(BitConverter.GetBytes((short)100));
             for (int c = 0; c < 40 * 50; c++)
-                be(BitConverter.GetBytes(cellTime));
+                be(BitConverter.GetBytes(50));
         }
 
         private static void Write(string file, string text)
