@@ -242,7 +242,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                                      {
                                          PropertyInfo = typeof(TransferHistoryModel).GetProperty("TransferAttempts"),
                                          Value = allowFailed ? 0 : 1,
-                                         QueryOperator = allowFailed ? ObjectQueryOperator.GreaterThanOrEquals : ObjectQueryOperator.GreaterThan
+                                         QueryOperator = allowFailed ? ObjectQueryOperator.GreaterThanOrEquals : ObjectQueryOperator.LessThan
                                      };
                     filterGroup1.AddLast(filterItem);
                 }

@@ -373,7 +373,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     int height = (int)(cropRect.Height / (InternalCoordinatesInInches / currentDPI));
 
 
-                    using (Bitmap _backgroundImage = new Bitmap(width, height, PixelFormat.Format16bppRgb565))
+                    using (Bitmap _backgroundImage = new Bitmap(width, height, PixelFormat.Format24bppRgb)) // not 16bpp RGB565: Mono's GDI+ cannot draw on it
                     {
 
                         _backgroundImage.SetResolution(currentDPI, currentDPI);
