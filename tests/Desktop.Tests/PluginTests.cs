@@ -251,6 +251,7 @@ namespace Desktop.Tests
                 fromPen.Select(r => r.Plugin.GetType().Name + " " + r.ProcessOrder + " " + r.DataToProcess.ApplicationGUID));
             Assert.Equal(Path.Combine("Transfer", _penID.ToString(), Guid0 + "_0", StrokePlugin.StrokeFileName), fromPen[0].RelativeTempTransferFile);
             Assert.Equal(new[] { StrokePlugin.UniqueIdentifier }, fromPen[1].Dependencies);
+            Assert.Equal("Transferring notebook 'Meeting notes' from smartpen 'Kitchen pen'", fromPen[0].Plugin.GetSyncItemStartExtractMessage(fromPen[0].DataToProcess));
 
             List<DataExtractionPluginRequest> fromFile = new FilesystemPluginManager().GetFileSystemExtractionPlugins(new List<FilesystemExtractionDataAvailable> { new FilesystemExtractionDataAvailable(Guid0, Guid0, 0, "Meeting.LSNB", "Meeting notes") }, out apps);
             Assert.Equal(1, apps);
