@@ -21,6 +21,7 @@ using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Resources.Art;
 using com.Quabenor.Desktop.Graphics;
 using com.Quabenor.Desktop.Database;
+using DesktopImageContainer = com.Quabenor.Common.Controls.UI.DesktopImageContainer;
 
 namespace com.Quabenor.Desktop.Views
 {
