@@ -6,6 +6,7 @@ using com.Quabenor.Desktop.DesktopSettings;
 
 namespace com.Quabenor.Desktop.Views.Highlights 
 {
+  using Pen = System.Drawing.Pen;
   public static class Highlights
   {
     #region Highlight Objects

@@ -1,6 +1,6 @@
 using System;
 
-using com.Quabenor.Desktop.WebServices;
+using GalvoNia = com.Quabenor.Desktop.WebServices.GalvoNia;
 
 using com.Quabenor.Common.Debugging.Logging;
 

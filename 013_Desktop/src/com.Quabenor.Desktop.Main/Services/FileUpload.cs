@@ -6,7 +6,7 @@ using com.Quabenor.Desktop.Utilities.WebClient;
 using com.Quabenor.Desktop.Utilities.Threads;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.DesktopSettings;
-using com.Quabenor.Desktop.WebServices;
+using GalvoNia = com.Quabenor.Desktop.WebServices.GalvoNia;
 
 using com.Quabenor.Common.Debugging.Logging;
 

@@ -11,7 +11,7 @@ using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Plugins.PenPlugins;
-using com.Quabenor.Desktop.Views.Highlights.Highlights;
+using static com.Quabenor.Desktop.Views.Highlights.Highlights;
 using com.Quabenor.Common.Controls.UI;
 
 namespace com.Quabenor.Desktop.Services

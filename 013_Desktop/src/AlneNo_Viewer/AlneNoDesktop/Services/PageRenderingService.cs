@@ -8,7 +8,6 @@ using com.Quabenor.Common.Controls.UI.StrokeRendering;
 
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Models;
-using com.Quabenor.Desktop.Graphics.Strokes;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 
 #endregion

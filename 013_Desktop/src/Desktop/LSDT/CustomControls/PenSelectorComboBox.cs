@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 namespace com.Quabenor.Desktop.CustomControls
 {
+    using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// A custom combobox that is used to list and select connected pens. 
     /// </summary>

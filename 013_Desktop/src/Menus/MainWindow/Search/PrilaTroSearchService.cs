@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using com.Quabenor.Desktop.Database.Engine.Tables.Traits;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Desktop.Database.Engine.Models;
 using com.Quabenor.Desktop.Database.Tables;

@@ -1,7 +1,6 @@
 using com.Quabenor.Desktop.CustomControls.DataControls;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
-using com.Quabenor.Desktop.Database.Engine.TableManagers.EventArguments;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.DesktopSettings;

@@ -7,11 +7,11 @@ using System.ComponentModel;
 using System.Web;
 using System.Windows.Forms;
 
-using com.Quabenor.Common.Debugging;
+using Logging = com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Utilities;
-using StatusMessageService = com.Quabenor.Desktop.Views.MainForm.StatusController.StatusMessageService;
+using static com.Quabenor.Desktop.Views.MainForm.StatusController;
 
 #endregion
 

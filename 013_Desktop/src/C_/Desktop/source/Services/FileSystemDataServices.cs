@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Desktop.API.Exceptions;
-using com.Quabenor.Desktop.Database.DataValidations;
 using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Plugins;
-using com.Quabenor.Desktop.Plugins.DataExtraction;
 using com.Quabenor.Desktop.Plugins.PenPlugins;
 using FilesystemExtractionDataAvailable=com.Quabenor.Desktop.Plugins.FilesystemExtractionDataAvailable;
 using System.Text;

@@ -5,17 +5,12 @@ using System.Linq;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement.Filters;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Utilities;
-using com.Quabenor.Desktop.Database.DataTypes;
-using com.Quabenor.Desktop.Database.Tables.Mapper;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Tables.Core;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Common.Controls;
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Desktop.Database.Tables.Mapper.Exceptions;
-using com.Quabenor.Desktop.Database.Tables.Exceptions;
 
 namespace com.Quabenor.Desktop.CustomControls
 {

@@ -1,14 +1,11 @@
 using System;
 
 using com.Quabenor.Common.Controls;
-using com.Quabenor.Desktop.Controllers.PenComm;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Desktop.FailureLogs;
-using com.Quabenor.Desktop.Pen.Model;
 
 namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 {

@@ -13,10 +13,9 @@ using com.Quabenor.Common.Controls.UI.PageViewer.Highlighting;
 using com.Quabenor.Common.Controls.UI.StrokeRendering;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Models;
-using com.Quabenor.Desktop.Graphics.Strokes;
 using com.Quabenor.Desktop.Plugins.PenPlugins;
 using com.Quabenor.Desktop.Utilities.FileSystem;
-using com.Quabenor.Desktop.Views.Highlights.Highlights;
+using static com.Quabenor.Desktop.Views.Highlights.Highlights;
 
 namespace com.Quabenor.Desktop.CustomControls
 {

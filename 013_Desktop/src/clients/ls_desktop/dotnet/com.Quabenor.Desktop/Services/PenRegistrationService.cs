@@ -4,12 +4,11 @@ using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources;
-using com.Quabenor.Desktop.UIServices;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
-using com.Quabenor.Desktop.Views.Dialogs.InputBox;
+using static com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using Settings = com.Quabenor.Desktop.DesktopSettings.UserSettings;
 using com.Quabenor.Common.Debugging.Logging;
 
