@@ -183,7 +183,7 @@ namespace com.Quabenor.Desktop.Services
 
             returnCodeType = WebServicesService.CheckForDesktopUpdates(out results);
             
-            if (returnCodeType != WebServicesService.returnCodeType.SUCCESS)
+            if (returnCodeType != WebServicesService.returnCodeType.Success)
             {
                 return new UpdateCheckResults(null);
             }

@@ -99,7 +99,7 @@ namespace com.Quabenor.Desktop.Services
             // it should be sent.
             //
             WebServicesService.returnCodeType rc = WebServicesService.UploadFile(fileType, name, out uploadFileResults);
-            if (rc != WebServicesService.returnCodeType.SUCCESS)
+            if (rc != WebServicesService.returnCodeType.Success)
             {
                 Logger.LogCategory("Uploading " + fileType + " '" + srcFile + "' failed (1)", LogCategory);
                 return false;

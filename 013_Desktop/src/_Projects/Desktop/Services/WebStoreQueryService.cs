@@ -196,7 +196,7 @@ namespace com.Quabenor.Desktop.Services
         private static bool QueryWebService()
         {
             CheckForPenApplicationsResults result;
-            if (WebServicesService.CheckForPenApplications(out result) == WebServicesResult.Result.SUCCESS)
+            if (WebServicesService.CheckForPenApplications(out result) == WebServicesService.returnCodeType.Success)
             {
                 // Received valid results, create a QueryItem for each application
                 List<WebStoreQueryItem> webQueryResult = new List<WebStoreQueryItem>();

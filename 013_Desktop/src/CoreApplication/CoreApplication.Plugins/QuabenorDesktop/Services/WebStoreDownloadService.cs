@@ -81,12 +81,12 @@ namespace com.Quabenor.Desktop.Services
                 var result = lsWebClient.DownloadFile(model.DownloadURL, tmpFile);
                 switch (result)
                 {
-                    case LSWebClient.TransferResult.Succeeded:
+                    case LSWebClient.TransferResult.Success:
                         File.Copy(tmpFile, destFile, true);
                         File.Delete(tmpFile);
                         break;
 
-                    case LSWebClient.TransferResult.Cancelled:
+                    case LSWebClient.TransferResult.Paused:
                         break;
 
                     default:
