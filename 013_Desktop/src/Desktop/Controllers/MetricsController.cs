@@ -151,22 +151,22 @@ namespace com.Quabenor.Desktop.Controllers
 			XmlElement metricItem;
 			switch (m)
 			{
-				case MetricsTable.MetricNames.Printing:
-				case MetricsTable.MetricNames.PrintingColor:
+				case MetricsTable.MetricNames.PrintDotted:
+				case MetricsTable.MetricNames.PrintNonDotted:
 					metricItem = MetricsTable.CreatePrintXmlMetric(metric.Value, root, m);
 					break;
 
-				case MetricsTable.MetricNames.PageView:
-				case MetricsTable.MetricNames.SmartControlSelected:
-				case MetricsTable.MetricNames.SmartControlConnected:
-				case MetricsTable.MetricNames.SmartControlFeatured:
-				case MetricsTable.MetricNames.SmartControlOnPageView:
+				case MetricsTable.MetricNames.ViewSessionPage:
+				case MetricsTable.MetricNames.ViewNotebookPage:
+				case MetricsTable.MetricNames.ViewOnlinePage:
+				case MetricsTable.MetricNames.ViewApplicationManagerPage:
+				case MetricsTable.MetricNames.ViewDownloadManagerPage:
 					metricItem = MetricsTable.CreateViewXmlMetric(metric.Value, root, m);
 					break;
 
-				case MetricsTable.MetricNames.ViewSearch:
-				case MetricsTable.MetricNames.ViewSearchAllPapers:
-				case MetricsTable.MetricNames.ViewSearchByPaper:
+				case MetricsTable.MetricNames.SearchCurrent:
+				case MetricsTable.MetricNames.SearchAll:
+				case MetricsTable.MetricNames.SearchSelected:
 					metricItem = MetricsTable.CreateSearchXmlMetric(metric.Value, root, m);
 					break;
 
@@ -174,23 +174,23 @@ namespace com.Quabenor.Desktop.Controllers
 					metricItem = MetricsTable.CreateTimesLaunchedXmlMetric(metric.Value, root);
 					break;
 
-				case MetricsTable.MetricNames.PenConnected:
+				case MetricsTable.MetricNames.PenDock:
 					metricItem = MetricsTable.CreatePenDockXmlMetric(metric.Value, root);
 					break;
 
-				case MetricsTable.MetricNames.TimeInApp:
+				case MetricsTable.MetricNames.TransferredSession:
 					metricItem = MetricsTable.CreateSessionXmlMetric(metric.Value, root);
 					break;
 
-				case MetricsTable.MetricNames.ExportToAudio:
+				case MetricsTable.MetricNames.ExportSuccess:
 					metricItem = MetricsTable.CreateExportXmlMetric(metric.Value, root, metricName);
 					break;
 
-				case MetricsTable.MetricNames.GardetixClusters:
+				case MetricsTable.MetricNames.GardeTixInstalled:
 					metricItem = MetricsTable.CreateGardetixXmlMetric(metric.Value, root);
 					break;
 
-				case MetricsTable.MetricNames.Archived:
+				case MetricsTable.MetricNames.Archive:
 					metricItem = MetricsTable.CreateArchiveXmlMetric(metric.Value, root);
 					break;
 

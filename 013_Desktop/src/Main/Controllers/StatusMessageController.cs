@@ -1,7 +1,6 @@
 using System;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
-using com.Quabenor.Desktop.Views.Statuses;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Pen;

@@ -6,7 +6,7 @@ using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.DesktopSettings;
-using com.Quabenor.Desktop.Services.WebStoreQueryService;
+using static com.Quabenor.Desktop.Services.WebStoreQueryService;
 using com.Quabenor.Desktop.Utilities.Threads;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Common.Debugging.Logging;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
-using com.Quabenor.Desktop.Framework.ExtendedDocuments;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Resources.Strings;
-using com.Quabenor.Desktop.Controllers.Utilities;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using System.Drawing;
 using com.Quabenor.Desktop.Services;

@@ -1,6 +1,5 @@
 #region Namespaces
 
-using com.Quabenor.Desktop.Controllers.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Resources.Strings;

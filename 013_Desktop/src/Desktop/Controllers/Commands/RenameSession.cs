@@ -23,7 +23,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
 
 		public RenameSession(object[] controls, RecordingsForm mainForm)
-            : base(CommandName, controls, MetricsTable.MetricNames.ContextMenu, mainForm, true)
+            : base(CommandName, controls, mainForm, true)
 		{
 		}
 

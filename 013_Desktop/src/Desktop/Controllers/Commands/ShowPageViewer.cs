@@ -5,7 +5,6 @@ using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Controllers;
-using com.Quabenor.Desktop.Utilities.Colors;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
@@ -25,7 +24,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 	{
 		public const string CommandName = "ShowPageViewer";
 	    public ShowPageViewer(object[] controls)
-			: base(controls, "ShowPageViewer", MetricsTable.MetricNames.PageView)
+			: base(controls, "ShowPageViewer", MetricsTable.MetricNames.ViewNotebookPage)
 	    {
 	        
 	    }

@@ -4,7 +4,6 @@ namespace com.Quabenor.Desktop.Controllers.Commands
     using System.Collections.Generic;
     using System.Windows.Forms;
 
-    using Quabenor.Desktop.Commands;
 
     using com.Quabenor.Common.Controls.UI;
     using com.Quabenor.Common.Debugging.Logging;
@@ -39,7 +38,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         /// </summary>
         public DeleteNotebook(
             object[] controls, NotebookAndPageForm nbForm, CollapsibleListView notebookLibraryList)
-            : base(CommandName, controls, nbForm, notebookLibraryList, KeyEvents.DELETE, NotebookAndPageForm.TabPages.Notebooks)
+            : base(CommandName, controls, nbForm, notebookLibraryList, NotebookAndPageForm.TabPages.Notebooks)
         {
         }
 

@@ -11,8 +11,8 @@ namespace com.Quabenor.Desktop.Views.Dialogs
     using com.Quabenor.Desktop.Utilities.Validation.RequestValidation;
 
     using Common.Controls.UI;
-    using Pen.PenService;
-    using Utilities.Windows.DialogManager;
+    using static Pen.PenService;
+    using static Utilities.Windows.DialogManager;
 
     /// <summary>
     /// A basic text input box displaying a message in a body, and tailored to support string inputting.

@@ -7,7 +7,6 @@ using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Engine.Transactions;
 
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Utilities.Threads;

@@ -6,10 +6,8 @@ using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Database.Collections;
 
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Desktop.Database.Engine.Transactions;
 
 
 namespace com.Quabenor.Desktop.Controllers.Commands

@@ -2,10 +2,8 @@ using System;
 
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
-using com.Quabenor.Desktop.Exceptions;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Services;
-using com.Quabenor.Desktop.Database.Objects;
 
 using com.Quabenor.Common.Debugging;
 

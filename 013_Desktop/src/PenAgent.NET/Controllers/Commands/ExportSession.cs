@@ -1,17 +1,14 @@
 using System.Windows.Forms;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
-using com.Quabenor.Desktop.Database.Identifiers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources.Strings;
-using com.Quabenor.Desktop.RibbonApplicationUtility;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
-using com.Quabenor.Desktop.Views.Widgets.ExportExportTab;
 
 namespace com.Quabenor.Desktop.Controllers.Commands
 {
@@ -24,7 +21,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
         // Constructor
         public ExportSession(object[] controls, RecordingsForm mainForm)
-            : base(CommandName, controls, 1, mainForm, true)
+            : base(CommandName, controls, mainForm, true)
         {
         }
 

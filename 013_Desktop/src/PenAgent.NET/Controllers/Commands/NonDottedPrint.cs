@@ -7,11 +7,9 @@ using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.MetricsEnums;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
-using com.Quabenor.Desktop.Views.AppFrame;
 using com.Quabenor.Desktop.Views.Dialogs;
 using com.Quabenor.Desktop.Services;
 
@@ -71,7 +69,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         }
         private void AddMetrics()
         {
-            MetricsTable.IncrementMetric(MetricsTable.MetricNames.NonDottedPrints, 1);
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.PrintNonDotted, 1);
         }
         private bool GetPrinterSettings(PrintDocument doc)
         {

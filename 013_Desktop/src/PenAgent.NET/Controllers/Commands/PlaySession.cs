@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
-using com.Quabenor.Desktop.Database.Identifiers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Models;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
@@ -20,7 +18,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
         // Constructor
         public PlaySession(object[] controls, RecordingsForm mainForm)
-            : base(CommandName, controls, 12, mainForm, true)
+            : base(CommandName, controls, mainForm, true)
         {
         }
 

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
-using com.Quabenor.Desktop.Database.Identifiers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.MetricsEnums;
 using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
-using com.Quabenor.Desktop.Views.AppFrame;
 using com.Quabenor.Desktop.Views.Dialogs;
 
 namespace com.Quabenor.Desktop.Controllers.Commands
@@ -26,7 +23,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
         // Constructor
         public RemoveRecordingFromPen(object[] controls, RecordingsForm mainForm)
-            : base(CommandName, controls, 12, mainForm, false)
+            : base(CommandName, controls, mainForm, false)
         {
             PenService.PenEnteredIdleState += PenService_PenEnteredIdleState;
             PenService.PenLeftIdleState += PenService_PenLeftIdleState;

@@ -2,7 +2,6 @@ using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
-using com.Quabenor.Desktop.Views.AppFrame;
 using com.Quabenor.Desktop.Views.Dialogs;
 
 namespace com.Quabenor.Desktop.Controllers.Commands

@@ -11,7 +11,6 @@ using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
-using com.Quabenor.Desktop.Services.Sync;
 using System.Net.NetworkInformation;
 
 namespace com.Quabenor.Desktop.Controllers.Commands

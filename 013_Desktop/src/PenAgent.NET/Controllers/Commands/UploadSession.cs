@@ -16,7 +16,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         public const string CommandName = "UploadSession";
 
         public UploadSession(object[] controls, RecordingsForm mainForm)
-            : base(CommandName, controls, 1, mainForm, true)
+            : base(CommandName, controls, mainForm, true)
         {
         }
 

@@ -7,7 +7,7 @@ using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
-using com.Quabenor.Desktop.Services.WebServicesService;
+using static com.Quabenor.Desktop.Services.WebServicesService;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
 

@@ -8,7 +8,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         public const string CommandName = "ShowApplicationManager";
 
         public ShowApplicationManager(object[] controls)
-            : base(controls, CommandName, MetricsTable.MetricNames.application_manager)
+            : base(controls, CommandName, MetricsTable.MetricNames.ViewApplicationManagerPage)
         {
         }
     }

@@ -24,7 +24,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         }
 
         protected BasePageSelectionCommand(string commandName, object[] autoStateChangeControls, NotebookAndPageForm nbForm)
-            : base(commandName, autoStateChangeControls, COMMAND_SCOPE_VISIBLE)
+            : base(commandName, autoStateChangeControls)
         {
             Initialize(nbForm);
         }

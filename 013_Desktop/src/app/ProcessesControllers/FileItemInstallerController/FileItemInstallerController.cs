@@ -1,6 +1,5 @@
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.API;
-using com.Quabenor.Desktop.Controllers.FileItemController;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Pen;

@@ -21,7 +21,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         /// </summary>
         /// <param name="controls"></param>
         /// <param name="mainForm"></param>
-        public ViewSessionInPageViewer(object[] controls, RecordingsForm mainForm) : base(CommandName, controls, 12, mainForm, true)
+        public ViewSessionInPageViewer(object[] controls, RecordingsForm mainForm) : base(CommandName, controls, mainForm, true)
         {
         }
 

@@ -1,5 +1,4 @@
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Common.Utility.TextUtilities;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Models;

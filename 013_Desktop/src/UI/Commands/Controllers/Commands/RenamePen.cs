@@ -3,12 +3,11 @@ using System.Windows.Forms;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Database.Models;
-using com.Quabenor.Desktop.Views.Dialogs.InputBox;
+using static com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Views.InputValidators;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
-using com.Quabenor.Common.BaseTypes;
 
 namespace com.Quabenor.Desktop.Controllers.Commands
 {

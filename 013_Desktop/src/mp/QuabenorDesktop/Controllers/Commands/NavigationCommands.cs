@@ -3,7 +3,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using com.Quabenor.Common.Debugging.Logging;
-using com.Quabenor.Desktop.Database.DataTypes;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Services;
@@ -23,7 +22,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         public const String CommandName = "ShowQuabenorOnline";
 
         public ShowQuabenorOnline(object[] controls)
-            : base(controls, CommandName, MetricsTable.MetricNames.FROMPORTALGetQuabenorOnlineForm)
+            : base(controls, CommandName, MetricsTable.MetricNames.ViewOnlinePage)
         {
 
         }
@@ -78,7 +77,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 																								  try
 																								  {
 																									  Logger.LogCategory("URL returned from UserLogin: " + url, CommandName);
-																									  MetricsTable.IncrementMetric(MetricsTable.MetricNames.FROMPORTALGetQuabenorOnlineForm, 1);
+																									  MetricsTable.IncrementMetric(MetricsTable.MetricNames.ViewOnlinePage, 1);
 																									  downloadManager.
 																										  ChangeToQuabenorOnlineView(url);
 																								  }

@@ -9,7 +9,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 	{
 		public const string CommandName = "RemoveRecordingFromLD";
 	
-		public RemoveRecordingFromLD(object[] controls, Views.RecordingsForm mainForm): base(CommandName, controls, (int)EMessageTypes.RECORDINGS_REMOVE_FROM_LD, mainForm, false) {}
+		public RemoveRecordingFromLD(object[] controls, Views.RecordingsForm mainForm): base(CommandName, controls, mainForm, false) {}
 		
 		
 		protected override object DoExecute(WindowsCommandArguments param)

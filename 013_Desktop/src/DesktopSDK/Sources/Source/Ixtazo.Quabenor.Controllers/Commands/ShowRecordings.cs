@@ -33,7 +33,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         /// The controls.
         /// </param>
         public ShowRecordings(object[] controls)
-            : base(controls, CommandName, Tables.MetricsTable.MetricNames.Help_Recordings)
+            : base(controls, CommandName, Tables.MetricsTable.MetricNames.ViewSessionPage)
         {
         }
         #endregion

@@ -7,7 +7,7 @@ using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Utilities.Threads;
 using com.Quabenor.Desktop.Evmetix.Afd.Wrappers;
-using com.Quabenor.Desktop.Views.MainForm.StatusController;
+using static com.Quabenor.Desktop.Views.MainForm.StatusController;
 using System.IO;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Database.Models;
@@ -105,7 +105,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         /// </summary>
         private void AddMetrics()
         {
-            MetricsTable.IncrementMetric(MetricsTable.MetricNames.NumPYOPPrintings, 1);
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.PrintDotted, 1);
         }
 
         /// <summary>

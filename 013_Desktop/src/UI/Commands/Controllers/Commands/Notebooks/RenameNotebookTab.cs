@@ -5,13 +5,10 @@ using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Views;
-using com.Quabenor.Desktop.Translations;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Views.InputValidators;
-using com.Quabenor.Desktop.Views.Dialogs.InputBox;
-using com.Quabenor.Common.Controls.Dialogs;
+using static com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using com.Quabenor.Desktop.Utilities;
-using com.Quabenor.Desktop.Utilities.Logging.DebugStream;
 
 
 namespace com.Quabenor.Desktop.Controllers.Commands
@@ -26,7 +23,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         public RenameNotebook( object[] controls,
                                NotebookAndPageForm nbForm,
                                CollapsibleListView notebookLibraryList)
-            : base(CommandName, controls, nbForm, notebookLibraryList, 12, NotebookAndPageForm.TabPages.Notebooks)
+            : base(CommandName, controls, nbForm, notebookLibraryList, NotebookAndPageForm.TabPages.Notebooks)
         {
         }
 

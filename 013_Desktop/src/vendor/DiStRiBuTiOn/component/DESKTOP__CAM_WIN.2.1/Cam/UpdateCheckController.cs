@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.Quabenor.Desktop.Debugging;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Services;
 using System.Threading;
@@ -10,7 +9,6 @@ using com.Quabenor.Desktop.Views.Dialogs;
 using com.Quabenor.Desktop.Resources.Strings;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Controllers.WebStoreDownload;
-using com.Quabenor.Desktop.Software;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Database.Models;

@@ -4,7 +4,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
 
     using com.Quabenor.Desktop.Database.Engine.Models;
     using com.Quabenor.Desktop.Database.Models;
-    using com.Quabenor.Desktop.Services.WebStoreQueryService;
+    using static com.Quabenor.Desktop.Services.WebStoreQueryService;
 
     internal class DownloadManagerGridDataItem : IGridDataItem
     {

@@ -5,13 +5,11 @@ using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Utilities.Commands;
-using com.Quabenor.Desktop.Utilities.Pdf;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
 using com.Quabenor.Desktop.Graphics;
-using com.Quabenor.Desktop.Views.Dialogs.TransferDialogs;
 using com.Quabenor.Desktop.Database.Engine.Models;
-using com.Quabenor.Desktop.Views.Dialogs.InputBox;
+using static com.Quabenor.Desktop.Views.Dialogs.InputBox;
 
 namespace com.Quabenor.Desktop.Controllers.Commands
 {
