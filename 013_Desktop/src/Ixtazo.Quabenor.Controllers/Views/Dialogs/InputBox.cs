@@ -8,7 +8,6 @@ namespace com.Quabenor.Desktop.Views.Dialogs
     using com.Quabenor.Common.Controls.Dialogs;
     using com.Quabenor.Common.Debugging.Logging;
     using com.Quabenor.Desktop.CustomControls.Dialogs;
-    using com.Quabenor.Desktop.Utilities.Validation.RequestValidation;
 
     using Common.Controls.UI;
     using static Pen.PenService;
