@@ -1,6 +1,6 @@
 using System;
 
-using com.Quabenor.Desktop.WebServices;
+using GalvoNia = com.Quabenor.Desktop.WebServices.GalvoNia;
 
 using com.Quabenor.Common.Debugging.Logging;
 
@@ -183,7 +183,7 @@ namespace com.Quabenor.Desktop.Services
 
             returnCodeType = WebServicesService.CheckForDesktopUpdates(out results);
             
-            if (returnCodeType != WebServicesService.returnCodeType.SUCCESS)
+            if (returnCodeType != WebServicesService.returnCodeType.Success)
             {
                 return new UpdateCheckResults(null);
             }

@@ -6,7 +6,7 @@ using com.Quabenor.Desktop.Utilities.WebClient;
 using com.Quabenor.Desktop.Utilities.Threads;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.DesktopSettings;
-using com.Quabenor.Desktop.WebServices;
+using GalvoNia = com.Quabenor.Desktop.WebServices.GalvoNia;
 
 using com.Quabenor.Common.Debugging.Logging;
 
@@ -99,7 +99,7 @@ namespace com.Quabenor.Desktop.Services
             // it should be sent.
             //
             WebServicesService.returnCodeType rc = WebServicesService.UploadFile(fileType, name, out uploadFileResults);
-            if (rc != WebServicesService.returnCodeType.SUCCESS)
+            if (rc != WebServicesService.returnCodeType.Success)
             {
                 Logger.LogCategory("Uploading " + fileType + " '" + srcFile + "' failed (1)", LogCategory);
                 return false;
