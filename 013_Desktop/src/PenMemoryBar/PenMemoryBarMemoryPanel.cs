@@ -97,7 +97,7 @@ namespace com.Quabenor.Desktop
         /// <param name="gradientEndColor">
         /// The gradient end color.
         /// </param>
-        public static void PaintMemoryBarSection(Graphics g, Rectangle rect, Color gradientStartColor, Color gradientEndColor)
+        public static void PaintMemoryBarSection(System.Drawing.Graphics g, Rectangle rect, Color gradientStartColor, Color gradientEndColor)
         {
             if (rect.Width == 0 || rect.Height == 0)
             {

@@ -16,7 +16,7 @@ using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
 using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
-using com.Quabenor.Desktop.Graphics.Strokes;
+using com.Quabenor.Common.Controls.UI.StrokeRendering;
 using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Resources.Art;
 using com.Quabenor.Desktop.Graphics;

@@ -6,7 +6,7 @@ using static com.Quabenor.Common.Controls.UI.DesktopListView;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Graphics.Strokes;
+using com.Quabenor.Common.Controls.UI.StrokeRendering;
 
 namespace com.Quabenor.Desktop.Views
 {

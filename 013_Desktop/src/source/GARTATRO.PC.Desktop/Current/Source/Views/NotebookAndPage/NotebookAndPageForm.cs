@@ -22,10 +22,7 @@ using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Common.Debugging.Logging;
 
 
-using com.Quabenor.Desktop.Graphics.PageRenderer;
-using com.Quabenor.Desktop.Graphics.PageRenderer.Graphics;
-using com.Quabenor.Desktop.Graphics.PageRenderer.Utils;
-using com.Quabenor.Desktop.Graphics.Strokes;
+using com.Quabenor.Common.Controls.UI.StrokeRendering;
 
 using com.Quabenor.Desktop.Graphics.Thumbnails;
 

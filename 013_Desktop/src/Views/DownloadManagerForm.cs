@@ -1,0 +1,53 @@
+using System.Windows.Forms;
+using com.Quabenor.Desktop.CustomControls;
+using com.Quabenor.Desktop.CustomControls.DataControls;
+
+namespace com.Quabenor.Desktop.Views
+{
+    /// <summary>
+    /// The online view: the Quabenor Online page (once signed in) above the downloads.
+    /// </summary>
+    public class DownloadManagerForm : BaseViewForm
+    {
+        private readonly DownloadManagerGridView _gridView = new DownloadManagerGridView { Dock = DockStyle.Bottom, Height = 160 };
+        private LDWebBrowser _browser;
+
+        public DownloadManagerForm(MainForm mainForm)
+        {
+            Main_Form = mainForm;
+            Controls.Add(_gridView);
+        }
+
+        public override void Initialize()
+        {
+            _gridView.Initialize();
+            _gridView.InitData();
+        }
+
+        public override void Uninitialize()
+        {
+            _gridView.Uninitialize();
+            if (_browser != null)
+            {
+                _browser.Uninitialize();
+                _browser.Dispose();
+                _browser = null;
+            }
+        }
+
+        /// <summary>
+        /// Shows the online page at the url (the one the sign-in returned).
+        /// </summary>
+        public void ChangeToQuabenorOnlineView(string url)
+        {
+            if (_browser == null)
+            {
+                _browser = new LDWebBrowser { Dock = DockStyle.Fill };
+                Controls.Add(_browser);
+                _browser.BringToFront();
+                _browser.Initialize();
+            }
+            _browser.Navigate(url);
+        }
+    }
+}

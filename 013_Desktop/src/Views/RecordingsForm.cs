@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Controllers.Commands;
+using com.Quabenor.Desktop.CustomControls.DataControls;
+using com.Quabenor.Desktop.Utilities.Commands;
+using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
+
+namespace com.Quabenor.Desktop.Views
+{
+    /// <summary>
+    /// The recordings (Paper Replay sessions) view: the sessions grid and its context menu of session commands.
+    /// </summary>
+    public class RecordingsForm : BaseViewForm
+    {
+        public delegate void SelectedRecordingsChangedEvent(List<long> selectedSessionIDs);
+
+        public event SelectedRecordingsChangedEvent SelectedRecordingsChanged;
+
+        internal readonly ContextMenuStrip gridViewContextMenu = new ContextMenuStrip();
+        internal readonly CommandController _commandController;
+        private readonly RecordingsGridView _gridView = new RecordingsGridView { Dock = DockStyle.Fill };
+
+        public RecordingsForm(MainForm mainForm)
+        {
+            Main_Form = mainForm;
+            Controls.Add(_gridView);
+            _commandController = new CommandController(this);
+        }
+
+        public override void Initialize()
+        {
+            _gridView.Initialize(this);
+            _gridView.InitData();
+            _gridView.SelectionChanged += GridView_SelectionChanged;
+        }
+
+        public override void Uninitialize()
+        {
+            _gridView.SelectionChanged -= GridView_SelectionChanged;
+            _gridView.Uninitialize();
+        }
+
+        internal void RenameSelectedSession()
+        {
+            _gridView.RenameSelectedSession();
+        }
+
+        private void GridView_SelectionChanged(object sender, EventArgs e)
+        {
+            if (SelectedRecordingsChanged != null)
+            {
+                SelectedRecordingsChanged(new List<long>(_gridView.SelectedSessionIDs));
+            }
+        }
+
+        internal class CommandController
+        {
+            public readonly CommandInvoker Commands = new CommandInvoker();
+
+            public CommandController(RecordingsForm form)
+            {
+                Add(form, Strings.SESSION_CONTEXT_PLAYRECORDING, menu => new PlaySession(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_RENAMERECORDING, menu => new RenameSession(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_EXPORTRECORDING, menu => new ExportSession(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_UPLOAD_RECORDING, menu => new UploadSession(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_DELETE_RECORDING_FROM_PEN, menu => new RemoveRecordingFromPen(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_DELETE_RECORDING_FROM_LD, menu => new RemoveRecordingFromLD(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_VIEW_PAGES, menu => new ViewSessionInPageViewer(menu, form));
+            }
+
+            private void Add(RecordingsForm form, string text, Func<object[], WindowsCommand> create)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(text);
+                WindowsCommand command = Commands.AddCommand(create(new object[] { item }));
+                item.Click += command.ExecuteEvent;
+                form.gridViewContextMenu.Items.Add(item);
+            }
+
+            public object ExecuteCommand(string commandName, WindowsCommandArguments args)
+            {
+                return Commands.Execute(commandName, args);
+            }
+        }
+    }
+}
