@@ -26,6 +26,28 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
             ShowInTaskbar = false;
         }
 
+        /// <summary>
+        /// Adds a button to the button bar (the first added is the rightmost); it closes the dialog with the result.
+        /// </summary>
+        protected Button AddDialogButton(string text, DialogResult result)
+        {
+            Button button = new Button { Text = text, DialogResult = result, Dock = DockStyle.Right, Width = 90 };
+            pnlDialogButtons.Controls.Add(button);
+            return button;
+        }
+
+        /// <summary>
+        /// Adds a panel above the button bar that lays out the dialog's controls from top to bottom.
+        /// </summary>
+        protected FlowLayoutPanel AddContentPanel(params Control[] controls)
+        {
+            FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true, Padding = new Padding(10) };
+            panel.Controls.AddRange(controls);
+            Controls.Add(panel);
+            panel.BringToFront();
+            return panel;
+        }
+
         public DialogResult Show(Form parentWindow)
         {
             DialogManager manager = DialogManager.CreateInstance();
