@@ -47,7 +47,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     + _notebookForm.CurrentViewManager.CurrentlyViewedNotebookID.GetValueOrDefault(-1L));
                 return null;
             }
-            if (_notebookForm.CurrentViewManager.CurrentViewMode == AbstractViewManager.ViewMode.Normal)
+            if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
             {
                 PageModel page = PageTable.GetPageByPageNumber(
                     _notebookForm.CurrentViewManager.CurrentlyViewedNotebookID.Value, PageNumbers[0]);
@@ -82,7 +82,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     return false;
                 }
 
-                if (_notebookForm.CurrentViewManager.CurrentViewMode == AbstractViewManager.ViewMode.Normal)
+                if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
                 {
                     return PageNumbers[0] != _notebookForm.PageViewer.CurrentPageItem.PageNumber;
                 }

@@ -4,6 +4,7 @@ using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.WebServices;
+using GalvoNia = com.Quabenor.Desktop.WebServices.GalvoNia;
 using com.Quabenor.Common.Debugging.Logging;
 
 namespace com.Quabenor.Desktop.Controllers
@@ -30,7 +31,7 @@ namespace com.Quabenor.Desktop.Controllers
             {
                 GalvoNia.GetNotificationsResults results = new GalvoNia.GetNotificationsResults();
                 WebServicesService.returnCodeType webServiceResult = WebServicesService.GetNotifications(out results);
-                if (webServiceResult != WebServicesService.returnCodeType.CODE_SUCCESS)
+                if (webServiceResult != WebServicesService.returnCodeType.Success)
                 {
                     Logger.LogCategory("CheckForUnregisteredPens: FAILED", LOGGING_CATEGORY);
 

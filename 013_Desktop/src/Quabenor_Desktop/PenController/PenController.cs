@@ -358,7 +358,7 @@ namespace com.Quabenor.Desktop.Controllers
 
             foreach (PenFileItemModel penlet in penlets)
             {
-                if (penlet.FileType != FileItemModel.FileTypes.PenImage)
+                if (penlet.FileType != FileItemModel.FileTypes.Firmware)
                 {
                     Boolean updateRes = UpdatePenletPropertiesIfNeeded(penID, penlet.GUID, null, groupVersion, null, null, null, locked, priv);
 
@@ -380,13 +380,13 @@ namespace com.Quabenor.Desktop.Controllers
             switch (penAppModel.FileExtension)
             {
                 case ".afd":
-                    return penAppModel.FileType = FileItemModel.FileTypes.Action;
+                    return penAppModel.FileType = FileItemModel.FileTypes.PaperProduct;
                 case ".jar":
                     return penAppModel.FileType = FileItemModel.FileTypes.PenApp;
                 case ".dfu":
-                    return penAppModel.FileType = FileItemModel.FileTypes.PenImage;
+                    return penAppModel.FileType = FileItemModel.FileTypes.Firmware;
                 default:
-                    return penAppModel.FileType = FileItemModel.FileTypes.Other;
+                    return penAppModel.FileType = FileItemModel.FileTypes.Unknown;
             }
         }
 
@@ -478,7 +478,7 @@ namespace com.Quabenor.Desktop.Controllers
 
                 if (!isInRetrievedList)
                 {
-                    if (currentInstalledFileItemModel.TransferStatus != PenFileItemModel.TransferStatusType.Pending || currentInstalledFileItemModel.TransferAction == FileItemModel.TransferActionType.Delete)
+                    if (currentInstalledFileItemModel.TransferStatus != PenFileItemModel.TransferStatusType.Pending || currentInstalledFileItemModel.TransferAction == FileItemModel.TransferActionType.Removing)
                     {
                         currentInstalledFileItemModel.IsDeleting = true;
                         updatedFileItemModels.Add(currentInstalledFileItemModel);

@@ -6,6 +6,7 @@ using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.DesktopSettings;
+using com.Quabenor.Desktop.Services;
 using static com.Quabenor.Desktop.Services.WebStoreQueryService;
 using com.Quabenor.Desktop.Utilities.Threads;
 using com.Quabenor.Desktop.Views;
@@ -80,7 +81,7 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
             }
 
             // Only update values if it is new, or is not in process, or it has not been not finished (error in downloading)
-            if (model.TransferStatus != DownloadManagerModel.TransferStatusType.PendingTransfer && model.TransferStatus != DownloadManagerModel.TransferStatusType.PerformingTransfer)
+            if (model.TransferStatus != DownloadManagerModel.TransferStatusType.Pending && model.TransferStatus != DownloadManagerModel.TransferStatusType.Transferring)
             {
                 model.PenTypes = new List<int>(webStoreQueryItem.PenTypes);
                 model.Locale = webStoreQueryItem.Locale;
@@ -93,7 +94,7 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
                 model.FolderName = " ";
                 model.DownloadID = webStoreQueryItem.DownloadID;
                 model.DownloadVersion = webStoreQueryItem.DownloadVersion;
-                model.TransferStatus = DownloadManagerModel.TransferStatusType.PendingTransfer;
+                model.TransferStatus = DownloadManagerModel.TransferStatusType.Pending;
                 model.AutoInstall = UserSettings.Instance.Smartpen.AutoInstallToPen ? autoInstall : false;
             }
 

@@ -61,9 +61,24 @@ namespace com.Quabenor.Desktop.Utilities.Commands
             return Execute(default(TArgs));
         }
 
+        /// <summary>
+        ///   When set, the command cannot execute while it is executing.
+        /// </summary>
+        public bool AutoChangeCanExecuteOnBusy { get; set; }
+
         public TResult Execute(TArgs args)
         {
-            return DoExecute(args);
+            if (!AutoChangeCanExecuteOnBusy)
+                return DoExecute(args);
+            CanExecute = false;
+            try
+            {
+                return DoExecute(args);
+            }
+            finally
+            {
+                CanExecute = CalculateCanExecute();
+            }
         }
 
         protected abstract TResult DoExecute(TArgs args);

@@ -74,7 +74,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             int totalHeight = maxHeight * ((pageModelList.Count - 1) / 4 + 1) - 10;
 
             Bitmap image = new Bitmap(totalWidth, totalHeight);
-            using (Graphics graph = Graphics.FromImage(image))
+            using (System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(image))
             {
                 graph.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 

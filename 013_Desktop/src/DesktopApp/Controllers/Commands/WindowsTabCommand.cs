@@ -56,7 +56,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         {
             bool deleteAudio = false; // don't delete any audio by default...
             if (notebook.State != NotebookModel.NotebookState.Pencast
-                && notebook.State != NotebookModel.NotebookState.ProcessingPencast)
+                && notebook.State != NotebookModel.NotebookState.Pencast)
             {
                 // check if the notebook has audio
                 if (AudioDataManager.GetNotebookHasRecordings(notebook.ID))
@@ -152,7 +152,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         private void RemoveSelectedNotebooks(NotebookAndPageForm form)
         {
             List<NotebookModel> normalNotebooksToRemove =
-                form.GetSelectedNotebooks(NotebookModel.NotebookState.Normal);
+                form.GetSelectedNotebooks(NotebookModel.NotebookState.Current);
             List<NotebookModel> pencastNotebooksToRemove = form.GetSelectedNotebooks(NotebookModel.NotebookState.Pencast);
 
             normalNotebooksToRemove.AddRange(pencastNotebooksToRemove);
@@ -207,14 +207,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
             var notebookTable = NotebookTable.CreateInstance();
 
-            var row = notebookTable.GetRow(primaryKeyValue);
-
-            if (row.State == NotebookModel.NotebookState.Default)
-            {
-                return false;
-            }
-
-            return true;
+            return notebookTable.GetRow(primaryKeyValue) != null;
         }
 
         #endregion

@@ -64,7 +64,7 @@ namespace com.Quabenor.Desktop.Controllers
         /// </summary>
         private static bool UploadPencast(AfdCreationService.PencastCreationData afdInfo)
         {
-            UploadFileType pageType = ((afdInfo.AudioList != null) && (afdInfo.AudioList.Count > 0)) ? UploadFileType.PenCastPages : UploadFileType.PenCastNotes;
+            UploadFileType pageType = ((afdInfo.AudioList != null) && (afdInfo.AudioList.Count > 0)) ? UploadFileType.UserSession : UploadFileType.UserPages;
  
             try
             {
@@ -219,13 +219,13 @@ namespace com.Quabenor.Desktop.Controllers
         /// </summary>
         private static void FileUploadServiceUploadStarted(object sender, FileUploadService.UploadStartedEventArgs e)
         {
-            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.PenCastPages) return;
+            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.UserSession) return;
             MainForm.StatusController.StatusMessageService.AddMessage(e.SrcFile, String.Format(Strings.PENCAST_UPLOAD_STATUSMESSAGE, e.UploadName));
         }
 
         private static void FileUploadServiceUploadStatus(object sender, FileUploadService.UploadStatusEventArgs e)
         {
-            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.PenCastPages) return;
+            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.UserSession) return;
             int progress = (int)(((float)e.Progress / (float)e.Total) * 100);
             MainForm.StatusController.StatusMessageService.AddMessage(e.SrcFile, String.Format(Strings.PENCAST_UPLOAD_STATUSMESSAGE, e.UploadName), progress, 100);
 
@@ -233,7 +233,7 @@ namespace com.Quabenor.Desktop.Controllers
 
         private static void FileUploadServiceUploadStopped(object sender, FileUploadService.UploadStoppedEventArgs e)
         {
-            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.PenCastPages) return;
+            if (e.UploadType != UploadFileType.UserPages && e.UploadType != UploadFileType.UserSession) return;
             MainForm.StatusController.StatusMessageService.ClearMessage(e.SrcFile);
             if (e.Success){
                 MainForm.StatusController.StatusMessageService.AddMessage((e.SrcFile + "x"), String.Format(Strings.PENCAST_UPLOAD_STATUSSUCCESS, e.UploadName), 1);

@@ -257,8 +257,8 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
                 foreach (PenFileItemModel item in items)
                 {
-                    item.TransferAction = FileItemModel.TransferActionType.Remove;
-                    item.TransferStatus = PenFileItemModel.TransferStatusType.QueuedForInstall;
+                    item.TransferAction = FileItemModel.TransferActionType.Removing;
+                    item.TransferStatus = PenFileItemModel.TransferStatusType.Pending;
                 }
 
                 PenFileItemTable.CreateInstance().UpdateItems(items);
@@ -294,8 +294,8 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
                 foreach (FileItemModel downloadedItem in downloadedItems)
                 {
-                    if (downloadedItem.FileType == BaseFileItemModel.FileTypes.Penlet ||
-                        downloadedItem.FileType == BaseFileItemModel.FileTypes.Supernova ||
+                    if (downloadedItem.FileType == BaseFileItemModel.FileTypes.PenApp ||
+                        downloadedItem.FileType == BaseFileItemModel.FileTypes.Firmware ||
                         downloadedItem.FileType == BaseFileItemModel.FileTypes.Firmware)
                     {
 
@@ -312,7 +312,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                                 // the previous transfer of this item caused a failure, if not - don't install - just change
                                 // the action state
 
-                                if ((VersionHelper.Compare(downloadedItem.GroupVersion, penFileItem.GroupVersion) > 0) || (penFileItem.TransferStatus == PenFileItemModel.TransferStatusType.Failed))
+                                if ((VersionHelper.Compare(downloadedItem.GroupVersion, penFileItem.GroupVersion) > 0) || (penFileItem.TransferStatus == PenFileItemModel.TransferStatusType.Aborted))
                                 {
                                     Logger.LogCategory("Penlet Install - Updating - PenID:" + pen.ID + " Name:" + downloadedItem.Name, FileItemInstallerController._logCategory);
                                     penFileItem.TransferAction = downloadedItem.TransferAction;
@@ -373,9 +373,9 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                         if (penFileItem != null)
                         {
                             penFileItem.GroupName = downloadedItem.GroupName;
-                            if ((penFileItem.TransferStatus != PenFileItemModel.TransferStatusType.Failed) && (penFileItem.TransferAction != FileItemModel.TransferActionType.None))
+                            if ((penFileItem.TransferStatus != PenFileItemModel.TransferStatusType.Aborted) && (penFileItem.TransferAction != FileItemModel.TransferActionType.None))
                             {
-                                penFileItem.TransferStatus = PenFileItemModel.TransferStatusType.QueuedForInstall;
+                                penFileItem.TransferStatus = PenFileItemModel.TransferStatusType.Pending;
                             }
                             penFileItem.FileFolder = Path.GetDirectoryName(Path.Combine(downloadedItem.FileFolder, downloadedItem.FileName));
                             penFileItem.CategoryName = downloadedItem.CategoryName;

@@ -132,7 +132,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 return;
 
             //If this is not a data backup or smart notebook, we need to ask about deleting audio (they don't have audio)
-            if (nb.State != NotebookModel.NotebookState.DataBackup && nb.State != NotebookModel.NotebookState.SmartNotebook && AudioDataManager.GetPagesHaveRecordings(pagesToDelete))
+            if (AudioDataManager.GetPagesHaveRecordings(pagesToDelete))
             {
                 if (NbForm.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Notebook))
                     del = StandardDialog.Show(string.Format(Strings.DELETEPAGE_THUMBVIEW_AUDIOEXISTS, pagesToDelete.Count), MessageBoxButtons.YesNoCancel, NbForm, Strings.DELETEPAGE_TITLE_AUDIO);
@@ -148,7 +148,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     alsoDeleteAudio = true;
                 }
             }
-            DeletePagesAndAudio(pagesToDelete, (long)nb.ID, nb.State == NotebookModel.NotebookState.UserCreated, nb.PenID, alsoDeleteAudio);
+            DeletePagesAndAudio(pagesToDelete, (long)nb.ID, nb.State == NotebookModel.NotebookState.Current, nb.PenID, alsoDeleteAudio);
         }
 
         protected bool DeletePagesFromPen(IList<PageModel> pagesToDelete, long penID)
@@ -210,7 +210,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
             if (nb == null)
                 return null;
-            if (nb.State == NotebookModel.NotebookState.UserCreated)
+            if (nb.State == NotebookModel.NotebookState.Current)
             {
                 bool penIsConnected = PenService.GetPenConnected((long)nb.PenID);
                 if(!penIsConnected)
@@ -251,7 +251,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             if (nb == null)
                 return false;
             else
-                return (nb.State != NotebookModel.NotebookState.UserCreated || CalculateCanExecuteForPen(nb.PenID));
+                return (nb.State != NotebookModel.NotebookState.Current || CalculateCanExecuteForPen(nb.PenID));
         }
     }
 }

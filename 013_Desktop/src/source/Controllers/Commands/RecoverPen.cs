@@ -85,8 +85,8 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             FileItemInstallerController.Instance.InstallGroup(penModel.ID, BaseFileItemModel.SystemSoftwareGroupName, false,   FileItemInstallerController.InstallGroupOptions.AllowSameFirmwareVersion);
 
             // Update the pen's state to Start
-            PenService.PenStateEventArgs e = new PenService.PenStateEventArgs(penModel.ID);
-            PenService.ChangePenState(Pen.PenState.Start, e);
+            PenService.PenStateEventArgs e = new PenService.PenStateEventArgs(penModel.ID, null, null);
+            PenService.ChangePenState(Pen.PenState.TransferPenlets, e);
 
             // Show the App Manager view
             _mainForm.SetAppManagerView();

@@ -34,7 +34,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         public override bool CalculateCanExecute()
         {
             // Not available when already in NotebookAndPage mode
-            if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.NotebookAndPage)
+            if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
             {
                 return false;
             }

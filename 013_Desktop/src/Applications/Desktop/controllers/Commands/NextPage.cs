@@ -71,7 +71,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             }
 
 
-            if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.ViewManager.ViewMode.Page)
+            if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
             {
                 try
                 {
@@ -101,7 +101,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             }
 
             if (0 == PageNumbers.Length) return false;
-            if (NotebookAndPageForm.ViewManager.ViewMode.Page == _notebookForm.CurrentViewManager.CurrentViewMode)
+            if (NotebookAndPageForm.CurrentView.ViewMode.Page == _notebookForm.CurrentViewManager.CurrentViewMode)
             {
                 // return the state based on the current page
                 return !(PageNumbers[PageNumbers.Length - 1] == _notebookForm.PageViewer.CurrentPageItem.PageNumber);

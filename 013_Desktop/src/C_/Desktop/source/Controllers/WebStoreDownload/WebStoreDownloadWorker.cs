@@ -147,7 +147,7 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
             if (trackdata == null)
                 throw new InvalidOperationException("Downloaded item missing from database");
 
-            trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.DOWNLOADSTARTED;
+            trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.Transferring;
             string filename = Path.GetFileName(trackdata.DownloadURL);
 
             //case when filename returns an encoded URL
@@ -174,9 +174,9 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
 
             //update database table with download results and set to USERREQUEST.  This is so tha the downloadmanager can update UI
             if (success == true)
-                trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.DOWNLOADED;
+                trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.Completed;
             else
-                trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.FAILED;
+                trackdata.TransferStatus = DownloadManagerModel.TransferStatusType.None;
             bool bAutoInstall = trackdata.AutoInstall;
             trackdata.AutoInstall = false; //very important, set this to false to prevent downloadmanager from just noticing the downloaded update record and trying to run installer
 

@@ -110,7 +110,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
                     searchQueueItem.NotebookID = page.Value.NotebookID.Value;
                     searchQueueItem.PageID = page.Value.ID;
-                    searchQueueItem.Searchlevel = SearchIndexQueueModel.SearchLevel.Page;
+                    searchQueueItem.Searchlevel = SearchIndexQueueModel.SearchLevel.Minimum;
 
                     searchQueueItems.Add(searchQueueItem);
                 }

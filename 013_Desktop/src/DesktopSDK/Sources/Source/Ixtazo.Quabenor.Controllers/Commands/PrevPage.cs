@@ -70,7 +70,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     return false;
                 }
 
-                if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.ViewMode.Paper)
+                if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
                 {
                     return PageNumbers[0] != _notebookForm.PageViewer.CurrentPageItem.PageNumber;
                 }
@@ -135,7 +135,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     return null;
                 }
 
-                if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.ViewMode.Paper)
+                if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
                 {
                     var nextPageNumber = GetPreviousPage(
                         PageNumbers, _notebookForm.PageViewer.CurrentPageItem.PageNumber);

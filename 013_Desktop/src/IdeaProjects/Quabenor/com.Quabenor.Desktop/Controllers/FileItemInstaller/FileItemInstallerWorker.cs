@@ -154,9 +154,9 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
             long spaceDelta = 0;
             foreach (var item in modelList)
             {
-                if (item.TransferStatus == PenFileItemModel.TransferStatusType.PendingTransfer)
+                if (item.TransferStatus == PenFileItemModel.TransferStatusType.Pending)
                 {
-                    if (item.TransferAction == FileItemModel.TransferActionType.Install || item.TransferAction == FileItemModel.TransferActionType.Update)
+                    if (item.TransferAction == FileItemModel.TransferActionType.Adding || item.TransferAction == FileItemModel.TransferActionType.Updating)
                     {
                         var existingItem = FileItemTable.SelectByGuidAndPenTypeAndLocale(item.GUID, item.PenType, item.Locale);
                         if (existingItem != null)
@@ -165,7 +165,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                         }
                     }
 
-                    if (item.TransferAction == FileItemModel.TransferActionType.Uninstall)
+                    if (item.TransferAction == FileItemModel.TransferActionType.Removing)
                     {
                         spaceDelta -= (long)item.Size;
                     }
@@ -217,7 +217,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                 var model = modelList[i];
 
                 // Start
-                UpdateModelTransferStatus(ref model, PenFileItemModel.TransferStatusType.Transfering);
+                UpdateModelTransferStatus(ref model, PenFileItemModel.TransferStatusType.Transferring);
                 modelList[i] = model;
 
                 _currentPenAppID = model.ID;
@@ -225,7 +225,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                 OnQueueWorkerItemTransferStarted(new QueueWorkerItemTransferStartedEventArgs(this.PenID, _currentPenAppID));
 
                 // Is there actually anything to do here?
-                if (model.TransferAction != PenFileItemModel.TransferActionType.Done)
+                if (model.TransferAction != PenFileItemModel.TransferActionType.None)
                 {
                     var start = Environment.TickCount;
                     Logger.LogCategory("PerformTransfer started (penID:" + this.PenID + ") " + model.FileName + "(" + model.Name + ")", LoggingCategory);
@@ -242,13 +242,13 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                 if (success)
                 {
                     // Update the model to reflect Peelable status 
-                    UpdatePenFileItemModelAfterTransfer(ref model, PenFileItemModel.TransferStatusType.Peelable);
+                    UpdatePenFileItemModelAfterTransfer(ref model, PenFileItemModel.TransferStatusType.Completed);
                     modelList[i] = model;
 
                     // Let pen know that we need to update Properties for this penlet, but not if just uninstalling
-                    if (model.FileType == BaseFileItemModel.FileTypes.Penlet || model.FileType == BaseFileItemModel.FileTypes.Plugin)
+                    if (model.FileType == BaseFileItemModel.FileTypes.PenApp || model.FileType == BaseFileItemModel.FileTypes.Plugin)
                     {
-                        if (model.TransferAction != FileItemModel.TransferActionType.Uninstall)
+                        if (model.TransferAction != FileItemModel.TransferActionType.Removing)
                         {
                             PenController.Instance.UpdatePenletProperties(this.PenID, model, _serviceHandle);
                         }
@@ -276,7 +276,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
             {
                 PenController.Instance.UpdatePenletPropertiesForEntireGroupIfNeeded(this.PenID, groupName, modelList[0].GroupVersion, modelList[0].Locked, modelList[0].Private);
                 PenController.Instance.UpdatePenletList(this.PenID);
-                UpdateModelListTransferStatusAndTransferAction(modelList, PenFileItemModel.TransferStatusType.Completed, PenFileItemModel.TransferActionType.Done);
+                UpdateModelListTransferStatusAndTransferAction(modelList, PenFileItemModel.TransferStatusType.Completed, PenFileItemModel.TransferActionType.None);
                 OnQueueWorkerGroupTransferStopped(this.PenID, groupName, FileItemInstallerProcessor.ItemTransferStoppedReasonType.Finished);
             }
             else
@@ -386,7 +386,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                     if (item.TransferStatus != PenFileItemModel.TransferStatusType.Completed)
                     {
                         item.TransferStatus = PenFileItemModel.TransferStatusType.Completed;
-                        item.TransferAction = PenFileItemModel.TransferActionType.Done;
+                        item.TransferAction = PenFileItemModel.TransferActionType.None;
                         itemsToReset.Add(item);
                     }
                 }
@@ -409,7 +409,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
             foreach (var item in penFileItems)
             {
-                item.TransferAction = PenFileItemModel.TransferActionType.Done;
+                item.TransferAction = PenFileItemModel.TransferActionType.None;
                 item.TransferStatus = PenFileItemModel.TransferStatusType.Completed;
                 itemsToReset.Add(item);
             }
@@ -424,7 +424,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
         private string GetNextTransferGroupName()
         {
             // Get the PenFileItems that are marked for Transfering for the pen specified
-            var modelList = PenFileItemTable.GetPenFileItemsByPenAndTransferStatus(this.PenID, PenFileItemModel.TransferStatusType.PendingTransfer);
+            var modelList = PenFileItemTable.GetPenFileItemsByPenAndTransferStatus(this.PenID, PenFileItemModel.TransferStatusType.Pending);
 
             // See if we're done yet
             if (modelList.Count == 0)
@@ -450,7 +450,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
         private List<PenFileItemModel> GetOrderedListOfPendingGroupItems(string groupName)
         {
-            var modelList = PenFileItemTable.GetPenFileItemsByPenAndGroupNameAndTransferStatus(this.PenID, groupName, PenFileItemModel.TransferStatusType.PendingTransfer);
+            var modelList = PenFileItemTable.GetPenFileItemsByPenAndGroupNameAndTransferStatus(this.PenID, groupName, PenFileItemModel.TransferStatusType.Pending);
 
             if (modelList.Count == 0)
             {
@@ -561,12 +561,12 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
 
                         break;
 
-                    case BaseFileItemModel.FileTypes.Penlet:
+                    case BaseFileItemModel.FileTypes.PenApp:
                     case BaseFileItemModel.FileTypes.Plugin:
                         switch (penAppModel.TransferAction)
                         {
-                            case PenFileItemModel.TransferActionType.Install:
-                            case PenFileItemModel.TransferActionType.Update:
+                            case PenFileItemModel.TransferActionType.Adding:
+                            case PenFileItemModel.TransferActionType.Updating:
                                 // We need to get a service handle 
                                 if (_serviceHandle == null)
                                 {
@@ -576,7 +576,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                                 success = PenService.InstallPenlet((int)penAppModel.PenID, penAppModel.FilePath, _serviceHandle);
                                 break;
 
-                            case PenFileItemModel.TransferActionType.Uninstall:
+                            case PenFileItemModel.TransferActionType.Removing:
                                 // We need to get a service handle 
                                 if (_serviceHandle == null)
                                 {
@@ -586,7 +586,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                                 success = PenService.UninstallPenlet((int)penAppModel.PenID, penAppModel.GUID, _serviceHandle);
                                 break;
 
-                            case PenFileItemModel.TransferActionType.Done:
+                            case PenFileItemModel.TransferActionType.None:
                             default:
                                 throw new InvalidOperationException("Invalid QueueStatus value");
                         }

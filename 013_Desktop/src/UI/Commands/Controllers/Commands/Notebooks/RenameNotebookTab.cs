@@ -7,6 +7,7 @@ using com.Quabenor.Desktop.Database.Engine.TableManagers;
 using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Views.InputValidators;
+using com.Quabenor.Desktop.Views.Dialogs;
 using static com.Quabenor.Desktop.Views.Dialogs.InputBox;
 using com.Quabenor.Desktop.Utilities;
 

@@ -143,7 +143,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             {
                 return webStoreDataItem != null && downloadManagerModel != null &&
                        downloadManagerModel.TransferStatus ==
-                       DownloadManagerModel.TransferStatusType.TransferComplete;
+                       DownloadManagerModel.TransferStatusType.Completed;
             }
         }
 
@@ -160,7 +160,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             get
             {
                 return webStoreDataItem != null && downloadManagerModel != null &&
-                       downloadManagerModel.TransferStatus == DownloadManagerModel.TransferStatusType.NotTransferred;
+                       downloadManagerModel.TransferStatus == DownloadManagerModel.TransferStatusType.None;
             }
         }
 

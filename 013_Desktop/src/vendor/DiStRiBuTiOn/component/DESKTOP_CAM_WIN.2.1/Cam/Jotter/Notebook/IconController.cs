@@ -61,7 +61,7 @@ namespace com.Quabenor.Desktop.Controllers
 
             if (iconIndex == -1)
             {
-                if ((state == NotebookModel.NotebookState.Normal) || (state == NotebookModel.NotebookState.Verifying))
+                if (state == NotebookModel.NotebookState.Current)
                 {
                     iconIndex = srcList.Images.IndexOfKey(DefaultIconName);
                 }

@@ -47,7 +47,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 // Create the notebook
                 NotebookModel nb = NotebookTable.CreateInstance().CreateRow();
                 nb.Name = idr.Text;
-                nb.State = NotebookModel.NotebookState.VirtualNotebook;
+                nb.State = NotebookModel.NotebookState.Custom;
                 nb.GUID = Guid.NewGuid().ToString();
                 NotebookTable.CreateInstance().UpdateItem(nb);
                 return nb.ID;

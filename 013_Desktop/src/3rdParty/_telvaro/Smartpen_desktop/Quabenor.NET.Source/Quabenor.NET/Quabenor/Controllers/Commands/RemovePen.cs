@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Engine.Models;
+using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Pen;
@@ -146,7 +147,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         private static void RemoveNotebooks(long penID)
         {
             ResultSet<NotebookModel> notebooks =
-                NotebookTable.SelectNotebooksByState(penID, NotebookModel.NotebookState.Normal);
+                NotebookTable.SelectNotebooksByState(penID, NotebookModel.NotebookState.Current);
 
             if (!notebooks.HasData())
             {
@@ -162,7 +163,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         private static void ArchiveNotebooks(long penID)
         {
             ResultSet<NotebookModel> notebooks =
-                NotebookTable.SelectNotebooksByState(penID, NotebookModel.NotebookState.Normal);
+                NotebookTable.SelectNotebooksByState(penID, NotebookModel.NotebookState.Current);
 
             if (!notebooks.HasData())
             {
