@@ -16,11 +16,12 @@ using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.CustomControls.PageViewTabs;
 using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
-using com.Quabenor.Desktop.Graphics.Strokes;
+using com.Quabenor.Common.Controls.UI.StrokeRendering;
 using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Resources.Art;
 using com.Quabenor.Desktop.Graphics;
 using com.Quabenor.Desktop.Database;
+using DesktopImageContainer = com.Quabenor.Common.Controls.UI.DesktopImageContainer;
 
 namespace com.Quabenor.Desktop.Views
 {
