@@ -1304,5 +1304,147 @@ namespace com.Quabenor.Desktop.Views {
             this.tabSessionContextMenu.ResumeLayout(false);
             this.ResumeLayout(false);
         }
+
+        private const string _loggerPageViewCategory = "PAGEVIEW";
+        internal const string LoggerSearchCategory = "SEARCH";
+        private readonly DesktopThumbnailViewer _desktopThumbnailViewer;
+        internal readonly CurrentView CurrentViewManager;
+        private readonly NotebookTabManager _notebookTabManager;
+        private readonly DragAndDropManager _dragAndDropManager;
+        internal readonly CommandController _commandController;
+        private readonly Exporters _exporters;
+        internal Services.PaperReplayAnimator PaperReplayAnimator;
+        private ListViewGroup _notebookActiveLibraryGroup;
+        internal ListViewGroup NotebookArchiveGroup;
+        internal ListViewGroup NotebookVirtualGroup;
+        internal ListViewGroup HistoryGroup;
+        internal ListViewGroup FavoritesGroup;
+        private ListViewItem _lastBuildTooltipItem;
+        private bool _reOrdering;
+        private bool _initialized;
+        private bool _unInit;
+
+        private System.ComponentModel.IContainer components;
+        internal System.Windows.Forms.ContextMenuStrip LibraryMenu;
+        internal System.Windows.Forms.ImageList NotebookLibraryThumbs;
+        internal System.Windows.Forms.ContextMenuStrip tabSearchContextMenu;
+        internal System.Windows.Forms.ContextMenuStrip FavoritesMenu;
+        internal System.Windows.Forms.ContextMenuStrip ThumbnailContextMenu;
+        internal com.Quabenor.Desktop.CustomControls.DesktopNotebookImageContainer NotebookPageBackgrounds;
+        internal System.Windows.Forms.ToolTip toolTip1;
+        internal System.Windows.Forms.ToolTip NotebookThumbToolTip;
+        internal System.Windows.Forms.ContextMenuStrip tabSessionContextMenu;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        internal System.Windows.Forms.SplitContainer splitContainerMain;
+        internal System.Windows.Forms.SplitContainer TabAndNotebookPageSplitter;
+        internal com.Quabenor.Common.Controls.UI.DesktopTabControl NotebookListTabs;
+        internal System.Windows.Forms.TabPage tabLibrary;
+        internal com.Quabenor.Common.Controls.UI.CollapsibleListView NotebookLibraryList;
+        internal System.Windows.Forms.ToolStripMenuItem addToFavoritesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem RenameNotebookContextMenuToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem archiveNotebookContextToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem deleteNotebookToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem backupNotebookToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem customNotebooksToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem CreateCustomNotebookMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem addPagesToToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        internal System.Windows.Forms.ToolStripMenuItem collapseAllNotebooksToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem expandAllNotebooksToolStripMenuItem;
+        internal System.Windows.Forms.TabPage tabSearch;
+        internal com.Quabenor.Desktop.CustomControls.PageViewTabs.SearchTab searchResultsTab;
+        internal System.Windows.Forms.ToolStripMenuItem addPagesToCustomFromTabSearchToolStripMenuItem1;
+        internal System.Windows.Forms.Panel pnlSearchInformation;
+        internal System.Windows.Forms.Button btnSearchClose;
+        internal System.Windows.Forms.Label lblPagesValue;
+        internal System.Windows.Forms.Label label5;
+        internal System.Windows.Forms.Label lblResultsValue;
+        internal System.Windows.Forms.Label label3;
+        internal System.Windows.Forms.Label lblSearchParamsValue;
+        internal System.Windows.Forms.Label lblSearchParams;
+        internal System.Windows.Forms.Label lblSearchTermValue;
+        internal System.Windows.Forms.Label lblSearchTerm;
+        internal System.Windows.Forms.TabPage tabSession;
+        internal com.Quabenor.Desktop.CustomControls.PageViewTabs.NotebookViewSessionTab SessionResultsList;
+        internal System.Windows.Forms.Panel pnlSessionTabTop;
+        internal System.Windows.Forms.Button btnCloseSession;
+        internal System.Windows.Forms.TabPage tabHistory;
+        internal System.Windows.Forms.ListView HistoryList;
+        internal System.Windows.Forms.ColumnHeader columnHeader1;
+        internal System.Windows.Forms.ColumnHeader columnHeader2;
+        internal System.Windows.Forms.ColumnHeader columnHeader3;
+        internal System.Windows.Forms.TabPage tabFavorites;
+        internal System.Windows.Forms.ListView FavoritesList;
+        internal System.Windows.Forms.ToolStripMenuItem removeFromFavoritesToolStripMenuItem;
+        internal System.Windows.Forms.SplitContainer splitContainer1;
+        internal System.Windows.Forms.Panel NotebookView;
+        internal System.Windows.Forms.TableLayoutPanel PageViewPanel;
+        internal com.Quabenor.Common.Controls.UI.VistaPanel vistaPanel1;
+        internal com.Quabenor.Desktop.CustomControls.DesktopNavigationBar singlePageNavBar;
+        internal com.Quabenor.Desktop.CustomControls.DesktopPageViewer PageViewer;
+        internal System.Windows.Forms.ToolStripMenuItem printContexttoolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem viewPageSourceToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem addToVirtualNotebookToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem uploadContextToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem deletePagesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem rotatePageToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem right90DegreesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem left90DegreesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem degreesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem exportPagesToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem toPDFToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem toSVGToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem toCToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem toImageToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem imageWithBackgroundToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem imageWithoutBackgroundToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem toMicrosoftOneNoteToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem copyClipboardContextToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem copyWithBackgroundContextToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem copyWithoutBackgroundContextToolStripMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem convertToTextToolStripMenuItem;
+        internal System.Windows.Forms.Panel pnlEmptyBackground;
+        internal System.Windows.Forms.Label lblBackgroundMessage;
+        internal System.Windows.Forms.TableLayoutPanel NotebookViewPanel;
+        internal com.Quabenor.Common.Controls.UI.VistaPanel PageControlPanel;
+        internal com.Quabenor.Desktop.CustomControls.DesktopNavigationBar thumbnailNavBar;
+        internal com.Quabenor.Common.Controls.UI.DesktopListView NotebookThumbnailList;
+        internal com.Quabenor.Desktop.CustomControls.LSAudioBar lsAudioBar1;
+        internal System.Windows.Forms.TableLayoutPanel BaseLayoutPanel;
+        internal System.Windows.Forms.Panel pnlToolbar;
+        internal com.Quabenor.Common.Controls.UI.VistaGlowButton btnUploadSession;
+        internal com.Quabenor.Common.Controls.UI.VistaImageButton ConvertToTextBtn;
+        internal com.Quabenor.Common.Controls.UI.VistaGlowButton btnUploadPages;
+        internal com.Quabenor.Common.Controls.UI.TextBoxWithButton txtSearchControl;
+        internal System.Windows.Forms.TabPage tabPage1;
+        internal com.Quabenor.Common.Controls.UI.CollapsibleListView collapsibleListView1;
+        internal System.Windows.Forms.TabPage tabPage2;
+        internal com.Quabenor.Common.Controls.UI.DesktopListView desktopListView1;
+        internal System.Windows.Forms.Panel panel1;
+        internal System.Windows.Forms.Label label1;
+        internal System.Windows.Forms.Label label2;
+        internal System.Windows.Forms.Label label4;
+        internal System.Windows.Forms.Label label6;
+        internal System.Windows.Forms.Label label7;
+        internal System.Windows.Forms.Label label8;
+        internal System.Windows.Forms.Label label9;
+        internal System.Windows.Forms.Label label10;
+        internal System.Windows.Forms.TabPage tabPage3;
+        internal System.Windows.Forms.ListView listView1;
+        internal System.Windows.Forms.ColumnHeader columnHeader4;
+        internal System.Windows.Forms.ColumnHeader columnHeader5;
+        internal System.Windows.Forms.ColumnHeader columnHeader6;
+        internal System.Windows.Forms.TabPage tabPage4;
+        internal System.Windows.Forms.ListView listView2;
+        internal System.Windows.Forms.ToolStripMenuItem addPagesToCustomFromTabSessionToolStripMenuItem1;
     }
 }
