@@ -256,7 +256,7 @@ namespace com.Quabenor.Desktop.Services
 					Logger.LogCategory(previouslyFailedItems.Rows.Count + " previously failed transfer items exist in database for smartpen " + penDatabaseID, LoggerCategory);
 					ICollection<TransferHistoryModel> ordered =
 						previouslyFailedItems.GetOrderedResults(
-							new TransferHistoryTable.OrderTransferItemsByRTCTransferTime());
+							new TransferHistoryTable.OrderTransferItemsByRTCTransferTime(System.Threading.Thread.CurrentThread.CurrentCulture));
 					var enumerator = ordered.GetEnumerator();
 					enumerator.MoveNext();
 					UInt64 oldestTransferTimeInDatabase = enumerator.Current.TransferRTCTime;

@@ -18,5 +18,21 @@ namespace com.Quabenor.Common.Controls.Objects
                 return (T)formatter.Deserialize(stream);
             }
         }
+
+        public static T[] DeepCloneMultiple<T>(T source, int count)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, source);
+                T[] copies = new T[count];
+                for (int i = 0; i < count; i++)
+                {
+                    stream.Position = 0;
+                    copies[i] = (T)formatter.Deserialize(stream);
+                }
+                return copies;
+            }
+        }
     }
 }

@@ -59,7 +59,7 @@ namespace com.Quabenor.Desktop.Services {
         private static void DeleteLinkedPagesForNotebook(Database.Models.NotebookModel notebook) {
             ResultSet<Database.Models.LinkedPageModel> linkedPages;
 
-            if (notebook.State == Database.Models.NotebookModel.NotebookState.Deleted) {
+            if (notebook.State == Database.Models.NotebookModel.NotebookState.Custom) {
                 linkedPages = Database.Tables.LinkedPageTable.SelectLinkedPagesForDestinationNotebook(notebook.ID);
             } else {
                 linkedPages = Database.Tables.LinkedPageTable.SelectLinkedPagesForSourceNotebook(notebook.ID);
@@ -103,7 +103,7 @@ namespace com.Quabenor.Desktop.Services {
                 notebook = Database.Tables.NotebookTable.CreateInstance().GetRow(id);
 
                 if (notebook != null && 
-                    (notebook.State == Database.Models.NotebookModel.NotebookState.Active || notebook.State == Database.Models.NotebookModel.NotebookState.Incoming) && 
+                    (notebook.State == Database.Models.NotebookModel.NotebookState.Current || notebook.State == Database.Models.NotebookModel.NotebookState.Archived) && 
                     !Database.Tables.PageTable.NotebookHasPages(id)) {
                     Logger.LogCategory(string.Format("Notebook {0} is archived and has no pages remaining, deleting notebook.", notebook.ID), LoggerCategory);
                     notebook.IsDeleting = true;
@@ -138,7 +138,7 @@ namespace com.Quabenor.Desktop.Services {
             foreach (long notebookID in notebooksAffected) {
                 notebook = Database.Tables.NotebookTable.CreateInstance().GetRow(notebookID);
                 if (notebook != null) {
-                    if (notebook.State == Database.Models.NotebookModel.NotebookState.Deleted) {
+                    if (notebook.State == Database.Models.NotebookModel.NotebookState.Custom) {
                         pages = Database.Tables.PageTable.GetPagesForNotebook(notebookID);
                         page_counter = 0;
                         if (pages != null && pages.HasData()) {
@@ -203,7 +203,7 @@ namespace com.Quabenor.Desktop.Services {
                         if (affectedNotebook.ActivePages < 0 && affectedNotebook.ActivePages != null) {
                             affectedNotebook.ActivePages = 0;
                         }
-                        if (affectedNotebook.State == Database.Models.NotebookModel.NotebookState.Deleted) {
+                        if (affectedNotebook.State == Database.Models.NotebookModel.NotebookState.Custom) {
                             affectedNotebook.TotalPages = affectedNotebook.ActivePages.Value;
                         }
                         Database.Tables.NotebookTable.CreateInstance().UpdateItem(affectedNotebook);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.Quabenor.Desktop.Database.Models;
 
 namespace com.Quabenor.Desktop.Plugins.PenPlugins
 {
@@ -14,6 +15,15 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
         public long EndTime { get; set; }
         public List<SessionAudioClip> AudioClips { get; set; }
         public List<SessionStrokeData> StrokeData { get; set; }
+        public long Duration { get; set; }
+
+        /// <summary>
+        /// The session info of a recording, without audio clips or pages yet.
+        /// </summary>
+        public static SessionInfo CreateGridlessTemplate(RecordingsModel recording)
+        {
+            return new SessionInfo { Version = SessionInfoFileReader.SupportedVersion, Name = recording.Name, StartTime = recording.StartTime, EndTime = recording.EndTime, AudioClips = new List<SessionAudioClip>(), StrokeData = new List<SessionStrokeData>() };
+        }
     }
 
     public class SessionAudioClip

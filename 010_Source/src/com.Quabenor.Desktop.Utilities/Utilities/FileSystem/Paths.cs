@@ -54,7 +54,8 @@ namespace com.Quabenor.Desktop.Utilities.FileSystem
             GadgetsMarketplaceContent,
             Logs,
             MyDocuments,
-            Executable
+            Executable,
+            pluginDebugData
         }
 
         public enum SpecialExtension

@@ -111,12 +111,12 @@ namespace com.Quabenor.Desktop.Services
         {
             Dictionary<long, SearchIndexQueueModel> updatedItems = new Dictionary<long, SearchIndexQueueModel>();
             foreach (var pageUpdated in updateArguments.ModelsUpdated) {
-                if (pageUpdated.Value.LastUpdateAction == Database.Engine.Models.UpdateActionPerformed.ActionUpdated && pageUpdated.Value.Rotation != 0) {
+                if (pageUpdated.Value.LastUpdateAction == Database.Engine.Models.UpdateActionPerformed.Modified && pageUpdated.Value.Rotation != 0) {
                     SearchIndexQueueModel newForSearch = SearchIndexQueueTable.CreateInstance().CreateRow();
                     newForSearch.PageID = pageUpdated.Key;
                     newForSearch.Priority = Rotatepriority;
                     newForSearch.RTCTimeOfPage = pageUpdated.Value.StrokeEndTime;
-                    newForSearch.Searchlevel = Database.Models.SearchIndexQueueModel.SearchLevel.Deep;
+                    newForSearch.Searchlevel = Database.Models.SearchIndexQueueModel.SearchLevel.Maximum;
                     updatedItems.Add(newForSearch.ID, newForSearch);
                 }
             }
@@ -149,7 +149,7 @@ namespace com.Quabenor.Desktop.Services
         {
             bool HandleInserts = false;
             foreach (var updatedItem in updateArguments.ModelsUpdated) {
-                if (updatedItem.Value.LastUpdateAction == Database.Engine.Models.UpdateActionPerformed.ActionInserted) {
+                if (updatedItem.Value.LastUpdateAction == Database.Engine.Models.UpdateActionPerformed.Created) {
                     HandleInserts = true;
                     break;
                 }

@@ -16,6 +16,7 @@ using System.Windows.Forms;
 
 namespace com.Quabenor.Desktop.CustomControls.DataControls
 {
+    using VersionHelper = com.Quabenor.Desktop.Utilities.Helpers.VersionHelper;
     /// <summary>
     /// Manages a grid view of software bundle components for Firmware Update and Reload Current.
     /// </summary>
@@ -141,7 +142,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                         item.TransferBytesCurrent = e.BytesTransferred;
 
                         // make sure we are tagged as transferring
-                        item.TransferStatus = PenFileItemModel.TransferStatusType.InProgress;
+                        item.TransferStatus = PenFileItemModel.TransferStatusType.Transferring;
 
                         // only refresh if the percent changed
                         if (item.TransferPercent == oldPercent)
@@ -223,7 +224,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             {
                 if (itemModel.SystemGroup || FirmwareVerificationService.VerifyFirmwareVersion(_selectedPenID) == FirmwareVerificationResult.FirmwareGood)
                 {
-                    if (itemModel.TransferAction == FileItemModel.TransferActionType.Remove)
+                    if (itemModel.TransferAction == FileItemModel.TransferActionType.Removing)
                     {
                         // This item needs to be deleted from the pen therefore check if this item is installed on the pen
                         // If this item is installed on the pen, then only add this item the list of items to be displayed in the UI
@@ -306,7 +307,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                     item = new ApplicationManagerGridDataItem(itemModel.PenID, itemModel.GroupName, itemModel.GroupVersion);
                     newGridDataList.Add(item);
                 }
-                if (itemModel.FileType != BaseFileItemModel.FileTypes.Zip)
+                if (itemModel.FileType != BaseFileItemModel.FileTypes.PrintablePaperProduct)
                 {
                     item.Size += itemModel.Size;
                 }
@@ -341,55 +342,55 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                 }
 
                 // Calculate this piece of the transfer size.
-                if (itemModel.TransferAction == FileItemModel.TransferActionType.Add ||
-                    itemModel.TransferAction == FileItemModel.TransferActionType.Update)
+                if (itemModel.TransferAction == FileItemModel.TransferActionType.Adding ||
+                    itemModel.TransferAction == FileItemModel.TransferActionType.Updating)
                 {
                     FileItemModel model = FileItemTable.SelectByGuidAndPenTypeAndLocale(itemModel.GUID, itemModel.PenType, itemModel.Locale);
                     if (model != null)
                     {
                         item.TransferBytesTotal += model.Size;
                     }
-                    if (itemModel.TransferStatus == PenFileItemModel.TransferStatusType.Complete)
+                    if (itemModel.TransferStatus == PenFileItemModel.TransferStatusType.Completed)
                     {
                         item.TransferBytesCompleted += itemModel.Size;
                     }
                 }
 
                 // Calculate the transfer status
-                if (itemModel.TransferAction != FileItemModel.TransferActionType.Nothing)
+                if (itemModel.TransferAction != FileItemModel.TransferActionType.None)
                 {
                     switch (itemModel.TransferStatus)
                     {
-                        case PenFileItemModel.TransferStatusType.InProgress:
-                            item.TransferStatus = PenFileItemModel.TransferStatusType.InProgress;
+                        case PenFileItemModel.TransferStatusType.Transferring:
+                            item.TransferStatus = PenFileItemModel.TransferStatusType.Transferring;
                             break;
                         case PenFileItemModel.TransferStatusType.Pending:
                             {
                                 // Don't update from InProgress
-                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.InProgress)
+                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.Transferring)
                                 {
                                     item.TransferStatus = PenFileItemModel.TransferStatusType.Pending;
                                 }
                             }
                             break;
-                        case PenFileItemModel.TransferStatusType.Canceling:
+                        case PenFileItemModel.TransferStatusType.Aborted:
                             {
                                 // Don't update from InProgress or Pending
-                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.InProgress && 
+                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.Transferring && 
                                     item.TransferStatus != PenFileItemModel.TransferStatusType.Pending)
                                 {
-                                    item.TransferStatus = PenFileItemModel.TransferStatusType.Canceling;
+                                    item.TransferStatus = PenFileItemModel.TransferStatusType.Aborted;
                                 }
                             }
                             break;
-                        case PenFileItemModel.TransferStatusType.Complete:
+                        case PenFileItemModel.TransferStatusType.Completed:
                             {
                                 // Only update to Complete if we are still pending or complete on others
-                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.InProgress && 
+                                if (item.TransferStatus != PenFileItemModel.TransferStatusType.Transferring && 
                                     item.TransferStatus != PenFileItemModel.TransferStatusType.Pending &&
-                                    item.TransferStatus != PenFileItemModel.TransferStatusType.Canceling)
+                                    item.TransferStatus != PenFileItemModel.TransferStatusType.Aborted)
                                 {
-                                    item.TransferStatus = PenFileItemModel.TransferStatusType.Complete;
+                                    item.TransferStatus = PenFileItemModel.TransferStatusType.Completed;
                                 }
                             }
                             break;
@@ -402,7 +403,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             // been added to the database
             foreach (FileItemModel itemModel in fileItemModels)
             {
-                if (itemModel.FileType != BaseFileItemModel.FileTypes.Zip)
+                if (itemModel.FileType != BaseFileItemModel.FileTypes.PrintablePaperProduct)
                 {
                     bool found = false;
                     foreach (PenFileItemModel penItemModel in penFileItemModels)

@@ -313,7 +313,7 @@ namespace com.Quabenor.Desktop.Services
                     retry = HandleTransferredData(extractedData, handler);
                     if (!retry)
                     {
-                        if (handler.ExtractionErrorHandlingMethod == ExtractionErrorHandlingMethod.Retry)
+                        if (handler.ExtractionErrorHandlingMethod == ExtractionErrorHandlingMethod.FailWantRetry)
                         {
                             failedItems.Add(handler);
                             failedList.Append(handler.DataToProcess.ApplicationGUID + ",");
@@ -327,7 +327,7 @@ namespace com.Quabenor.Desktop.Services
                 }
                 else
                 {
-                    if (handler.ExtractionErrorHandlingMethod == ExtractionErrorHandlingMethod.Retry)
+                    if (handler.ExtractionErrorHandlingMethod == ExtractionErrorHandlingMethod.FailWantRetry)
                     {
                         failedItems.Add(handler);
                         failedList.Append(handler.DataToProcess.ApplicationGUID + ",");

@@ -391,7 +391,7 @@ namespace com.Quabenor.Desktop.Services
         {
             NotebookModel newPencastNotebook = NotebookTable.CreateInstance().CreateRow();
             newPencastNotebook.Name = info.PencastName;
-            newPencastNotebook.State = NotebookModel.NotebookState.InUse;
+            newPencastNotebook.State = NotebookModel.NotebookState.Pencast;
             newPencastNotebook.GUID = Guid.NewGuid().ToString();
             NotebookTable.CreateInstance().UpdateItem(newPencastNotebook);
             return newPencastNotebook.ID;

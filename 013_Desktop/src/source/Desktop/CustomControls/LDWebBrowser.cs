@@ -88,7 +88,7 @@ namespace com.Quabenor.Desktop.CustomControls
             IsWebBrowserContextMenuEnabled = false;
 
             VersionInformation versionInfo = VersionHelper.GetVersionInfo();
-            string installationGuid = SystemTable.GetSystemData().InstallationGUID;
+            string installationGuid = SystemTable.GetSystemData().InstallationGUID.ToString();
             _LDHeader = string.Format("LD-Info: {0}/{1}.{2}.{3} (Guid={4})", "LD", versionInfo.Major, versionInfo.Minor, versionInfo.Build, installationGuid);
 
             Navigating += LDWebBrowser_Navigating;

@@ -168,8 +168,8 @@ namespace com.Quabenor.Desktop.Services
                 notebook.Copy = UserSettings.Instance.Debug.DefaultCopyNumber;
             }
 
-            var record = new FilesystemExtractionDataAvailable(notebook.GUID, notebook.GUID, sectionNumberToProcess: 0,
-                                                               sourceName: filename, dataDescription: notebook.Title);
+            var record = new FilesystemExtractionDataAvailable(notebook.GUID, notebook.GUID, paperProductCopy: 0,
+                                                               filename: filename, paperProductName: notebook.Title);
 
             extractables.Add(record);
 

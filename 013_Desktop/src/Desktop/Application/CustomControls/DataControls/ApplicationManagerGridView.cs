@@ -12,6 +12,7 @@ using System.Threading;
 
 namespace com.Quabenor.Desktop.CustomControls.DataControls
 {
+    using VersionHelper = com.Quabenor.Desktop.Utilities.Helpers.VersionHelper;
     /// <summary>
     /// This class is used in the ApplicationManager View
     /// </summary>

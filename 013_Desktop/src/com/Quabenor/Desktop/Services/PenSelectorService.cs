@@ -365,7 +365,7 @@ namespace com.Quabenor.Desktop.Services
         {
           RemovePenFromList(model.Value.Name);
         }
-        if (model.Value.LastUpdateAction == com.Quabenor.Desktop.Database.Engine.Models.UpdateActionPerformed.Inserted)
+        if (model.Value.LastUpdateAction == com.Quabenor.Desktop.Database.Engine.Models.UpdateActionPerformed.Created)
         {
           AddPenToList(model.Value.Name);
         }

@@ -6,6 +6,7 @@ using com.Quabenor.Desktop.Utilities.Helpers;
 
 namespace com.Quabenor.Desktop.CustomControls.DataControls
 {
+    using VersionHelper = com.Quabenor.Desktop.Utilities.Helpers.VersionHelper;
     /// <summary>
     /// Sorts the data items of the download manager grid view
     /// </summary>

@@ -18,6 +18,7 @@ using com.Quabenor.Desktop.Resources.Strings;
 
 namespace com.Quabenor.Desktop.CustomControls.DataControls
 {
+    using VersionHelper = com.Quabenor.Desktop.Utilities.Helpers.VersionHelper;
     public class DownloadManagerGridView : LSGridView
     {
         /// <summary>
@@ -70,7 +71,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             updateColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
             updateColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             updateColumn.SortMode = DataGridViewColumnSortMode.Automatic;
-            updateColumn.ShowCursorViewTypeList.Add(DataGridViewMultiCell.ViewType.Icon);
+            updateColumn.ShowCursorViewTypeList.Add(DataGridViewMultiCell.ViewType.Image);
 
             Columns.Add(updateColumn);
 
@@ -230,7 +231,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                 // if we're hitting the icon, then prompt for download update
                 DataGridViewMultiCell.ValueData valueData = ((DataGridViewMultiCell)Rows[e.RowIndex].Cells["update"]).CurrentValue;
                 if ((valueData != null) &&
-                          (valueData.View == DataGridViewMultiCell.ViewType.Icon))
+                          (valueData.View == DataGridViewMultiCell.ViewType.Image))
                 {
                     string dialogName = gridDataItem.WebStoreDataItem.Name;
                     string dialogInfo = gridDataItem.WebStoreDataItem.Description;
@@ -374,7 +375,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                         (VersionHelper.Compare(gridDataItem.WebStoreDataItem.DownloadVersion, gridDataItem.DownloadManagerModel.DownloadVersion) > 0))
                     {
                         valueData.ImageValues.Image = Art.ArrowDownBlue;
-                        valueData.View = DataGridViewMultiCell.ViewType.Icon;
+                        valueData.View = DataGridViewMultiCell.ViewType.Image;
                         e.Value = valueData;
                         e.FormattingApplied = true;
                         return;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
-using com.Quabenor.Desktop.Resources;
+using Strings = com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Utilities;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Views;
@@ -152,7 +152,7 @@ namespace com.Quabenor.Desktop.Services
                 if ((penModel.RegistrationNagCount > 0) && (!Settings.Instance.Debug.SkipNag))
                 {
                     // Ask whether user wants to register pen
-                    DialogResult result = Wizards.NewUserRegistrationWizard.Show(MainForm.Instance, "", penSN);
+                    DialogResult result = Views.Wizards.NewUserRegistrationWizard.Show(MainForm.Instance, "", penSN);
                     penModel.RegistrationNagCount--;
                     PenTable.CreateInstance().UpdateItem(penModel);
                     

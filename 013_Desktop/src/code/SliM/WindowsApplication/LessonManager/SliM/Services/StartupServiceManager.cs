@@ -28,6 +28,7 @@ using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Views.Dialogs;
 using Microsoft.Win32;
 using com.Quabenor.Desktop.Database.Engine.QueryManagement;
+using com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries;
 using com.Quabenor.Desktop.Database.Engine;
 using Metric = com.Quabenor.Desktop.Database.Tables.MetricsTable.MetricNames;
 
@@ -63,7 +64,7 @@ namespace com.Quabenor.Desktop.Services
 			//Always make sure this table is created
 			SearchIndexQueueTable.CreateInstance();
 
-			ResultSet<SearchIndexQueueModel> queue = SearchIndexQueueTable.GetPendingIndexEntriesForLevel(SearchIndexQueueModel.SearchLevel.BOOK);
+			ResultSet<SearchIndexQueueModel> queue = SearchIndexQueueTable.GetPendingIndexEntriesForLevel(SearchIndexQueueModel.SearchLevel.Medium);
 			if (queue.HasData())
 			{
 				foreach (SearchIndexQueueModel item in queue.Rows.Values)
@@ -81,11 +82,11 @@ namespace com.Quabenor.Desktop.Services
 			IList<PenFileItemModel> pen_files = PenFileItemTable.CreateInstance().GetAllItems();
 			foreach (PenFileItemModel model in pen_files)
 			{
-				if (model.TransferStatus != PenFileItemModel.TransferStatusType.PENDING)
+				if (model.TransferStatus != PenFileItemModel.TransferStatusType.None)
 				{
 					// We have some items that are still in a transfer state, but lets not worry (much ;)
-					model.TransferStatus = PenFileItemModel.TransferStatusType.PENDING;
-					model.TransferAction = PenFileItemModel.TransferActionType.SYNC_PAGES_FROM_PEN;
+					model.TransferStatus = PenFileItemModel.TransferStatusType.None;
+					model.TransferAction = PenFileItemModel.TransferActionType.None;
 					updateList.Add(model);
 				}
 			}
@@ -101,10 +102,9 @@ namespace com.Quabenor.Desktop.Services
 			IList<DownloadManagerModel> downloads = DownloadManagerTable.CreateInstance().GetAllItems();
 			foreach (DownloadManagerModel model in downloads)
 			{
-				if (model.TransferStatus == DownloadManagerModel.TransferStatusType.DOWNLOAD_RUNNING ||
-				    model.TransferStatus == DownloadManagerModel.TransferStatusType.DOWNLOAD_PAUSED)
+				if (model.TransferStatus == DownloadManagerModel.TransferStatusType.Transferring)
 				{
-					model.TransferStatus = DownloadManagerModel.TransferStatusType.DOWNLOAD_QUEUED;
+					model.TransferStatus = DownloadManagerModel.TransferStatusType.Pending;
 					updateList.Add(model);
 				}
 			}
@@ -262,10 +262,10 @@ namespace com.Quabenor.Desktop.Services
 			{
 				Directory.CreateDirectory(databaseDirectory);
 			}
-			DatabaseManager databaseManager = DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.ALL_FUNCTIONAL_TABLES);
+			DatabaseManager databaseManager = DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
 			Logger.LogCategory("Service Initialized", "DATABASE");
 
-			MetricsTable.IncrementMetric(Metric.APPLICATION_STARTS);
+			MetricsTable.IncrementMetric(Metric.TimesLaunched, 1);
 			
 			ValidateDatabases();
 		}

@@ -1,5 +1,6 @@
 namespace com.Quabenor.Desktop.CustomControls.DataControls
 {
+	using VersionHelper = com.Quabenor.Desktop.Utilities.Helpers.VersionHelper;
 	using com.Quabenor.Desktop.Database.Models;
 	using com.Quabenor.Desktop.Utilities.Helpers;
 	using System;
