@@ -63,6 +63,9 @@ namespace com.Quabenor.Desktop.Views
 
             userSettingsMenuItem.Visible = true;
 
+#if DEBUG
+            _debugOnlyDesignerCode.InitializeDebugComponents(mainMenuStrip);
+#endif
             _commandController = new CommandController(this);
         }
         #endregion
@@ -1134,6 +1137,16 @@ namespace com.Quabenor.Desktop.Views
 
                 _viewController.ViewChanged += new EventHandler<ViewController.ViewChangedEventArgs>(MainFormViewChanged);     
                 #endregion
+#if DEBUG
+                DebugOnlyDesignerCode debug = _debugOnlyDesignerCode;
+                debug.RegenerateIndexes.Click += new EventHandler(Commands.AddCommand(new DebugRegenerateSearchIndexes(new object[] { debug.RegenerateIndexes })).ExecuteEvent);
+                debug.PauseDatabase.Click += new EventHandler(Commands.AddCommand(new DebugPauseDatabase(new object[] { debug.PauseDatabase })).ExecuteEvent);
+                debug.SetPenDateTime.Click += new EventHandler(Commands.AddCommand(new SetPenDateTime(new object[] { debug.SetPenDateTime })).ExecuteEvent);
+                debug.WipeUserDataFromPen.Click += new EventHandler(Commands.AddCommand(new WipeUserDataFromPen(new object[] { debug.WipeUserDataFromPen })).ExecuteEvent);
+                debug.ShowLogToolStripMenuItem.Click += new EventHandler(Commands.AddCommand(new DebugShowLog(new object[] { debug.ShowLogToolStripMenuItem })).ExecuteEvent);
+                debug.ShowDatabasesToolStripMenuItem.Click += new EventHandler(Commands.AddCommand(new DebugShowDatabases(new object[] { debug.ShowDatabasesToolStripMenuItem })).ExecuteEvent);
+                debug.ShowDebugUserSettingsToolStripMenuItem.Click += new EventHandler(Commands.AddCommand(new ShowDebugUserSettings(new object[] { debug.ShowDebugUserSettingsToolStripMenuItem }, _mainForm)).ExecuteEvent);
+#endif
 
                 PenSelectorService.SelectedPenChanged += new EventHandler<PenSelectorService.SelectedPenChangedEventArgs>(PenSelectorService_SelectedPenChanged);
                 PenSelectorService.PenSelectorServiceInitialized += new EventHandler(PenSelectorService_PenSelectorServiceInitialized); 
