@@ -11,6 +11,7 @@ using com.Quabenor.Common.Controls.UI.StrokeRendering;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Graphics.Thumbnails;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 
 namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
@@ -84,7 +85,7 @@ namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
                 {
                     matrix.Scale(image.Width / page.PageSize.Width, image.Height / page.PageSize.Height);
                     path.Transform(matrix);
-                    StrokeDrawer.DrawStrokes(graphics, Pens.Black, path, 0, null, 1.0f, highlights, false, antiAlias);
+                    StrokeDrawer.DrawStrokes(graphics, ThumbnailRenderer.DefaultThumbnailInkPen, path, 0, null, 1.0f, highlights, false, antiAlias);
                 }
             }
         }

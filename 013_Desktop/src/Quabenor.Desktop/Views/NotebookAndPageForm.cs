@@ -364,7 +364,7 @@ namespace com.Quabenor.Desktop.Views
 
             if (!selectPageResultSet.HasData())
             {
-                if (notebookToDraw == null || notebookToDraw.State != NotebookModel.NotebookState.SYNCING)
+                if (notebookToDraw == null || notebookToDraw.State != NotebookModel.NotebookState.Current)
                 {
                     if (notebookToDraw != null)
                         Logger.LogCategory("NO Pages for Notebook ID:" + notebookToDraw.ID + ", GUID:" +
@@ -435,6 +435,11 @@ namespace com.Quabenor.Desktop.Views
                 item.Focused = true;
                 break;
             }
+        }
+
+        public void ViewNotebook(long? notebookID)
+        {
+            ViewNotebook(notebookID, null);
         }
 
         public void ViewNotebook(long? notebookID, long? selectedPageID)

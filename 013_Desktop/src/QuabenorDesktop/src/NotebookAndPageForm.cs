@@ -167,14 +167,14 @@ namespace com.Quabenor.Desktop.Views
                 if(modelUpdated.ID == CurrentViewManager.CurrentlyViewedNotebookID && CurrentViewManager.CurrentlyViewedNotebookID != null)
                 {
                     //reset thumbnail viewer and reload the notebook if it was inserted again
-                    if(modelUpdated.LastUpdateAction == UpdateActionPerformed.INSERT)
+                    if(modelUpdated.LastUpdateAction == UpdateActionPerformed.Created)
                     {
                         _desktopThumbnailViewer.CurrentNotebook = null;
                         ViewNotebook(modelUpdated.ID);
                     }
 
                     //stop viewing our notebook since it was deleted
-                    if(modelUpdated.LastUpdateAction == UpdateActionPerformed.DELETE)
+                    if(modelUpdated.LastUpdateAction == UpdateActionPerformed.Deleted)
                     {
                         ViewNotebook(null);                        
                     }
@@ -361,7 +361,7 @@ namespace com.Quabenor.Desktop.Views
                 long notebookID = CurrentViewManager.CurrentlyViewedNotebookID ?? -1;
                 //only notebooks from cache notebooks, do not contain custom objects from another notebook
                 NotebookModel notebook = NotebookTable.CreateInstance().GetRow(notebookID);
-                if ((notebook != null) && (notebook.State == NotebookModel.NotebookState.CACHED))
+                if ((notebook != null) && (notebook.State == NotebookModel.NotebookState.Current))
                 {
                     DesktopListViewItemData diData = ((DesktopListViewItemData)item.Tag);
 
@@ -374,7 +374,7 @@ namespace com.Quabenor.Desktop.Views
                             NotebookTable.CreateInstance().GetRow((long)cachePage.SourceNotebookID);
                         if (sourcePage != null && cacheNotebook != null)
                         {
-                            string tag = (cacheNotebook.State == NotebookModel.NotebookState.ARCHIVE)
+                            string tag = (cacheNotebook.State == NotebookModel.NotebookState.Archived)
                                 ? "[" + NotebookArchiveGroup.Header + "]"
                                 : string.Format(Strings.NOTEBOOKTHUMB_CUSTOMPAGE_SMARTPENNAME_TOOLTIP,
                                                 PenTable.GetPenName(cacheNotebook.PenID));
@@ -511,7 +511,7 @@ namespace com.Quabenor.Desktop.Views
                 if (SessionResultsList.CurrentSessionID != null)
                 {
                     if ((SessionResultsList.CurrentSessionID == updatedModel.ID) && 
-                        updatedModel.LastUpdateAction == UpdateActionPerformed.DELETE)
+                        updatedModel.LastUpdateAction == UpdateActionPerformed.Deleted)
                     {
                         closeSessionTab = true;
                     }
@@ -537,8 +537,8 @@ namespace com.Quabenor.Desktop.Views
                     //If this page is in our notebook, then refresh our page viewer. This only matters if a recording was added or deleted
                     if (IsPageInThisNotebook(recordingNotebookPage.NotebookID, recordingNotebookPage.PageID))
                     {
-                        if (updatedModel.LastUpdateAction == UpdateActionPerformed.DELETE || 
-                            updatedModel.LastUpdateAction == UpdateActionPerformed.INSERT)
+                        if (updatedModel.LastUpdateAction == UpdateActionPerformed.Deleted || 
+                            updatedModel.LastUpdateAction == UpdateActionPerformed.Created)
                         {
                             PageViewer.RefreshMediaItems();
                         }

@@ -79,7 +79,7 @@ namespace com.Quabenor.Desktop.Views
 
         private void PaintContentWindowBorders(object sender, PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
+            System.Drawing.Graphics g = e.Graphics;
             using (System.Drawing.Pen borderPen = new System.Drawing.Pen(Color.Gray))
             {
                 g.DrawLines(borderPen, new Point[]
@@ -1048,7 +1048,7 @@ namespace com.Quabenor.Desktop.Views
             {
 
                 #region File Menu Commands
-                WindowsCommand cmd = Commands.AddCommand(new CloseApplication(_mainForm, _mainForm.exitMenuItem));
+                WindowsCommand cmd = Commands.AddCommand(new CloseApplication(_mainForm, new object[] { _mainForm.exitMenuItem }));
                 _mainForm.exitMenuItem.Click += new EventHandler(cmd.ExecuteEvent);
                 _mainForm.FormClosing += new FormClosingEventHandler(cmd.ExecuteEvent);        
                 

@@ -325,7 +325,7 @@ namespace com.Quabenor.Desktop.Views
 
                 foreach (NotebookModel model in notebookModels.Rows.Values)
                 {
-                    if (model.State == NotebookModel.NotebookState.Hidden)
+                    if (model.State == NotebookModel.NotebookState.Pencast)
                     {
                         continue;
                     }
@@ -337,7 +337,7 @@ namespace com.Quabenor.Desktop.Views
                             currentGroup = _NotebookForm.NotebookArchiveGroup;
                             break;
 
-                        case NotebookModel.NotebookState.Virtual:
+                        case NotebookModel.NotebookState.Custom:
                             currentGroup = _NotebookForm.NotebookVirtualGroup;
                             break;
 
@@ -366,7 +366,7 @@ namespace com.Quabenor.Desktop.Views
                     {
                         // If there is no selected notebook, then we have to determine which notebook to select now.
                         // Select the notebook with the most-recently viewed date
-                        if (model.State == NotebookModel.NotebookState.Normal)
+                        if (model.State == NotebookModel.NotebookState.Current)
                         {
                             if (selectedNotebookModel != null)
                             {
@@ -483,7 +483,7 @@ namespace com.Quabenor.Desktop.Views
                 }
 
 
-                if (notebook.State == NotebookModel.NotebookState.Hidden)
+                if (notebook.State == NotebookModel.NotebookState.Pencast)
                 {
                     return;
                 }
@@ -495,7 +495,7 @@ namespace com.Quabenor.Desktop.Views
                 //Determine which group this notebook should be in
                 switch (notebook.State)
                 {
-                    case NotebookModel.NotebookState.Virtual:
+                    case NotebookModel.NotebookState.Custom:
                         currentGroup = _NotebookForm.NotebookVirtualGroup;
                         break;
 
@@ -571,7 +571,7 @@ namespace com.Quabenor.Desktop.Views
                 // If we're in the notebook view for this notebook and it is removed, then simply act like we're going back to the pen view since the 
                 // notebook isn't there any more
                 if (notebook.ID == _NotebookForm.CurrentViewManager.CurrentlyViewedNotebookID 
-                    && notebook.LastUpdateAction == UpdateActionPerformed.DeleteRecordFromTableAndRam)
+                    && notebook.LastUpdateAction == UpdateActionPerformed.Deleted)
                 {
                     _NotebookForm.PageViewer.CurrentPageItem = null;
                     _NotebookForm.ViewNotebook(_NotebookForm.CurrentViewManager.CurrentlyViewedNotebookID);
@@ -591,27 +591,27 @@ namespace com.Quabenor.Desktop.Views
                 foreach (NotebookModel model in notebooksToApply.Values)
                 {
                     // Only process models with the currently selected PenID if that pen has been detected.
-                    if (model.State == NotebookModel.NotebookState.Normal &&
+                    if (model.State == NotebookModel.NotebookState.Current &&
                         PenSelectorService.GetSelectedPenDatabaseID() != model.PenID &&
                         model.PenID > (-1L)) continue;
 
                     // Ignore hidden ones.
                     if (model.State ==
-                        NotebookModel.NotebookState.Hidden) continue;
+                        NotebookModel.NotebookState.Pencast) continue;
                     
-                    if (model.LastUpdateAction == UpdateActionPerformed.InsertRecordIntoTableAndRam)
+                    if (model.LastUpdateAction == UpdateActionPerformed.Created)
                     {
                         AddNotebookToLibrary(model);
                     }
 
 
-                    if (model.LastUpdateAction == UpdateActionPerformed.DeleteRecordFromTableAndRam)
+                    if (model.LastUpdateAction == UpdateActionPerformed.Deleted)
                     {
                         RemoveNotebookFromLibrary(model);
                     }
 
 
-                    if (model.LastUpdateAction == UpdateActionPerformed.UpdateRecordInTableAndRam)
+                    if (model.LastUpdateAction == UpdateActionPerformed.Modified)
                     {
                         ModifyNotebookInLibrary(model);
                     }

@@ -32,7 +32,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         private void PopupMessage_Paint(object sender,      // Our popup's paint function
                                         PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
+            System.Drawing.Graphics g = e.Graphics;
 
             // Draw the text string in the middle of the form:
             g.DrawString(strMessage, form.Font,
@@ -51,7 +51,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
 
             // Get the size of the form from the message strings,
             // and resize the form accordingly:
-            Graphics g = form.CreateGraphics();
+            System.Drawing.Graphics g = form.CreateGraphics();
             Size size = g.MeasureString(strMessage, form.Font).ToSize();
             form.Width = size.Width;
             size = g.MeasureString("X", form.Font).ToSize();

@@ -278,7 +278,7 @@ namespace com.Quabenor.Desktop.Views
                     {
                         var nbModel = NotebookTable.CreateInstance().GetRow(currentNotebookID);
                         //if in archived state, disable delete pages
-                        if (nbModel != null && nbModel.State == NotebookModel.NotebookState.Complete)
+                        if (nbModel != null && nbModel.State == NotebookModel.NotebookState.Archived)
                         {
                             canDeletPages = false;
                             break;
@@ -386,7 +386,7 @@ namespace com.Quabenor.Desktop.Views
             {
                 var nbModel = NotebookTable.CreateInstance().GetRow(CurrentViewManager.CurrentlyViewedNotebookID.Value);
                 var fromVirtualNotebook = false;
-                if (nbModel != null && nbModel.State == NotebookModel.NotebookState.Virtual)
+                if (nbModel != null && nbModel.State == NotebookModel.NotebookState.Custom)
                 {
                     fromVirtualNotebook = true;
                 }
@@ -456,6 +456,11 @@ namespace com.Quabenor.Desktop.Views
         /// </summary>
         /// <param name="thumbs">Supplied media items display items to be kept up to date.</param>
         /// <param name="mediaItemFilter">Onlt thumbanils containing the mediaItem should be recalculated.</param>
+        private void RefreshThumbnails(DesktopListView thumbs)
+        {
+            RefreshThumbnails(thumbs, null);
+        }
+
         private void RefreshThumbnails(DesktopListView thumbs, string mediaItemFilter)
         {
             if (InvokeRequired)

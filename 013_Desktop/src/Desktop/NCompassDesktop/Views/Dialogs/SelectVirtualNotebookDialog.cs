@@ -77,7 +77,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         {
             SelectVirtualNotebookDialog dialog = new SelectVirtualNotebookDialog();
 
-            dialog._selectionPanel = new NotebookSelectionPanel(message, textAlignment, null, NotebookModel.NotebookState.Virtual, true, null, null, null)
+            dialog._selectionPanel = new NotebookSelectionPanel(message, textAlignment, null, NotebookModel.NotebookState.Custom, true, null, null, null)
             {
                 Parent = dialog.pnlContent,
                 Dock = DockStyle.Fill
@@ -142,7 +142,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
             {
                 NotebookModel newVirtualNotebook = NotebookTable.CreateInstance().CreateRow();
                 newVirtualNotebook.Name = result.Text;
-                newVirtualNotebook.State = NotebookModel.NotebookState.Virtual;
+                newVirtualNotebook.State = NotebookModel.NotebookState.Custom;
                 newVirtualNotebook.GUID = Guid.NewGuid().ToString();
                 newVirtualNotebook.ActivePages = 0;
 

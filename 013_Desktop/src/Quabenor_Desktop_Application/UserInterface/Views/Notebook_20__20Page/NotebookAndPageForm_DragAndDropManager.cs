@@ -48,10 +48,10 @@ namespace com.Quabenor.Desktop.Views
                 int offX = img.Width / 2,
                     offY = img.Height / 2;
 
-                using (var g = Graphics.FromImage(img))
+                using (var g = System.Drawing.Graphics.FromImage(img))
                 {
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                    using (var border = new Pen(Color.Black, 2))
+                    using (var border = new System.Drawing.Pen(Color.Black, 2))
                     {
                         g.DrawRectangle(border, 0, 0, img.Width - 1, img.Height - 1);
                     }
@@ -83,7 +83,7 @@ namespace com.Quabenor.Desktop.Views
 
                             float vLineX = (t / 2) + 3;
                             float hLineY = t / 2 + ellipseFill;
-                            using (var whitePen = new Pen(Color.White))
+                            using (var whitePen = new System.Drawing.Pen(Color.White))
                             {
                                 whitePen.Width = 2;
                                 g.DrawLine(whitePen, ellipseFill + 2, vLineX, ellipseFill + t - 2, vLineX);
@@ -105,7 +105,7 @@ namespace com.Quabenor.Desktop.Views
                                   crossRight = 3 + t - (t / 4);
 
 
-                            using (var redPen = new Pen(Color.DarkRed))
+                            using (var redPen = new System.Drawing.Pen(Color.DarkRed))
                             {
                                 redPen.Width = 2;
 
@@ -293,13 +293,13 @@ namespace com.Quabenor.Desktop.Views
                             var table = NotebookTable.CreateInstance();
                             var dropPageNotebook = table.GetRow(_nbForm.CurrentViewManager.CurrentlyViewedNotebookID.Value);
 
-                            if (dropPageNotebook == null || dropPageNotebook.State != NotebookModel.NotebookState.Virtual)
+                            if (dropPageNotebook == null || dropPageNotebook.State != NotebookModel.NotebookState.Custom)
                             {
                                 return;
                             }
                             _nbForm.Cursor = Cursors.WaitCursor;
                             var pages = GetPagesFromListViewDrop(data);
-                            _nbForm._commandController.cmdAddPagesToCustom.AddPagesToVirtualNotebooks(
+                            ((AddPagesToCustomNotebook)_nbForm._commandController.cmdAddPagesToCustom).AddPagesToVirtualNotebooks(
                                     new[] {_nbForm.CurrentViewManager.CurrentlyViewedNotebookID.Value}, pages, false);
                             return;
                         }
@@ -328,7 +328,7 @@ namespace com.Quabenor.Desktop.Views
                         return;
                     }
                     var notebookRow = NotebookTable.CreateInstance().GetRow(_nbForm.CurrentViewManager.CurrentlyViewedNotebookID.Value);
-                    if (notebookRow == null || notebookRow.State != NotebookModel.NotebookState.Virtual)
+                    if (notebookRow == null || notebookRow.State != NotebookModel.NotebookState.Custom)
                     {
                         e.Effect = DragDropEffects.None;
                         return;

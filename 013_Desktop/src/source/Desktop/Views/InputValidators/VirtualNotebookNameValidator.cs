@@ -44,7 +44,7 @@ namespace com.Quabenor.Desktop.Views.InputValidators
             if ( ! validatingOnKeypress )
             {
                 NotebookTable notebookTable = NotebookTable.CreateInstance();
-                if ( notebookTable.NotebookNameExists( _controlToValidate.Text, null, NotebookModel.NotebookState.ACTIVE_SMARTPEN ) )
+                if ( notebookTable.NotebookNameExists( _controlToValidate.Text, null, NotebookModel.NotebookState.Current ) )
                 {
                     ShowErrorMessage( Strings.VALIDATOR_NOTEBOOKNAME_UNIQUEERROR );
                     return false;

@@ -235,13 +235,13 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
             ListViewGroup group;
             switch (state)
             {
-                case NotebookModel.NotebookState.Synced:
+                case NotebookModel.NotebookState.Current:
                     group = notebookSelectionList.Groups["SelectedPenGroup"];
                     break;
                 case NotebookModel.NotebookState.Archived:
                     group = notebookSelectionList.Groups["ArchivedNotebooksGroup"];
                     break;
-                case NotebookModel.NotebookState.Virtual:
+                case NotebookModel.NotebookState.Custom:
                     group = notebookSelectionList.Groups["VirtualNotebooksGroup"];
                     break;
                 default:
@@ -267,7 +267,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
             if (pnlSelectionButtons.Visible && rbAllNotebooks.Checked)
                 lvi.Checked = true;
 
-            if (notebookModel.State == NotebookModel.NotebookState.Virtual)
+            if (notebookModel.State == NotebookModel.NotebookState.Custom)
                 lvi.Checked = false;
 
             return lvi;
@@ -356,7 +356,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
         {
             foreach (var notebookModel in updateArguments.ModelsUpdated.Values)
             {
-                if (notebookModel.LastUpdateAction == UpdateActionPerformed.InsertRecord)
+                if (notebookModel.LastUpdateAction == UpdateActionPerformed.Created)
                 {
                     var item = notebookSelectionList.Items.Add(PopulateNotebookLibraryListItem(notebookModel));
                     item.Checked = true;

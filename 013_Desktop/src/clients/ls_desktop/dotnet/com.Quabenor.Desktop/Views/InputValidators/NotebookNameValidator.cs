@@ -28,7 +28,7 @@ namespace com.Quabenor.Desktop.Views.InputValidators
             {
                 // NotebookNameExists
                 NotebookTable notebookTable = NotebookTable.CreateInstance();
-                if (notebookTable.NotebookNameExists(_controlToValidate.Text, null, NotebookModel.NotebookState.Live))
+                if (notebookTable.NotebookNameExists(_controlToValidate.Text, null, NotebookModel.NotebookState.Current))
                 {
                     ShowErrorMessage(Strings.VALIDATOR_NOTEBOOKNAME_UNIQUEERROR);
                     return false;

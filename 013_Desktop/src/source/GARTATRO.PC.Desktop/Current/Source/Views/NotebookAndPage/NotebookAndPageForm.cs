@@ -86,11 +86,11 @@ namespace com.Quabenor.Desktop.Views
         {
             if (e.PropertyName == "DefaultStrokeColorARGB")
             {
-                ThumbnailRenderer.DefaultThumbnailInkPen = Highlights.DefaultTabStrokePen;
+                ThumbnailRenderer.DefaultThumbnailInkPen = Highlights.Highlights.DefaultTabStrokePen;
                 // The above sets the color of annotations in the thumbnail viewer; refresh the notebook tab thumbnails
                 // as well as the search tab thumbnails.
                 RefreshThumbnails(NotebookThumbnailList);
-                PageViewer.DefaultStrokePen = Highlights.DefaultStrokePen;
+                PageViewer.DefaultStrokePen = Highlights.Highlights.DefaultStrokePen;
                 PageViewer.Invalidate();
                 if (searchResultsTab.Items.Count > 0)
                 {
@@ -124,20 +124,20 @@ namespace com.Quabenor.Desktop.Views
                 //Reset pageviewer highlighting for paper replay playing mode.
                 if (e.PropertyName == "ActivePlayingBackgroundPRColorARGB")
                 {
-                    PageViewer.ResetHighlightStyle(Highlights.PaperReplayPlayingBackground.PaperReplayPlayingBackgroundID + "_" + PaperReplayAnimator.RecordingID);
+                    PageViewer.ResetHighlightStyle(Highlights.Highlights.PaperReplayPlayingBackground.PaperReplayPlayingBackgroundID + "_" + PaperReplayAnimator.RecordingID);
                 }
                 if (e.PropertyName == "ActiveForegroundPRColorARGB")
                 {
-                    PageViewer.ResetHighlightStyle(Highlights.PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_" + PaperReplayAnimator.RecordingID);
+                    PageViewer.ResetHighlightStyle(Highlights.Highlights.PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_" + PaperReplayAnimator.RecordingID);
                 }
 
                 if (e.PropertyName == "ActiveAnnotPlayingBackgroundPRColorARGB")
                 {
-                    PageViewer.ResetHighlightStyle(Highlights.PaperReplayAnnotationPlayingBackground.PaperReplayPlayingBackgroundID + "_" + PaperReplayAnimator.RecordingID);
+                    PageViewer.ResetHighlightStyle(Highlights.Highlights.PaperReplayAnnotationPlayingBackground.PaperReplayPlayingBackgroundID + "_" + PaperReplayAnimator.RecordingID);
                 }
                 if (e.PropertyName == "ActiveAnnotForegroundPRColorARGB")
                 {
-                    PageViewer.ResetHighlightStyle(Highlights.PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_" + PaperReplayAnimator.RecordingID);
+                    PageViewer.ResetHighlightStyle(Highlights.Highlights.PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_" + PaperReplayAnimator.RecordingID);
                 }
             }
             
@@ -148,12 +148,12 @@ namespace com.Quabenor.Desktop.Views
 
                 if (e.PropertyName == "InactivePRColorARGB")
                 {
-                    PageViewer.ResetHighlightStyleForType(Highlights.PaperReplayInactiveHighlight
+                    PageViewer.ResetHighlightStyleForType(Highlights.Highlights.PaperReplayInactiveHighlight
                     .PaperReplayInactiveID);
                 }
                 else
                 {
-                    PageViewer.ResetHighlightStyleForType(Highlights.PaperReplayInactiveAnnotationHighlight
+                    PageViewer.ResetHighlightStyleForType(Highlights.Highlights.PaperReplayInactiveAnnotationHighlight
                     .PaperReplayInactiveID);
                 }
                 if (searchResultsTab.Items.Count > 0)
@@ -337,7 +337,7 @@ namespace com.Quabenor.Desktop.Views
             NotebookThumbnailList.Alignment = ListViewAlignment.Top;
             NotebookThumbnailList.Alignment = alignment;
             NotebookThumbnailList.EndUpdate();
-            NotebookThumbnailList.ResumeDrawing();
+            NotebookThumbnailList.ResumeDrawing(true);
         }
 
         #endregion
@@ -383,9 +383,9 @@ namespace com.Quabenor.Desktop.Views
                 // if updated page is currently viewed - update pageviewer currentpageitem & API
                 if ((updatedPage.NotebookID == PageViewer.CurrentNotebookID) &&
                     (updatedPage.ID == PageViewer.CurrentPageID) &&
-                    (updatedPage.LastUpdateAction == UpdateActionPerformed.Update))
+                    (updatedPage.LastUpdateAction == UpdateActionPerformed.Modified))
                 {
-                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Update)
+                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Modified)
                     {
                         PageViewer.CurrentPageItem = updatedPage;
                     }
@@ -393,11 +393,11 @@ namespace com.Quabenor.Desktop.Views
                 // check if updated pages can be viewed in current notebook.
                 if (_desktopThumbnailViewer.CurrentNotebook == updatedPage.NotebookID)
                 {
-                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Create)
+                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Created)
                     {
                         AddNewPageToNotebook(updatedPage);
                     }
-                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Update)
+                    if (updatedPage.LastUpdateAction == UpdateActionPerformed.Modified)
                     {
                         if (InvokeRequired)
                         {
@@ -412,7 +412,7 @@ namespace com.Quabenor.Desktop.Views
                     }
                 }
                 // if deleting, check for open search results containing page.
-                if ((searchResultsTab.Items.Count > 0) && (updatedPage.LastUpdateAction == UpdateActionPerformed.Delete))
+                if ((searchResultsTab.Items.Count > 0) && (updatedPage.LastUpdateAction == UpdateActionPerformed.Deleted))
                 {
                     CheckSearchTabForDeletedPage(updatedPage.ID);
                 }
@@ -494,7 +494,7 @@ namespace com.Quabenor.Desktop.Views
                 NotebookModel parentNotebook =
                     NotebookTable.CreateInstance().GetRow(notebookID);
                 
-                if (parentNotebook != null && parentNotebook.State == NotebookModel.NotebookState.Committed)
+                if (parentNotebook != null && parentNotebook.State == NotebookModel.NotebookState.Archived)
                 {
                     // if going back to review a notebook load the correct pen in the correct content
                     PenSelectorService.SelectPen(parentNotebook.PenID);
@@ -533,14 +533,14 @@ namespace com.Quabenor.Desktop.Views
                     case Keys.Left:
                         if (_commandController.cmdPrevPage.CanExecute)
                         {
-                            _commandController.cmdPrevPage.Execute(new WindowsCommandArguments(this));
+                            _commandController.cmdPrevPage.Execute(new WindowsCommandArguments(this, new EventArgs()));
                         }
                         return true;
 
                     case Keys.Right:
                         if (_commandController.cmdNextPage.CanExecute)
                         {
-                            _commandController.cmdNextPage.Execute(new WindowsCommandArguments(this));
+                            _commandController.cmdNextPage.Execute(new WindowsCommandArguments(this, new EventArgs()));
                         }
                         return true;
 
@@ -572,7 +572,7 @@ namespace com.Quabenor.Desktop.Views
                         {
                             if (_commandController.cmdFirstPage.CanExecute)
                             {
-                                _commandController.cmdFirstPage.Execute(new WindowsCommandArguments(this));
+                                _commandController.cmdFirstPage.Execute(new WindowsCommandArguments(this, new EventArgs()));
                             }
                             return true;
                         }
@@ -582,7 +582,7 @@ namespace com.Quabenor.Desktop.Views
                         {
                             if (_commandController.cmdLastPage.CanExecute)
                             {
-                                _commandController.cmdLastPage.Execute(new WindowsCommandArguments(this));
+                                _commandController.cmdLastPage.Execute(new WindowsCommandArguments(this, new EventArgs()));
                             }
                             return true;
                         }
