@@ -11,6 +11,11 @@ namespace com.Quabenor.Desktop.Utilities.Helpers
         /// </summary>
         public static string FormatBytes(this long bytes)
         {
+            return FormatBytes((ulong)bytes);
+        }
+
+        public static string FormatBytes(ulong bytes)
+        {
             double size = bytes;
             int unit = 0;
             while (size >= 1024 && unit < _units.Length - 1)

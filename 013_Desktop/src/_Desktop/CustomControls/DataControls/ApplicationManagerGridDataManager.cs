@@ -139,7 +139,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                         int oldPercent = item.TransferPercent;
                         
                         // store the transferred bytes so we can calculate percent
-                        item.TransferBytesCurrent = e.BytesTransferred;
+                        item.TransferBytesCurrent = (ulong)e.BytesTransferred;
 
                         // make sure we are tagged as transferring
                         item.TransferStatus = PenFileItemModel.TransferStatusType.Transferring;
