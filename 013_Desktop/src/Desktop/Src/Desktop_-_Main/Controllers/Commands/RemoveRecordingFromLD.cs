@@ -55,11 +55,11 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             }
             if (resultBool)
             {
-                Views.MainForm.StatusController.StatusMessageService.AddMessage("RemoveRecordingFromPen", Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_FAILURE, Views.StatusMessage.Severity.Exceptional);
+                Views.MainForm.StatusController.StatusMessageService.AddMessage("RemoveRecordingFromPen", Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_FAILURE);
             }
             else
             {
-                Views.MainForm.StatusController.StatusMessageService.AddMessage("RemoveRecordingFromPen", Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_SUCCESS, Views.StatusMessage.Severity.Exceptional);
+                Views.MainForm.StatusController.StatusMessageService.AddMessage("RemoveRecordingFromPen", Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_SUCCESS);
             }
         }
     }
