@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Controllers;
+using com.Quabenor.Desktop.Controllers.Commands;
+using com.Quabenor.Desktop.Database;
+using com.Quabenor.Desktop.Database.Engine;
+using com.Quabenor.Desktop.Database.Models;
+using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Utilities.Commands;
+using com.Quabenor.Desktop.Utilities.FileSystem;
+using com.Quabenor.Desktop.Views;
+using com.Quabenor.Desktop.WebServices.GalvoNia;
+using Xunit;
+
+namespace Desktop.Tests
+{
+    // The commands as MainForm's command controller registers and binds them, with the server stand-in
+    // (stubs/GalvoNiaServer); programs the shell opens are fake xdg-open/notepad scripts that note their arguments.
+    public class DesktopCommandsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "cmd" + Guid.NewGuid().ToString("N"));
+        private readonly string _opened;
+        private readonly GalvoNiaServer.Server _server;
+        private static MainForm _main;
+
+        public DesktopCommandsTests()
+        {
+            Paths.MyQuabenorFolder = _dir;
+            DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
+            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
+            GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
+            string bin = Directory.CreateDirectory(Path.Combine(_dir, "bin")).FullName;
+            _opened = Path.Combine(_dir, "opened.txt");
+            foreach (string program in new[] { "xdg-open", "notepad" })
+            {
+                File.WriteAllText(Path.Combine(bin, program), "#!/bin/sh\necho \"" + program + " $*\" >> '" + _opened + "'\n");
+                System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, program) + "'").WaitForExit();
+            }
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            if (_main == null)
+                _main = MainForm.Instance ?? new MainForm();
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH").Substring(Path.Combine(_dir, "bin").Length + 1));
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        private static object Run(string command, object sender = null, EventArgs args = null)
+        {
+            return MainForm.CommandController.ExecuteCommand(command, new WindowsCommandArguments(sender, args ?? EventArgs.Empty));
+        }
+
+        // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
+        private static List<Type> Answering(Action run, params Action<Form>[] answers)
+        {
+            var shown = new List<Type>();
+            var handled = new HashSet<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !handled.Contains(f));
+                    if (dialog == null || shown.Count >= answers.Length)
+                        return;
+                    handled.Add(dialog);
+                    shown.Add(dialog.GetType());
+                    answers[shown.Count - 1](dialog);
+                };
+                timer.Start();
+                run();
+            }
+            return shown;
+        }
+
+        private static Action<Form> Press(DialogResult result)
+        {
+            return f => f.DialogResult = result;
+        }
+
+        private static Action<Form> Type(string text)
+        {
+            return f =>
+            {
+                Controls(f).OfType<TextBox>().First().Text = text;
+                f.DialogResult = DialogResult.OK;
+            };
+        }
+
+        private static IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
+        }
+
+        private string WaitForOpened(string expected)
+        {
+            for (int i = 0; i < 100 && !(File.Exists(_opened) && File.ReadAllText(_opened).Contains(expected)); i++)
+                Thread.Sleep(50);
+            return File.Exists(_opened) ? File.ReadAllText(_opened) : "";
+        }
+
+        private static void SignIn(string email)
+        {
+            UserLoginService.LoginResultData account = UserLoginService.CreateAccount(email, "secret");
+            SystemModel system = SystemTable.CreateInstance().CreateRow();
+            system.InstallationGUID = Guid.NewGuid();
+            system.UserEmail = email;
+            system.UserOnlineSessionToken = account.UserToken;
+            SystemTable.CreateInstance().UpdateItem(system);
+        }
+
+        [Fact]
+        public void HelpMenuOpensTheDataFolderTheGuidesAndOnlineHelp()
+        {
+            Run(ViewLDFolder.CommandName);
+            Assert.Contains("xdg-open " + Paths.GetFolder(Paths.SpecialFolder.Notebooks), WaitForOpened("Notebooks"));
+
+            string guide = Path.Combine(Paths.GetFolder(Paths.SpecialFolder.ApplicationRootFolder), "PulseSmartpenUserGuide.pdf");
+            File.WriteAllText(guide, "%PDF");
+            Run("ViewPDFPulseSmartpenUserGuide.pdf");
+            Assert.Contains("xdg-open " + guide, WaitForOpened(".pdf"));
+
+            Run(OnlineHelp.CommandName);
+            Assert.Contains("xdg-open http", WaitForOpened("http"));
+
+            // The guide that is not installed: an error dialog instead.
+            Assert.Equal(1, Answering(() => Run("ViewPDFQuabenorDesktopUserGuide_Win.pdf"), Press(DialogResult.OK)).Count);
+            Assert.Single(Answering(() => Run(HelpAbout.CommandName), Press(DialogResult.OK)), typeof(AboutDialog));
+        }
+
+        [Fact]
+        public void DebugMenuRegeneratesIndexesPausesTheDatabaseAndShowsTheLog()
+        {
+            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
+            notebook.Name = "Diary";
+            NotebookTable.CreateInstance().UpdateItem(notebook);
+            foreach (int number in new[] { 1, 2 })
+            {
+                PageModel page = PageTable.CreateInstance().CreateRow();
+                page.NotebookID = notebook.ID;
+                page.PageNumber = number;
+                PageTable.CreateInstance().UpdateItem(page);
+            }
+
+            Run(DebugRegenerateSearchIndexes.CommandName);
+            Assert.Equal(2, SearchIndexQueueTable.CreateInstance().ExecuteQuery(new com.Quabenor.Desktop.Database.Engine.QueryManagement.SingleTableSelectAll()).Rows.Count);
+
+            bool paused = DatabaseManager.GetInstance().DatabasePaused;
+            Run(DebugPauseDatabase.CommandName);
+            Assert.NotEqual(paused, DatabaseManager.GetInstance().DatabasePaused);
+            Run(DebugPauseDatabase.CommandName);
+
+            Run(DebugShowLog.CommandName);
+            Assert.Contains("notepad " + Path.Combine(Paths.GetFolder(Paths.SpecialFolder.Logs), "Application.log"), WaitForOpened("notepad"));
+        }
+
+        [Fact]
+        public void MetricsAreUploadedAndThenDeleted()
+        {
+            SignIn("ann@example.com");
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.PrintDotted, 2);
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.ViewNotebookPage, 1);
+            MetricsController.UploadMetricsAsync();
+            for (int i = 0; i < 200 && MetricsTable.GetAllRows().Rows.Count > 0; i++)
+                Thread.Sleep(50);
+            Assert.Empty(MetricsTable.GetAllRows().Rows);
+            string upload = File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "server"), "*", SearchOption.AllDirectories).Single());
+            Assert.Contains("timesPYOP=\"2\"", upload);
+            Assert.Contains("notebook=\"1\"", upload);
+        }
+
+        [Fact]
+        public void PensUnregisteredOnTheServerLoseTheirCertificate()
+        {
+            SignIn("bob@example.com");
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = "AYE-2";
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            string url;
+            WebServicesService.BeginPenRegistration("AYE-2", "Bob's pen", out url);
+            WebServicesService.CompletePenRegistration("AYE-2", "Bob's pen");
+            WebServicesService.BeginUnregisterPen("AYE-2");
+            WebServicesService.CompleteUnregisterPen("AYE-2");
+
+            UnregisteredPenController.CheckForUnregisteredPensAndUnregisterThem();
+            Assert.True(string.IsNullOrEmpty(PenTable.GetPenBySerialNumber("AYE-2").UserCertificate));
+        }
+
+        [Fact]
+        public void NotebookIconsComeFromTheNotebooksFolderWithDefaults()
+        {
+            string folder = Paths.GetFolder(Paths.SpecialFolder.Notebooks);
+            using (var icon = new Bitmap(16, 16))
+                icon.Save(Path.Combine(folder, "Diary.Png"));
+            var icons = new ImageList();
+            IconController.LoadIconsForNotebooks(icons);
+            Assert.Equal(icons.Images.IndexOfKey("Diary"), IconController.GetNotebookIconIndex("Diary.afd", icons, NotebookModel.NotebookState.Archived));
+            Assert.Equal(icons.Images.IndexOfKey("DEFAULT_REGULAR"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Current));
+            Assert.Equal(icons.Images.IndexOfKey("DEFAULT_ARCHIVED"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Archived));
+        }
+    }
+}
