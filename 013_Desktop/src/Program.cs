@@ -1,13 +1,32 @@
 using System;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Views;
 
 namespace com.Quabenor.Desktop
 {
     internal static class Program
     {
+        /// <summary>
+        /// Critical services (errors, home folder, log), culture, one instance, the back end with the database,
+        /// then the main window (whose Shown handler starts the UI services and the library view).
+        /// </summary>
         [STAThread]
         private static void Main(string[] args)
         {
-            // The start (StartupServiceManager, MainForm) is joined when 013_Desktop is in the build: issue 12.
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            StartupServiceManager.InitializeCriticalServices();
+            StartupServiceManager.InitializeInternationalization();
+            if (!StartupServiceManager.RunOneInstance())
+            {
+                return;
+            }
+            if (StartupServiceManager.InitializeBackendServices())
+            {
+                Application.Run(new MainForm());
+            }
+            StartupServiceManager.ShutDownInstance(StartupServiceManager.ShutDownReason.User);
         }
     }
 }

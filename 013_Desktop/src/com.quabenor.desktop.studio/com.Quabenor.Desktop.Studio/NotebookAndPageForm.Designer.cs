@@ -240,9 +240,9 @@ namespace com.Quabenor.Desktop.Views {
             this.NotebookLibraryList.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.NotebookLibraryList.ContextMenuStrip = this.LibraryMenu;
             this.NotebookLibraryList.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("NotebookLibraryList.Groups"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("NotebookLibraryList.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("NotebookLibraryList.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("NotebookActiveLibraryGroup", ""),
+            new System.Windows.Forms.ListViewGroup("NotebookArchiveGroup", "Archived"),
+            new System.Windows.Forms.ListViewGroup("NotebookVirtualGroup", "Custom")});
             this.NotebookLibraryList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.NotebookLibraryList.HideSelection = false;
             this.NotebookLibraryList.LabelEdit = true;
@@ -335,7 +335,6 @@ namespace com.Quabenor.Desktop.Views {
             // 
             // NotebookLibraryThumbs
             // 
-            this.NotebookLibraryThumbs.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("NotebookLibraryThumbs.ImageStream")));
             this.NotebookLibraryThumbs.TransparentColor = System.Drawing.Color.Transparent;
             this.NotebookLibraryThumbs.Images.SetKeyName(0, "Icon-0x3ce96ea355e05d59-0-1_0-Archive.Png");
             // 
@@ -358,9 +357,9 @@ namespace com.Quabenor.Desktop.Views {
             this.searchResultsTab.ContextMenuStrip = this.tabSearchContextMenu;
             this.searchResultsTab.EmptyStackImageKey = null;
             this.searchResultsTab.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("searchResultsTab.Groups"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("searchResultsTab.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("searchResultsTab.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("searchResultsTab.Groups", ""),
+            new System.Windows.Forms.ListViewGroup("searchResultsTab.Groups1", ""),
+            new System.Windows.Forms.ListViewGroup("searchResultsTab.Groups2", "")});
             this.searchResultsTab.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.searchResultsTab.HideSelection = false;
             this.searchResultsTab.ImageBorderColor = System.Drawing.Color.Black;
@@ -498,9 +497,9 @@ namespace com.Quabenor.Desktop.Views {
             this.SessionResultsList.CurrentSessionID = null;
             this.SessionResultsList.EmptyStackImageKey = null;
             this.SessionResultsList.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("SessionResultsList.Groups"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("SessionResultsList.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("SessionResultsList.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("SessionResultsList.Groups", ""),
+            new System.Windows.Forms.ListViewGroup("SessionResultsList.Groups1", ""),
+            new System.Windows.Forms.ListViewGroup("SessionResultsList.Groups2", "")});
             this.SessionResultsList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.SessionResultsList.HideSelection = false;
             this.SessionResultsList.ImageBorderColor = System.Drawing.Color.Black;
@@ -551,7 +550,7 @@ namespace com.Quabenor.Desktop.Views {
             this.columnHeader3});
             resources.ApplyResources(this.HistoryList, "HistoryList");
             this.HistoryList.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("HistoryList.Groups")))});
+            new System.Windows.Forms.ListViewGroup("HistoryGroup", "History")});
             this.HistoryList.LargeImageList = this.NotebookLibraryThumbs;
             this.HistoryList.Name = "HistoryList";
             this.HistoryList.SmallImageList = this.NotebookLibraryThumbs;
@@ -576,7 +575,7 @@ namespace com.Quabenor.Desktop.Views {
             this.FavoritesList.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.FavoritesList.ContextMenuStrip = this.FavoritesMenu;
             this.FavoritesList.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("FavoritesList.Groups")))});
+            new System.Windows.Forms.ListViewGroup("FavoritesGroup", "Favorites")});
             this.FavoritesList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
             this.FavoritesList.LargeImageList = this.NotebookLibraryThumbs;
             this.FavoritesList.Name = "FavoritesList";
@@ -1034,12 +1033,7 @@ namespace com.Quabenor.Desktop.Views {
             this.txtSearchControl.Name = "txtSearchControl";
             this.txtSearchControl.TextBox.BackColor = System.Drawing.Color.White;
             this.txtSearchControl.TextBox.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            this.txtSearchControl.TextBox.Font = ((System.Drawing.Font)(resources.GetObject("txtSearchControl.TextBox.Font")));
-            this.txtSearchControl.TextBox.Location = ((System.Drawing.Point)(resources.GetObject("txtSearchControl.TextBox.Location")));
-            this.txtSearchControl.TextBox.Margin = ((System.Windows.Forms.Padding)(resources.GetObject("txtSearchControl.TextBox.Margin")));
             this.txtSearchControl.TextBox.Name = "txtInternal";
-            this.txtSearchControl.TextBox.Size = ((System.Drawing.Size)(resources.GetObject("txtSearchControl.TextBox.Size")));
-            this.txtSearchControl.TextBox.TabIndex = ((int)(resources.GetObject("txtSearchControl.TextBox.TabIndex")));
             this.toolTip1.SetToolTip(this.txtSearchControl, resources.GetString("txtSearchControl.ToolTip"));
             this.txtSearchControl.ImageMouseClick += new System.Windows.Forms.MouseEventHandler(this.txtSearchControl_ImageMouseClick);
             this.txtSearchControl.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtSearchControl_KeyDown);
@@ -1061,9 +1055,9 @@ namespace com.Quabenor.Desktop.Views {
             this.collapsibleListView1.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.collapsibleListView1.ContextMenuStrip = this.LibraryMenu;
             this.collapsibleListView1.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("collapsibleListView1.Groups"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("collapsibleListView1.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("collapsibleListView1.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("collapsibleListView1.Groups", ""),
+            new System.Windows.Forms.ListViewGroup("collapsibleListView1.Groups1", ""),
+            new System.Windows.Forms.ListViewGroup("collapsibleListView1.Groups2", "")});
             this.collapsibleListView1.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.collapsibleListView1.HideSelection = false;
             this.collapsibleListView1.LabelEdit = true;
@@ -1095,9 +1089,9 @@ namespace com.Quabenor.Desktop.Views {
             this.desktopListView1.ContextMenuStrip = this.LibraryMenu;
             this.desktopListView1.EmptyStackImageKey = null;
             this.desktopListView1.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("desktopListView1.Groups"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("desktopListView1.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("desktopListView1.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("desktopListView1.Groups", ""),
+            new System.Windows.Forms.ListViewGroup("desktopListView1.Groups1", ""),
+            new System.Windows.Forms.ListViewGroup("desktopListView1.Groups2", "")});
             this.desktopListView1.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
             this.desktopListView1.HideSelection = false;
             this.desktopListView1.ImageBorderColor = System.Drawing.Color.Black;
@@ -1199,7 +1193,7 @@ namespace com.Quabenor.Desktop.Views {
             this.columnHeader6});
             resources.ApplyResources(this.listView1, "listView1");
             this.listView1.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("listView1.Groups")))});
+            new System.Windows.Forms.ListViewGroup("listView1.Groups", "")});
             this.listView1.LargeImageList = this.NotebookLibraryThumbs;
             this.listView1.Name = "listView1";
             this.listView1.SmallImageList = this.NotebookLibraryThumbs;
@@ -1223,7 +1217,7 @@ namespace com.Quabenor.Desktop.Views {
             this.listView2.BorderStyle = System.Windows.Forms.BorderStyle.None;
             this.listView2.ContextMenuStrip = this.FavoritesMenu;
             this.listView2.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup)(resources.GetObject("listView2.Groups")))});
+            new System.Windows.Forms.ListViewGroup("listView2.Groups", "")});
             this.listView2.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
             this.listView2.LargeImageList = this.NotebookLibraryThumbs;
             this.listView2.Name = "listView2";

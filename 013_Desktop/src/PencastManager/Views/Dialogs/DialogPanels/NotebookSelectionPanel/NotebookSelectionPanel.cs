@@ -93,7 +93,6 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
             // 
             // NotebookLibraryThumbs
             // 
-            this.NotebookLibraryThumbs.ImageStream = ((System.Windows.Forms.ImageListStreamer) (resources.GetObject("NotebookLibraryThumbs.ImageStream")));
             this.NotebookLibraryThumbs.TransparentColor = System.Drawing.Color.Transparent;
             this.NotebookLibraryThumbs.Images.SetKeyName(0, "Virtual_Notebook_32X32.png");
             // 
@@ -123,9 +122,9 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
             this.columnHeader1});
             this.notebookSelectionList.ContextMenuStrip = this.contextMenuStrip1;
             this.notebookSelectionList.Groups.AddRange(new System.Windows.Forms.ListViewGroup[] {
-            ((System.Windows.Forms.ListViewGroup) (resources.GetObject("notebookSelectionList.Groups"))),
-            ((System.Windows.Forms.ListViewGroup) (resources.GetObject("notebookSelectionList.Groups1"))),
-            ((System.Windows.Forms.ListViewGroup) (resources.GetObject("notebookSelectionList.Groups2")))});
+            new System.Windows.Forms.ListViewGroup("SelectedPenGroup", ""),
+            new System.Windows.Forms.ListViewGroup("ArchivedNotebooksGroup", "Archived"),
+            new System.Windows.Forms.ListViewGroup("VirtualNotebooksGroup", "Custom")});
             this.notebookSelectionList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
             this.notebookSelectionList.HideSelection = false;
             this.notebookSelectionList.LargeImageList = this.NotebookLibraryThumbs;
