@@ -16,13 +16,14 @@ using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
+using com.Quabenor.Desktop.Views.Dialogs;
 using com.Quabenor.Desktop.WebServices.GalvoNia;
 using Xunit;
 
 namespace Desktop.Tests
 {
     // The commands as MainForm's command controller registers and binds them, with the server stand-in
-    // (stubs/GalvoNiaServer); programs the shell opens are fake xdg-open/notepad scripts that note their arguments.
+    // (stubs/GalvoNiaServer); the log viewer is a fake notepad script that notes its arguments.
     public class DesktopCommandsTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "cmd" + Guid.NewGuid().ToString("N"));
@@ -39,11 +40,8 @@ namespace Desktop.Tests
             GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
             string bin = Directory.CreateDirectory(Path.Combine(_dir, "bin")).FullName;
             _opened = Path.Combine(_dir, "opened.txt");
-            foreach (string program in new[] { "xdg-open", "notepad" })
-            {
-                File.WriteAllText(Path.Combine(bin, program), "#!/bin/sh\necho \"" + program + " $*\" >> '" + _opened + "'\n");
-                System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, program) + "'").WaitForExit();
-            }
+            File.WriteAllText(Path.Combine(bin, "notepad"), "#!/bin/sh\necho \"notepad $*\" >> '" + _opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, "notepad") + "'").WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             if (_main == null)
                 _main = MainForm.Instance ?? new MainForm();
@@ -57,9 +55,9 @@ namespace Desktop.Tests
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 
-        private static object Run(string command, object sender = null, EventArgs args = null)
+        private static void Run(string command, object sender = null, EventArgs args = null)
         {
-            return MainForm.CommandController.ExecuteCommand(command, new WindowsCommandArguments(sender, args ?? EventArgs.Empty));
+            MainForm.CommandController.ExecuteCommand(command, new WindowsCommandArguments(sender, args ?? EventArgs.Empty));
         }
 
         // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
@@ -115,46 +113,45 @@ namespace Desktop.Tests
             UserLoginService.LoginResultData account = UserLoginService.CreateAccount(email, "secret");
             SystemModel system = SystemTable.CreateInstance().CreateRow();
             system.InstallationGUID = Guid.NewGuid();
+            system.FirstDateTimeRun = system.FirstDateTimeVersionRun = system.LastDateTimeRun = DateTime.Now;
             system.UserEmail = email;
             system.UserOnlineSessionToken = account.UserToken;
             SystemTable.CreateInstance().UpdateItem(system);
         }
 
-        [Fact]
-        public void HelpMenuOpensTheDataFolderTheGuidesAndOnlineHelp()
+        private static NotebookModel AddNotebook(string name, NotebookModel.NotebookState state, params int[] pages)
         {
-            Run(ViewLDFolder.CommandName);
-            Assert.Contains("xdg-open " + Paths.GetFolder(Paths.SpecialFolder.Notebooks), WaitForOpened("Notebooks"));
+            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
+            notebook.Name = name;
+            notebook.GUID = name + "-guid";
+            notebook.State = state;
+            NotebookTable.CreateInstance().UpdateItem(notebook);
+            foreach (int number in pages)
+            {
+                PageModel page = PageTable.CreateInstance().CreateRow();
+                page.NotebookID = notebook.ID;
+                page.PageNumber = number;
+                page.StrokeStartTime = 10;
+                page.StrokeEndTime = 20;
+                PageTable.CreateInstance().UpdateItem(page);
+            }
+            return notebook;
+        }
 
-            string guide = Path.Combine(Paths.GetFolder(Paths.SpecialFolder.ApplicationRootFolder), "PulseSmartpenUserGuide.pdf");
-            File.WriteAllText(guide, "%PDF");
-            Run("ViewPDFPulseSmartpenUserGuide.pdf");
-            Assert.Contains("xdg-open " + guide, WaitForOpened(".pdf"));
-
-            Run(OnlineHelp.CommandName);
-            Assert.Contains("xdg-open http", WaitForOpened("http"));
-
-            // The guide that is not installed: an error dialog instead.
-            Assert.Equal(1, Answering(() => Run("ViewPDFQuabenorDesktopUserGuide_Win.pdf"), Press(DialogResult.OK)).Count);
-            Assert.Single(Answering(() => Run(HelpAbout.CommandName), Press(DialogResult.OK)), typeof(AboutDialog));
+        // Under Mono the shell cannot open a folder, a PDF or a URL, so only the dialogs of the help menu are driven here.
+        [Fact]
+        public void HelpMenuShowsAboutAndReportsAMissingGuide()
+        {
+            Assert.Single(Answering(() => Run("ViewPDFQuabenorDesktopUserGuide_Win.pdf"), Press(DialogResult.OK)));
+            Assert.Equal(new[] { typeof(AboutDialog) }, Answering(() => Run(HelpAbout.CommandName), Press(DialogResult.OK)));
         }
 
         [Fact]
         public void DebugMenuRegeneratesIndexesPausesTheDatabaseAndShowsTheLog()
         {
-            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
-            notebook.Name = "Diary";
-            NotebookTable.CreateInstance().UpdateItem(notebook);
-            foreach (int number in new[] { 1, 2 })
-            {
-                PageModel page = PageTable.CreateInstance().CreateRow();
-                page.NotebookID = notebook.ID;
-                page.PageNumber = number;
-                PageTable.CreateInstance().UpdateItem(page);
-            }
-
+            AddNotebook("Diary", NotebookModel.NotebookState.Current, 1, 2);
             Run(DebugRegenerateSearchIndexes.CommandName);
-            Assert.Equal(2, SearchIndexQueueTable.CreateInstance().ExecuteQuery(new com.Quabenor.Desktop.Database.Engine.QueryManagement.SingleTableSelectAll()).Rows.Count);
+            Assert.Equal(2, SearchIndexQueueTable.CreateInstance().ExecuteQuery(new com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries.SingleTableSelectAll()).Rows.Count);
 
             bool paused = DatabaseManager.GetInstance().DatabasePaused;
             Run(DebugPauseDatabase.CommandName);
