@@ -336,7 +336,7 @@ namespace com.Quabenor.Desktop.Views {
             // NotebookLibraryThumbs
             // 
             this.NotebookLibraryThumbs.TransparentColor = System.Drawing.Color.Transparent;
-            this.NotebookLibraryThumbs.Images.SetKeyName(0, "Icon-0x3ce96ea355e05d59-0-1_0-Archive.Png");
+            this.NotebookLibraryThumbs.Images.Add("Icon-0x3ce96ea355e05d59-0-1_0-Archive.Png", new System.Drawing.Bitmap(32, 32));
             // 
             // tabSearch
             // 

@@ -94,7 +94,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
             // NotebookLibraryThumbs
             // 
             this.NotebookLibraryThumbs.TransparentColor = System.Drawing.Color.Transparent;
-            this.NotebookLibraryThumbs.Images.SetKeyName(0, "Virtual_Notebook_32X32.png");
+            this.NotebookLibraryThumbs.Images.Add("Virtual_Notebook_32X32.png", new System.Drawing.Bitmap(32, 32));
             // 
             // lblMessage
             // 
