@@ -4,10 +4,12 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Controllers;
 using com.Quabenor.Desktop.Controllers.Commands;
+using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
@@ -45,6 +47,15 @@ namespace Desktop.Tests
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             if (_main == null)
                 _main = MainForm.Instance ?? new MainForm();
+            try
+            {
+                PenSelectorService.GetSelectedPenDatabaseID();
+            }
+            catch (NotSupportedException)
+            {
+                // What MainForm does when it is shown.
+                StartupServiceManager.InitializeUIServices(_main, (PenSelectorComboBox)typeof(MainForm).GetField("comboBoxPenSelector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main));
+            }
         }
 
         public void Dispose()
@@ -124,6 +135,7 @@ namespace Desktop.Tests
             NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
             notebook.Name = name;
             notebook.GUID = name + "-guid";
+            notebook.PenID = -1;
             notebook.State = state;
             NotebookTable.CreateInstance().UpdateItem(notebook);
             foreach (int number in pages)
@@ -206,6 +218,71 @@ namespace Desktop.Tests
             Assert.Equal(icons.Images.IndexOfKey("Diary"), IconController.GetNotebookIconIndex("Diary.afd", icons, NotebookModel.NotebookState.Archived));
             Assert.Equal(icons.Images.IndexOfKey("DEFAULT_REGULAR"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Current));
             Assert.Equal(icons.Images.IndexOfKey("DEFAULT_ARCHIVED"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Archived));
+        }
+    
+
+        private static NotebookAndPageForm NotebookView()
+        {
+            Run(ShowPageViewer.CommandName);
+            return (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+        }
+
+        // Lets the form handle the database's change events until the condition holds.
+        private static void Pump(Func<bool> until)
+        {
+            for (int i = 0; i < 100 && !until(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        private static void Select(ListView list, long id)
+        {
+            Func<ListViewItem> item = () => list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Tag is long && (long)i.Tag == id);
+            Pump(() => item() != null);
+            Assert.NotEqual(IntPtr.Zero, list.Handle); // Mono keeps no selection in a list without a window
+            list.SelectedItems.Clear();
+            item().Selected = true;
+        }
+
+        [Fact]
+        public void ToolbarCommandsSwitchTheViewAndCountIt()
+        {
+            Assert.IsType<NotebookAndPageForm>(NotebookView());
+            Run(ShowRecordings.CommandName);
+            Assert.IsType<RecordingsForm>(MainForm._viewController.CurrentViewForm);
+            Run(ShowApplicationManager.CommandName);
+            Assert.IsType<AppManagerForm>(MainForm._viewController.CurrentViewForm);
+            var metrics = MetricsTable.GetAllRows().Rows.Values.ToDictionary(m => m.Name, m => m.Value);
+            Assert.Equal("1", metrics["ViewNotebookPage"]);
+            Assert.Equal("1", metrics["ViewSessionPage"]);
+            Assert.Equal("1", metrics["ViewApplicationManagerPage"]);
+        }
+
+        [Fact]
+        public void NotebookCommandsCreateRenameArchiveAndDeleteNotebooks()
+        {
+            NotebookAndPageForm view = NotebookView();
+            Func<string, object> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            long id = 0;
+            Answering(() => id = (long)run(CreateVirtualNotebook.CommandName), Type("Trip"));
+            NotebookModel custom = NotebookTable.CreateInstance().GetRow(id);
+            Assert.Equal("Trip", custom.Name);
+            Assert.Equal(NotebookModel.NotebookState.Custom, custom.State);
+
+            Select(view.NotebookLibraryList, id);
+            Answering(() => run(RenameNotebook.CommandName), Type("Journey"));
+            Assert.Equal("Journey", NotebookTable.CreateInstance().GetRow(id).Name);
+
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            Select(view.NotebookLibraryList, diary.ID);
+            run(ArchiveNotebook.CommandName);
+            Assert.Equal(NotebookModel.NotebookState.Archived, NotebookTable.CreateInstance().GetRow(diary.ID).State);
+
+            var args = new DeleteNotebook.DeleteNotebookArgs { NotebooksToRemove = new List<NotebookModel> { custom }, ShowConfirmDialog = false };
+            view._commandController.ExecuteCommand(DeleteNotebook.CommandName, new WindowsCommandArguments(view, args));
+            Assert.Null(NotebookTable.CreateInstance().GetRow(custom.ID));
         }
     }
 }

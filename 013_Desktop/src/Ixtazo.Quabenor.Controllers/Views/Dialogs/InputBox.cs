@@ -118,6 +118,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         /// </param>
         protected InputBox(IInputValidator validator)
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             InitializeComponent();
             
             lblError.Text = string.Empty;
