@@ -11,6 +11,7 @@ using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Updates;
 using com.Quabenor.Desktop.Utilities.FileSystem;
@@ -29,11 +30,11 @@ namespace Desktop.Tests
         public DesktopServicesTests()
         {
             Paths.MyQuabenorFolder = _dir;
-            DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
             _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
             // GalvoNia logs in over HTTPS: trust exactly the stand-in's self-signed certificate.
             ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
-            GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
+            UserSettings.Instance.Debug.ServerEndpoint = _server.Endpoint;
+            Assert.True(StartupServiceManager.InitializeBackendServices());
         }
 
         public void Dispose()
@@ -47,8 +48,7 @@ namespace Desktop.Tests
         private static UserLoginService.LoginResultData SignIn(string email)
         {
             UserLoginService.LoginResultData account = UserLoginService.CreateAccount(email, "secret");
-            SystemModel system = SystemTable.CreateInstance().CreateRow();
-            system.InstallationGUID = Guid.NewGuid();
+            SystemModel system = SystemTable.GetSystemData();
             system.UserEmail = email;
             system.UserOnlineSessionToken = account.UserToken;
             SystemTable.CreateInstance().UpdateItem(system);
@@ -98,7 +98,7 @@ namespace Desktop.Tests
 
             // A local bundle and a server application, each for its pen type; one pen of type 2 in the library.
             UpdateInfo info = new UpdateInfo { Name = "Sudoku" };
-            info.GroupList.Add(new UpdateGroup { Name = "Sudoku", Version = "1.0", PenTypes = "2", System = true, FileList = { new UpdateFile("app.jar") { FileType = BaseFileItemModel.FileTypes.PenApp } } });
+            info.GroupList.Add(new UpdateGroup { Name = "Sudoku", Version = "1.0", PenTypes = "2", Locale = "0", System = true, FileList = { new UpdateFile("app.jar") { FileType = BaseFileItemModel.FileTypes.PenApp } } });
             string xml = Path.Combine(_dir, "update.xml");
             using (FileStream stream = File.Create(xml))
                 new XmlSerializer(typeof(UpdateInfo)).Serialize(stream, info);
@@ -108,6 +108,7 @@ namespace Desktop.Tests
             PenModel pen = PenTable.CreateInstance().CreateRow();
             pen.SerialNumber = "AYE-2";
             pen.PenType = 2;
+            pen.PenLocale = "0";
             PenTable.CreateInstance().UpdateItem(pen);
             WebStoreQueryService.QueryCompleteResults found = WebStoreQueryService.QueryForAvailableItems();
             Assert.Equal(new[] { "Piano", "Sudoku" }, WebStoreQueryService.UnfilteredAvailableItems.Select(i => i.Name).OrderBy(n => n));
