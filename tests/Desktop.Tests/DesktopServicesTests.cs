@@ -11,6 +11,9 @@ using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.CustomControls;
+using com.Quabenor.Desktop.Plugins.PenPlugins;
+using static com.Quabenor.Desktop.Views.Highlights.Highlights;
 using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Updates;
@@ -123,6 +126,124 @@ namespace Desktop.Tests
 
             Assert.True(FileUploadService.UploadFile(Path.Combine(_dir, "downloads", "piano.app"), WebServicesService.UploadFileType.UserSession, "Piano"));
             Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "bob@example.com", "UserSession")));
+        }
+
+        // A notebook file (an AFD archive as stubs/native/afpdocument.c reads it) imported as the Import command does, with its
+        // template as the marketplace delivered it; page 1 carries a Paper Replay recording of 26 AAC frames (603 ms) from pen time 1000.
+        private PageModel ImportNotebookWithRecording(out RecordingsModel recording)
+        {
+            string notebook = Path.Combine(_dir, "nb");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0A1B\ntitle Meeting notes\nauthor Pen\npattern main.pattern\n" +
+                "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\n" +
+                "area pages/1 0 4 100 200 3900 200 3900 4800 100 4800\narea pages/2 0 4 100 200 3900 200 3900 4800 100 4800\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "1.stf"), "stroke 1000 3 110 210 0 1150 2260 150 2190 3300 300\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "2.stf"), "stroke 2000 2 300 400 0 310 420 5\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0A1B"));
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, notebook + ".LSNB");
+            FileSystemDataServices.InitializeService(null);
+            FileSystemDataServices.TransferFromFileSystem(notebook + ".LSNB");
+            NotebookModel imported = NotebookTable.SelectNotebooksByState(-1, NotebookModel.NotebookState.Archived).Rows.Values.Single();
+            PageModel page = PageTable.GetPageByPageNumber(imported.ID, 1);
+
+            recording = RecordingsTable.CreateInstance().CreateRow();
+            recording.PenID = 7;
+            recording.RecordingGUID = "0x12";
+            recording.Name = "Lecture";
+            recording.StartTime = 1000;
+            recording.EndTime = recording.StartTime + 603;
+            recording.DurationInMilliseconds = 603;
+            recording.AudioClips.Add(new RecordingsModel.AudioClip { FileName = "audio1.aac", StartTime = recording.StartTime, EndTime = recording.EndTime });
+            recording.Pages = new List<RecordingsModel.RecordingNotebookPage> { new RecordingsModel.RecordingNotebookPage(imported.ID, page.ID, false) { SessionOffset = 1000, StrokeStartTime = 1000, StrokeEndTime = 1300 } };
+            RecordingsTable.CreateInstance().UpdateItem(recording);
+            string audio = Path.Combine(Paths.GetRecordingsFolder(7), "0x12");
+            Directory.CreateDirectory(audio);
+            // ADTS frames of 1024 samples at 44.1 kHz, header only
+            File.WriteAllBytes(Path.Combine(audio, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 26).SelectMany(b => b).ToArray());
+            page.MediaItems = new List<MediaItem> { new MediaItem(PaperReplayPlugin.UniqueIdentifier, recording.ID) };
+            PageTable.CreateInstance().UpdateItem(page);
+            return page;
+        }
+
+        [Fact]
+        public void ImportedPagesRenderAndDeleteWithTheirAudio()
+        {
+            RecordingsModel recording;
+            PageModel page = ImportNotebookWithRecording(out recording);
+            Assert.Equal(new[] { new Point(10, 10), new Point(1050, 2060), new Point(2090, 3100) }, page.Strokes.Single().Points);
+
+            using (Bitmap image = PageRenderingService.RenderPageToBitmap(page, false))
+            {
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(image.Width - 1, 0).ToArgb());
+                // along the first stroke segment, (10,10) to (1050,2060) at 7.05 page units a pixel
+                Assert.Contains(Enumerable.Range(0, 50), i => Enumerable.Range(-1, 3).Any(d => image.GetPixel((10 + 1040 * i / 50) * 100 / 705 + d, (10 + 2050 * i / 50) * 100 / 705).GetBrightness() < 0.8));
+            }
+            using (Bitmap image = PageRenderingService.RenderPageToBitmap(page, true))
+                Assert.Equal(0, image.GetPixel(image.Width - 1, 0).A);
+
+            Assert.Equal(new[] { recording.ID }, AudioDataManager.GetRecordingsForNotebook((long)page.NotebookID).Select(r => r.ID));
+            PageDataManager.DeletePagesFromDatabase(new[] { PageTable.GetPageByPageNumber((long)page.NotebookID, 2) }, true);
+            Assert.Single(PageTable.GetPagesForNotebook((long)page.NotebookID).Rows);
+            PageDataManager.DeleteNotebook((long)page.NotebookID, true);
+            Assert.Null(NotebookTable.CreateInstance().GetRow((long)page.NotebookID));
+            Assert.False(Directory.Exists(Path.Combine(Paths.GetRecordingsFolder(7), "0x12")));
+        }
+
+        [Fact]
+        public void PencastOfAPageCarriesItsRecording()
+        {
+            RecordingsModel recording;
+            PageModel page = ImportNotebookWithRecording(out recording);
+            string pencast = Path.Combine(_dir, "pencast.afd");
+            Assert.True(AfdCreationService.CreateAfd(new AfdCreationService.PencastCreationData { PageList = { page }, AudioList = { recording }, DestinationAFD = pencast, PencastName = "Lecture" }));
+
+            string content = Path.Combine(_dir, "pencast");
+            System.IO.Compression.ZipFile.ExtractToDirectory(pencast, content);
+            Assert.True(File.Exists(Path.Combine(content, "document")));
+            Assert.True(File.Exists(Path.Combine(content, "audio", "0x12", "audio1.aac")));
+            SessionInfoFileReader reader = new SessionInfoFileReader(Path.Combine(content, "audio", "0x12", "session.info"));
+            SessionInfo session = reader.ParseInfoFile();
+            reader.Close();
+            Assert.Equal(new object[] { "Lecture", 1000L, "audio1.aac", 1 }, new object[] { session.Name, session.StartTime, session.AudioClips.Single().Name, session.StrokeData.Single().PageTemplateNumber });
+        }
+
+        [Fact]
+        public void PaperReplayAnimatorFollowsTheAudio()
+        {
+            RecordingsModel recording;
+            PageModel page = ImportNotebookWithRecording(out recording);
+            DesktopPageViewer viewer = new DesktopPageViewer();
+            PaperReplayAnimator animator = new PaperReplayAnimator(viewer) { Enabled = true };
+            long initializedAt = -1;
+            animator.AnimatorInitialized += (pages, id, sessionTime) => initializedAt = sessionTime;
+            viewer.CurrentPageItem = page;
+            string inactive = PaperReplayInactiveHighlight.PaperReplayInactiveID + "_" + recording.ID;
+            Assert.Single(viewer.GetHighlightsForType(inactive));
+            ManualResetEvent ended = new ManualResetEvent(false);
+            EventHandler<AudioService.SessionEndedEventArgs> onEnded = (s, e) => ended.Set();
+            AudioService.SessionEnded += onEnded;
+            try
+            {
+                animator.StartAnimationByTime(recording.ID, null);
+                Assert.Equal(0, initializedAt);
+                Assert.True(AudioService.Playing);
+                Assert.Equal(603, AudioService.CurrentLengthInMilliseconds);
+                string playing = PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_" + recording.ID;
+                for (int i = 0; i < 50 && viewer.GetHighlightsForType(playing).Count == 0; i++)
+                    Thread.Sleep(20);
+                Assert.Single(viewer.GetHighlightsForType(playing));
+                Assert.InRange(AudioService.CurrentPositionInRtc, 1000, 1603);
+
+                Assert.True(ended.WaitOne(3000));
+                Assert.False(AudioService.Playing);
+                Assert.Empty(viewer.GetHighlightsForType(playing));
+                Assert.Single(viewer.GetHighlightsForType(inactive));
+            }
+            finally
+            {
+                AudioService.SessionEnded -= onEnded;
+                AudioService.StopAndUnloadClip();
+            }
         }
     }
 }
