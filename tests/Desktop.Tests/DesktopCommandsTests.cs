@@ -145,6 +145,8 @@ namespace Desktop.Tests
                 page.PageNumber = number;
                 page.StrokeStartTime = 10;
                 page.StrokeEndTime = 20;
+                page.PageSize = new SizeF(4000, 5000);
+                page.BackgroundImageName = "lined.png";
                 PageTable.CreateInstance().UpdateItem(page);
             }
             return notebook;
@@ -224,7 +226,11 @@ namespace Desktop.Tests
         private static NotebookAndPageForm NotebookView()
         {
             Run(ShowPageViewer.CommandName);
-            return (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+            var view = (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+            // Mono keeps no selection in a list without a window.
+            Assert.NotEqual(IntPtr.Zero, view.NotebookLibraryList.Handle);
+            Assert.NotEqual(IntPtr.Zero, view.NotebookThumbnailList.Handle);
+            return view;
         }
 
         // Lets the form handle the database's change events until the condition holds.
@@ -241,7 +247,6 @@ namespace Desktop.Tests
         {
             Func<ListViewItem> item = () => list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Tag is long && (long)i.Tag == id);
             Pump(() => item() != null);
-            Assert.NotEqual(IntPtr.Zero, list.Handle); // Mono keeps no selection in a list without a window
             list.SelectedItems.Clear();
             item().Selected = true;
         }
@@ -283,6 +288,26 @@ namespace Desktop.Tests
             var args = new DeleteNotebook.DeleteNotebookArgs { NotebooksToRemove = new List<NotebookModel> { custom }, ShowConfirmDialog = false };
             view._commandController.ExecuteCommand(DeleteNotebook.CommandName, new WindowsCommandArguments(view, args));
             Assert.Null(NotebookTable.CreateInstance().GetRow(custom.ID));
+        }
+            [Fact]
+        public void PageCommandsNavigateAndSwitchBetweenPageAndNotebookView()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1, 2, 3);
+            NotebookAndPageForm view = NotebookView();
+            Action<string> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            Func<int> page = () => view.PageViewer.CurrentPageItem == null ? 0 : view.PageViewer.CurrentPageItem.PageNumber;
+            view.ViewPage(diary.ID, PageTable.GetPageByPageNumber(diary.ID, 1).ID, null);
+            Pump(() => page() == 1);
+            foreach (var step in new[] { Tuple.Create(NextPage.CommandName, 2), Tuple.Create(LastPage.CommandName, 3), Tuple.Create(PrevPage.CommandName, 2), Tuple.Create(FirstPage.CommandName, 1) })
+            {
+                run(step.Item1);
+                Pump(() => page() == step.Item2);
+                Assert.Equal(step.Item2, page());
+            }
+            run(NotebookPage.CommandName);
+            Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Notebook));
+            run(SinglePage.CommandName);
+            Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Page));
         }
     }
 }
