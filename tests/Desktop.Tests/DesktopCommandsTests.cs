@@ -7,6 +7,8 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using com.Quabenor.Common.Controls.UI;
+using com.Quabenor.Desktop.API.Notebooks;
 using com.Quabenor.Desktop.Controllers;
 using com.Quabenor.Desktop.Controllers.Commands;
 using com.Quabenor.Desktop.CustomControls;
@@ -136,6 +138,7 @@ namespace Desktop.Tests
             notebook.Name = name;
             notebook.GUID = name + "-guid";
             notebook.PenID = -1;
+            notebook.ActivePages = notebook.TotalPages = pages.Length;
             notebook.State = state;
             NotebookTable.CreateInstance().UpdateItem(notebook);
             foreach (int number in pages)
@@ -147,6 +150,7 @@ namespace Desktop.Tests
                 page.StrokeEndTime = 20;
                 page.PageSize = new SizeF(4000, 5000);
                 page.BackgroundImageName = "lined.png";
+                page.Strokes = new List<IStroke> { new Stroke { StartTime = 10, EndTime = 20, Points = new[] { new Point(100, 200), new Point(300, 400) } } };
                 PageTable.CreateInstance().UpdateItem(page);
             }
             return notebook;
@@ -230,6 +234,7 @@ namespace Desktop.Tests
             // Mono keeps no selection in a list without a window.
             Assert.NotEqual(IntPtr.Zero, view.NotebookLibraryList.Handle);
             Assert.NotEqual(IntPtr.Zero, view.NotebookThumbnailList.Handle);
+            view.PageViewer.CurrentPageItem = null; // the form outlives each test's database
             return view;
         }
 
@@ -308,6 +313,24 @@ namespace Desktop.Tests
             Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Notebook));
             run(SinglePage.CommandName);
             Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Page));
+        }
+            [Fact]
+        public void PageCommandsCopyThePageToTheClipboardAndDeleteIt()
+        {
+            NotebookModel scraps = AddNotebook("Scraps", NotebookModel.NotebookState.Custom, 1, 2);
+            NotebookAndPageForm view = NotebookView();
+            Action<string> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            long first = PageTable.GetPageByPageNumber(scraps.ID, 1).ID;
+            view.ViewPage(scraps.ID, first, null);
+            // The page is rendered and handed to the clipboard; Mono's X11 clipboard keeps no images to read back.
+            run(CopyPageToClipboard.CommandName);
+            run(CopyPageToClipboardWithBackground.CommandName);
+
+            Answering(() => run(DeletePage.CommandName), Press(DialogResult.Yes));
+            // A custom notebook closes the gap: its second page is now the first.
+            Assert.NotEqual(first, PageTable.GetPageByPageNumber(scraps.ID, 1).ID);
+            Assert.Null(PageTable.GetPageByPageNumber(scraps.ID, 2));
+            Assert.Equal(1, NotebookTable.CreateInstance().GetRow(scraps.ID).ActivePages);
         }
     }
 }
