@@ -16,6 +16,7 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
 
         public BaseDialog()
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             btnClose = new Button { Name = "btnClose", Text = "X", FlatStyle = FlatStyle.Flat, Size = new Size(24, 24), Anchor = AnchorStyles.Top | AnchorStyles.Right };
             btnClose.Location = new Point(ClientSize.Width - btnClose.Width, 0);
             btnClose.Click += (sender, e) => Close();

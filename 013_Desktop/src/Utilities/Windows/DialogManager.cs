@@ -3,7 +3,8 @@ using System.Threading;
 namespace com.Quabenor.Desktop.Utilities.Windows
 {
     /// <summary>
-    /// Lets one modal dialog at a time be open: a caller locks, shows its dialog(s) under the handle, and unlocks.
+    /// Lets one thread at a time show modal dialogs: a caller locks, shows its dialog(s) under the handle, and unlocks.
+    /// The lock is re-entrant, so a dialog opened from a dialog of the same thread does not wait for itself.
     /// </summary>
     public class DialogManager
     {
@@ -12,8 +13,7 @@ namespace com.Quabenor.Desktop.Utilities.Windows
         }
 
         private static readonly DialogManager _instance = new DialogManager();
-        private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
-        private LockHandle _current;
+        private readonly object _sync = new object();
 
         public static DialogManager CreateInstance()
         {
@@ -22,16 +22,15 @@ namespace com.Quabenor.Desktop.Utilities.Windows
 
         public LockHandle Lock()
         {
-            _semaphore.Wait();
-            return _current = new LockHandle();
+            Monitor.Enter(_sync);
+            return new LockHandle();
         }
 
         public void Unlock(LockHandle lockHandle)
         {
-            if (lockHandle != null && lockHandle == _current)
+            if (lockHandle != null)
             {
-                _current = null;
-                _semaphore.Release();
+                Monitor.Exit(_sync);
             }
         }
     }

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using com.Quabenor.Common.Controls.UI;
+using com.Quabenor.Desktop;
+using com.Quabenor.Desktop.CustomControls.Dialogs;
+using com.Quabenor.Desktop.Database;
+using com.Quabenor.Desktop.Database.Engine;
+using com.Quabenor.Desktop.Database.Models;
+using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.DesktopSettings;
+using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Utilities.FileSystem;
+using com.Quabenor.Desktop.Views;
+using com.Quabenor.Desktop.Views.Dialogs;
+using com.Quabenor.Desktop.Views.Wizards;
+using com.Quabenor.Desktop.WebServices.GalvoNia;
+using Xunit;
+
+namespace Desktop.Tests
+{
+    // The desktop's windows and dialogs, driven through their controls under Xvfb, with the server stand-in (stubs/GalvoNiaServer).
+    public class DesktopViewsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ui" + Guid.NewGuid().ToString("N"));
+        private readonly GalvoNiaServer.Server _server;
+
+        public DesktopViewsTests()
+        {
+            Paths.MyQuabenorFolder = _dir;
+            DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
+            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
+            GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
+        }
+
+        public void Dispose()
+        {
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        private static IEnumerable<Control> All(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        }
+
+        private static T Find<T>(Control c, string name) where T : Control
+        {
+            return (T)All(c).First(x => x.Name == name);
+        }
+
+        // Runs 'show' and hands each modal window that opens meanwhile to the next answer, in order; returns their types.
+        private static List<Type> Answering(Action show, params Action<Form>[] answers)
+        {
+            var shown = new List<Type>();
+            var handled = new HashSet<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
+                    if (dialog == null || shown.Count >= answers.Length)
+                        return;
+                    handled.Add(dialog);
+                    shown.Add(dialog.GetType());
+                    answers[shown.Count - 1](dialog);
+                };
+                timer.Start();
+                show();
+            }
+            return shown;
+        }
+
+        private static Action<Form> Click(string button)
+        {
+            return f => ((IButtonControl)All(f).First(x => x.Name == button)).PerformClick();
+        }
+
+        private static Action<Form> Close(DialogResult result)
+        {
+            return f => f.DialogResult = result;
+        }
+
+        [Fact]
+        public void UserSettingsFormSavesProxySignInDefaultPenAndInkColours()
+        {
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.Name = "Ann's pen";
+            pen.SerialNumber = "AYE-1";
+            PenTable.CreateInstance().UpdateItem(pen);
+            SystemModel system = SystemTable.CreateInstance().CreateRow();
+            system.InstallationGUID = Guid.NewGuid();
+            system.UserOnlineSessionToken = "token";
+            SystemTable.CreateInstance().UpdateItem(system);
+            using (var form = new UserSettingsForm())
+            {
+                Find<RadioButton>(form, "radioButtonSpecifiedProxyServer").Checked = true;
+                Find<TextBox>(form, "textBoxSpecifiedProxyServer").Text = "127.0.0.1:3128";
+                Find<CheckBox>(form, "checkBoxKeepMeSignedIn").Checked = false;
+                Find<CheckBox>(form, "checkBoxDefaultPen").Checked = true;
+                Find<Label>(form, "labelInactiveInkColorPicker").BackColor = Color.Blue;
+                Assert.Equal(new[] { typeof(UserSettingsForm) }, Answering(() => form.ShowDialog(), Click("btnOK")));
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+            Assert.Equal(ApplicationSettings.ProxyServerSelectionType.Specific, UserSettings.Instance.Application.ProxyServerSelection);
+            Assert.Equal("127.0.0.1:3128", UserSettings.Instance.Application.SpecificProxyServerName);
+            Assert.False(UserSettings.Instance.Application.KeepUserSignedInToQuabenorOnline);
+            Assert.Equal("", SystemTable.GetSystemData().UserOnlineSessionToken);
+            Assert.True(UserSettings.Instance.Smartpen.UseSelectedDefaultPen);
+            Assert.Equal(pen.ID, UserSettings.Instance.Smartpen.DefaultPenID);
+            Assert.Equal(Color.Blue.ToArgb(), UserSettings.Instance.NotebookAndPage.DefaultStrokeColor.ToArgb());
+            string saved = Directory.GetFiles(_dir, "UserSettings.xml", SearchOption.AllDirectories).Single();
+            Assert.Contains("127.0.0.1:3128", File.ReadAllText(saved));
+        }
+
+        [Fact]
+        public void AccountWizardCreatesAnAccountOnTheServerAndRefusesBadFields()
+        {
+            NewUserAccountWizard.UserAccountWizardDialogResult result = null;
+            var errors = new List<string>();
+            Action<Form> create = f =>
+            {
+                Find<RadioButton>(f, "rbNew").Checked = true;
+                foreach (string email in new[] { "", "bob@", "bob@example.com" })
+                {
+                    Find<TextBox>(f, "txtEmail").Text = email;
+                    Find<TextBox>(f, "txtPassword").Text = "secret1";
+                    Find<TextBox>(f, "txtConfirm").Text = "secret1";
+                    Click("btnLoginCreate")(f);
+                    errors.Add(Find<Label>(f, "lblEmailError").Text);
+                }
+            };
+            Assert.Equal(new[] { typeof(NewUserAccountWizard) }, Answering(() => result = NewUserAccountWizard.Show(null, "", true, null), create, Close(DialogResult.OK)).Take(1));
+            Assert.Contains("cannot be empty", errors[0]);
+            Assert.Contains("not a valid e-mail", errors[1]);
+            Assert.Equal(DialogResult.OK, result.DialogResult);
+            Assert.Equal("bob@example.com", result.UserEmail);
+            Assert.False(string.IsNullOrEmpty(result.UserToken));
+            Assert.True(UserLoginService.LoginWithPassword("bob@example.com", "secret1").Success);
+        }
+
+        [Fact]
+        public void InputBoxesReturnAGoodNameAndRefuseAnEmptyOne()
+        {
+            string refusal = null;
+            Action<Form> emptyThenGood = f =>
+            {
+                TextBox box = All(f).OfType<TextBox>().First();
+                box.Text = "";
+                Click("btnOK")(f);
+                refusal = Find<Label>(f, "lblError").Text;
+                box.Text = "Trip notes";
+                Click("btnOK")(f);
+            };
+            InputBox.InputBoxDialogResult result = null;
+            Answering(() => result = VirtualNotebookNameDialog.Show(null), emptyThenGood);
+            Assert.Equal(DialogResult.OK, result.DialogResult);
+            Assert.Equal("Trip notes", result.Text);
+            Assert.Contains("cannot be empty", refusal);
+
+            Answering(() => result = PencastNameDialog.Show(null), emptyThenGood);
+            Assert.Equal("Trip notes", result.Text);
+            Assert.StartsWith("Pencast name", refusal);
+        }
+
+        [Fact]
+        public void DialogsOpenUnderXvfb()
+        {
+            var opened = Answering(() =>
+            {
+                new AboutDialog().ShowDialog();
+                VirtualNotebookNameDialog.Show(null, "x");
+                SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK | SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.Cancel, null, -1);
+                new UpdateAvailableDialog("App", "New version", -1).ShowDialog();
+                var downloads = new DownloadsAvailableDialog();
+                downloads.AddItem("App 2.0", "app");
+                downloads.ShowDialog();
+                new com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm(MainForm.Instance ?? new MainForm()).ShowDialog();
+            }, Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel));
+            Assert.Equal(new[] { typeof(AboutDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(UpdateAvailableDialog), typeof(DownloadsAvailableDialog), typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, opened);
+        }
+
+        [Fact]
+        public void TheProgramStartsWithTheLibraryViewAndExitsFromTheFileMenu()
+        {
+            UserSettings.Instance.Debug.ServerEndpoint = _server.Endpoint;
+            MainForm before = MainForm.Instance;
+            var main = typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var thread = new Thread(() => main.Invoke(null, new object[] { new string[0] }));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            for (int i = 0; i < 200 && !(MainForm.Instance != before && MainForm.Instance.IsHandleCreated && MainForm._viewController.CurrentViewForm is NotebookAndPageForm); i++)
+                Thread.Sleep(50);
+            Assert.IsType<NotebookAndPageForm>(MainForm._viewController.CurrentViewForm);
+            Assert.True((bool)MainForm.Instance.Invoke(new Func<bool>(() => MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible)));
+            MainForm.Instance.BeginInvoke(new MethodInvoker(() =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    dialog.DialogResult = DialogResult.Cancel;
+                MainForm.Instance.exitMenuItem.PerformClick();
+            }));
+            Assert.True(thread.Join(20000));
+        }
+    }
+}
