@@ -1,0 +1,313 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Controllers;
+using com.Quabenor.Desktop.Controllers.Commands;
+using com.Quabenor.Desktop.CustomControls;
+using com.Quabenor.Desktop.Database;
+using com.Quabenor.Desktop.Database.Engine;
+using com.Quabenor.Desktop.Database.Models;
+using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Utilities.Commands;
+using com.Quabenor.Desktop.Utilities.FileSystem;
+using com.Quabenor.Desktop.Views;
+using com.Quabenor.Desktop.Views.Dialogs;
+using com.Quabenor.Desktop.WebServices.GalvoNia;
+using Xunit;
+
+namespace Desktop.Tests
+{
+    // The commands as MainForm's command controller registers and binds them, with the server stand-in
+    // (stubs/GalvoNiaServer); the log viewer is a fake notepad script that notes its arguments.
+    public class DesktopCommandsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "cmd" + Guid.NewGuid().ToString("N"));
+        private readonly string _opened;
+        private readonly GalvoNiaServer.Server _server;
+        private static MainForm _main;
+
+        public DesktopCommandsTests()
+        {
+            Paths.MyQuabenorFolder = _dir;
+            DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
+            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
+            GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
+            string bin = Directory.CreateDirectory(Path.Combine(_dir, "bin")).FullName;
+            _opened = Path.Combine(_dir, "opened.txt");
+            File.WriteAllText(Path.Combine(bin, "notepad"), "#!/bin/sh\necho \"notepad $*\" >> '" + _opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, "notepad") + "'").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            if (_main == null)
+                _main = MainForm.Instance ?? new MainForm();
+            try
+            {
+                PenSelectorService.GetSelectedPenDatabaseID();
+            }
+            catch (NotSupportedException)
+            {
+                // What MainForm does when it is shown.
+                StartupServiceManager.InitializeUIServices(_main, (PenSelectorComboBox)typeof(MainForm).GetField("comboBoxPenSelector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main));
+            }
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH").Substring(Path.Combine(_dir, "bin").Length + 1));
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        private static void Run(string command, object sender = null, EventArgs args = null)
+        {
+            MainForm.CommandController.ExecuteCommand(command, new WindowsCommandArguments(sender, args ?? EventArgs.Empty));
+        }
+
+        // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
+        private static List<Type> Answering(Action run, params Action<Form>[] answers)
+        {
+            var shown = new List<Type>();
+            var handled = new HashSet<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !handled.Contains(f));
+                    if (dialog == null || shown.Count >= answers.Length)
+                        return;
+                    handled.Add(dialog);
+                    shown.Add(dialog.GetType());
+                    answers[shown.Count - 1](dialog);
+                };
+                timer.Start();
+                run();
+            }
+            return shown;
+        }
+
+        private static Action<Form> Press(DialogResult result)
+        {
+            return f => f.DialogResult = result;
+        }
+
+        private static Action<Form> Type(string text)
+        {
+            return f =>
+            {
+                Controls(f).OfType<TextBox>().First().Text = text;
+                f.DialogResult = DialogResult.OK;
+            };
+        }
+
+        private static IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
+        }
+
+        private string WaitForOpened(string expected)
+        {
+            for (int i = 0; i < 100 && !(File.Exists(_opened) && File.ReadAllText(_opened).Contains(expected)); i++)
+                Thread.Sleep(50);
+            return File.Exists(_opened) ? File.ReadAllText(_opened) : "";
+        }
+
+        private static void SignIn(string email)
+        {
+            UserLoginService.LoginResultData account = UserLoginService.CreateAccount(email, "secret");
+            SystemModel system = SystemTable.CreateInstance().CreateRow();
+            system.InstallationGUID = Guid.NewGuid();
+            system.FirstDateTimeRun = system.FirstDateTimeVersionRun = system.LastDateTimeRun = DateTime.Now;
+            system.UserEmail = email;
+            system.UserOnlineSessionToken = account.UserToken;
+            SystemTable.CreateInstance().UpdateItem(system);
+        }
+
+        private static NotebookModel AddNotebook(string name, NotebookModel.NotebookState state, params int[] pages)
+        {
+            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
+            notebook.Name = name;
+            notebook.GUID = name + "-guid";
+            notebook.PenID = -1;
+            notebook.State = state;
+            NotebookTable.CreateInstance().UpdateItem(notebook);
+            foreach (int number in pages)
+            {
+                PageModel page = PageTable.CreateInstance().CreateRow();
+                page.NotebookID = notebook.ID;
+                page.PageNumber = number;
+                page.StrokeStartTime = 10;
+                page.StrokeEndTime = 20;
+                page.PageSize = new SizeF(4000, 5000);
+                page.BackgroundImageName = "lined.png";
+                PageTable.CreateInstance().UpdateItem(page);
+            }
+            return notebook;
+        }
+
+        // Under Mono the shell cannot open a folder, a PDF or a URL, so only the dialogs of the help menu are driven here.
+        [Fact]
+        public void HelpMenuShowsAboutAndReportsAMissingGuide()
+        {
+            Assert.Single(Answering(() => Run("ViewPDFQuabenorDesktopUserGuide_Win.pdf"), Press(DialogResult.OK)));
+            Assert.Equal(new[] { typeof(AboutDialog) }, Answering(() => Run(HelpAbout.CommandName), Press(DialogResult.OK)));
+        }
+
+        [Fact]
+        public void DebugMenuRegeneratesIndexesPausesTheDatabaseAndShowsTheLog()
+        {
+            AddNotebook("Diary", NotebookModel.NotebookState.Current, 1, 2);
+            Run(DebugRegenerateSearchIndexes.CommandName);
+            Assert.Equal(2, SearchIndexQueueTable.CreateInstance().ExecuteQuery(new com.Quabenor.Desktop.Database.Engine.QueryManagement.GeneralQueries.SingleTableSelectAll()).Rows.Count);
+
+            bool paused = DatabaseManager.GetInstance().DatabasePaused;
+            Run(DebugPauseDatabase.CommandName);
+            Assert.NotEqual(paused, DatabaseManager.GetInstance().DatabasePaused);
+            Run(DebugPauseDatabase.CommandName);
+
+            Run(DebugShowLog.CommandName);
+            Assert.Contains("notepad " + Path.Combine(Paths.GetFolder(Paths.SpecialFolder.Logs), "Application.log"), WaitForOpened("notepad"));
+        }
+
+        [Fact]
+        public void MetricsAreUploadedAndThenDeleted()
+        {
+            SignIn("ann@example.com");
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.PrintDotted, 2);
+            MetricsTable.IncrementMetric(MetricsTable.MetricNames.ViewNotebookPage, 1);
+            MetricsController.UploadMetricsAsync();
+            for (int i = 0; i < 200 && MetricsTable.GetAllRows().Rows.Count > 0; i++)
+                Thread.Sleep(50);
+            Assert.Empty(MetricsTable.GetAllRows().Rows);
+            string upload = File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "server"), "*", SearchOption.AllDirectories).Single());
+            Assert.Contains("timesPYOP=\"2\"", upload);
+            Assert.Contains("notebook=\"1\"", upload);
+        }
+
+        [Fact]
+        public void PensUnregisteredOnTheServerLoseTheirCertificate()
+        {
+            SignIn("bob@example.com");
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = "AYE-2";
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            string url;
+            WebServicesService.BeginPenRegistration("AYE-2", "Bob's pen", out url);
+            WebServicesService.CompletePenRegistration("AYE-2", "Bob's pen");
+            WebServicesService.BeginUnregisterPen("AYE-2");
+            WebServicesService.CompleteUnregisterPen("AYE-2");
+
+            UnregisteredPenController.CheckForUnregisteredPensAndUnregisterThem();
+            Assert.True(string.IsNullOrEmpty(PenTable.GetPenBySerialNumber("AYE-2").UserCertificate));
+        }
+
+        [Fact]
+        public void NotebookIconsComeFromTheNotebooksFolderWithDefaults()
+        {
+            string folder = Paths.GetFolder(Paths.SpecialFolder.Notebooks);
+            using (var icon = new Bitmap(16, 16))
+                icon.Save(Path.Combine(folder, "Diary.Png"));
+            var icons = new ImageList();
+            IconController.LoadIconsForNotebooks(icons);
+            Assert.Equal(icons.Images.IndexOfKey("Diary"), IconController.GetNotebookIconIndex("Diary.afd", icons, NotebookModel.NotebookState.Archived));
+            Assert.Equal(icons.Images.IndexOfKey("DEFAULT_REGULAR"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Current));
+            Assert.Equal(icons.Images.IndexOfKey("DEFAULT_ARCHIVED"), IconController.GetNotebookIconIndex("Other.afd", icons, NotebookModel.NotebookState.Archived));
+        }
+    
+
+        private static NotebookAndPageForm NotebookView()
+        {
+            Run(ShowPageViewer.CommandName);
+            var view = (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+            // Mono keeps no selection in a list without a window.
+            Assert.NotEqual(IntPtr.Zero, view.NotebookLibraryList.Handle);
+            Assert.NotEqual(IntPtr.Zero, view.NotebookThumbnailList.Handle);
+            return view;
+        }
+
+        // Lets the form handle the database's change events until the condition holds.
+        private static void Pump(Func<bool> until)
+        {
+            for (int i = 0; i < 100 && !until(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        private static void Select(ListView list, long id)
+        {
+            Func<ListViewItem> item = () => list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Tag is long && (long)i.Tag == id);
+            Pump(() => item() != null);
+            list.SelectedItems.Clear();
+            item().Selected = true;
+        }
+
+        [Fact]
+        public void ToolbarCommandsSwitchTheViewAndCountIt()
+        {
+            Assert.IsType<NotebookAndPageForm>(NotebookView());
+            Run(ShowRecordings.CommandName);
+            Assert.IsType<RecordingsForm>(MainForm._viewController.CurrentViewForm);
+            Run(ShowApplicationManager.CommandName);
+            Assert.IsType<AppManagerForm>(MainForm._viewController.CurrentViewForm);
+            var metrics = MetricsTable.GetAllRows().Rows.Values.ToDictionary(m => m.Name, m => m.Value);
+            Assert.Equal("1", metrics["ViewNotebookPage"]);
+            Assert.Equal("1", metrics["ViewSessionPage"]);
+            Assert.Equal("1", metrics["ViewApplicationManagerPage"]);
+        }
+
+        [Fact]
+        public void NotebookCommandsCreateRenameArchiveAndDeleteNotebooks()
+        {
+            NotebookAndPageForm view = NotebookView();
+            Func<string, object> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            long id = 0;
+            Answering(() => id = (long)run(CreateVirtualNotebook.CommandName), Type("Trip"));
+            NotebookModel custom = NotebookTable.CreateInstance().GetRow(id);
+            Assert.Equal("Trip", custom.Name);
+            Assert.Equal(NotebookModel.NotebookState.Custom, custom.State);
+
+            Select(view.NotebookLibraryList, id);
+            Answering(() => run(RenameNotebook.CommandName), Type("Journey"));
+            Assert.Equal("Journey", NotebookTable.CreateInstance().GetRow(id).Name);
+
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            Select(view.NotebookLibraryList, diary.ID);
+            run(ArchiveNotebook.CommandName);
+            Assert.Equal(NotebookModel.NotebookState.Archived, NotebookTable.CreateInstance().GetRow(diary.ID).State);
+
+            var args = new DeleteNotebook.DeleteNotebookArgs { NotebooksToRemove = new List<NotebookModel> { custom }, ShowConfirmDialog = false };
+            view._commandController.ExecuteCommand(DeleteNotebook.CommandName, new WindowsCommandArguments(view, args));
+            Assert.Null(NotebookTable.CreateInstance().GetRow(custom.ID));
+        }
+            [Fact]
+        public void PageCommandsNavigateAndSwitchBetweenPageAndNotebookView()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1, 2, 3);
+            NotebookAndPageForm view = NotebookView();
+            Action<string> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            Func<int> page = () => view.PageViewer.CurrentPageItem == null ? 0 : view.PageViewer.CurrentPageItem.PageNumber;
+            view.ViewPage(diary.ID, PageTable.GetPageByPageNumber(diary.ID, 1).ID, null);
+            Pump(() => page() == 1);
+            foreach (var step in new[] { Tuple.Create(NextPage.CommandName, 2), Tuple.Create(LastPage.CommandName, 3), Tuple.Create(PrevPage.CommandName, 2), Tuple.Create(FirstPage.CommandName, 1) })
+            {
+                run(step.Item1);
+                Pump(() => page() == step.Item2);
+                Assert.Equal(step.Item2, page());
+            }
+            run(NotebookPage.CommandName);
+            Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Notebook));
+            run(SinglePage.CommandName);
+            Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Page));
+        }
+    }
+}
