@@ -132,6 +132,17 @@ namespace Desktop.Tests
             SystemTable.CreateInstance().UpdateItem(system);
         }
 
+        private static PenModel SelectNewPen(string serial)
+        {
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = serial;
+            pen.Name = "smartpen " + serial;
+            PenTable.CreateInstance().UpdateItem(pen);
+            PenSelectorService.Reinitialize(pen.Name);
+            Assert.Equal(pen.ID, PenSelectorService.GetSelectedPenDatabaseID());
+            return pen;
+        }
+
         private static NotebookModel AddNotebook(string name, NotebookModel.NotebookState state, params int[] pages)
         {
             NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
@@ -331,6 +342,35 @@ namespace Desktop.Tests
             Assert.NotEqual(first, PageTable.GetPageByPageNumber(scraps.ID, 1).ID);
             Assert.Null(PageTable.GetPageByPageNumber(scraps.ID, 2));
             Assert.Equal(1, NotebookTable.CreateInstance().GetRow(scraps.ID).ActivePages);
+        }
+            [Fact]
+        public void RemovePenArchivesOrRemovesTheDisconnectedPensNotebooks()
+        {
+            PenModel archived = SelectNewPen("AYE-3");
+            NotebookModel minutes = AddNotebook("Minutes", NotebookModel.NotebookState.Current, 1);
+            minutes.PenID = archived.ID;
+            NotebookTable.CreateInstance().UpdateItem(minutes);
+            Answering(() => Run(RemovePen.CommandName), Press(DialogResult.Ignore), Press(DialogResult.OK));
+            Assert.Equal(NotebookModel.NotebookState.Archived, NotebookTable.CreateInstance().GetRow(minutes.ID).State);
+            Assert.Null(PenTable.CreateInstance().GetRow(archived.ID)); // marked deleting
+
+            PenModel removed = SelectNewPen("AYE-4");
+            NotebookModel sketches = AddNotebook("Sketches", NotebookModel.NotebookState.Current, 1);
+            sketches.PenID = removed.ID;
+            NotebookTable.CreateInstance().UpdateItem(sketches);
+            Answering(() => Run(RemovePen.CommandName), Press(DialogResult.OK), Press(DialogResult.OK));
+            Assert.Null(NotebookTable.CreateInstance().GetRow(sketches.ID));
+            Assert.Null(PenTable.CreateInstance().GetRow(removed.ID));
+        }
+            [Fact]
+        public void RegisterPenBeginsTheRegistrationOnTheServerAndShowsItsPage()
+        {
+            SignIn("cy@example.com");
+            PenModel pen = SelectNewPen("AYE-5");
+            Run(RegisterPen.CommandName);
+            Pump(() => MainForm._viewController.CurrentViewForm is DownloadManagerForm);
+            Assert.IsType<DownloadManagerForm>(MainForm._viewController.CurrentViewForm);
+            Assert.Equal(WebServicesService.returnCodeType.Success, WebServicesService.CompletePenRegistration(pen.SerialNumber, pen.Name));
         }
     }
 }
