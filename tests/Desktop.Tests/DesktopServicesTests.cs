@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml.Serialization;
 using com.Quabenor.Common.Controls.UI;
 using com.Quabenor.Desktop.Database;
@@ -12,6 +13,7 @@ using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.CustomControls;
+using com.Quabenor.Desktop.Views;
 using com.Quabenor.Desktop.Plugins.PenPlugins;
 using static com.Quabenor.Desktop.Views.Highlights.Highlights;
 using com.Quabenor.Desktop.DesktopSettings;
@@ -243,6 +245,81 @@ namespace Desktop.Tests
             {
                 AudioService.SessionEnded -= onEnded;
                 AudioService.StopAndUnloadClip();
+            }
+        }
+        [Fact]
+        public void DockedPenIsVerifiedSelectedAndSynced()
+        {
+            // The pen's services hold static state (PenService, MainForm, the selector): they run in a domain of their own.
+            AppDomain domain = AppDomain.CreateDomain("pen", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                PenDock dock = (PenDock)domain.CreateInstanceAndUnwrap(typeof(PenDock).Assembly.FullName, typeof(PenDock).FullName);
+                Assert.Equal(new[] { "2.2.0.456", "True", "True", "Meeting notes", "2", "2" }, dock.Sync(Path.Combine(_dir, "pendomain"), _server.Endpoint));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+
+    // The program's start as MainForm runs it (backend, then the UI services, then the pen service), with a docked pen of the
+    // pen stand-in (stubs/PenCommSdk) that is registered to the local user and holds a notebook.
+    public class PenDock : MarshalByRefObject
+    {
+        public string[] Sync(string dir, string endpoint)
+        {
+            Paths.MyQuabenorFolder = dir;
+            UserSettings.Instance.Debug.ServerEndpoint = endpoint;
+            StartupServiceManager.InitializeBackendServices();
+            SystemModel system = SystemTable.GetSystemData();
+            system.UserCertificate = "CERT";
+            system.UserOnlineSessionToken = "token";
+            SystemTable.CreateInstance().UpdateItem(system);
+            PenModel known = PenTable.CreateInstance().CreateRow();
+            known.SerialNumber = "AYE-DOCK-01";
+            known.Name = "Kitchen pen";
+            PenTable.CreateInstance().UpdateItem(known);
+
+            string pen = Path.Combine(dir, "pen");
+            string notebook = Path.Combine(pen, "notebooks", "0x0A1B");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            Directory.CreateDirectory(Path.Combine(pen, "penlets"));
+            File.WriteAllText(Path.Combine(pen, "pen.ini"), "PenID=AYE-DOCK-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=CERT\n0x8011=Kitchen pen\n0x8012=UID");
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0A1B\ntitle Meeting notes\nauthor Pen\npattern main.pattern\n" +
+                "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "1.stf"), "stroke 1000 2 110 210 0 150 260 4\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "2.stf"), "stroke 2000 2 300 400 0 310 420 5\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0A1B"));
+            File.WriteAllText(Path.Combine(notebook, "notebook.ini"), "Title=Meeting notes");
+
+            // MainForm's Shown handler starts the UI services, then the pen service, and completes the initialization.
+            MainForm main = null;
+            Thread ui = new Thread(() => Application.Run(main = new MainForm()));
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            for (int i = 0; i < 300 && (main == null || !main.InitializationComplete); i++)
+                Thread.Sleep(100);
+            Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, pen);
+            try
+            {
+                NotebookModel synced = null;
+                for (int i = 0; i < 300 && (synced == null || com.Quabenor.Desktop.Pen.PenService.GetPenState(known.ID) != com.Quabenor.Desktop.Pen.PenState.Idle); i++)
+                {
+                    Thread.Sleep(100);
+                    synced = NotebookTable.GetNotebookByGuidAndCopyAndState(known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current);
+                }
+                return new[] { PenTable.GetPenBySerialNumber("AYE-DOCK-01").FirmwareVersion, (PenSelectorService.GetSelectedPenDatabaseID() == known.ID).ToString(),
+                    PenSelectorService.IsSelectedPenConnected().ToString(), synced == null ? null : synced.Name, synced == null ? null : PageTable.GetPagesForNotebook(synced.ID).Rows.Count.ToString(),
+                    // the handwriting search runs only with the engine's licence: the new pages stay queued
+                    synced == null ? null : SearchIndexQueueTable.GetPendingIndexEntriesForNotebook(synced.ID).Rows.Count.ToString() };
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
+                main.Invoke((MethodInvoker)main.Close);
+                ui.Join(10000);
             }
         }
     }
