@@ -270,6 +270,7 @@ namespace Desktop.Tests
         [Fact]
         public void ToolbarCommandsSwitchTheViewAndCountIt()
         {
+            SelectNewPen("AYE-6");
             Assert.IsType<NotebookAndPageForm>(NotebookView());
             Run(ShowRecordings.CommandName);
             Assert.IsType<RecordingsForm>(MainForm._viewController.CurrentViewForm);
