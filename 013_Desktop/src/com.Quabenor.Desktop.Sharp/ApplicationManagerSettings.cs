@@ -1,4 +1,3 @@
-using com.Quabenor.Desktop.Update;
 
 namespace com.Quabenor.Desktop.DesktopSettings {
     public class ApplicationManagerSettings : SettingsBase {

@@ -1,6 +1,5 @@
 using System.Timers;
 using System.Configuration;
-using com.Quabenor.Desktop.Utilities.Extensions;
 
 
 namespace com.Quabenor.Desktop.DesktopSettings

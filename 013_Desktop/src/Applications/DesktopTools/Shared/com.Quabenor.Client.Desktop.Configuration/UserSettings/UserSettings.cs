@@ -112,11 +112,11 @@ namespace com.Quabenor.Desktop.DesktopSettings
         /// Example (this will set SmartpenSettings.AutoInstallToPen to false for this session (does not affect UserSettings.xml):
         /// Desktop.exe  --SmartPen.AutoInstallToPen = false
         /// </remarks>
-        internal static void InitializeUserSettingsFromCommandLine()
+        internal static void InitializeUserSettingsFromCommandLine(string commandLine = null)
         {
             Logger.LogCategory("InitializeUserSettingsFromCommandLine - START", "USERSETTINGS");
 
-            var CommandLineSplit = Environment.CommandLine.Split(new string[] { "--" }, StringSplitOptions.RemoveEmptyEntries);
+            var CommandLineSplit = (commandLine ?? Environment.CommandLine).Split(new string[] { "--" }, StringSplitOptions.RemoveEmptyEntries);
             var userSettings = UserSettings.Instance;
             bool changed = false;
             string section = "";
@@ -124,7 +124,7 @@ namespace com.Quabenor.Desktop.DesktopSettings
             string value = "";
             for (int i = 1; i < CommandLineSplit.Length; i++)
             {
-                var SplitParam = CommandLineSplit[i].Split('=');
+                var SplitParam = CommandLineSplit[i].Trim().Split('=');
                 if (SplitParam.Length != 2)
                 {
                     if (SplitParam.Length == 1)
@@ -212,9 +212,20 @@ namespace com.Quabenor.Desktop.DesktopSettings
         /// </summary>
         ~UserSettings()
         {   //We don't want to be triggering events during during destruction
-            this.Application.PropertyChanged -= PropertyChangedHandler;
-            this.Smartpen.PropertyChanged -= PropertyChangedHandler;
-            this.SearchSettings.PropertyChanged -= PropertyChangedHandler;
+            if (this.Application != null)
+            {
+                this.Application.PropertyChanged -= PropertyChangedHandler;
+            }
+
+            if (this.Smartpen != null)
+            {
+                this.Smartpen.PropertyChanged -= PropertyChangedHandler;
+            }
+
+            if (this.SearchSettings != null)
+            {
+                this.SearchSettings.PropertyChanged -= PropertyChangedHandler;
+            }
 
             if (this.Debug != null)
             {

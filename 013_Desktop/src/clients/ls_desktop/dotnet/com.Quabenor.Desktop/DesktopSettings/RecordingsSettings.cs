@@ -1,5 +1,4 @@
 using System.Drawing;
-using com.Quabenor.Desktop.Database.Models;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using com.Quabenor.Common.Debugging.Logging;
