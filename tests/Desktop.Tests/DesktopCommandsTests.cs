@@ -77,12 +77,12 @@ namespace Desktop.Tests
         private static List<Type> Answering(Action run, params Action<Form>[] answers)
         {
             var shown = new List<Type>();
-            var handled = new HashSet<Form>();
+            var handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !handled.Contains(f));
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
                     if (dialog == null || shown.Count >= answers.Length)
                         return;
                     handled.Add(dialog);
