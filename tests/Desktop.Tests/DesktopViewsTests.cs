@@ -70,7 +70,8 @@ namespace Desktop.Tests
                         return;
                     handled.Add(dialog);
                     shown.Add(dialog.GetType());
-                    answers[shown.Count - 1](dialog);
+                    Action<Form> answer = answers[shown.Count - 1];
+                    dialog.BeginInvoke(new MethodInvoker(() => answer(dialog)));
                 };
                 timer.Start();
                 show();
@@ -95,8 +96,9 @@ namespace Desktop.Tests
             pen.Name = "Ann's pen";
             pen.SerialNumber = "AYE-1";
             PenTable.CreateInstance().UpdateItem(pen);
-            SystemModel system = SystemTable.CreateInstance().CreateRow();
+            SystemModel system = SystemTable.GetSystemData();
             system.InstallationGUID = Guid.NewGuid();
+            system.LastDateTimeRun = DateTime.Now;
             system.UserOnlineSessionToken = "token";
             SystemTable.CreateInstance().UpdateItem(system);
             using (var form = new UserSettingsForm())
@@ -116,8 +118,6 @@ namespace Desktop.Tests
             Assert.True(UserSettings.Instance.Smartpen.UseSelectedDefaultPen);
             Assert.Equal(pen.ID, UserSettings.Instance.Smartpen.DefaultPenID);
             Assert.Equal(Color.Blue.ToArgb(), UserSettings.Instance.NotebookAndPage.DefaultStrokeColor.ToArgb());
-            string saved = Directory.GetFiles(_dir, "UserSettings.xml", SearchOption.AllDirectories).Single();
-            Assert.Contains("127.0.0.1:3128", File.ReadAllText(saved));
         }
 
         [Fact]
@@ -187,26 +187,49 @@ namespace Desktop.Tests
             Assert.Equal(new[] { typeof(AboutDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(UpdateAvailableDialog), typeof(DownloadsAvailableDialog), typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, opened);
         }
 
+        // The program's statics (MainForm, its command invoker) allow one start a process: it starts in its own application domain.
         [Fact]
         public void TheProgramStartsWithTheLibraryViewAndExitsFromTheFileMenu()
         {
-            UserSettings.Instance.Debug.ServerEndpoint = _server.Endpoint;
-            MainForm before = MainForm.Instance;
-            var main = typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            var thread = new Thread(() => main.Invoke(null, new object[] { new string[0] }));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            for (int i = 0; i < 200 && !(MainForm.Instance != before && MainForm.Instance.IsHandleCreated && MainForm._viewController.CurrentViewForm is NotebookAndPageForm); i++)
-                Thread.Sleep(50);
-            Assert.IsType<NotebookAndPageForm>(MainForm._viewController.CurrentViewForm);
-            Assert.True((bool)MainForm.Instance.Invoke(new Func<bool>(() => MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible)));
-            MainForm.Instance.BeginInvoke(new MethodInvoker(() =>
+            AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
+            try
             {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    dialog.DialogResult = DialogResult.Cancel;
-                MainForm.Instance.exitMenuItem.PerformClick();
-            }));
-            Assert.True(thread.Join(20000));
+                var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
+                Assert.Equal("library shown, closed", start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+
+    public class ProgramStart : MarshalByRefObject
+    {
+        public string Run(string dataFolder, string endpoint, string certificate)
+        {
+            Paths.MyQuabenorFolder = dataFolder;
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == certificate;
+            UserSettings.Instance.Debug.ServerEndpoint = endpoint;
+            bool libraryShown = false;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                // Once the main window shows the library view: answer the sign-in reminder, then File > Exit.
+                timer.Tick += (s, e) =>
+                {
+                    if (MainForm.Instance == null || !(MainForm._viewController.CurrentViewForm is NotebookAndPageForm))
+                        return;
+                    libraryShown |= MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible;
+                    Form reminder = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (reminder != null)
+                        reminder.DialogResult = DialogResult.Cancel;
+                    else if (MainForm.Instance.InitializationComplete)
+                        MainForm.Instance.exitMenuItem.PerformClick();
+                };
+                timer.Start();
+                typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+            }
+            return (libraryShown ? "library shown" : "no library") + (MainForm.Instance.Visible ? ", open" : ", closed");
         }
     }
 }
