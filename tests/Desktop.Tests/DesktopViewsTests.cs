@@ -173,18 +173,44 @@ namespace Desktop.Tests
         [Fact]
         public void DialogsOpenUnderXvfb()
         {
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.Name = "Ann's pen";
+            pen.SerialNumber = "AYE-1";
+            PenTable.CreateInstance().UpdateItem(pen);
+            var expected = new List<Type>();
             var opened = Answering(() =>
             {
-                new AboutDialog().ShowDialog();
-                VirtualNotebookNameDialog.Show(null, "x");
-                SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK | SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.Cancel, null, -1);
-                new UpdateAvailableDialog("App", "New version", -1).ShowDialog();
+                foreach (Func<Form> dialog in new Func<Form>[]
+                {
+                    () => new AboutDialog(), () => new RecoverPenDialog(pen), () => new UpdateAvailableDialog("App", "New version", -1),
+                    () => new UpdateInfoDialog("App", "What is new"), () => new InvalidFirmwareDialog(FirmwareVerificationResult.FirmwareTooOld),
+                    () => new DottedPrintDialog("Notepad", 4), () => new NonDottedPrintDialog { PrinterSettings = new System.Drawing.Printing.PrinterSettings() },
+                    () => new ShowDatabasesForm(), () => new InstallsAvailableDialog(), () => new com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm(MainForm.Instance ?? new MainForm())
+                })
+                {
+                    using (Form form = dialog())
+                    {
+                        expected.Add(form.GetType());
+                        form.ShowDialog();
+                    }
+                }
                 var downloads = new DownloadsAvailableDialog();
                 downloads.AddItem("App 2.0", "app");
-                downloads.ShowDialog();
-                new com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm(MainForm.Instance ?? new MainForm()).ShowDialog();
-            }, Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel));
-            Assert.Equal(new[] { typeof(AboutDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(UpdateAvailableDialog), typeof(DownloadsAvailableDialog), typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, opened);
+                downloads.Show(null);
+                VirtualNotebookNameDialog.Show(null, "x");
+                SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK, null, -1);
+                SelectNotebooksToSearch.Show("Search", SelectNotebooksToSearch.SelectNotebooksToSearchButtons.OK, null, null, "ink", pen.ID, new long[0], "ALL");
+                RemovePenDialog.Show(pen.ID, null);
+                NewUserRegistrationWizard.Show(null, "", "AYE-1");
+                OpenFileDialog_Notebooks.ShowDialog();
+            }, Enumerable.Repeat(Close(DialogResult.Cancel), 17).ToArray());
+            expected.AddRange(new[] { typeof(DownloadsAvailableDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(SelectNotebooksToSearch) });
+            Assert.Equal(expected, opened.Take(expected.Count));
+            Assert.Equal(17, opened.Count);
+
+            SplashScreen.ShowSplashScreen();
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is com.Quabenor.Common.Controls.TransparentForm && f.Visible);
+            SplashScreen.HideSplashScreen();
         }
 
         // The program's statics (MainForm, its command invoker) allow one start a process: it starts in its own application domain.

@@ -11,9 +11,9 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         public InstallsAvailableDialog()
         {
             Text = Strings.INSTALLS_AVAILABLE_DIALOG_TITLE;
-            Controls["label1"].Text = Strings.INSTALLS_AVAILABLE_DIALOG_MESSAGE;
-            ((VistaGlowButton)Controls["buttonOK"]).ButtonText = Strings.INSTALLS_AVAILABLE_DIALOG_DOWNLOADBUTTON;
-            ((VistaGlowButton)Controls["buttonCancel"]).ButtonText = Strings.INSTALLS_AVAILABLE_DIALOG_CANCELBUTTON;
+            Controls.Find("label1", true)[0].Text = Strings.INSTALLS_AVAILABLE_DIALOG_MESSAGE;
+            ((VistaGlowButton)Controls.Find("buttonOK", true)[0]).ButtonText = Strings.INSTALLS_AVAILABLE_DIALOG_DOWNLOADBUTTON;
+            ((VistaGlowButton)Controls.Find("buttonCancel", true)[0]).ButtonText = Strings.INSTALLS_AVAILABLE_DIALOG_CANCELBUTTON;
         }
     }
 }
