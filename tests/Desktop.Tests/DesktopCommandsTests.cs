@@ -7,6 +7,8 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using com.Quabenor.Common.Controls.UI;
+using com.Quabenor.Desktop.API.Notebooks;
 using com.Quabenor.Desktop.Controllers;
 using com.Quabenor.Desktop.Controllers.Commands;
 using com.Quabenor.Desktop.CustomControls;
@@ -130,12 +132,24 @@ namespace Desktop.Tests
             SystemTable.CreateInstance().UpdateItem(system);
         }
 
+        private static PenModel SelectNewPen(string serial)
+        {
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = serial;
+            pen.Name = "smartpen " + serial;
+            PenTable.CreateInstance().UpdateItem(pen);
+            PenSelectorService.Reinitialize(pen.Name);
+            Assert.Equal(pen.ID, PenSelectorService.GetSelectedPenDatabaseID());
+            return pen;
+        }
+
         private static NotebookModel AddNotebook(string name, NotebookModel.NotebookState state, params int[] pages)
         {
             NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
             notebook.Name = name;
             notebook.GUID = name + "-guid";
             notebook.PenID = -1;
+            notebook.ActivePages = notebook.TotalPages = pages.Length;
             notebook.State = state;
             NotebookTable.CreateInstance().UpdateItem(notebook);
             foreach (int number in pages)
@@ -147,6 +161,7 @@ namespace Desktop.Tests
                 page.StrokeEndTime = 20;
                 page.PageSize = new SizeF(4000, 5000);
                 page.BackgroundImageName = "lined.png";
+                page.Strokes = new List<IStroke> { new Stroke { StartTime = 10, EndTime = 20, Points = new[] { new Point(100, 200), new Point(300, 400) } } };
                 PageTable.CreateInstance().UpdateItem(page);
             }
             return notebook;
@@ -230,6 +245,7 @@ namespace Desktop.Tests
             // Mono keeps no selection in a list without a window.
             Assert.NotEqual(IntPtr.Zero, view.NotebookLibraryList.Handle);
             Assert.NotEqual(IntPtr.Zero, view.NotebookThumbnailList.Handle);
+            view.PageViewer.CurrentPageItem = null; // the form outlives each test's database
             return view;
         }
 
@@ -254,6 +270,7 @@ namespace Desktop.Tests
         [Fact]
         public void ToolbarCommandsSwitchTheViewAndCountIt()
         {
+            SelectNewPen("AYE-6");
             Assert.IsType<NotebookAndPageForm>(NotebookView());
             Run(ShowRecordings.CommandName);
             Assert.IsType<RecordingsForm>(MainForm._viewController.CurrentViewForm);
@@ -308,6 +325,53 @@ namespace Desktop.Tests
             Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Notebook));
             run(SinglePage.CommandName);
             Assert.True(view.CurrentViewManager.IsViewMode(NotebookAndPageForm.CurrentView.ViewMode.Page));
+        }
+            [Fact]
+        public void PageCommandsCopyThePageToTheClipboardAndDeleteIt()
+        {
+            NotebookModel scraps = AddNotebook("Scraps", NotebookModel.NotebookState.Custom, 1, 2);
+            NotebookAndPageForm view = NotebookView();
+            Action<string> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            long first = PageTable.GetPageByPageNumber(scraps.ID, 1).ID;
+            view.ViewPage(scraps.ID, first, null);
+            // The page is rendered and handed to the clipboard; Mono's X11 clipboard keeps no images to read back.
+            run(CopyPageToClipboard.CommandName);
+            run(CopyPageToClipboardWithBackground.CommandName);
+
+            Answering(() => run(DeletePage.CommandName), Press(DialogResult.Yes));
+            // A custom notebook closes the gap: its second page is now the first.
+            Assert.NotEqual(first, PageTable.GetPageByPageNumber(scraps.ID, 1).ID);
+            Assert.Null(PageTable.GetPageByPageNumber(scraps.ID, 2));
+            Assert.Equal(1, NotebookTable.CreateInstance().GetRow(scraps.ID).ActivePages);
+        }
+            [Fact]
+        public void RemovePenArchivesOrRemovesTheDisconnectedPensNotebooks()
+        {
+            PenModel archived = SelectNewPen("AYE-3");
+            NotebookModel minutes = AddNotebook("Minutes", NotebookModel.NotebookState.Current, 1);
+            minutes.PenID = archived.ID;
+            NotebookTable.CreateInstance().UpdateItem(minutes);
+            Answering(() => Run(RemovePen.CommandName), Press(DialogResult.Ignore), Press(DialogResult.OK));
+            Assert.Equal(NotebookModel.NotebookState.Archived, NotebookTable.CreateInstance().GetRow(minutes.ID).State);
+            Assert.Null(PenTable.CreateInstance().GetRow(archived.ID)); // marked deleting
+
+            PenModel removed = SelectNewPen("AYE-4");
+            NotebookModel sketches = AddNotebook("Sketches", NotebookModel.NotebookState.Current, 1);
+            sketches.PenID = removed.ID;
+            NotebookTable.CreateInstance().UpdateItem(sketches);
+            Answering(() => Run(RemovePen.CommandName), Press(DialogResult.OK), Press(DialogResult.OK));
+            Assert.Null(NotebookTable.CreateInstance().GetRow(sketches.ID));
+            Assert.Null(PenTable.CreateInstance().GetRow(removed.ID));
+        }
+            [Fact]
+        public void RegisterPenBeginsTheRegistrationOnTheServerAndShowsItsPage()
+        {
+            SignIn("cy@example.com");
+            PenModel pen = SelectNewPen("AYE-5");
+            Run(RegisterPen.CommandName);
+            Pump(() => MainForm._viewController.CurrentViewForm is DownloadManagerForm);
+            Assert.IsType<DownloadManagerForm>(MainForm._viewController.CurrentViewForm);
+            Assert.Equal(WebServicesService.returnCodeType.Success, WebServicesService.CompletePenRegistration(pen.SerialNumber, pen.Name));
         }
     }
 }
