@@ -213,6 +213,36 @@ namespace Desktop.Tests
             SplashScreen.HideSplashScreen();
         }
 
+        [Fact]
+        public void SearchResultsKeepOneThumbnailAPageAndGatherItsHits()
+        {
+            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
+            notebook.Name = "Trip";
+            notebook.GUID = "trip-guid";
+            notebook.PenID = -1;
+            notebook.ActivePages = notebook.TotalPages = 1;
+            notebook.State = NotebookModel.NotebookState.Current;
+            NotebookTable.CreateInstance().UpdateItem(notebook);
+            PageModel page = PageTable.CreateInstance().CreateRow();
+            page.NotebookID = notebook.ID;
+            page.PageNumber = 1;
+            page.StrokeStartTime = 10;
+            page.StrokeEndTime = 20;
+            page.PageSize = new SizeF(4000, 5000);
+            PageTable.CreateInstance().UpdateItem(page);
+            using (var tab = new com.Quabenor.Desktop.CustomControls.PageViewTabs.SearchTab { ImageSize = 98 })
+            {
+                Assert.Equal(2, tab.AddPageToSearchResults(notebook.ID, page.ID, new[] { 0, 3 }, new[] { 1, 4 }).Count);
+                Assert.Single(tab.AddPageToSearchResults(notebook.ID, page.ID, new[] { 7 }, new[] { 9 }));
+                Assert.Null(tab.AddPageToSearchResults(notebook.ID, page.ID + 99, new[] { 0 }, new[] { 1 }));
+                Assert.Equal(1, tab.Items.Count);
+                Assert.Equal(new[] { "0-1", "3-4", "7-9" }, tab.Items[0].SearchResults.Keys.OrderBy(k => k));
+                Assert.Equal(new Size(78, 98), tab.ImageContainerList[page.ID.ToString()].Size);
+                tab.Clear();
+                Assert.Equal(0, tab.Items.Count);
+            }
+        }
+
         // The program's statics (MainForm, its command invoker) allow one start a process: it starts in its own application domain.
         [Fact]
         public void TheProgramStartsWithTheLibraryViewAndExitsFromTheFileMenu()
