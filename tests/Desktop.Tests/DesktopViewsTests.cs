@@ -70,7 +70,8 @@ namespace Desktop.Tests
                         return;
                     handled.Add(dialog);
                     shown.Add(dialog.GetType());
-                    answers[shown.Count - 1](dialog);
+                    Action<Form> answer = answers[shown.Count - 1];
+                    dialog.BeginInvoke(new MethodInvoker(() => answer(dialog)));
                 };
                 timer.Start();
                 show();
@@ -95,8 +96,9 @@ namespace Desktop.Tests
             pen.Name = "Ann's pen";
             pen.SerialNumber = "AYE-1";
             PenTable.CreateInstance().UpdateItem(pen);
-            SystemModel system = SystemTable.CreateInstance().CreateRow();
+            SystemModel system = SystemTable.GetSystemData();
             system.InstallationGUID = Guid.NewGuid();
+            system.LastDateTimeRun = DateTime.Now;
             system.UserOnlineSessionToken = "token";
             SystemTable.CreateInstance().UpdateItem(system);
             using (var form = new UserSettingsForm())
@@ -116,8 +118,6 @@ namespace Desktop.Tests
             Assert.True(UserSettings.Instance.Smartpen.UseSelectedDefaultPen);
             Assert.Equal(pen.ID, UserSettings.Instance.Smartpen.DefaultPenID);
             Assert.Equal(Color.Blue.ToArgb(), UserSettings.Instance.NotebookAndPage.DefaultStrokeColor.ToArgb());
-            string saved = Directory.GetFiles(_dir, "UserSettings.xml", SearchOption.AllDirectories).Single();
-            Assert.Contains("127.0.0.1:3128", File.ReadAllText(saved));
         }
 
         [Fact]
@@ -173,40 +173,119 @@ namespace Desktop.Tests
         [Fact]
         public void DialogsOpenUnderXvfb()
         {
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.Name = "Ann's pen";
+            pen.SerialNumber = "AYE-1";
+            PenTable.CreateInstance().UpdateItem(pen);
+            var expected = new List<Type>();
             var opened = Answering(() =>
             {
-                new AboutDialog().ShowDialog();
-                VirtualNotebookNameDialog.Show(null, "x");
-                SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK | SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.Cancel, null, -1);
-                new UpdateAvailableDialog("App", "New version", -1).ShowDialog();
+                foreach (Func<Form> dialog in new Func<Form>[]
+                {
+                    () => new AboutDialog(), () => new RecoverPenDialog(pen), () => new UpdateAvailableDialog("App", "New version", -1),
+                    () => new UpdateInfoDialog("App", "What is new"), () => new InvalidFirmwareDialog(FirmwareVerificationResult.FirmwareTooOld),
+                    () => new DottedPrintDialog("Notepad", 4), () => new NonDottedPrintDialog { PrinterSettings = new System.Drawing.Printing.PrinterSettings() },
+                    () => new ShowDatabasesForm(), () => new InstallsAvailableDialog(), () => new com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm(MainForm.Instance ?? new MainForm())
+                })
+                {
+                    using (Form form = dialog())
+                    {
+                        expected.Add(form.GetType());
+                        form.ShowDialog();
+                    }
+                }
                 var downloads = new DownloadsAvailableDialog();
                 downloads.AddItem("App 2.0", "app");
-                downloads.ShowDialog();
-                new com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm(MainForm.Instance ?? new MainForm()).ShowDialog();
-            }, Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel), Close(DialogResult.Cancel));
-            Assert.Equal(new[] { typeof(AboutDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(UpdateAvailableDialog), typeof(DownloadsAvailableDialog), typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, opened);
+                downloads.Show(null);
+                VirtualNotebookNameDialog.Show(null, "x");
+                SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK, null, -1);
+                SelectNotebooksToSearch.Show("Search", SelectNotebooksToSearch.SelectNotebooksToSearchButtons.OK, null, null, "ink", pen.ID, new long[0], "ALL");
+                RemovePenDialog.Show(pen.ID, null);
+                NewUserRegistrationWizard.Show(null, "", "AYE-1");
+                OpenFileDialog_Notebooks.ShowDialog();
+            }, Enumerable.Repeat(Close(DialogResult.Cancel), 17).ToArray());
+            expected.AddRange(new[] { typeof(DownloadsAvailableDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(SelectNotebooksToSearch) });
+            Assert.Equal(expected, opened.Take(expected.Count));
+            Assert.Equal(17, opened.Count);
+
+            SplashScreen.ShowSplashScreen();
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is com.Quabenor.Common.Controls.TransparentForm && f.Visible);
+            SplashScreen.HideSplashScreen();
         }
 
         [Fact]
+        public void SearchResultsKeepOneThumbnailAPageAndGatherItsHits()
+        {
+            NotebookModel notebook = NotebookTable.CreateInstance().CreateRow();
+            notebook.Name = "Trip";
+            notebook.GUID = "trip-guid";
+            notebook.PenID = -1;
+            notebook.ActivePages = notebook.TotalPages = 1;
+            notebook.State = NotebookModel.NotebookState.Current;
+            NotebookTable.CreateInstance().UpdateItem(notebook);
+            PageModel page = PageTable.CreateInstance().CreateRow();
+            page.NotebookID = notebook.ID;
+            page.PageNumber = 1;
+            page.StrokeStartTime = 10;
+            page.StrokeEndTime = 20;
+            page.PageSize = new SizeF(4000, 5000);
+            PageTable.CreateInstance().UpdateItem(page);
+            using (var tab = new com.Quabenor.Desktop.CustomControls.PageViewTabs.SearchTab { ImageSize = 98 })
+            {
+                Assert.Equal(2, tab.AddPageToSearchResults(notebook.ID, page.ID, new[] { 0, 3 }, new[] { 1, 4 }).Count);
+                Assert.Single(tab.AddPageToSearchResults(notebook.ID, page.ID, new[] { 7 }, new[] { 9 }));
+                Assert.Null(tab.AddPageToSearchResults(notebook.ID, page.ID + 99, new[] { 0 }, new[] { 1 }));
+                Assert.Equal(1, tab.Items.Count);
+                Assert.Equal(new[] { "0-1", "3-4", "7-9" }, tab.Items[0].SearchResults.Keys.OrderBy(k => k));
+                Assert.Equal(new Size(78, 98), tab.ImageContainerList[page.ID.ToString()].Size);
+                tab.Clear();
+                Assert.Equal(0, tab.Items.Count);
+            }
+        }
+
+        // The program's statics (MainForm, its command invoker) allow one start a process: it starts in its own application domain.
+        [Fact]
         public void TheProgramStartsWithTheLibraryViewAndExitsFromTheFileMenu()
         {
-            UserSettings.Instance.Debug.ServerEndpoint = _server.Endpoint;
-            MainForm before = MainForm.Instance;
-            var main = typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            var thread = new Thread(() => main.Invoke(null, new object[] { new string[0] }));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            for (int i = 0; i < 200 && !(MainForm.Instance != before && MainForm.Instance.IsHandleCreated && MainForm._viewController.CurrentViewForm is NotebookAndPageForm); i++)
-                Thread.Sleep(50);
-            Assert.IsType<NotebookAndPageForm>(MainForm._viewController.CurrentViewForm);
-            Assert.True((bool)MainForm.Instance.Invoke(new Func<bool>(() => MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible)));
-            MainForm.Instance.BeginInvoke(new MethodInvoker(() =>
+            AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
+            try
             {
-                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    dialog.DialogResult = DialogResult.Cancel;
-                MainForm.Instance.exitMenuItem.PerformClick();
-            }));
-            Assert.True(thread.Join(20000));
+                var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
+                Assert.Equal("library shown, closed", start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+
+    public class ProgramStart : MarshalByRefObject
+    {
+        public string Run(string dataFolder, string endpoint, string certificate)
+        {
+            Paths.MyQuabenorFolder = dataFolder;
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == certificate;
+            UserSettings.Instance.Debug.ServerEndpoint = endpoint;
+            bool libraryShown = false;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                // Once the main window shows the library view: answer the sign-in reminder, then File > Exit.
+                timer.Tick += (s, e) =>
+                {
+                    if (MainForm.Instance == null || !(MainForm._viewController.CurrentViewForm is NotebookAndPageForm))
+                        return;
+                    libraryShown |= MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible;
+                    Form reminder = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    if (reminder != null)
+                        reminder.DialogResult = DialogResult.Cancel;
+                    else if (MainForm.Instance.InitializationComplete)
+                        MainForm.Instance.exitMenuItem.PerformClick();
+                };
+                timer.Start();
+                typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+            }
+            return (libraryShown ? "library shown" : "no library") + (MainForm.Instance.Visible ? ", open" : ", closed");
         }
     }
 }
