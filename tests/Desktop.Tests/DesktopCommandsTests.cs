@@ -55,8 +55,8 @@ namespace Desktop.Tests
             }
             catch (NotSupportedException)
             {
-                // What MainForm does when it is shown.
-                StartupServiceManager.InitializeUIServices(_main, (PenSelectorComboBox)typeof(MainForm).GetField("comboBoxPenSelector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main));
+                // The pen selector as MainForm starts it when shown (its other services would answer other tests' pens).
+                PenSelectorService.Initialize((PenSelectorComboBox)typeof(MainForm).GetField("comboBoxPenSelector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main));
             }
         }
 
