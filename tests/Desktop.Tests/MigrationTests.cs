@@ -22,7 +22,14 @@ namespace Desktop.Tests
 
         public void Dispose()
         {
-            Directory.Delete(_root, true);
+            try
+            {
+                Directory.Delete(_root, true);
+            }
+            catch (IOException)
+            {
+                // a finalizer may still be writing the settings into the data folder: the temp folder stays
+            }
         }
 
         // Per pen: a notebook (page address 2, a stroke at 6000 ms) with its grid file, and a session of two clips
