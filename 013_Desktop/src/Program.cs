@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Views;
 
@@ -8,7 +9,7 @@ namespace com.Quabenor.Desktop
     internal static class Program
     {
         /// <summary>
-        /// Critical services (errors, home folder, log), culture, one instance, the back end with the database,
+        /// The settings' command-line overrides (--Section.Property=value), critical services (errors, home folder, log), culture, one instance, the back end with the database,
         /// then the main window (whose Shown handler starts the UI services and the library view).
         /// </summary>
         [STAThread]
@@ -16,6 +17,7 @@ namespace com.Quabenor.Desktop
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            UserSettings.InitializeUserSettingsFromCommandLine();
             StartupServiceManager.InitializeCriticalServices();
             StartupServiceManager.InitializeInternationalization();
             if (!StartupServiceManager.RunOneInstance())
