@@ -373,5 +373,19 @@ namespace Desktop.Tests
             Assert.IsType<DownloadManagerForm>(MainForm._viewController.CurrentViewForm);
             Assert.Equal(WebServicesService.returnCodeType.Success, WebServicesService.CompletePenRegistration(pen.SerialNumber, pen.Name));
         }
+
+        [Fact]
+        public void SaveCustomerServiceDataZipsTheLogs()
+        {
+            File.WriteAllText(Path.Combine(Paths.GetFolder(Paths.SpecialFolder.PenCommLogFiles), "PenComm.log"), "pen log");
+            string zip = Path.Combine(_dir, "report.zip");
+            Answering(() => Run(SaveCustomerServiceData.CommandName), f =>
+            {
+                Controls(f).OfType<ComboBox>().First(c => c.Text == "QuabenorDesktopReport.zip").Text = zip;
+                Controls(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            }, Press(DialogResult.OK));
+            System.IO.Compression.ZipFile.ExtractToDirectory(zip, Path.Combine(_dir, "report"));
+            Assert.Equal("pen log", File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "report"), "PenComm.log", SearchOption.AllDirectories).Single()));
+        }
     }
 }
