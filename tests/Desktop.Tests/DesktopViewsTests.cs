@@ -178,6 +178,9 @@ namespace Desktop.Tests
             pen.SerialNumber = "AYE-1";
             PenTable.CreateInstance().UpdateItem(pen);
             var expected = new List<Type>();
+            var answers = Enumerable.Repeat(Close(DialogResult.Cancel), 17).ToArray();
+            answers[15] = Click("btnFinish");
+            DialogResult registration = DialogResult.None;
             var opened = Answering(() =>
             {
                 foreach (Func<Form> dialog in new Func<Form>[]
@@ -201,16 +204,84 @@ namespace Desktop.Tests
                 SelectVirtualNotebookDialog.Show("Add pages", SelectVirtualNotebookDialog.SelectVirtualNotebookDialogButtons.OK, null, -1);
                 SelectNotebooksToSearch.Show("Search", SelectNotebooksToSearch.SelectNotebooksToSearchButtons.OK, null, null, "ink", pen.ID, new long[0], "ALL");
                 RemovePenDialog.Show(pen.ID, null);
-                NewUserRegistrationWizard.Show(null, "", "AYE-1");
+                registration = NewUserRegistrationWizard.Show(null, "", "AYE-1");
                 OpenFileDialog_Notebooks.ShowDialog();
-            }, Enumerable.Repeat(Close(DialogResult.Cancel), 17).ToArray());
+            }, answers);
             expected.AddRange(new[] { typeof(DownloadsAvailableDialog), typeof(InputBox), typeof(SelectVirtualNotebookDialog), typeof(SelectNotebooksToSearch) });
             Assert.Equal(expected, opened.Take(expected.Count));
             Assert.Equal(17, opened.Count);
+            Assert.Equal(DialogResult.OK, registration);
 
             SplashScreen.ShowSplashScreen();
             Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is com.Quabenor.Common.Controls.TransparentForm && f.Visible);
             SplashScreen.HideSplashScreen();
+
+            // The pop-ups (no caller in the program) open on their own threads and close from this one.
+            using (var parent = new Form())
+            {
+                var popup = new PopupMessage(parent, "Saving");
+                var popupDialog = new PopupMessageDialog(parent, "Saving", "Wait");
+                Func<int, bool> shown = n => Application.OpenForms.Cast<Form>().Count(f => f.Visible && (f is MessageDialog || f.GetType() == typeof(Form))) == n;
+                popup.Show();
+                popupDialog.Show();
+                for (int i = 0; i < 100 && !shown(2); i++)
+                    Thread.Sleep(50);
+                Assert.True(shown(2));
+                popup.Close();
+                popupDialog.Close();
+                for (int i = 0; i < 100 && !shown(0); i++)
+                    Thread.Sleep(50);
+                Assert.True(shown(0));
+            }
+        }
+
+        // The pen's dialogs through a pen docked in the pen stand-in (stubs/PenCommSdk); the pen service's statics live in a domain of their own.
+        [Fact]
+        public void PenDialogsAnswerForADockedPenAndCloseWhenItUndocks()
+        {
+            AppDomain domain = AppDomain.CreateDomain("pendialogs", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var dialogs = (PenDialogs)domain.CreateInstanceAndUnwrap(typeof(PenDialogs).Assembly.FullName, typeof(PenDialogs).FullName);
+                Assert.Equal(new[] { "Erase", "Cancel", "0" }, dialogs.Run(Path.Combine(_dir, "pendialogs")));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public class PenDialogs : MarshalByRefObject
+        {
+            public string[] Run(string dir)
+            {
+                const string serial = "AYE-DLG-01";
+                Paths.MyQuabenorFolder = dir;
+                DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
+                com.Quabenor.Desktop.Pen.PenService.Initialize(Path.Combine(dir, "pencomm.log"));
+                string pen = Path.Combine(dir, "pen");
+                Directory.CreateDirectory(Path.Combine(dir, "docking", "penlets"));
+                File.WriteAllText(Path.Combine(dir, "docking", "pen.ini"), "PenID=" + serial + "\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\n0x8011=Kitchen pen");
+                Directory.Move(Path.Combine(dir, "docking"), pen);
+                Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, pen);
+                try
+                {
+                    for (int i = 0; i < 100 && !com.Quabenor.Desktop.Pen.PenService.GetPenPhysicallyConnected(serial); i++)
+                        Thread.Sleep(100);
+                    var buttons = UsePenDialog.UsePenDialogButtons.Continue | UsePenDialog.UsePenDialogButtons.Erase;
+                    UsePenDialog.UsePenDialogButtons erase = 0, undocked = 0;
+                    Answering(() => erase = UsePenDialog.Show(serial, "Erase the pen?", buttons, null), Click("btnErase"));
+                    InputBox.InputBoxDialogResult named = null;
+                    Answering(() => named = PenNameDialog.Show(null, serial, "Kitchen pen", true), f => Directory.Delete(pen, true));
+                    // with the pen gone, the pen's dialog does not open
+                    Assert.Empty(Answering(() => undocked = UsePenDialog.Show(serial, "Erase the pen?", buttons, null), Close(DialogResult.Cancel)));
+                    return new[] { erase.ToString(), named.DialogResult.ToString(), ((int)undocked).ToString() };
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
+                }
+            }
         }
 
         [Fact]

@@ -49,6 +49,22 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
             return panel;
         }
 
+        // The close button goes to the top right once the dialog has its size (Mono keeps anchored controls in place when a form is sized in InitializeComponent).
+        protected override void OnLoad(EventArgs e)
+        {
+            btnClose.Left = ClientSize.Width - btnClose.Width;
+            base.OnLoad(e);
+        }
+
+        // A transparent dialog (InputBox) shows the control colour, as on Windows; Mono would leave it black.
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            if (BackColor.A == 0)
+                e.Graphics.Clear(SystemColors.Control);
+            else
+                base.OnPaintBackground(e);
+        }
+
         public DialogResult Show(Form parentWindow)
         {
             DialogManager manager = DialogManager.CreateInstance();

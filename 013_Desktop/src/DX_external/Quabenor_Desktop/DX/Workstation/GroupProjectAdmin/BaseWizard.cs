@@ -587,6 +587,8 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs {
             this.CancelButton = this.btnClose;
             this.ControlBox = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.Controls.Add(this.pnlDialogButtons);
+            this.Controls.Add(this.btnClose);
             this.MinimizeBox = true;
             this.Name = "BaseWizard";
             this.ShowInTaskbar = false;
