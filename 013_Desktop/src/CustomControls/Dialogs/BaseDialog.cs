@@ -46,6 +46,7 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
             panel.Controls.AddRange(controls);
             Controls.Add(panel);
             panel.BringToFront();
+            btnClose.BringToFront();
             return panel;
         }
 
