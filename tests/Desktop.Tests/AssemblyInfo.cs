@@ -14,7 +14,7 @@ namespace Desktop.Tests
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.Contains("DesktopViewsTests") || c.DisplayName.Contains("DesktopCommandsTests")).ThenBy(c => c.DisplayName);
+            return testCollections.OrderBy(c => c.DisplayName.Contains("DesktopViewsTests") || c.DisplayName.Contains("DesktopCommandsTests") || c.DisplayName.Contains("DesktopPenCommandsTests")).ThenBy(c => c.DisplayName);
         }
     }
 }

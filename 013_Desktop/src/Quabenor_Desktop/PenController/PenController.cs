@@ -121,6 +121,7 @@ namespace com.Quabenor.Desktop.Controllers
                     FileItemInstallerController.Instance.StartPenQueueProcessing((int)e.StateSpecificArgs.DatabaseID.Value);
                     break;
 
+                case PenState.TransferPenletsCompleted:
                 case PenState.Error:
                     PenService.ChangePenState(PenState.Idle, e.StateSpecificArgs);
                     break;

@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Database.Models;
+using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.DesktopSettings;
+using com.Quabenor.Desktop.Pen;
+using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Utilities.FileSystem;
+using com.Quabenor.Desktop.Views;
+using Xunit;
+
+namespace Desktop.Tests
+{
+    // The pen's menu commands and controllers as MainForm binds them, with a pen docked through the pen stand-in
+    // (stubs/PenCommSdk); the program runs in a domain of its own (its pen services hold static state).
+    public class DesktopPenCommandsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "pencmd" + Guid.NewGuid().ToString("N"));
+        private readonly GalvoNiaServer.Server _server;
+
+        public DesktopPenCommandsTests()
+        {
+            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        private void Started(Action<PenDesk> job, string unfinishedGroup = null)
+        {
+            AppDomain domain = AppDomain.CreateDomain("pen", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                PenDesk desk = (PenDesk)domain.CreateInstanceAndUnwrap(typeof(PenDesk).Assembly.FullName, typeof(PenDesk).FullName);
+                desk.Start(_dir, _server.Endpoint, _server.Certificate.GetCertHashString(), unfinishedGroup);
+                try
+                {
+                    job(desk);
+                }
+                finally
+                {
+                    desk.Stop();
+                }
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void RenamePenIsOffForAnUndockedPenAndRenamesADockedOne()
+        {
+            Started(desk =>
+            {
+                // the pen in the database, not docked: its name is written into the pen, so the item is off
+                Assert.False(desk.Enabled("renameSmartpenToolStripMenuItem"));
+                desk.Dock();
+                desk.Click("renameSmartpenToolStripMenuItem", "Desk pen");
+                Assert.Equal(new[] { "Desk pen", "Desk pen" }, desk.PenNames());
+            });
+        }
+
+        [Fact]
+        public void TransferPenLogCopiesTheDockedPensLogIntoTheTempFolder()
+        {
+            Started(desk =>
+            {
+                desk.Dock();
+                Assert.Single(desk.Click("transferPenLogToolStripMenuItem", DialogResult.OK));
+                Assert.Equal(new[] { "java: boot", "panic at 0x10" }, File.ReadAllLines(Path.Combine(_dir, "Temp", "Pen_AYE-PEN-01.log")));
+            });
+        }
+
+        [Fact]
+        public void RecoverPenReloadsTheSystemSoftwareIntoThePen()
+        {
+            Started(desk =>
+            {
+                desk.Dock();
+                desk.AddDownload(BaseFileItemModel.SystemSoftwareGroupName, "pulse.dfu", FileItemModel.FileTypes.Firmware, "2.2.0.456");
+                Assert.Equal(new[] { "RecoverPenDialog" }, desk.Click("recoverSmartpenToolStripMenuItem", DialogResult.Abort));
+                Assert.True(desk.Installed("firmware/pulse.dfu"));
+            });
+        }
+
+        // A group whose install the last undock cut short is installed when the pen docks again, before the sync
+        // that the pen's state queue holds back until the pen is idle again.
+        [Fact]
+        public void AnUnfinishedGroupIsInstalledOnDockBeforeTheSync()
+        {
+            Started(desk =>
+            {
+                desk.AddDownload("Extras", "Calculator.jar", FileItemModel.FileTypes.PenApp, "1.0");
+                desk.Dock();
+                Assert.True(desk.Installed("penlets/Calculator/Calculator.jar"));
+            }, "Extras");
+        }
+    }
+
+    // The program's start as MainForm runs it, with a pen registered to the local user docked.
+    public class PenDesk : MarshalByRefObject
+    {
+        private MainForm _main;
+        private Thread _ui;
+        private string _pen;
+        private PenModel _known;
+
+        public void Start(string dir, string endpoint, string certificate, string unfinishedGroup)
+        {
+            Paths.MyQuabenorFolder = dir;
+            UserSettings.Instance.Debug.ServerEndpoint = endpoint;
+            StartupServiceManager.InitializeBackendServices();
+            SystemModel system = SystemTable.GetSystemData();
+            // signed in to the server stand-in (over HTTPS: its own certificate is trusted), with the certificate that registers the pen
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == certificate;
+            system.UserOnlineSessionToken = UserLoginService.CreateAccount("ann@example.com", "secret").UserToken;
+            system.UserCertificate = "CERT";
+            SystemTable.CreateInstance().UpdateItem(system);
+            _known = PenTable.CreateInstance().CreateRow();
+            _known.SerialNumber = "AYE-PEN-01";
+            _known.Name = "Kitchen pen";
+            _known.UpdatingGroupName = unfinishedGroup;
+            PenTable.CreateInstance().UpdateItem(_known);
+
+            _pen = Path.Combine(dir, "pen");
+            Directory.CreateDirectory(Path.Combine(_pen, "penlets"));
+            File.WriteAllText(Path.Combine(_pen, "pen.ini"), "PenID=AYE-PEN-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=CERT\n0x8011=Kitchen pen");
+            File.WriteAllText(Path.Combine(_pen, "debug.log"), "java: boot\npanic at 0x10");
+            string notebook = Path.Combine(_pen, "notebooks", "0x0A1B");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0A1B\ntitle Meeting notes\nauthor Pen\npattern main.pattern\npage 4000 5000 1 pages/0\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "0.stf"), "stroke 1000 2 110 210 0 150 260 4\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0A1B"));
+
+            _ui = new Thread(() => Application.Run(_main = new MainForm()));
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.Start();
+            for (int i = 0; i < 300 && (_main == null || !_main.InitializationComplete); i++)
+                Thread.Sleep(100);
+        }
+
+        public void Dock()
+        {
+            Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, _pen);
+            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle);
+        }
+
+        public void Stop()
+        {
+            Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
+            _main.Invoke((MethodInvoker)_main.Close);
+            _ui.Join(10000);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+                Thread.Sleep(100);
+        }
+
+        private ToolStripMenuItem Item(string field)
+        {
+            return (ToolStripMenuItem)typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main);
+        }
+
+        public bool Enabled(string field)
+        {
+            return (bool)_main.Invoke((Func<bool>)(() => Item(field).Enabled));
+        }
+
+        // Clicks the menu item on the window's thread and answers the modal dialogs that open, in order:
+        // a text is typed into the dialog's text box and confirmed, a DialogResult is pressed.
+        public string[] Click(string field, params object[] answers)
+        {
+            var shown = new List<string>();
+            _main.Invoke((MethodInvoker)delegate
+            {
+                var handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+                using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
+                        if (dialog == null || shown.Count >= answers.Length)
+                            return;
+                        handled.Add(dialog);
+                        shown.Add(dialog.GetType().Name);
+                        object answer = answers[shown.Count - 1];
+                        if (answer is string)
+                        {
+                            Controls(dialog).OfType<TextBox>().First().Text = (string)answer;
+                            answer = DialogResult.OK;
+                        }
+                        dialog.DialogResult = (DialogResult)answer;
+                    };
+                    timer.Start();
+                    Item(field).PerformClick();
+                }
+            });
+            return shown.ToArray();
+        }
+
+        private static IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
+        }
+
+        public void AddDownload(string group, string file, FileItemModel.FileTypes type, string version)
+        {
+            FileItemModel item = FileItemTable.CreateInstance().CreateRow();
+            item.GUID = Path.GetFileNameWithoutExtension(file);
+            item.Name = item.GUID;
+            item.FileName = file;
+            item.FileFolder = Paths.GetExtractedDownloadFilesFolder(1, "0");
+            File.WriteAllText(item.FilePath, file);
+            item.Size = (ulong)new FileInfo(item.FilePath).Length;
+            item.FileType = type;
+            item.Version = item.GroupVersion = version;
+            item.GroupName = group;
+            item.SystemGroup = group == BaseFileItemModel.SystemSoftwareGroupName;
+            item.TransferAction = FileItemModel.TransferActionType.Adding;
+            item.PenType = 1;
+            item.Locale = "0";
+            item.DownloadDateTime = DateTime.Now;
+            FileItemTable.CreateInstance().UpdateItem(item);
+        }
+
+        // The file is on the pen, its notebook synced and the pen idle.
+        public bool Installed(string file)
+        {
+            Func<bool> done = () => File.Exists(Path.Combine(_pen, file)) && PenService.GetPenState(_known.ID) == PenState.Idle &&
+                NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null;
+            WaitFor(done);
+            return done();
+        }
+
+        public string[] PenNames()
+        {
+            return new[] { PenTable.CreateInstance().GetRow(_known.ID).Name, File.ReadAllLines(Path.Combine(_pen, "pen.ini")).Single(l => l.StartsWith("0x8011=")).Substring(7) };
+        }
+    }
+}
