@@ -178,36 +178,44 @@ namespace Desktop.Tests
             return (bool)_main.Invoke((Func<bool>)(() => Item(field).Enabled));
         }
 
-        // Clicks the menu item on the window's thread and answers the modal dialogs that open, in order:
-        // a text is typed into the dialog's text box and confirmed, a DialogResult is pressed.
-        public string[] Click(string field, params object[] answers)
+        // Answers the modal dialogs that open, in order: a text is typed into the dialog's text box and confirmed, a
+        // DialogResult is pressed; returns the dialogs' type names once all are answered.
+        public string[] Answering(Action run, params object[] answers)
         {
             var shown = new List<string>();
             _main.Invoke((MethodInvoker)delegate
             {
                 var handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-                using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
                 {
-                    timer.Tick += (s, e) =>
-                    {
-                        Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
-                        if (dialog == null || shown.Count >= answers.Length)
-                            return;
-                        handled.Add(dialog);
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
+                    if (dialog == null)
+                        return;
+                    handled.Add(dialog);
+                    object answer = answers[shown.Count];
+                    lock (shown)
                         shown.Add(dialog.GetType().Name);
-                        object answer = answers[shown.Count - 1];
-                        if (answer is string)
-                        {
-                            Controls(dialog).OfType<TextBox>().First().Text = (string)answer;
-                            answer = DialogResult.OK;
-                        }
-                        dialog.DialogResult = (DialogResult)answer;
-                    };
-                    timer.Start();
-                    Item(field).PerformClick();
-                }
+                    if (shown.Count == answers.Length)
+                        timer.Dispose();
+                    if (answer is string)
+                    {
+                        Controls(dialog).OfType<TextBox>().First().Text = (string)answer;
+                        answer = DialogResult.OK;
+                    }
+                    dialog.DialogResult = (DialogResult)answer;
+                };
+                timer.Start();
             });
-            return shown.ToArray();
+            run();
+            WaitFor(() => { lock (shown) return shown.Count == answers.Length; });
+            lock (shown)
+                return shown.ToArray();
+        }
+
+        public string[] Click(string field, params object[] answers)
+        {
+            return Answering(() => _main.Invoke((MethodInvoker)Item(field).PerformClick), answers);
         }
 
         private static IEnumerable<Control> Controls(Control c)
