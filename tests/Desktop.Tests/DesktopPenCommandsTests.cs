@@ -93,6 +93,16 @@ namespace Desktop.Tests
             });
         }
 
+        [Fact]
+        public void RecoverPenDialogClosesWhenThePenIsUndocked()
+        {
+            Started(desk =>
+            {
+                desk.Dock();
+                Assert.Equal(new[] { "RecoverPenDialog" }, desk.Click("recoverSmartpenToolStripMenuItem", false));
+            });
+        }
+
         // A group whose install the last undock cut short is installed when the pen docks again, before the sync
         // that the pen's state queue holds back until the pen is idle again.
         [Fact]
@@ -158,6 +168,7 @@ namespace Desktop.Tests
         public void Stop()
         {
             Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
+            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Unknown); // undocked before the window closes
             _main.Invoke((MethodInvoker)_main.Close);
             _ui.Join(10000);
         }
@@ -179,7 +190,7 @@ namespace Desktop.Tests
         }
 
         // Answers the modal dialogs that open, in order: a text is typed into the dialog's text box and confirmed, a
-        // DialogResult is pressed; returns the dialogs' type names once all are answered.
+        // DialogResult is pressed, false undocks the pen instead; returns the dialogs' type names once all are answered.
         public string[] Answering(Action run, params object[] answers)
         {
             var shown = new List<string>();
@@ -198,12 +209,15 @@ namespace Desktop.Tests
                         shown.Add(dialog.GetType().Name);
                     if (shown.Count == answers.Length)
                         timer.Dispose();
-                    if (answer is string)
+                    if (answer is bool)
+                        Directory.Move(_pen, _pen + "-out");
+                    else if (answer is string)
                     {
                         Controls(dialog).OfType<TextBox>().First().Text = (string)answer;
                         answer = DialogResult.OK;
                     }
-                    dialog.DialogResult = (DialogResult)answer;
+                    if (answer is DialogResult)
+                        dialog.DialogResult = (DialogResult)answer;
                 };
                 timer.Start();
             });
@@ -215,7 +229,9 @@ namespace Desktop.Tests
 
         public string[] Click(string field, params object[] answers)
         {
-            return Answering(() => _main.Invoke((MethodInvoker)Item(field).PerformClick), answers);
+            IAsyncResult click = null;
+            string[] shown = Answering(() => click = _main.BeginInvoke((MethodInvoker)Item(field).PerformClick), answers);
+            return click.AsyncWaitHandle.WaitOne(30000) ? shown : shown.Concat(new[] { "still open" }).ToArray();
         }
 
         private static IEnumerable<Control> Controls(Control c)

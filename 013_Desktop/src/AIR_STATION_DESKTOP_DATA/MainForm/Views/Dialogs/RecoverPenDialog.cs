@@ -46,7 +46,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         {
             try
             {
-                if ((e.NewState != PenState.Removing)
+                if ((e.NewState == PenState.Removing)
                     && (_penModel.ID == e.StateSpecificArgs.DatabaseID)
                     && e.StateSpecificArgs.DatabaseID.HasValue)
                 {
