@@ -115,6 +115,17 @@ namespace Desktop.Tests
                 Assert.True(desk.Installed("penlets/Calculator/Calculator.jar"));
             }, "Extras");
         }
+
+        [Fact]
+        public void AGroupThatDoesNotFitOnThePenIsNotInstalled()
+        {
+            Started(desk =>
+            {
+                desk.AddDownload("Extras", "Atlas.jar", FileItemModel.FileTypes.PenApp, "1.0", 1000000);
+                Assert.Equal(new[] { "MessageBoxForm" }, desk.DockAnswering(DialogResult.OK));
+                Assert.False(desk.Installed("penlets/Atlas/Atlas.jar"));
+            }, "Extras");
+        }
     }
 
     // The program's start as MainForm runs it, with a pen registered to the local user docked.
@@ -157,6 +168,11 @@ namespace Desktop.Tests
             _ui.Start();
             for (int i = 0; i < 300 && (_main == null || !_main.InitializationComplete); i++)
                 Thread.Sleep(100);
+        }
+
+        public string[] DockAnswering(params object[] answers)
+        {
+            return Answering(Dock, answers);
         }
 
         public void Dock()
@@ -239,14 +255,14 @@ namespace Desktop.Tests
             return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
         }
 
-        public void AddDownload(string group, string file, FileItemModel.FileTypes type, string version)
+        public void AddDownload(string group, string file, FileItemModel.FileTypes type, string version, int size = 10)
         {
             FileItemModel item = FileItemTable.CreateInstance().CreateRow();
             item.GUID = Path.GetFileNameWithoutExtension(file);
             item.Name = item.GUID;
             item.FileName = file;
             item.FileFolder = Paths.GetExtractedDownloadFilesFolder(1, "0");
-            File.WriteAllText(item.FilePath, file);
+            File.WriteAllText(item.FilePath, new string('x', size));
             item.Size = (ulong)new FileInfo(item.FilePath).Length;
             item.FileType = type;
             item.Version = item.GroupVersion = version;
@@ -259,13 +275,11 @@ namespace Desktop.Tests
             FileItemTable.CreateInstance().UpdateItem(item);
         }
 
-        // The file is on the pen, its notebook synced and the pen idle.
+        // Once the pen's notebook is synced and the pen idle: whether the file is on the pen.
         public bool Installed(string file)
         {
-            Func<bool> done = () => File.Exists(Path.Combine(_pen, file)) && PenService.GetPenState(_known.ID) == PenState.Idle &&
-                NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null;
-            WaitFor(done);
-            return done();
+            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle && NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null);
+            return File.Exists(Path.Combine(_pen, file));
         }
 
         public string[] PenNames()
