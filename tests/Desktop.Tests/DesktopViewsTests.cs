@@ -245,13 +245,15 @@ namespace Desktop.Tests
 
         // The program's statics (MainForm, its command invoker) allow one start a process: it starts in its own application domain.
         [Fact]
-        public void TheProgramStartsWithTheLibraryViewAndExitsFromTheFileMenu()
+        public void TheProgramStartsSignsInShowsADockedPensPagesAndRecordingsSwitchesViewsAndExits()
         {
             AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
-                Assert.Equal("library shown, closed", start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
+                Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "3",
+                    "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
+                    "NotebookAndPageForm", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
             finally
             {
@@ -260,32 +262,157 @@ namespace Desktop.Tests
         }
     }
 
+    // Runs Program.Main and, from a thread of its own, goes through the program as a user would; returns what it saw.
     public class ProgramStart : MarshalByRefObject
     {
-        public string Run(string dataFolder, string endpoint, string certificate)
+        private static T Ui<T>(Func<T> f)
+        {
+            return (T)MainForm.Instance.Invoke(f);
+        }
+
+        private static void Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+                Thread.Sleep(100);
+        }
+
+        private static Form Modal(Func<Form, bool> which)
+        {
+            Form form = null;
+            Wait(() => (form = Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && which(f)))) != null);
+            return form;
+        }
+
+        private static string View(string menuItem)
+        {
+            Ui(() => { ((ToolStripItem)typeof(MainForm).GetField(menuItem, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MainForm.Instance)).PerformClick(); return 0; });
+            Thread.Sleep(1000);
+            return Ui(() => MainForm._viewController.CurrentViewForm.GetType().Name);
+        }
+
+        private static int Activate(ListView list, ListViewItem item)
+        {
+            item.Selected = true;
+            typeof(ListView).GetMethod("OnItemActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+            return 0;
+        }
+
+        public string[] Run(string dataFolder, string endpoint, string certificate)
         {
             Paths.MyQuabenorFolder = dataFolder;
             ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == certificate;
             UserSettings.Instance.Debug.ServerEndpoint = endpoint;
-            bool libraryShown = false;
-            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            var seen = new List<string>();
+            var user = new Thread(() =>
             {
-                // Once the main window shows the library view: answer the sign-in reminder, then File > Exit.
-                timer.Tick += (s, e) =>
+                try
                 {
-                    if (MainForm.Instance == null || !(MainForm._viewController.CurrentViewForm is NotebookAndPageForm))
-                        return;
-                    libraryShown |= MainForm.Instance.Visible && MainForm._viewController.CurrentViewForm.Visible;
-                    Form reminder = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                    if (reminder != null)
-                        reminder.DialogResult = DialogResult.Cancel;
-                    else if (MainForm.Instance.InitializationComplete)
-                        MainForm.Instance.exitMenuItem.PerformClick();
-                };
-                timer.Start();
-                typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+                    Wait(() => MainForm.Instance != null && MainForm.Instance.IsHandleCreated);
+                    // the sign-in reminder: OK opens the account wizard, which creates an account on the server
+                    Form reminder = Modal(f => true);
+                    seen.Add(reminder.GetType().Name);
+                    Ui(() => reminder.DialogResult = DialogResult.OK);
+                    Form wizard = Modal(f => f is com.Quabenor.Desktop.Views.Wizards.NewUserAccountWizard);
+                    Ui(() =>
+                    {
+                        ((RadioButton)wizard.Controls.Find("rbNew", true)[0]).Checked = true;
+                        wizard.Controls.Find("txtEmail", true)[0].Text = "ann@example.com";
+                        return wizard.Controls.Find("txtPassword", true)[0].Text = wizard.Controls.Find("txtConfirm", true)[0].Text = "secret1";
+                    });
+                    wizard.BeginInvoke((MethodInvoker)(() => ((IButtonControl)wizard.Controls.Find("btnLoginCreate", true)[0]).PerformClick()));
+                    Form created = Modal(f => f != wizard);
+                    Ui(() => created.DialogResult = DialogResult.OK);
+                    Wait(() => MainForm.Instance.InitializationComplete);
+                    SystemModel system = SystemTable.GetSystemData();
+                    seen.Add(system.UserEmail);
+                    var library = (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+                    seen.Add(library.GetType().Name);
+
+                    // the user's pen, registered to the account, docks with a notebook and a Paper Replay session
+                    PenModel known = PenTable.CreateInstance().CreateRow();
+                    known.SerialNumber = "AYE-DOCK-01";
+                    known.Name = "Kitchen pen";
+                    PenTable.CreateInstance().UpdateItem(known);
+                    Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, WritePen(Path.Combine(dataFolder, "pen"), system.UserCertificate));
+                    Wait(() => RecordingsTable.GetAllRecordingsForPen(known.ID).Rows.Count == 1 && com.Quabenor.Desktop.Pen.PenService.GetPenState(known.ID) == com.Quabenor.Desktop.Pen.PenState.Idle);
+                    seen.Add(Ui(() => MainForm.Instance.Controls.Find("comboBoxPenSelector", true)[0].Text));
+                    seen.Add(Ui(() => string.Join("|", library.NotebookLibraryList.Items.Cast<ListViewItem>().Select(i => i.Text))));
+                    Ui(() => Activate(library.NotebookLibraryList, library.NotebookLibraryList.Items.Cast<ListViewItem>().First(i => i.Text.StartsWith("Meeting"))));
+                    Wait(() => Ui(() => library.NotebookThumbnailList.Items.Count) == 3);
+                    seen.Add(Ui(() => library.NotebookThumbnailList.Items.Count).ToString());
+
+                    // the page viewer: the first page, next, previous, zoom in twice
+                    Ui(() => Activate(library.NotebookThumbnailList, library.NotebookThumbnailList.Items[0].Item));
+                    Wait(() => Ui(() => library.CurrentViewManager.CurrentlyViewedPageID) != null);
+                    foreach (Action step in new Action[] { () => { }, library.singlePageNavBar.btnNext.PerformClick, library.singlePageNavBar.btnPrev.PerformClick,
+                        () => { library.singlePageNavBar.zoomInBtn_Click(null, null); library.singlePageNavBar.zoomInBtn_Click(null, null); } })
+                    {
+                        Ui(() => { step(); return 0; });
+                        Thread.Sleep(500);
+                        seen.Add(Ui(() => library.singlePageNavBar.CurrentPage + "@" + library.PageViewer.FitToPageZoomLevel));
+                    }
+
+                    // the recordings: the selection outlasts a change of the recording; Play plays it
+                    seen.Add(View("recordingsMenuItem"));
+                    var recordings = (RecordingsForm)MainForm._viewController.CurrentViewForm;
+                    var grid = (com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridView)recordings.Controls[0];
+                    Ui(() => { grid.ClearSelection(); return grid.Rows[0].Selected = true; });
+                    seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));
+                    RecordingsTable.CreateInstance().UpdateItem(RecordingsTable.CreateInstance().GetRow(grid.SelectedSessionIDs[0]));
+                    Thread.Sleep(500);
+                    seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));
+                    Ui(() => { recordings.gridViewContextMenu.Items[0].PerformClick(); return 0; });
+                    Wait(() => com.Quabenor.Desktop.Services.AudioService.Playing);
+
+                    // the other views; the online view signs in again (the program's HTTPS check refuses the stand-in's certificate)
+                    seen.Add(View("smartpenManagerMenuItem"));
+                    seen.Add(View("quabenorOnlineMenuItem"));
+                    Form signIn = Modal(f => true);
+                    seen.Add(signIn.GetType().Name);
+                    Ui(() => signIn.DialogResult = DialogResult.Cancel);
+                    Thread.Sleep(500);
+                    seen.Add(View("pageViewerMenuItem"));
+                    seen.Add(Ui(() => library.lsAudioBar1.Controls.OfType<Button>().Last().Text + library.lsAudioBar1.Controls.OfType<Label>().Single().Text.Substring(8)));
+                }
+                catch (Exception e)
+                {
+                    seen.Add(e.ToString());
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
+                    Ui(() => { MainForm.Instance.exitMenuItem.PerformClick(); return 0; });
+                }
+            });
+            user.Start();
+            typeof(MainForm).Assembly.GetType("com.Quabenor.Desktop.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+            user.Join();
+            seen.Add(MainForm.Instance.Visible ? "open" : "closed");
+            return seen.ToArray();
+        }
+
+        // A pen (stubs/PenCommSdk) holding a notebook of three written pages, its template, and a one-minute Paper Replay session.
+        private static string WritePen(string pen, string certificate)
+        {
+            string notebook = Path.Combine(pen, "notebooks", "0x0A1B"), penlet = Path.Combine(pen, "penlets", "com.quabenor.paperreplay.PaperReplay"), session = Path.Combine(penlet, "data", "userdata", "0x0012AB34");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            Directory.CreateDirectory(session);
+            File.WriteAllText(Path.Combine(pen, "pen.ini"), "PenID=AYE-DOCK-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=" + certificate + "\n0x8011=Kitchen pen\n0x8012=UID");
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0A1B\ntitle Meeting notes\nauthor Pen\npattern main.pattern\n" +
+                "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\npage 4000 5000 1 pages/3\n");
+            for (int page = 1; page <= 3; page++)
+                File.WriteAllText(Path.Combine(notebook, "data", "0", page + ".stf"), "stroke " + page * 1000 + " 3 300 400 0 " + page * 1000 + " 4500 4 3500 2500 8\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0A1B"));
+            File.WriteAllText(Path.Combine(notebook, "notebook.ini"), "Title=Meeting notes");
+            File.WriteAllText(Path.Combine(penlet, "penlet.ini"), "Name=Paper Replay\nGroup=Core\nGroupVersion=1.0\nVersion=2.1\nFile=PaperReplay.jar");
+            using (var info = new BinaryWriter(File.Create(Path.Combine(session, "session.info"))))
+            {
+                info.Write((byte)3); info.Write("Lecture"); info.Write(500L); info.Write(60500L);
+                info.Write((short)1); info.Write("audio1.aac"); info.Write(500L); info.Write(60500L);
+                info.Write((short)1); info.Write("0x0A1B"); info.Write((byte)0); info.Write(0u); info.Write(500UL); info.Write(1000UL); info.Write(1008UL); info.Write(1);
             }
-            return (libraryShown ? "library shown" : "no library") + (MainForm.Instance.Visible ? ", open" : ", closed");
+            File.WriteAllBytes(Path.Combine(session, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 2600).SelectMany(b => b).ToArray());
+            return pen;
         }
     }
 }

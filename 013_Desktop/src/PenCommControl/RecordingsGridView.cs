@@ -38,7 +38,6 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
         private RecordingsModel _playingRecordingsModel;
         private bool _playing;
 
-        internal bool IgnoreSelectionEvents;
         private readonly List<long> _selectedSessionIDList = new List<long>();
 
         #endregion

@@ -15,6 +15,7 @@ namespace com.Quabenor.Desktop.Views
         public DownloadManagerForm(MainForm mainForm)
         {
             Main_Form = mainForm;
+            FormBorderStyle = FormBorderStyle.None;
             Controls.Add(_gridView);
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Controllers.Commands;
 using com.Quabenor.Desktop.CustomControls.DataControls;
+using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
 
@@ -24,6 +25,7 @@ namespace com.Quabenor.Desktop.Views
         public RecordingsForm(MainForm mainForm)
         {
             Main_Form = mainForm;
+            FormBorderStyle = FormBorderStyle.None;
             Controls.Add(_gridView);
             _commandController = new CommandController(this);
         }
@@ -32,13 +34,24 @@ namespace com.Quabenor.Desktop.Views
         {
             _gridView.Initialize(this);
             _gridView.InitData();
+            _gridView.SelectItems(new List<long> { PenSelectorService.GetSelectedPenDatabaseID() });
             _gridView.SelectionChanged += GridView_SelectionChanged;
+            PenSelectorService.SelectedPenChanged += PenSelectorService_SelectedPenChanged;
         }
 
         public override void Uninitialize()
         {
+            PenSelectorService.SelectedPenChanged -= PenSelectorService_SelectedPenChanged;
             _gridView.SelectionChanged -= GridView_SelectionChanged;
             _gridView.Uninitialize();
+        }
+
+        private void PenSelectorService_SelectedPenChanged(object sender, PenSelectorService.SelectedPenChangedEventArgs e)
+        {
+            if (e.PenModel != null)
+            {
+                _gridView.SelectItems(new List<long> { e.PenModel.ID });
+            }
         }
 
         internal void RenameSelectedSession()

@@ -84,7 +84,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             column.SortMode = DataGridViewColumnSortMode.Automatic;
             column.ShowCursorViewTypeList.Add(ViewType.Text);
-            column.CellProperties.TextCellProperties.ForeColor = column.DefaultCellStyle.ForeColor;
+            column.CellProperties.TextCellProperties.ForeColor = DefaultCellStyle.ForeColor;
             column.CellProperties.TextCellProperties.HoverForeColor = System.Drawing.Color.FromArgb(24, 130, 186);
             Columns.Add(column);
 
