@@ -48,7 +48,10 @@ namespace Desktop.Tests
             System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, "notepad") + "'").WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             if (_main == null)
+            {
                 _main = MainForm.Instance ?? new MainForm();
+                Assert.NotEqual(IntPtr.Zero, _main.Handle); // as when shown: worker threads' dialogs go to this thread
+            }
             try
             {
                 PenSelectorService.GetSelectedPenDatabaseID();
@@ -91,6 +94,7 @@ namespace Desktop.Tests
                 };
                 timer.Start();
                 run();
+                Pump(() => shown.Count >= answers.Length); // dialogs that worker threads open on the main window
             }
             return shown;
         }
@@ -106,6 +110,16 @@ namespace Desktop.Tests
             {
                 Controls(f).OfType<TextBox>().First().Text = text;
                 f.DialogResult = DialogResult.OK;
+            };
+        }
+
+        // Answers a message box and notes its text.
+        private static Action<Form> Note(List<string> texts, DialogResult result)
+        {
+            return f =>
+            {
+                texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                f.DialogResult = result;
             };
         }
 
@@ -386,6 +400,61 @@ namespace Desktop.Tests
             }, Press(DialogResult.OK));
             System.IO.Compression.ZipFile.ExtractToDirectory(zip, Path.Combine(_dir, "report"));
             Assert.Equal("pen log", File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "report"), "PenComm.log", SearchOption.AllDirectories).Single()));
+        }
+
+        // Help > Check for updates asks the server stand-in on a worker thread; the answer shows on the main window.
+        [Fact]
+        public void CheckForUpdatesSaysUpToDateOrOffersTheNewerDesktop()
+        {
+            SignIn("dee@example.com");
+            UpdateCheckController.Instance.InitializeController();
+            var said = new List<string>();
+            Answering(() => Run(CheckForUpdates.CommandName), Note(said, DialogResult.OK));
+            Directory.CreateDirectory(Path.Combine(_dir, "updates", "windows"));
+            File.WriteAllText(Path.Combine(_dir, "updates", "windows", "99.0.exe"), "setup");
+            Answering(() => Run(CheckForUpdates.CommandName), Note(said, DialogResult.Cancel));
+            Assert.Equal(new[] { com.Quabenor.Desktop.Resources.Strings.Strings.SOFTWARE_UPTODATE, com.Quabenor.Desktop.Resources.Strings.Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
+        }
+
+        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle,
+        // signed by a key the desktop does not trust, is refused.
+        [Fact]
+        public void StartupUpdateCheckOffersPenSoftwareAndRefusesAnUntrustedBundle()
+        {
+            SignIn("eve@example.com");
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = "AYE-7";
+            pen.PenType = 7;
+            pen.PenLocale = "en-US";
+            PenTable.CreateInstance().UpdateItem(pen);
+            string apps = Directory.CreateDirectory(Path.Combine(_dir, "updates", "penapps")).FullName;
+            File.WriteAllText(Path.Combine(apps, "games.app"), "downloadName=Games\ndownloadGUID=g-1\nproductId=games\nproductVersion=1.0\npenTypes=7\npenLocale=en-US\nisSystemSoftware=true\ndownloadURL="
+                + _server.Endpoint.Replace("xmlrpc/", "files/penapps/games.bundle"));
+            var signer = new System.Security.Cryptography.X509Certificates.X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "signer.pfx"), "test");
+            string penlet = Path.Combine(_dir, "app.jar");
+            File.WriteAllText(penlet, "penlet");
+            var bom = new com.Quabenor.Desktop.Updates.BillOfMaterials { FileList = new List<com.Quabenor.Desktop.Updates.BillOfMaterialsFileEntry> { new com.Quabenor.Desktop.Updates.BillOfMaterialsFileEntry { Name = "app.jar", Subject = signer.Subject,
+                Signature = Convert.ToBase64String(((System.Security.Cryptography.RSACryptoServiceProvider)signer.PrivateKey).SignHash(com.Quabenor.Desktop.Utilities.Security.DRMHelper.GetSHA1HashForFile(penlet), "1.3.14.3.2.26")) } } };
+            var info = new com.Quabenor.Desktop.Updates.UpdateInfo { Name = "Games" };
+            info.GroupList.Add(new com.Quabenor.Desktop.Updates.UpdateGroup { Name = "games", PenTypes = "7", Locale = "en-US", FileList = { new com.Quabenor.Desktop.Updates.UpdateFile("app.jar") } });
+            var zip = new com.Quabenor.Desktop.Utilities.Zip.LSZipFile(Path.Combine(apps, "games.bundle"));
+            foreach (var part in new object[] { info, bom })
+            {
+                string file = Path.Combine(_dir, part == info ? "update.xml" : "Bom.xml");
+                using (var stream = File.Create(file))
+                    new System.Xml.Serialization.XmlSerializer(part.GetType()).Serialize(stream, part);
+                zip.AddItem(file, "", true);
+            }
+            zip.AddItem(penlet, "", true);
+
+            var said = new List<string>();
+            Assert.Equal(typeof(DownloadsAvailableDialog), Answering(() => com.Quabenor.Desktop.Utilities.Threads.CurrentCultureThreadPool.CultureQueueUserWorkItem(s => UpdateCheckController.Instance.CheckForUpdates(false, true, true, false)), f =>
+            {
+                Controls(f).OfType<CheckBox>().Single(c => c.Text == "Games").Checked = true;
+                f.DialogResult = DialogResult.OK;
+            }, Note(said, DialogResult.OK)).First());
+            Assert.Equal(new[] { com.Quabenor.Desktop.Resources.Strings.Strings.BUNDLE_DOWNLOAD_FAILED_DRM_MESSAGE }, said);
+            Assert.Empty(FileItemTable.CreateInstance().GetAllItems());
         }
     }
 }
