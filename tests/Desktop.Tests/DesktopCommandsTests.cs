@@ -16,6 +16,7 @@ using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
@@ -413,7 +414,7 @@ namespace Desktop.Tests
             Directory.CreateDirectory(Path.Combine(_dir, "updates", "windows"));
             File.WriteAllText(Path.Combine(_dir, "updates", "windows", "99.0.exe"), "setup");
             Answering(() => Run(CheckForUpdates.CommandName), Note(said, DialogResult.Cancel));
-            Assert.Equal(new[] { com.Quabenor.Desktop.Resources.Strings.Strings.SOFTWARE_UPTODATE, com.Quabenor.Desktop.Resources.Strings.Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
+            Assert.Equal(new[] { Strings.SOFTWARE_UPTODATE, Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
         }
 
         // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle,
@@ -453,8 +454,71 @@ namespace Desktop.Tests
                 Controls(f).OfType<CheckBox>().Single(c => c.Text == "Games").Checked = true;
                 f.DialogResult = DialogResult.OK;
             }, Note(said, DialogResult.OK)).First());
-            Assert.Equal(new[] { com.Quabenor.Desktop.Resources.Strings.Strings.BUNDLE_DOWNLOAD_FAILED_DRM_MESSAGE }, said);
+            Assert.Equal(new[] { Strings.BUNDLE_DOWNLOAD_FAILED_DRM_MESSAGE }, said);
             Assert.Empty(FileItemTable.CreateInstance().GetAllItems());
+        }
+
+        [Fact]
+        public void DebugMenuShowsTheDatabasesAndTheDebugSettings()
+        {
+            Run(DebugShowDatabases.CommandName);
+            Form databases = Application.OpenForms.OfType<ShowDatabasesForm>().Single(f => f.Visible);
+            databases.Close();
+            Assert.Equal(new[] { typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, Answering(() => Run(ShowDebugUserSettings.CommandName), Press(DialogResult.Cancel)));
+        }
+
+        // File > Import notebook: the notebook file chosen in the open dialog (an AFD archive as stubs/native/afpdocument.c reads it).
+        [Fact]
+        public void ImportNotebookReadsTheChosenNotebookFile()
+        {
+            string notebook = Path.Combine(_dir, "nb");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0C1D\ntitle Field notes\nauthor Pen\npattern main.pattern\npage 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "1.stf"), "stroke 1000 2 300 400 0 310 420 5\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0C1D"));
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, notebook + ".LSNB");
+            FileSystemDataServices.InitializeService(_main);
+            NotebookAndPageForm view = NotebookView();
+            Answering(() => view._commandController.ExecuteCommand(ImportNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
+            {
+                Controls(f).OfType<ComboBox>().First(c => c.Text == "").Text = notebook + ".LSNB";
+                Controls(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            });
+            Func<NotebookModel> imported = () => NotebookTable.CreateInstance().GetAllItems().FirstOrDefault(n => n.Name == "Field notes");
+            Pump(() => imported() != null);
+            Assert.Equal(1, imported().TotalPages);
+        }
+
+        // Tools > Printable notepads: the notepad goes to the dotted-paper printer (stubs/native/afpprint.c); with none, printing fails.
+        [Fact]
+        public void PrintableNotepadGoesToTheDottedPrinter()
+        {
+            NotebookAndPageForm view = NotebookView();
+            PrintablePaperProductModel notepad = PrintablePaperProductTable.CreateInstance().CreateRow();
+            notepad.Name = notepad.MenuText = "Notepad";
+            notepad.FileName = "notepad.afd";
+            notepad.NumberOfPages = 4;
+            PrintablePaperProductTable.CreateInstance().UpdateItem(notepad);
+            File.WriteAllText(Path.Combine(Paths.GetFolder(Paths.SpecialFolder.UserPrintablePaperProductFiles), notepad.FileName), "afd");
+            var said = new List<string>();
+            com.Quabenor.Common.Controls.MultiStatusHandler.StatusMessageChangedEvent status = (reason, group, message, action, remaining, value, max, current) => said.Add(message);
+            MainForm.StatusController.StatusMessageService.OnStatusMessageChanged += status;
+            Action print = () => view._commandController.ExecuteCommand(PrintableNotepadPrint.CommandName, new WindowsCommandArguments(new ToolStripMenuItem { Tag = notepad }, EventArgs.Empty));
+            try
+            {
+                foreach (var printer in new[] { Tuple.Create("Dots", Strings.STATUS_PYOP_PRINTING_SUCCESS), Tuple.Create("", Strings.STATUS_PYOP_PRINTING_FAILED) })
+                {
+                    Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", printer.Item1);
+                    Assert.Equal(new[] { typeof(DottedPrintDialog) }, Answering(print, Press(DialogResult.OK)));
+                    Pump(() => said.Contains(string.Format(printer.Item2, "Notepad")));
+                    Assert.Contains(string.Format(printer.Item2, "Notepad"), said);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", null);
+                MainForm.StatusController.StatusMessageService.OnStatusMessageChanged -= status;
+            }
         }
     }
 }
