@@ -489,6 +489,23 @@ namespace Desktop.Tests
             Assert.Equal(1, imported().TotalPages);
         }
 
+        // File > Print: the print dialog offers the selected pages. (Printing itself needs an installed printer: Mono's
+        // PrintDocument.Print throws InvalidPrinterException without a CUPS printer.)
+        [Fact]
+        public void PrintOffersTheShownPage()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookAndPageForm view = NotebookView();
+            view.ViewPage(diary.ID, PageTable.GetPageByPageNumber(diary.ID, 1).ID, null);
+            string offered = null;
+            Answering(() => view._commandController.ExecuteCommand(NonDottedPrint.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
+            {
+                offered = ((NonDottedPrintDialog)f).NotebookName + " " + ((NonDottedPrintDialog)f).Pages;
+                f.DialogResult = DialogResult.Cancel;
+            });
+            Assert.Equal("Diary 1", offered);
+        }
+
         // Tools > Printable notepads: the notepad goes to the dotted-paper printer (stubs/native/afpprint.c); with none, printing fails.
         [Fact]
         public void PrintableNotepadGoesToTheDottedPrinter()
@@ -519,6 +536,41 @@ namespace Desktop.Tests
                 Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", null);
                 MainForm.StatusController.StatusMessageService.OnStatusMessageChanged -= status;
             }
+
+        }
+
+        // The page's context menu adds it to the custom notebook chosen in the dialog, linked to its source page.
+        [Fact]
+        public void AddPagesToCustomNotebookLinksTheCopiesToTheirSource()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookModel trip = AddNotebook("Trip", NotebookModel.NotebookState.Custom);
+            NotebookAndPageForm view = NotebookView();
+            long source = PageTable.GetPageByPageNumber(diary.ID, 1).ID;
+            view.ViewPage(diary.ID, source, null);
+            Answering(() => view._commandController.cmdAddPagesToCustom.ExecuteEvent(view.addToVirtualNotebookToolStripMenuItem, EventArgs.Empty), f =>
+            {
+                ListView list = Controls(f).OfType<ListView>().First();
+                Pump(() => list.Items.Cast<ListViewItem>().Any(i => (long)i.Tag == trip.ID));
+                list.Items.Cast<ListViewItem>().Single(i => (long)i.Tag == trip.ID).Checked = true;
+                ((VistaButton)Controls(f).Single(b => b.Name == "btnOK")).PerformClick();
+            });
+            Assert.Equal(source, PageTable.GetPageByPageNumber(trip.ID, 1).SourcePageID);
+        }
+
+        // View page source on a page that drag and drop added to a custom notebook goes back to the page it came from.
+        [Fact]
+        public void ViewPageSourceGoesToThePageTheCopyCameFrom()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookModel trip = AddNotebook("Trip", NotebookModel.NotebookState.Custom);
+            NotebookAndPageForm view = NotebookView();
+            PageModel source = PageTable.GetPageByPageNumber(diary.ID, 1);
+            view._commandController.cmdAddPagesToCustom.Execute(new WindowsCommandArguments(view, new AddPagesToCustomNotebook.AddPagesToCustomNotebookArgs { SourcePages = new List<PageModel> { source }, DestinationNotebooks = new[] { trip.ID } }));
+            view.ViewPage(trip.ID, PageTable.GetPageByPageNumber(trip.ID, 1).ID, null);
+            view._commandController.ExecuteCommand(ViewPageSource.CommandName, new WindowsCommandArguments(view, EventArgs.Empty));
+            Pump(() => view.PageViewer.CurrentPageItem.ID == source.ID);
+            Assert.Equal(source.ID, view.PageViewer.CurrentPageItem.ID);
         }
     }
 }

@@ -72,6 +72,8 @@ namespace com.Quabenor.Common.Controls.UI
             _desktopListViewItems = new DesktopListViewItemCollection(this);
             // Mono: each ListViewItemCollection keeps its own list, so the list view is given this one as its items
             typeof(ListView).GetField("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(this, _desktopListViewItems);
+            // and its selection follows this collection's changes (else a cleared list keeps its old selection)
+            typeof(ListView).GetField("selected_indices", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(this, new SelectedIndexCollection(this));
         }
 
         protected override void Dispose(bool disposing)
