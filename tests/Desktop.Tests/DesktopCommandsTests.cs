@@ -467,9 +467,8 @@ namespace Desktop.Tests
             Assert.Equal(new[] { typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, Answering(() => Run(ShowDebugUserSettings.CommandName), Press(DialogResult.Cancel)));
         }
 
-        // File > Import notebook: the notebook file chosen in the open dialog (an AFD archive as stubs/native/afpdocument.c reads it).
-        [Fact]
-        public void ImportNotebookReadsTheChosenNotebookFile()
+        // A notebook file (an AFD archive as stubs/native/afpdocument.c reads it) with a stroke on page 1, its template as the marketplace delivered it.
+        private string NotebookFile()
         {
             string notebook = Path.Combine(_dir, "nb");
             Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
@@ -478,15 +477,27 @@ namespace Desktop.Tests
             System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0C1D"));
             System.IO.Compression.ZipFile.CreateFromDirectory(notebook, notebook + ".LSNB");
             FileSystemDataServices.InitializeService(_main);
+            return notebook + ".LSNB";
+        }
+
+        private static NotebookModel FieldNotes()
+        {
+            return NotebookTable.CreateInstance().GetAllItems().FirstOrDefault(n => n.Name == "Field notes");
+        }
+
+        // File > Import notebook: the notebook file chosen in the open dialog.
+        [Fact]
+        public void ImportNotebookReadsTheChosenNotebookFile()
+        {
+            string file = NotebookFile();
             NotebookAndPageForm view = NotebookView();
             Answering(() => view._commandController.ExecuteCommand(ImportNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
             {
-                Controls(f).OfType<ComboBox>().First(c => c.Text == "").Text = notebook + ".LSNB";
+                Controls(f).OfType<ComboBox>().First(c => c.Text == "").Text = file;
                 Controls(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
             });
-            Func<NotebookModel> imported = () => NotebookTable.CreateInstance().GetAllItems().FirstOrDefault(n => n.Name == "Field notes");
-            Pump(() => imported() != null);
-            Assert.Equal(1, imported().TotalPages);
+            Pump(() => FieldNotes() != null);
+            Assert.Equal(1, FieldNotes().TotalPages);
         }
 
         // File > Print: the print dialog offers the selected pages. (Printing itself needs an installed printer: Mono's
@@ -571,6 +582,23 @@ namespace Desktop.Tests
             view._commandController.ExecuteCommand(ViewPageSource.CommandName, new WindowsCommandArguments(view, EventArgs.Empty));
             Pump(() => view.PageViewer.CurrentPageItem.ID == source.ID);
             Assert.Equal(source.ID, view.PageViewer.CurrentPageItem.ID);
+        }
+
+        // The page view's Upload button: the shown page, named in the pencast name dialog, goes to the server stand-in as a pencast.
+        [Fact]
+        public void UploadPagesSendsTheNamedPencastToTheServer()
+        {
+            SignIn("fay@example.com");
+            PenModel pen = SelectNewPen("AYE-8");
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            FileSystemDataServices.TransferFromFileSystem(NotebookFile());
+            NotebookAndPageForm view = NotebookView();
+            view.ViewPage(FieldNotes().ID, PageTable.GetPageByPageNumber(FieldNotes().ID, 1).ID, null);
+            var said = new List<string>();
+            Answering(() => view._commandController.CmdUploadPages.ExecuteEvent(view.btnUploadPages, EventArgs.Empty), Type("Diary page"), Note(said, DialogResult.OK));
+            Assert.Equal(new[] { string.Format(Strings.UPLOAD_SESSION_GOOD, "Diary page") }, said);
+            Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "fay@example.com", "UserPages")));
         }
     }
 }
