@@ -600,5 +600,69 @@ namespace Desktop.Tests
             Assert.Equal(new[] { string.Format(Strings.UPLOAD_SESSION_GOOD, "Diary page") }, said);
             Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "fay@example.com", "UserPages")));
         }
+
+        // A recording of a notebook page, selected in the recordings view; returns the view's command runner.
+        private static Func<string, EventArgs, object> SelectedRecording(out RecordingsModel recording, out NotebookAndPageForm view)
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            PageModel page = PageTable.GetPageByPageNumber(diary.ID, 1);
+            RecordingsModel model = recording = RecordingsTable.CreateInstance().CreateRow();
+            recording.PenID = 7;
+            recording.RecordingGUID = "0x12";
+            recording.Name = "Lecture";
+            recording.StartTime = 10;
+            recording.EndTime = 613;
+            recording.DurationInMilliseconds = 603;
+            recording.OnPen = false;
+            recording.Pages = new List<RecordingsModel.RecordingNotebookPage> { new RecordingsModel.RecordingNotebookPage(diary.ID, page.ID, false) { StrokeStartTime = 10, StrokeEndTime = 20 } };
+            page.MediaItems = new List<MediaItem> { new MediaItem(com.Quabenor.Desktop.Plugins.PenPlugins.PaperReplayPlugin.UniqueIdentifier, recording.ID) };
+            PageTable.CreateInstance().UpdateItem(page);
+            recording.AudioClips.Add(new RecordingsModel.AudioClip { FileName = "audio1.aac", StartTime = 10, EndTime = 613 });
+            string audio = Directory.CreateDirectory(Path.Combine(Paths.GetRecordingsFolder(7), "0x12")).FullName;
+            File.WriteAllBytes(Path.Combine(audio, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 26).SelectMany(b => b).ToArray()); // ADTS headers, 603 ms
+            view = NotebookView();
+            Run(ShowRecordings.CommandName);
+            var form = (RecordingsForm)MainForm._viewController.CurrentViewForm;
+            var grid = (DataGridView)typeof(RecordingsForm).GetField("_gridView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Assert.NotEqual(IntPtr.Zero, grid.Handle);
+            grid.BindingContext = new BindingContext(); // as when the main window is shown
+            RecordingsTable.CreateInstance().UpdateItem(recording);
+            Func<DataGridViewRow> row = () => grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Tag is com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem && ((com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem)r.Tag).ID == model.ID);
+            Pump(() => row() != null);
+            row().Selected = true;
+            return (name, args) => form._commandController.ExecuteCommand(name, new WindowsCommandArguments(grid, args));
+        }
+
+        // The recordings view's context menu: rename the selected recording (in its grid cell), remove it from the desktop.
+        [Fact]
+        public void RecordingsCommandsRenameAndRemoveTheSelectedRecording()
+        {
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            run(RenameSession.CommandName, EventArgs.Empty);
+            var grid = (DataGridView)MainForm._viewController.CurrentViewForm.Controls[0];
+            grid.EditingControl.Text = "Seminar";
+            grid.EndEdit();
+            Assert.Equal("Seminar", RecordingsTable.CreateInstance().GetRow(recording.ID).Name);
+            Pump(() => grid.Rows.Count == 1);
+            grid.ClearSelection(); // the rename refilled the grid
+            grid.Rows[0].Selected = true;
+            Assert.Single(Answering(() => run(RemoveRecordingFromLD.CommandName, EventArgs.Empty), Press(DialogResult.OK)));
+            Assert.Null(RecordingsTable.CreateInstance().GetRow(recording.ID));
+        }
+
+        // View pages: the recording's first page in the page viewer.
+        [Fact]
+        public void ViewSessionInPageViewerShowsTheRecordingsPage()
+        {
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            run(ViewSessionInPageViewer.CommandName, new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(recording.ID));
+            Assert.Same(view, MainForm._viewController.CurrentViewForm);
+            Pump(() => view.PageViewer.CurrentPageItem != null && view.PageViewer.CurrentPageItem.ID == recording.Pages[0].PageID);
+            Assert.Equal(recording.Pages[0].PageID, view.PageViewer.CurrentPageItem.ID);
+        }
     }
 }
