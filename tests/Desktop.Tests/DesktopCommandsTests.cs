@@ -602,9 +602,10 @@ namespace Desktop.Tests
         }
 
         // A recording of a notebook page, selected in the recordings view; returns the view's command runner.
-        private static Func<string, EventArgs, object> SelectedRecording(out RecordingsModel recording, out NotebookAndPageForm view)
+        private Func<string, EventArgs, object> SelectedRecording(out RecordingsModel recording, out NotebookAndPageForm view)
         {
-            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            FileSystemDataServices.TransferFromFileSystem(NotebookFile());
+            NotebookModel diary = FieldNotes();
             PageModel page = PageTable.GetPageByPageNumber(diary.ID, 1);
             RecordingsModel model = recording = RecordingsTable.CreateInstance().CreateRow();
             recording.PenID = 7;
@@ -629,6 +630,7 @@ namespace Desktop.Tests
             RecordingsTable.CreateInstance().UpdateItem(recording);
             Func<DataGridViewRow> row = () => grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Tag is com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem && ((com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem)r.Tag).ID == model.ID);
             Pump(() => row() != null);
+            grid.ClearSelection();
             row().Selected = true;
             return (name, args) => form._commandController.ExecuteCommand(name, new WindowsCommandArguments(grid, args));
         }
@@ -663,6 +665,23 @@ namespace Desktop.Tests
             Assert.Same(view, MainForm._viewController.CurrentViewForm);
             Pump(() => view.PageViewer.CurrentPageItem != null && view.PageViewer.CurrentPageItem.ID == recording.Pages[0].PageID);
             Assert.Equal(recording.Pages[0].PageID, view.PageViewer.CurrentPageItem.ID);
+        }
+
+        // Upload in the recordings view: the selected recording with its pages goes to the server stand-in as a pencast.
+        [Fact]
+        public void UploadSessionSendsTheRecordingAsAPencast()
+        {
+            SignIn("gus@example.com");
+            PenModel pen = SelectNewPen("AYE-9");
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            var said = new List<string>();
+            Answering(() => run(UploadSession.CommandName, EventArgs.Empty), Type("Lecture"), Note(said, DialogResult.OK));
+            Assert.Equal(new[] { string.Format(Strings.UPLOAD_SESSION_GOOD, "Lecture") }, said);
+            Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "gus@example.com", "UserSession")));
         }
     }
 }
