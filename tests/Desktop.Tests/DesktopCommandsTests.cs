@@ -417,14 +417,15 @@ namespace Desktop.Tests
             Assert.Equal(new[] { Strings.SOFTWARE_UPTODATE, Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
         }
 
-        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle,
-        // signed by a key the desktop does not trust, is refused.
+        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle, signed by
+        // a key the desktop does not trust, is refused (under Mono already at its bill of materials: Bom.xml is looked for as BOM.XML).
         [Fact]
         public void StartupUpdateCheckOffersPenSoftwareAndRefusesAnUntrustedBundle()
         {
             SignIn("eve@example.com");
+            UpdateCheckController.Instance.InitializeController();
             PenModel pen = PenTable.CreateInstance().CreateRow();
-            pen.SerialNumber = "AYE-7";
+            pen.SerialNumber = pen.Name = "AYE-7";
             pen.PenType = 7;
             pen.PenLocale = "en-US";
             PenTable.CreateInstance().UpdateItem(pen);

@@ -495,13 +495,14 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
                    
             }
 
+            List<DRMHelper.CertificateSubject> certificateSubjectList = GetCertificateList(forceQuabenor);
+
             // Now check BOM file -- 
             // If checks out, return list of files in BOM (to check again against new file lists).
             // If fails, return exception with the reason for failing, caller can deal with it how they want.
             
             try
             {
-                List<DRMHelper.CertificateSubject> certificateSubjectList = GetCertificateList(forceQuabenor);
                 List<String> validFiles = DRMHelper.GetValidFilesFromBOM(strBOMDir, extractedBundleFolder, certificateSubjectList, false);
                 if (validFiles.Count < 1)
                 {
