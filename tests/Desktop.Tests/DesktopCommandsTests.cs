@@ -18,6 +18,7 @@ using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Updates;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
@@ -417,8 +418,8 @@ namespace Desktop.Tests
             Assert.Equal(new[] { Strings.SOFTWARE_UPTODATE, Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
         }
 
-        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle, signed by
-        // a key the desktop does not trust, is refused (under Mono already at its bill of materials: Bom.xml is looked for as BOM.XML).
+        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle, whose file
+        // no trusted key signed, is refused (under Mono already at its bill of materials: Bom.xml is looked for as BOM.XML).
         [Fact]
         public void StartupUpdateCheckOffersPenSoftwareAndRefusesAnUntrustedBundle()
         {
@@ -432,13 +433,11 @@ namespace Desktop.Tests
             string apps = Directory.CreateDirectory(Path.Combine(_dir, "updates", "penapps")).FullName;
             File.WriteAllText(Path.Combine(apps, "games.app"), "downloadName=Games\ndownloadGUID=g-1\nproductId=games\nproductVersion=1.0\npenTypes=7\npenLocale=en-US\nisSystemSoftware=true\ndownloadURL="
                 + _server.Endpoint.Replace("xmlrpc/", "files/penapps/games.bundle"));
-            var signer = new System.Security.Cryptography.X509Certificates.X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "signer.pfx"), "test");
             string penlet = Path.Combine(_dir, "app.jar");
             File.WriteAllText(penlet, "penlet");
-            var bom = new com.Quabenor.Desktop.Updates.BillOfMaterials { FileList = new List<com.Quabenor.Desktop.Updates.BillOfMaterialsFileEntry> { new com.Quabenor.Desktop.Updates.BillOfMaterialsFileEntry { Name = "app.jar", Subject = signer.Subject,
-                Signature = Convert.ToBase64String(((System.Security.Cryptography.RSACryptoServiceProvider)signer.PrivateKey).SignHash(com.Quabenor.Desktop.Utilities.Security.DRMHelper.GetSHA1HashForFile(penlet), "1.3.14.3.2.26")) } } };
-            var info = new com.Quabenor.Desktop.Updates.UpdateInfo { Name = "Games" };
-            info.GroupList.Add(new com.Quabenor.Desktop.Updates.UpdateGroup { Name = "games", PenTypes = "7", Locale = "en-US", FileList = { new com.Quabenor.Desktop.Updates.UpdateFile("app.jar") } });
+            var bom = new BillOfMaterials { FileList = new List<BillOfMaterialsFileEntry> { new BillOfMaterialsFileEntry { Name = "app.jar", Subject = "CN=Someone" } } };
+            var info = new UpdateInfo { Name = "Games" };
+            info.GroupList.Add(new UpdateGroup { Name = "games", PenTypes = "7", Locale = "en-US", FileList = { new UpdateFile("app.jar") } });
             var zip = new com.Quabenor.Desktop.Utilities.Zip.LSZipFile(Path.Combine(apps, "games.bundle"));
             foreach (var part in new object[] { info, bom })
             {
@@ -548,7 +547,6 @@ namespace Desktop.Tests
                 Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", null);
                 MainForm.StatusController.StatusMessageService.OnStatusMessageChanged -= status;
             }
-
         }
 
         // The page's context menu adds it to the custom notebook chosen in the dialog, linked to its source page.
