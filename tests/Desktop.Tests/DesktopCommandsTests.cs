@@ -16,7 +16,9 @@ using com.Quabenor.Desktop.Database;
 using com.Quabenor.Desktop.Database.Engine;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.Resources.Strings;
 using com.Quabenor.Desktop.Services;
+using com.Quabenor.Desktop.Updates;
 using com.Quabenor.Desktop.Utilities.Commands;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
@@ -48,7 +50,10 @@ namespace Desktop.Tests
             System.Diagnostics.Process.Start("chmod", "+x '" + Path.Combine(bin, "notepad") + "'").WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             if (_main == null)
+            {
                 _main = MainForm.Instance ?? new MainForm();
+                Assert.NotEqual(IntPtr.Zero, _main.Handle); // as when shown: worker threads' dialogs go to this thread
+            }
             try
             {
                 PenSelectorService.GetSelectedPenDatabaseID();
@@ -91,6 +96,7 @@ namespace Desktop.Tests
                 };
                 timer.Start();
                 run();
+                Pump(() => shown.Count >= answers.Length); // dialogs that worker threads open on the main window
             }
             return shown;
         }
@@ -106,6 +112,16 @@ namespace Desktop.Tests
             {
                 Controls(f).OfType<TextBox>().First().Text = text;
                 f.DialogResult = DialogResult.OK;
+            };
+        }
+
+        // Answers a message box and notes its text.
+        private static Action<Form> Note(List<string> texts, DialogResult result)
+        {
+            return f =>
+            {
+                texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                f.DialogResult = result;
             };
         }
 
@@ -386,6 +402,285 @@ namespace Desktop.Tests
             }, Press(DialogResult.OK));
             System.IO.Compression.ZipFile.ExtractToDirectory(zip, Path.Combine(_dir, "report"));
             Assert.Equal("pen log", File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "report"), "PenComm.log", SearchOption.AllDirectories).Single()));
+        }
+
+        // Help > Check for updates asks the server stand-in on a worker thread; the answer shows on the main window.
+        [Fact]
+        public void CheckForUpdatesSaysUpToDateOrOffersTheNewerDesktop()
+        {
+            SignIn("dee@example.com");
+            UpdateCheckController.Instance.InitializeController();
+            var said = new List<string>();
+            Answering(() => Run(CheckForUpdates.CommandName), Note(said, DialogResult.OK));
+            Directory.CreateDirectory(Path.Combine(_dir, "updates", "windows"));
+            File.WriteAllText(Path.Combine(_dir, "updates", "windows", "99.0.exe"), "setup");
+            Answering(() => Run(CheckForUpdates.CommandName), Note(said, DialogResult.Cancel));
+            Assert.Equal(new[] { Strings.SOFTWARE_UPTODATE, Strings.UPDATECHECK_AVAILABLE_MESSAGE }, said);
+        }
+
+        // The update check at startup (MainForm's worker) offers the server's pen software; the downloaded bundle, whose file
+        // no trusted key signed, is refused (under Mono already at its bill of materials: Bom.xml is looked for as BOM.XML).
+        [Fact]
+        public void StartupUpdateCheckOffersPenSoftwareAndRefusesAnUntrustedBundle()
+        {
+            SignIn("eve@example.com");
+            UpdateCheckController.Instance.InitializeController();
+            PenModel pen = PenTable.CreateInstance().CreateRow();
+            pen.SerialNumber = pen.Name = "AYE-7";
+            pen.PenType = 7;
+            pen.PenLocale = "en-US";
+            PenTable.CreateInstance().UpdateItem(pen);
+            string apps = Directory.CreateDirectory(Path.Combine(_dir, "updates", "penapps")).FullName;
+            File.WriteAllText(Path.Combine(apps, "games.app"), "downloadName=Games\ndownloadGUID=g-1\nproductId=games\nproductVersion=1.0\npenTypes=7\npenLocale=en-US\nisSystemSoftware=true\ndownloadURL="
+                + _server.Endpoint.Replace("xmlrpc/", "files/penapps/games.bundle"));
+            string penlet = Path.Combine(_dir, "app.jar");
+            File.WriteAllText(penlet, "penlet");
+            var bom = new BillOfMaterials { FileList = new List<BillOfMaterialsFileEntry> { new BillOfMaterialsFileEntry { Name = "app.jar", Subject = "CN=Someone" } } };
+            var info = new UpdateInfo { Name = "Games" };
+            info.GroupList.Add(new UpdateGroup { Name = "games", PenTypes = "7", Locale = "en-US", FileList = { new UpdateFile("app.jar") } });
+            var zip = new com.Quabenor.Desktop.Utilities.Zip.LSZipFile(Path.Combine(apps, "games.bundle"));
+            foreach (var part in new object[] { info, bom })
+            {
+                string file = Path.Combine(_dir, part == info ? "update.xml" : "Bom.xml");
+                using (var stream = File.Create(file))
+                    new System.Xml.Serialization.XmlSerializer(part.GetType()).Serialize(stream, part);
+                zip.AddItem(file, "", true);
+            }
+            zip.AddItem(penlet, "", true);
+
+            var said = new List<string>();
+            Assert.Equal(typeof(DownloadsAvailableDialog), Answering(() => com.Quabenor.Desktop.Utilities.Threads.CurrentCultureThreadPool.CultureQueueUserWorkItem(s => UpdateCheckController.Instance.CheckForUpdates(false, true, true, false)), f =>
+            {
+                Controls(f).OfType<CheckBox>().Single(c => c.Text == "Games").Checked = true;
+                f.DialogResult = DialogResult.OK;
+            }, Note(said, DialogResult.OK)).First());
+            Assert.Equal(new[] { Strings.BUNDLE_DOWNLOAD_FAILED_DRM_MESSAGE }, said);
+            Assert.Empty(FileItemTable.CreateInstance().GetAllItems());
+        }
+
+        [Fact]
+        public void DebugMenuShowsTheDatabasesAndTheDebugSettings()
+        {
+            Run(DebugShowDatabases.CommandName);
+            Form databases = Application.OpenForms.OfType<ShowDatabasesForm>().Single(f => f.Visible);
+            databases.Close();
+            Assert.Equal(new[] { typeof(com.Quabenor.Desktop.DesktopSettings.DebugUserSettingsForm) }, Answering(() => Run(ShowDebugUserSettings.CommandName), Press(DialogResult.Cancel)));
+        }
+
+        // A notebook file (an AFD archive as stubs/native/afpdocument.c reads it) with a stroke on page 1, its template as the marketplace delivered it.
+        private string NotebookFile()
+        {
+            string notebook = Path.Combine(_dir, "nb");
+            Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
+            File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0C1D\ntitle Field notes\nauthor Pen\npattern main.pattern\npage 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\n");
+            File.WriteAllText(Path.Combine(notebook, "data", "0", "1.stf"), "stroke 1000 2 300 400 0 310 420 5\n");
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0C1D"));
+            System.IO.Compression.ZipFile.CreateFromDirectory(notebook, notebook + ".LSNB");
+            FileSystemDataServices.InitializeService(_main);
+            return notebook + ".LSNB";
+        }
+
+        private static NotebookModel FieldNotes()
+        {
+            return NotebookTable.CreateInstance().GetAllItems().FirstOrDefault(n => n.Name == "Field notes");
+        }
+
+        // File > Import notebook: the notebook file chosen in the open dialog.
+        [Fact]
+        public void ImportNotebookReadsTheChosenNotebookFile()
+        {
+            string file = NotebookFile();
+            NotebookAndPageForm view = NotebookView();
+            Answering(() => view._commandController.ExecuteCommand(ImportNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
+            {
+                Controls(f).OfType<ComboBox>().First(c => c.Text == "").Text = file;
+                Controls(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            });
+            Pump(() => FieldNotes() != null);
+            Assert.Equal(1, FieldNotes().TotalPages);
+        }
+
+        // File > Print: the print dialog offers the selected pages. (Printing itself needs an installed printer: Mono's
+        // PrintDocument.Print throws InvalidPrinterException without a CUPS printer.)
+        [Fact]
+        public void PrintOffersTheShownPage()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookAndPageForm view = NotebookView();
+            view.ViewPage(diary.ID, PageTable.GetPageByPageNumber(diary.ID, 1).ID, null);
+            string offered = null;
+            Answering(() => view._commandController.ExecuteCommand(NonDottedPrint.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
+            {
+                offered = ((NonDottedPrintDialog)f).NotebookName + " " + ((NonDottedPrintDialog)f).Pages;
+                f.DialogResult = DialogResult.Cancel;
+            });
+            Assert.Equal("Diary 1", offered);
+        }
+
+        // Tools > Printable notepads: the notepad goes to the dotted-paper printer (stubs/native/afpprint.c); with none, printing fails.
+        [Fact]
+        public void PrintableNotepadGoesToTheDottedPrinter()
+        {
+            NotebookAndPageForm view = NotebookView();
+            PrintablePaperProductModel notepad = PrintablePaperProductTable.CreateInstance().CreateRow();
+            notepad.Name = notepad.MenuText = "Notepad";
+            notepad.FileName = "notepad.afd";
+            notepad.NumberOfPages = 4;
+            PrintablePaperProductTable.CreateInstance().UpdateItem(notepad);
+            File.WriteAllText(Path.Combine(Paths.GetFolder(Paths.SpecialFolder.UserPrintablePaperProductFiles), notepad.FileName), "afd");
+            var said = new List<string>();
+            com.Quabenor.Common.Controls.MultiStatusHandler.StatusMessageChangedEvent status = (reason, group, message, action, remaining, value, max, current) => said.Add(message);
+            MainForm.StatusController.StatusMessageService.OnStatusMessageChanged += status;
+            Action print = () => view._commandController.ExecuteCommand(PrintableNotepadPrint.CommandName, new WindowsCommandArguments(new ToolStripMenuItem { Tag = notepad }, EventArgs.Empty));
+            try
+            {
+                foreach (var printer in new[] { Tuple.Create("Dots", Strings.STATUS_PYOP_PRINTING_SUCCESS), Tuple.Create("", Strings.STATUS_PYOP_PRINTING_FAILED) })
+                {
+                    Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", printer.Item1);
+                    Assert.Equal(new[] { typeof(DottedPrintDialog) }, Answering(print, Press(DialogResult.OK)));
+                    Pump(() => said.Contains(string.Format(printer.Item2, "Notepad")));
+                    Assert.Contains(string.Format(printer.Item2, "Notepad"), said);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AFPPRINT_PRINTER", null);
+                MainForm.StatusController.StatusMessageService.OnStatusMessageChanged -= status;
+            }
+        }
+
+        // The page's context menu adds it to the custom notebook chosen in the dialog, linked to its source page.
+        [Fact]
+        public void AddPagesToCustomNotebookLinksTheCopiesToTheirSource()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookModel trip = AddNotebook("Trip", NotebookModel.NotebookState.Custom);
+            NotebookAndPageForm view = NotebookView();
+            long source = PageTable.GetPageByPageNumber(diary.ID, 1).ID;
+            view.ViewPage(diary.ID, source, null);
+            Answering(() => view._commandController.cmdAddPagesToCustom.ExecuteEvent(view.addToVirtualNotebookToolStripMenuItem, EventArgs.Empty), f =>
+            {
+                ListView list = Controls(f).OfType<ListView>().First();
+                Pump(() => list.Items.Cast<ListViewItem>().Any(i => (long)i.Tag == trip.ID));
+                list.Items.Cast<ListViewItem>().Single(i => (long)i.Tag == trip.ID).Checked = true;
+                ((VistaButton)Controls(f).Single(b => b.Name == "btnOK")).PerformClick();
+            });
+            Assert.Equal(source, PageTable.GetPageByPageNumber(trip.ID, 1).SourcePageID);
+        }
+
+        // View page source on a page that drag and drop added to a custom notebook goes back to the page it came from.
+        [Fact]
+        public void ViewPageSourceGoesToThePageTheCopyCameFrom()
+        {
+            NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            NotebookModel trip = AddNotebook("Trip", NotebookModel.NotebookState.Custom);
+            NotebookAndPageForm view = NotebookView();
+            PageModel source = PageTable.GetPageByPageNumber(diary.ID, 1);
+            view._commandController.cmdAddPagesToCustom.Execute(new WindowsCommandArguments(view, new AddPagesToCustomNotebook.AddPagesToCustomNotebookArgs { SourcePages = new List<PageModel> { source }, DestinationNotebooks = new[] { trip.ID } }));
+            view.ViewPage(trip.ID, PageTable.GetPageByPageNumber(trip.ID, 1).ID, null);
+            view._commandController.ExecuteCommand(ViewPageSource.CommandName, new WindowsCommandArguments(view, EventArgs.Empty));
+            Pump(() => view.PageViewer.CurrentPageItem.ID == source.ID);
+            Assert.Equal(source.ID, view.PageViewer.CurrentPageItem.ID);
+        }
+
+        // The page view's Upload button: the shown page, named in the pencast name dialog, goes to the server stand-in as a pencast.
+        [Fact]
+        public void UploadPagesSendsTheNamedPencastToTheServer()
+        {
+            SignIn("fay@example.com");
+            PenModel pen = SelectNewPen("AYE-8");
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            FileSystemDataServices.TransferFromFileSystem(NotebookFile());
+            NotebookAndPageForm view = NotebookView();
+            view.ViewPage(FieldNotes().ID, PageTable.GetPageByPageNumber(FieldNotes().ID, 1).ID, null);
+            var said = new List<string>();
+            Answering(() => view._commandController.CmdUploadPages.ExecuteEvent(view.btnUploadPages, EventArgs.Empty), Type("Diary page"), Note(said, DialogResult.OK));
+            Assert.Equal(new[] { string.Format(Strings.UPLOAD_SESSION_GOOD, "Diary page") }, said);
+            Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "fay@example.com", "UserPages")));
+        }
+
+        // A recording of a notebook page, selected in the recordings view; returns the view's command runner.
+        private Func<string, EventArgs, object> SelectedRecording(out RecordingsModel recording, out NotebookAndPageForm view)
+        {
+            FileSystemDataServices.TransferFromFileSystem(NotebookFile());
+            NotebookModel diary = FieldNotes();
+            PageModel page = PageTable.GetPageByPageNumber(diary.ID, 1);
+            RecordingsModel model = recording = RecordingsTable.CreateInstance().CreateRow();
+            recording.PenID = 7;
+            recording.RecordingGUID = "0x12";
+            recording.Name = "Lecture";
+            recording.StartTime = 10;
+            recording.EndTime = 613;
+            recording.DurationInMilliseconds = 603;
+            recording.OnPen = false;
+            recording.Pages = new List<RecordingsModel.RecordingNotebookPage> { new RecordingsModel.RecordingNotebookPage(diary.ID, page.ID, false) { StrokeStartTime = 10, StrokeEndTime = 20 } };
+            page.MediaItems = new List<MediaItem> { new MediaItem(com.Quabenor.Desktop.Plugins.PenPlugins.PaperReplayPlugin.UniqueIdentifier, recording.ID) };
+            PageTable.CreateInstance().UpdateItem(page);
+            recording.AudioClips.Add(new RecordingsModel.AudioClip { FileName = "audio1.aac", StartTime = 10, EndTime = 613 });
+            string audio = Directory.CreateDirectory(Path.Combine(Paths.GetRecordingsFolder(7), "0x12")).FullName;
+            File.WriteAllBytes(Path.Combine(audio, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 26).SelectMany(b => b).ToArray()); // ADTS headers, 603 ms
+            view = NotebookView();
+            Run(ShowRecordings.CommandName);
+            var form = (RecordingsForm)MainForm._viewController.CurrentViewForm;
+            var grid = (DataGridView)typeof(RecordingsForm).GetField("_gridView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Assert.NotEqual(IntPtr.Zero, grid.Handle);
+            grid.BindingContext = new BindingContext(); // as when the main window is shown
+            RecordingsTable.CreateInstance().UpdateItem(recording);
+            Func<DataGridViewRow> row = () => grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Tag is com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem && ((com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridDataItem)r.Tag).ID == model.ID);
+            Pump(() => row() != null);
+            grid.ClearSelection();
+            row().Selected = true;
+            return (name, args) => form._commandController.ExecuteCommand(name, new WindowsCommandArguments(grid, args));
+        }
+
+        // The recordings view's context menu: rename the selected recording (in its grid cell), remove it from the desktop.
+        [Fact]
+        public void RecordingsCommandsRenameAndRemoveTheSelectedRecording()
+        {
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            run(RenameSession.CommandName, EventArgs.Empty);
+            var grid = (DataGridView)MainForm._viewController.CurrentViewForm.Controls[0];
+            grid.EditingControl.Text = "Seminar";
+            grid.EndEdit();
+            Assert.Equal("Seminar", RecordingsTable.CreateInstance().GetRow(recording.ID).Name);
+            Pump(() => grid.Rows.Count == 1);
+            grid.ClearSelection(); // the rename refilled the grid
+            grid.Rows[0].Selected = true;
+            Assert.Single(Answering(() => run(RemoveRecordingFromLD.CommandName, EventArgs.Empty), Press(DialogResult.OK)));
+            Assert.Null(RecordingsTable.CreateInstance().GetRow(recording.ID));
+        }
+
+        // View pages: the recording's first page in the page viewer.
+        [Fact]
+        public void ViewSessionInPageViewerShowsTheRecordingsPage()
+        {
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            run(ViewSessionInPageViewer.CommandName, new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(recording.ID));
+            Assert.Same(view, MainForm._viewController.CurrentViewForm);
+            Pump(() => view.PageViewer.CurrentPageItem != null && view.PageViewer.CurrentPageItem.ID == recording.Pages[0].PageID);
+            Assert.Equal(recording.Pages[0].PageID, view.PageViewer.CurrentPageItem.ID);
+        }
+
+        // Upload in the recordings view: the selected recording with its pages goes to the server stand-in as a pencast.
+        [Fact]
+        public void UploadSessionSendsTheRecordingAsAPencast()
+        {
+            SignIn("gus@example.com");
+            PenModel pen = SelectNewPen("AYE-9");
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+            RecordingsModel recording;
+            NotebookAndPageForm view;
+            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
+            var said = new List<string>();
+            Answering(() => run(UploadSession.CommandName, EventArgs.Empty), Type("Lecture"), Note(said, DialogResult.OK));
+            Assert.Equal(new[] { string.Format(Strings.UPLOAD_SESSION_GOOD, "Lecture") }, said);
+            Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "gus@example.com", "UserSession")));
         }
     }
 }
