@@ -30,19 +30,14 @@ namespace Desktop.Tests
 {
     // The commands as MainForm's command controller registers and binds them, with the server stand-in
     // (stubs/GalvoNiaServer); the log viewer is a fake notepad script that notes its arguments.
-    public class DesktopCommandsTests : IDisposable
+    public class DesktopCommandsTests : ServerTests
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "cmd" + Guid.NewGuid().ToString("N"));
         private readonly string _opened;
-        private readonly GalvoNiaServer.Server _server;
         private static MainForm _main;
 
         public DesktopCommandsTests()
         {
-            Paths.MyQuabenorFolder = _dir;
             DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
-            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
-            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
             GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
             string bin = Directory.CreateDirectory(Path.Combine(_dir, "bin")).FullName;
             _opened = Path.Combine(_dir, "opened.txt");
@@ -65,12 +60,10 @@ namespace Desktop.Tests
             }
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH").Substring(Path.Combine(_dir, "bin").Length + 1));
-            ServicePointManager.ServerCertificateValidationCallback = null;
-            _server.Dispose();
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
+            base.Dispose();
         }
 
         private static void Run(string command, object sender = null, EventArgs args = null)
@@ -110,7 +103,7 @@ namespace Desktop.Tests
         {
             return f =>
             {
-                Controls(f).OfType<TextBox>().First().Text = text;
+                All(f).OfType<TextBox>().First().Text = text;
                 f.DialogResult = DialogResult.OK;
             };
         }
@@ -123,11 +116,6 @@ namespace Desktop.Tests
                 texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
                 f.DialogResult = result;
             };
-        }
-
-        private static IEnumerable<Control> Controls(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
         }
 
         private string WaitForOpened(string expected)
@@ -397,8 +385,8 @@ namespace Desktop.Tests
             string zip = Path.Combine(_dir, "report.zip");
             Answering(() => Run(SaveCustomerServiceData.CommandName), f =>
             {
-                Controls(f).OfType<ComboBox>().First(c => c.Text == "QuabenorDesktopReport.zip").Text = zip;
-                Controls(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                All(f).OfType<ComboBox>().First(c => c.Text == "QuabenorDesktopReport.zip").Text = zip;
+                All(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
             }, Press(DialogResult.OK));
             System.IO.Compression.ZipFile.ExtractToDirectory(zip, Path.Combine(_dir, "report"));
             Assert.Equal("pen log", File.ReadAllText(Directory.GetFiles(Path.Combine(_dir, "report"), "PenComm.log", SearchOption.AllDirectories).Single()));
@@ -451,7 +439,7 @@ namespace Desktop.Tests
             var said = new List<string>();
             Assert.Equal(typeof(DownloadsAvailableDialog), Answering(() => com.Quabenor.Desktop.Utilities.Threads.CurrentCultureThreadPool.CultureQueueUserWorkItem(s => UpdateCheckController.Instance.CheckForUpdates(false, true, true, false)), f =>
             {
-                Controls(f).OfType<CheckBox>().Single(c => c.Text == "Games").Checked = true;
+                All(f).OfType<CheckBox>().Single(c => c.Text == "Games").Checked = true;
                 f.DialogResult = DialogResult.OK;
             }, Note(said, DialogResult.OK)).First());
             Assert.Equal(new[] { Strings.BUNDLE_DOWNLOAD_FAILED_DRM_MESSAGE }, said);
@@ -493,8 +481,8 @@ namespace Desktop.Tests
             NotebookAndPageForm view = NotebookView();
             Answering(() => view._commandController.ExecuteCommand(ImportNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), f =>
             {
-                Controls(f).OfType<ComboBox>().First(c => c.Text == "").Text = file;
-                Controls(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                All(f).OfType<ComboBox>().First(c => c.Text == "").Text = file;
+                All(f).OfType<Button>().First(b => b.Text == "Open").PerformClick();
             });
             Pump(() => FieldNotes() != null);
             Assert.Equal(1, FieldNotes().TotalPages);
@@ -560,10 +548,10 @@ namespace Desktop.Tests
             view.ViewPage(diary.ID, source, null);
             Answering(() => view._commandController.cmdAddPagesToCustom.ExecuteEvent(view.addToVirtualNotebookToolStripMenuItem, EventArgs.Empty), f =>
             {
-                ListView list = Controls(f).OfType<ListView>().First();
+                ListView list = All(f).OfType<ListView>().First();
                 Pump(() => list.Items.Cast<ListViewItem>().Any(i => (long)i.Tag == trip.ID));
                 list.Items.Cast<ListViewItem>().Single(i => (long)i.Tag == trip.ID).Checked = true;
-                ((VistaButton)Controls(f).Single(b => b.Name == "btnOK")).PerformClick();
+                ((VistaButton)All(f).Single(b => b.Name == "btnOK")).PerformClick();
             });
             Assert.Equal(source, PageTable.GetPageByPageNumber(trip.ID, 1).SourcePageID);
         }

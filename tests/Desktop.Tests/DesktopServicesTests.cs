@@ -24,26 +24,12 @@ using Xunit;
 namespace Desktop.Tests
 {
     // The desktop's services over the database, the server stand-in (stubs/GalvoNiaServer) and the audio stand-in (stubs/native/LSAudio2.c).
-    public class DesktopServicesTests : IDisposable
+    public class DesktopServicesTests : ServerTests
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "svc" + Guid.NewGuid().ToString("N"));
-        private readonly GalvoNiaServer.Server _server;
-
         public DesktopServicesTests()
         {
-            Paths.MyQuabenorFolder = _dir;
-            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
-            // GalvoNia logs in over HTTPS: trust exactly the stand-in's self-signed certificate.
-            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
             UserSettings.Instance.Debug.ServerEndpoint = _server.Endpoint;
             Assert.True(StartupServiceManager.InitializeBackendServices());
-        }
-
-        public void Dispose()
-        {
-            ServicePointManager.ServerCertificateValidationCallback = null;
-            _server.Dispose();
-            Directory.Delete(_dir, true);
         }
 
         // The login that the account wizard stores in the System table.

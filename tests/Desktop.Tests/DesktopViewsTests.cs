@@ -25,35 +25,12 @@ using Xunit;
 namespace Desktop.Tests
 {
     // The desktop's windows and dialogs, driven through their controls under Xvfb, with the server stand-in (stubs/GalvoNiaServer).
-    public class DesktopViewsTests : IDisposable
+    public class DesktopViewsTests : ServerTests
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ui" + Guid.NewGuid().ToString("N"));
-        private readonly GalvoNiaServer.Server _server;
-
         public DesktopViewsTests()
         {
-            Paths.MyQuabenorFolder = _dir;
             DatabaseManager.CreateInstance(Paths.GetFolder(Paths.SpecialFolder.UserDatabase), DatabasePersistenceOptions.Default);
-            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
-            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
             GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
-        }
-
-        public void Dispose()
-        {
-            ServicePointManager.ServerCertificateValidationCallback = null;
-            _server.Dispose();
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
-        private static IEnumerable<Control> All(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-        }
-
-        private static T Find<T>(Control c, string name) where T : Control
-        {
-            return (T)All(c).First(x => x.Name == name);
         }
 
         // Runs 'show' and hands each modal window that opens meanwhile to the next answer, in order; returns their types.

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using com.Quabenor.Desktop.Utilities.FileSystem;
+
+namespace Desktop.Tests
+{
+    // The desktop's data root in a temp folder, with the server stand-in (stubs/GalvoNiaServer); the desktop talks
+    // to it over HTTPS, trusting exactly the stand-in's self-signed certificate.
+    public abstract class ServerTests : IDisposable
+    {
+        protected readonly string _dir = Path.Combine(Path.GetTempPath(), "desk" + Guid.NewGuid().ToString("N"));
+        protected readonly GalvoNiaServer.Server _server;
+
+        protected ServerTests()
+        {
+            Paths.MyQuabenorFolder = _dir;
+            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == _server.Certificate.GetCertHashString();
+        }
+
+        public virtual void Dispose()
+        {
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            _server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        protected static IEnumerable<Control> All(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        }
+
+        protected static T Find<T>(Control c, string name) where T : Control
+        {
+            return (T)All(c).First(x => x.Name == name);
+        }
+    }
+}
