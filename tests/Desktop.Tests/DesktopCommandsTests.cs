@@ -71,34 +71,6 @@ namespace Desktop.Tests
             MainForm.CommandController.ExecuteCommand(command, new WindowsCommandArguments(sender, args ?? EventArgs.Empty));
         }
 
-        // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
-        private static List<Type> Answering(Action run, params Action<Form>[] answers)
-        {
-            var shown = new List<Type>();
-            var handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
-            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
-                    if (dialog == null || shown.Count >= answers.Length)
-                        return;
-                    handled.Add(dialog);
-                    shown.Add(dialog.GetType());
-                    answers[shown.Count - 1](dialog);
-                };
-                timer.Start();
-                run();
-                Pump(() => shown.Count >= answers.Length); // dialogs that worker threads open on the main window
-            }
-            return shown;
-        }
-
-        private static Action<Form> Press(DialogResult result)
-        {
-            return f => f.DialogResult = result;
-        }
-
         private static Action<Form> Type(string text)
         {
             return f =>
@@ -254,15 +226,6 @@ namespace Desktop.Tests
         }
 
         // Lets the form handle the database's change events until the condition holds.
-        private static void Pump(Func<bool> until)
-        {
-            for (int i = 0; i < 100 && !until(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
-        }
-
         private static void Select(ListView list, long id)
         {
             Func<ListViewItem> item = () => list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Tag is long && (long)i.Tag == id);

@@ -33,37 +33,9 @@ namespace Desktop.Tests
             GalvoNia.Initialize(_server.Endpoint, false, false, _dir);
         }
 
-        // Runs 'show' and hands each modal window that opens meanwhile to the next answer, in order; returns their types.
-        private static List<Type> Answering(Action show, params Action<Form>[] answers)
-        {
-            var shown = new List<Type>();
-            var handled = new HashSet<Form>();
-            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
-                    if (dialog == null || shown.Count >= answers.Length)
-                        return;
-                    handled.Add(dialog);
-                    shown.Add(dialog.GetType());
-                    Action<Form> answer = answers[shown.Count - 1];
-                    dialog.BeginInvoke(new MethodInvoker(() => answer(dialog)));
-                };
-                timer.Start();
-                show();
-            }
-            return shown;
-        }
-
         private static Action<Form> Click(string button)
         {
             return f => ((IButtonControl)All(f).First(x => x.Name == button)).PerformClick();
-        }
-
-        private static Action<Form> Close(DialogResult result)
-        {
-            return f => f.DialogResult = result;
         }
 
         [Fact]
@@ -114,7 +86,7 @@ namespace Desktop.Tests
                     errors.Add(Find<Label>(f, "lblEmailError").Text);
                 }
             };
-            Assert.Equal(new[] { typeof(NewUserAccountWizard) }, Answering(() => result = NewUserAccountWizard.Show(null, "", true, null), create, Close(DialogResult.OK)).Take(1));
+            Assert.Equal(new[] { typeof(NewUserAccountWizard) }, Answering(() => result = NewUserAccountWizard.Show(null, "", true, null), create, Press(DialogResult.OK)).Take(1));
             Assert.Contains("cannot be empty", errors[0]);
             Assert.Contains("not a valid e-mail", errors[1]);
             Assert.Equal(DialogResult.OK, result.DialogResult);
@@ -155,7 +127,7 @@ namespace Desktop.Tests
             pen.SerialNumber = "AYE-1";
             PenTable.CreateInstance().UpdateItem(pen);
             var expected = new List<Type>();
-            var answers = Enumerable.Repeat(Close(DialogResult.Cancel), 17).ToArray();
+            var answers = Enumerable.Repeat(Press(DialogResult.Cancel), 17).ToArray();
             answers[15] = Click("btnFinish");
             DialogResult registration = DialogResult.None;
             var opened = Answering(() =>
@@ -251,7 +223,7 @@ namespace Desktop.Tests
                     InputBox.InputBoxDialogResult named = null;
                     Answering(() => named = PenNameDialog.Show(null, serial, "Kitchen pen", true), f => Directory.Delete(pen, true));
                     // with the pen gone, the pen's dialog does not open
-                    Assert.Empty(Answering(() => undocked = UsePenDialog.Show(serial, "Erase the pen?", buttons, null), Close(DialogResult.Cancel)));
+                    Assert.Empty(Answering(() => undocked = UsePenDialog.Show(serial, "Erase the pen?", buttons, null), Press(DialogResult.Cancel)));
                     return new[] { erase.ToString(), named.DialogResult.ToString(), ((int)undocked).ToString() };
                 }
                 finally

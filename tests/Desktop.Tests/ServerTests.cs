@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Windows.Forms;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 
@@ -37,6 +38,44 @@ namespace Desktop.Tests
         protected static T Find<T>(Control c, string name) where T : Control
         {
             return (T)All(c).First(x => x.Name == name);
+        }
+
+        // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
+        protected static List<Type> Answering(Action run, params Action<Form>[] answers)
+        {
+            var shown = new List<Type>();
+            var handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !handled.Contains(f));
+                    if (dialog == null || shown.Count >= answers.Length)
+                        return;
+                    handled.Add(dialog);
+                    shown.Add(dialog.GetType());
+                    Action<Form> answer = answers[shown.Count - 1];
+                    dialog.BeginInvoke(new MethodInvoker(() => answer(dialog)));
+                };
+                timer.Start();
+                run();
+                Pump(() => shown.Count >= answers.Length); // dialogs that worker threads open on the main window
+            }
+            return shown;
+        }
+
+        protected static Action<Form> Press(DialogResult result)
+        {
+            return f => f.DialogResult = result;
+        }
+
+        protected static void Pump(Func<bool> until)
+        {
+            for (int i = 0; i < 100 && !until(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
         }
     }
 }
