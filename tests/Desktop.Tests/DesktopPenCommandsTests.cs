@@ -14,6 +14,7 @@ using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
 using Xunit;
+using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
 
 namespace Desktop.Tests
 {
@@ -114,6 +115,21 @@ namespace Desktop.Tests
                 desk.Dock();
                 Assert.True(desk.Installed("penlets/Calculator/Calculator.jar"));
             }, "Extras");
+        }
+
+        // Delete from Smartpen in the recordings view's context menu, confirmed: the session leaves the pen; the
+        // desktop keeps the recording and its audio, marked as no longer on the pen (archived).
+        [Fact]
+        public void RemoveRecordingFromPenDeletesTheSessionFromThePen()
+        {
+            Started(desk =>
+            {
+                string session = desk.Record();
+                desk.Dock();
+                Assert.Equal(new[] { "MessageBoxForm" }, desk.ClickRecording(Strings.SESSION_CONTEXT_DELETE_RECORDING_FROM_PEN, DialogResult.OK));
+                Assert.False(desk.Installed(session));
+                Assert.Equal(new[] { "Lecture False True" }, desk.Recordings()); // name, on the pen, audio on the desktop
+            });
         }
 
         [Fact]
@@ -245,9 +261,47 @@ namespace Desktop.Tests
 
         public string[] Click(string field, params object[] answers)
         {
+            return Click(Item(field), answers);
+        }
+
+        private string[] Click(ToolStripItem item, object[] answers)
+        {
             IAsyncResult click = null;
-            string[] shown = Answering(() => click = _main.BeginInvoke((MethodInvoker)Item(field).PerformClick), answers);
+            string[] shown = Answering(() => click = _main.BeginInvoke((MethodInvoker)item.PerformClick), answers);
             return click.AsyncWaitHandle.WaitOne(30000) ? shown : shown.Concat(new[] { "still open" }).ToArray();
+        }
+
+        // The docked pen's recording, selected in the recordings view: clicks its context menu's item of that text.
+        public string[] ClickRecording(string text, params object[] answers)
+        {
+            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle && RecordingsTable.GetAllRecordingsForPen(_known.ID).Rows.Count == 1);
+            _main.Invoke((MethodInvoker)Item("recordingsMenuItem").PerformClick);
+            var view = (RecordingsForm)MainForm._viewController.CurrentViewForm;
+            var grid = (DataGridView)view.Controls[0];
+            WaitFor(() => (int)_main.Invoke((Func<int>)(() => grid.Rows.Count)) == 1);
+            _main.Invoke((MethodInvoker)(() => { grid.ClearSelection(); grid.Rows[0].Selected = true; }));
+            return Click(view.gridViewContextMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == text), answers);
+        }
+
+        // A Paper Replay session of one clip on the pen; returns its info file.
+        public string Record()
+        {
+            string penlet = Path.Combine(_pen, "penlets", "com.quabenor.paperreplay.PaperReplay"), session = Path.Combine(penlet, "data", "userdata", "0x0012AB34");
+            Directory.CreateDirectory(session);
+            File.WriteAllText(Path.Combine(penlet, "penlet.ini"), "Name=Paper Replay\nGroup=Core\nGroupVersion=1.0\nVersion=2.1\nFile=PaperReplay.jar");
+            using (var info = new BinaryWriter(File.Create(Path.Combine(session, "session.info"))))
+            {
+                info.Write((byte)3); info.Write("Lecture"); info.Write(500L); info.Write(1103L);
+                info.Write((short)1); info.Write("audio1.aac"); info.Write(500L); info.Write(1103L);
+                info.Write((short)0);
+            }
+            File.WriteAllBytes(Path.Combine(session, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 26).SelectMany(b => b).ToArray());
+            return session.Substring(_pen.Length + 1) + "/session.info";
+        }
+
+        public string[] Recordings()
+        {
+            return RecordingsTable.GetAllRecordingsForPen(_known.ID).Rows.Values.Select(r => r.Name + " " + r.OnPen + " " + File.Exists(Path.Combine(Paths.GetRecordingsFolder(_known.ID), r.RecordingGUID, "audio1.aac"))).ToArray();
         }
 
         private static IEnumerable<Control> Controls(Control c)
