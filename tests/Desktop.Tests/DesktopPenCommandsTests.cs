@@ -20,22 +20,8 @@ namespace Desktop.Tests
 {
     // The pen's menu commands and controllers as MainForm binds them, with a pen docked through the pen stand-in
     // (stubs/PenCommSdk); the program runs in a domain of its own (its pen services hold static state).
-    public class DesktopPenCommandsTests : IDisposable
+    public class DesktopPenCommandsTests : ServerTests
     {
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "pencmd" + Guid.NewGuid().ToString("N"));
-        private readonly GalvoNiaServer.Server _server;
-
-        public DesktopPenCommandsTests()
-        {
-            _server = new GalvoNiaServer.Server(0, Path.Combine(_dir, "server"), Path.Combine(_dir, "updates"));
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
         private void Started(Action<PenDesk> job, string unfinishedGroup = null)
         {
             AppDomain domain = AppDomain.CreateDomain("pen", null, AppDomain.CurrentDomain.SetupInformation);
