@@ -180,21 +180,15 @@ namespace Desktop.Tests
         public void Dock()
         {
             Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, _pen);
-            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle);
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle);
         }
 
         public void Stop()
         {
             Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
-            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Unknown); // undocked before the window closes
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Unknown); // undocked before the window closes
             _main.Invoke((MethodInvoker)_main.Close);
             _ui.Join(10000);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 300 && !condition(); i++)
-                Thread.Sleep(100);
         }
 
         private ToolStripMenuItem Item(string field)
@@ -231,7 +225,7 @@ namespace Desktop.Tests
                         Directory.Move(_pen, _pen + "-out");
                     else if (answer is string)
                     {
-                        Controls(dialog).OfType<TextBox>().First().Text = (string)answer;
+                        ServerTests.All(dialog).OfType<TextBox>().First().Text = (string)answer;
                         answer = DialogResult.OK;
                     }
                     if (answer is DialogResult)
@@ -240,7 +234,7 @@ namespace Desktop.Tests
                 timer.Start();
             });
             run();
-            WaitFor(() => { lock (shown) return shown.Count == answers.Length; });
+            ProgramStart.Wait(() => { lock (shown) return shown.Count == answers.Length; });
             lock (shown)
                 return shown.ToArray();
         }
@@ -260,11 +254,11 @@ namespace Desktop.Tests
         // The docked pen's recording, selected in the recordings view: clicks its context menu's item of that text.
         public string[] ClickRecording(string text, params object[] answers)
         {
-            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle && RecordingsTable.GetAllRecordingsForPen(_known.ID).Rows.Count == 1);
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle && RecordingsTable.GetAllRecordingsForPen(_known.ID).Rows.Count == 1);
             _main.Invoke((MethodInvoker)Item("recordingsMenuItem").PerformClick);
             var view = (RecordingsForm)MainForm._viewController.CurrentViewForm;
             var grid = (DataGridView)view.Controls[0];
-            WaitFor(() => (int)_main.Invoke((Func<int>)(() => grid.Rows.Count)) == 1);
+            ProgramStart.Wait(() => (int)_main.Invoke((Func<int>)(() => grid.Rows.Count)) == 1);
             _main.Invoke((MethodInvoker)(() => { grid.ClearSelection(); grid.Rows[0].Selected = true; }));
             return Click(view.gridViewContextMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == text), answers);
         }
@@ -272,27 +266,12 @@ namespace Desktop.Tests
         // A Paper Replay session of one clip on the pen; returns its info file.
         public string Record()
         {
-            string penlet = Path.Combine(_pen, "penlets", "com.quabenor.paperreplay.PaperReplay"), session = Path.Combine(penlet, "data", "userdata", "0x0012AB34");
-            Directory.CreateDirectory(session);
-            File.WriteAllText(Path.Combine(penlet, "penlet.ini"), "Name=Paper Replay\nGroup=Core\nGroupVersion=1.0\nVersion=2.1\nFile=PaperReplay.jar");
-            using (var info = new BinaryWriter(File.Create(Path.Combine(session, "session.info"))))
-            {
-                info.Write((byte)3); info.Write("Lecture"); info.Write(500L); info.Write(1103L);
-                info.Write((short)1); info.Write("audio1.aac"); info.Write(500L); info.Write(1103L);
-                info.Write((short)0);
-            }
-            File.WriteAllBytes(Path.Combine(session, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 26).SelectMany(b => b).ToArray());
-            return session.Substring(_pen.Length + 1) + "/session.info";
+            return ProgramStart.WriteSession(_pen, 1103L, 26, info => info.Write((short)0)).Substring(_pen.Length + 1) + "/session.info";
         }
 
         public string[] Recordings()
         {
             return RecordingsTable.GetAllRecordingsForPen(_known.ID).Rows.Values.Select(r => r.Name + " " + r.OnPen + " " + File.Exists(Path.Combine(Paths.GetRecordingsFolder(_known.ID), r.RecordingGUID, "audio1.aac"))).ToArray();
-        }
-
-        private static IEnumerable<Control> Controls(Control c)
-        {
-            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
         }
 
         public void AddDownload(string group, string file, FileItemModel.FileTypes type, string version, int size = 10)
@@ -318,7 +297,7 @@ namespace Desktop.Tests
         // Once the pen's notebook is synced and the pen idle: whether the file is on the pen.
         public bool Installed(string file)
         {
-            WaitFor(() => PenService.GetPenState(_known.ID) == PenState.Idle && NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null);
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle && NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null);
             return File.Exists(Path.Combine(_pen, file));
         }
 

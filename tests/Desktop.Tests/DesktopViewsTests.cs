@@ -290,7 +290,7 @@ namespace Desktop.Tests
             return (T)MainForm.Instance.Invoke(f);
         }
 
-        private static void Wait(Func<bool> done)
+        internal static void Wait(Func<bool> done)
         {
             for (int i = 0; i < 300 && !done(); i++)
                 Thread.Sleep(100);
@@ -414,9 +414,8 @@ namespace Desktop.Tests
         // A pen (stubs/PenCommSdk) holding a notebook of three written pages, its template, and a one-minute Paper Replay session.
         private static string WritePen(string pen, string certificate)
         {
-            string notebook = Path.Combine(pen, "notebooks", "0x0A1B"), penlet = Path.Combine(pen, "penlets", "com.quabenor.paperreplay.PaperReplay"), session = Path.Combine(penlet, "data", "userdata", "0x0012AB34");
+            string notebook = Path.Combine(pen, "notebooks", "0x0A1B");
             Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
-            Directory.CreateDirectory(session);
             File.WriteAllText(Path.Combine(pen, "pen.ini"), "PenID=AYE-DOCK-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=" + certificate + "\n0x8011=Kitchen pen\n0x8012=UID");
             File.WriteAllText(Path.Combine(notebook, "document"), "AFD 2.5\nguid 0x0A1B\ntitle Meeting notes\nauthor Pen\npattern main.pattern\n" +
                 "page 4000 5000 0 pages/0\npage 4000 5000 1 pages/1\npage 4000 5000 1 pages/2\npage 4000 5000 1 pages/3\n");
@@ -424,15 +423,25 @@ namespace Desktop.Tests
                 File.WriteAllText(Path.Combine(notebook, "data", "0", page + ".stf"), "stroke " + page * 1000 + " 3 300 400 0 " + page * 1000 + " 4500 4 3500 2500 8\n");
             System.IO.Compression.ZipFile.CreateFromDirectory(notebook, Path.Combine(Paths.GetFolder(Paths.SpecialFolder.GadgetsMarketplaceContent), "0x0A1B"));
             File.WriteAllText(Path.Combine(notebook, "notebook.ini"), "Title=Meeting notes");
+            WriteSession(pen, 60500L, 2600, info => { info.Write((short)1); info.Write("0x0A1B"); info.Write((byte)0); info.Write(0u); info.Write(500UL); info.Write(1000UL); info.Write(1008UL); info.Write(1); });
+            return pen;
+        }
+
+        // A Paper Replay session "Lecture" on the pen: one clip from 500 ms to 'end', its audio 'frames' ADTS frames,
+        // then the page links that 'pages' writes; returns the session's folder.
+        internal static string WriteSession(string pen, long end, int frames, Action<BinaryWriter> pages)
+        {
+            string penlet = Path.Combine(pen, "penlets", "com.quabenor.paperreplay.PaperReplay"), session = Path.Combine(penlet, "data", "userdata", "0x0012AB34");
+            Directory.CreateDirectory(session);
             File.WriteAllText(Path.Combine(penlet, "penlet.ini"), "Name=Paper Replay\nGroup=Core\nGroupVersion=1.0\nVersion=2.1\nFile=PaperReplay.jar");
             using (var info = new BinaryWriter(File.Create(Path.Combine(session, "session.info"))))
             {
-                info.Write((byte)3); info.Write("Lecture"); info.Write(500L); info.Write(60500L);
-                info.Write((short)1); info.Write("audio1.aac"); info.Write(500L); info.Write(60500L);
-                info.Write((short)1); info.Write("0x0A1B"); info.Write((byte)0); info.Write(0u); info.Write(500UL); info.Write(1000UL); info.Write(1008UL); info.Write(1);
+                info.Write((byte)3); info.Write("Lecture"); info.Write(500L); info.Write(end);
+                info.Write((short)1); info.Write("audio1.aac"); info.Write(500L); info.Write(end);
+                pages(info);
             }
-            File.WriteAllBytes(Path.Combine(session, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, 2600).SelectMany(b => b).ToArray());
-            return pen;
+            File.WriteAllBytes(Path.Combine(session, "audio1.aac"), Enumerable.Repeat(new byte[] { 0xFF, 0xF1, 0x50, 0x80, 0x00, 0xFF, 0xFC }, frames).SelectMany(b => b).ToArray());
+            return session;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Desktop.Tests
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 
-        protected static IEnumerable<Control> All(Control c)
+        internal static IEnumerable<Control> All(Control c)
         {
             return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
         }
