@@ -370,7 +370,7 @@ namespace Desktop.Tests
         }
 
         [Fact]
-        public void VistaButtonsPaintCloseTheirDialogAndCheckLikeTabs()
+        public void VistaButtonsPaintLeaveTheirDialogToItsHandlersAndCheckLikeTabs()
         {
             using (var form = new Form())
             {
@@ -384,7 +384,7 @@ namespace Desktop.Tests
                 using (var b = Render(ok))
                     Assert.Equal(Color.Navy.ToArgb(), b.GetPixel(40, 25).ToArgb());
                 ok.PerformClick();
-                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(DialogResult.None, form.DialogResult); // its DialogResult closes nothing: the form's Click handlers decide
 
                 online.PerformClick();
                 Assert.True(online.IsChecked);

@@ -505,6 +505,8 @@ namespace Desktop.Tests
         public void AddPagesToCustomNotebookLinksTheCopiesToTheirSource()
         {
             NotebookModel diary = AddNotebook("Diary", NotebookModel.NotebookState.Current, 1);
+            diary.PenID = SelectNewPen("AYE-7").ID;
+            NotebookTable.CreateInstance().UpdateItem(diary);
             NotebookModel trip = AddNotebook("Trip", NotebookModel.NotebookState.Custom);
             NotebookAndPageForm view = NotebookView();
             long source = PageTable.GetPageByPageNumber(diary.ID, 1).ID;
@@ -517,6 +519,10 @@ namespace Desktop.Tests
                 ((VistaButton)All(f).Single(b => b.Name == "btnOK")).PerformClick();
             });
             Assert.Equal(source, PageTable.GetPageByPageNumber(trip.ID, 1).SourcePageID);
+            // the copy's thumbnail, under the pointer, names the pen, notebook and page it came from
+            view.ViewNotebook(trip.ID);
+            Pump(() => view.NotebookThumbnailList.Items.Count == 1);
+            Assert.StartsWith("Smartpen: smartpen AYE-7\nNotebook: Diary\nPage: ", ProgramStart.Hover(view.NotebookThumbnailList, view.NotebookThumbnailList.Items[0].Item));
         }
 
         // View page source on a page that drag and drop added to a custom notebook goes back to the page it came from.

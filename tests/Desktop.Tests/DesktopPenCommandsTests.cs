@@ -13,6 +13,7 @@ using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 using com.Quabenor.Desktop.Views;
+using com.Quabenor.Desktop.Views.Dialogs;
 using Xunit;
 using Strings = com.Quabenor.Desktop.Resources.Strings.Strings;
 
@@ -53,6 +54,17 @@ namespace Desktop.Tests
                 Assert.False(desk.Enabled("renameSmartpenToolStripMenuItem"));
                 desk.Dock();
                 desk.Click("renameSmartpenToolStripMenuItem", "Desk pen");
+                Assert.Equal(new[] { "Desk pen", "Desk pen" }, desk.PenNames());
+            });
+        }
+
+        // A pen without a name on the desktop: the box that asks for one on dock refuses an empty name and stays open.
+        [Fact]
+        public void ThePenNameBoxOnDockRefusesAnEmptyNameAndTakesAGoodOne()
+        {
+            Started(desk =>
+            {
+                Assert.Equal(new[] { "Smartpen name cannot be empty.", "closed" }, desk.NameOnDock("", "Desk pen"));
                 Assert.Equal(new[] { "Desk pen", "Desk pen" }, desk.PenNames());
             });
         }
@@ -181,6 +193,30 @@ namespace Desktop.Tests
         {
             Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, _pen);
             ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle);
+        }
+
+        // The pen's name gone from the database, it docks: each name is typed into the box the program opens and OK
+        // clicked; returns the box's message after each click, or "closed".
+        public string[] NameOnDock(params string[] names)
+        {
+            _known.Name = "";
+            PenTable.CreateInstance().UpdateItem(_known);
+            Form box = null;
+            Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, _pen);
+            ProgramStart.Wait(() => (box = (Form)_main.Invoke((Func<Form>)(() => Application.OpenForms.OfType<InputBox>().FirstOrDefault(f => f.Visible)))) != null);
+            var seen = new List<string>();
+            foreach (string name in names)
+            {
+                _main.Invoke((MethodInvoker)(() =>
+                {
+                    ServerTests.All(box).OfType<TextBox>().First().Text = name;
+                    ((IButtonControl)ServerTests.All(box).First(c => c.Name == "btnOK")).PerformClick();
+                }));
+                Thread.Sleep(500);
+                seen.Add((string)_main.Invoke((Func<string>)(() => box.Visible ? ServerTests.All(box).First(c => c.Name == "lblError").Text : "closed")));
+            }
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle);
+            return seen.ToArray();
         }
 
         public void Stop()

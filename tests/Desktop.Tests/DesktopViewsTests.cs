@@ -83,12 +83,12 @@ namespace Desktop.Tests
                     Find<TextBox>(f, "txtPassword").Text = "secret1";
                     Find<TextBox>(f, "txtConfirm").Text = "secret1";
                     Click("btnLoginCreate")(f);
-                    errors.Add(Find<Label>(f, "lblEmailError").Text);
+                    errors.Add(Find<Label>(f, "lblEmailError").Text + "|" + f.DialogResult);
                 }
             };
             Assert.Equal(new[] { typeof(NewUserAccountWizard) }, Answering(() => result = NewUserAccountWizard.Show(null, "", true, null), create, Press(DialogResult.OK)).Take(1));
-            Assert.Contains("cannot be empty", errors[0]);
-            Assert.Contains("not a valid e-mail", errors[1]);
+            Assert.Matches("cannot be empty.*[|]None", errors[0]); // refused fields keep the wizard open
+            Assert.Matches("not a valid e-mail.*[|]None", errors[1]);
             Assert.Equal(DialogResult.OK, result.DialogResult);
             Assert.Equal("bob@example.com", result.UserEmail);
             Assert.False(string.IsNullOrEmpty(result.UserToken));
@@ -271,8 +271,8 @@ namespace Desktop.Tests
             try
             {
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
-                Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "3",
-                    "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
+                Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
+                    "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
                     "NotebookAndPageForm", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
             finally
@@ -317,6 +317,14 @@ namespace Desktop.Tests
             return 0;
         }
 
+        // The pointer moves onto the item, as the mouse does; returns the list's tooltip.
+        internal static string Hover(ListView list, ListViewItem item)
+        {
+            Rectangle r = item.Bounds;
+            typeof(Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { new MouseEventArgs(MouseButtons.None, 0, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
+            return ((NotebookAndPageForm)list.FindForm()).NotebookThumbToolTip.GetToolTip(list);
+        }
+
         public string[] Run(string dataFolder, string endpoint, string certificate)
         {
             Paths.MyQuabenorFolder = dataFolder;
@@ -357,11 +365,21 @@ namespace Desktop.Tests
                     Wait(() => RecordingsTable.GetAllRecordingsForPen(known.ID).Rows.Count == 1 && com.Quabenor.Desktop.Pen.PenService.GetPenState(known.ID) == com.Quabenor.Desktop.Pen.PenState.Idle);
                     seen.Add(Ui(() => MainForm.Instance.Controls.Find("comboBoxPenSelector", true)[0].Text));
                     seen.Add(Ui(() => string.Join("|", library.NotebookLibraryList.Items.Cast<ListViewItem>().Select(i => i.Text))));
+
+                    // "New Custom Notebook": selected, no notebook command is on; activated, it asks for the name and shows the new notebook
+                    library.BeginInvoke((MethodInvoker)(() => Activate(library.NotebookLibraryList, library.NotebookLibraryList.Items.Cast<ListViewItem>().First(i => i.Text == "New Custom Notebook"))));
+                    Form name = Modal(f => f is InputBox);
+                    seen.Add(Ui(() => library.deleteNotebookToolStripMenuItem.Enabled + "/" + library.RenameNotebookContextMenuToolStripMenuItem.Enabled));
+                    Ui(() => { ServerTests.All(name).OfType<TextBox>().First().Text = "Trip"; ((IButtonControl)ServerTests.All(name).First(c => c.Name == "btnOK")).PerformClick(); return 0; });
+                    Wait(() => Ui(() => library.NotebookLibraryList.Items.Count) == 3);
+                    seen.Add(Ui(() => NotebookTable.CreateInstance().GetRow(library.CurrentViewManager.CurrentlyViewedNotebookID ?? -1).Name));
+
                     Ui(() => Activate(library.NotebookLibraryList, library.NotebookLibraryList.Items.Cast<ListViewItem>().First(i => i.Text.StartsWith("Meeting"))));
                     Wait(() => Ui(() => library.NotebookThumbnailList.Items.Count) == 3);
                     seen.Add(Ui(() => library.NotebookThumbnailList.Items.Count).ToString());
 
-                    // the page viewer: the first page, next, previous, zoom in twice
+                    // the page viewer: the pointer over the first page (a synced page: no tooltip), a double-click on it, next, previous, zoom in twice
+                    seen.Add(Ui(() => Hover(library.NotebookThumbnailList, library.NotebookThumbnailList.Items[0].Item)));
                     Ui(() => Activate(library.NotebookThumbnailList, library.NotebookThumbnailList.Items[0].Item));
                     Wait(() => Ui(() => library.CurrentViewManager.CurrentlyViewedPageID) != null);
                     foreach (Action step in new Action[] { () => { }, library.singlePageNavBar.btnNext.PerformClick, library.singlePageNavBar.btnPrev.PerformClick,
@@ -372,12 +390,11 @@ namespace Desktop.Tests
                         seen.Add(Ui(() => library.singlePageNavBar.CurrentPage + "@" + library.PageViewer.FitToPageZoomLevel));
                     }
 
-                    // the recordings: the selection outlasts a change of the recording; Play plays it
+                    // the recordings: the pen's recording is selected as the view opens, and Play is on; the selection outlasts a change of the recording; Play plays it
                     seen.Add(View("recordingsMenuItem"));
                     var recordings = (RecordingsForm)MainForm._viewController.CurrentViewForm;
                     var grid = (com.Quabenor.Desktop.CustomControls.DataControls.RecordingsGridView)recordings.Controls[0];
-                    Ui(() => { grid.ClearSelection(); return grid.Rows[0].Selected = true; });
-                    seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));
+                    seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count + " " + recordings.gridViewContextMenu.Items[0].Enabled));
                     RecordingsTable.CreateInstance().UpdateItem(RecordingsTable.CreateInstance().GetRow(grid.SelectedSessionIDs[0]));
                     Thread.Sleep(500);
                     seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));

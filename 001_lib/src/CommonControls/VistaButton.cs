@@ -261,14 +261,6 @@ namespace com.Quabenor.Common.Controls.UI
             Invalidate();
         }
 
-        protected override void OnClick(EventArgs e)
-        {
-            Form form = FindForm();
-            if (form != null && DialogResult != DialogResult.None)
-                form.DialogResult = DialogResult;
-            base.OnClick(e);
-        }
-
         public void NotifyDefault(bool value)
         {
         }

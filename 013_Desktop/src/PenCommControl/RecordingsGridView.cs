@@ -86,9 +86,9 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             _selectedSessionIDList.Clear();
             foreach (DataGridViewRow row in ((RecordingsGridView)sender).SelectedRows)
             {
-                if (null != row.Tag)
+                if (null != row.DataBoundItem)
                 {
-                    _selectedSessionIDList.Add(((RecordingsGridDataItem) row.Tag).ID);
+                    _selectedSessionIDList.Add(((RecordingsGridDataItem) row.DataBoundItem).ID);
                 }
             }
         }

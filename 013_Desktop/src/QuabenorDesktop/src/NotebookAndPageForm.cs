@@ -361,7 +361,7 @@ namespace com.Quabenor.Desktop.Views
                 long notebookID = CurrentViewManager.CurrentlyViewedNotebookID ?? -1;
                 //only notebooks from cache notebooks, do not contain custom objects from another notebook
                 NotebookModel notebook = NotebookTable.CreateInstance().GetRow(notebookID);
-                if ((notebook != null) && (notebook.State == NotebookModel.NotebookState.Current))
+                if ((notebook != null) && (notebook.State == NotebookModel.NotebookState.Custom))
                 {
                     DesktopListViewItemData diData = ((DesktopListViewItemData)item.Tag);
 

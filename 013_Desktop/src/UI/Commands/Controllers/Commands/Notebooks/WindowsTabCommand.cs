@@ -8,7 +8,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 {
     /// <summary>
     /// A command on the item selected in a list of one of the Notebook and Page form's tabs;
-    /// it can execute while that tab is shown and its list has a selection.
+    /// it can execute while that tab is shown and the item selected in its list is a notebook (its Tag the notebook's ID).
     /// </summary>
     public abstract class WindowsTabCommand : WindowsCommand
     {
@@ -34,7 +34,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
         public override bool CalculateCanExecute()
         {
-            return NbForm.GetCurrentViewedTab() == _tab && SelectedTabItem != null;
+            return NbForm.GetCurrentViewedTab() == _tab && SelectedTabItem != null && SelectedTabItem.Tag is long;
         }
     }
 }
