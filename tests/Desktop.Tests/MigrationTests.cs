@@ -18,7 +18,7 @@ namespace Desktop.Tests
         private static readonly string[] Serials = { "AYE-AAA-BBB-01", "AYE-AAA-BBB-02" };
         private readonly string _root = Path.Combine(Path.GetTempPath(), "migration-" + Guid.NewGuid().ToString("N"));
         private string Old { get { return Path.Combine(_root, "old"); } }
-        private string Dest { get { return Path.Combine(_root, "local", "Quabenor", "Desktop"); } }
+        private string Dest { get { return Path.Combine(_root, "home", ".local", "share", "Quabenor", "Desktop"); } } // the default: under HOME
 
         public void Dispose()
         {
@@ -105,7 +105,7 @@ namespace Desktop.Tests
             string tool = Path.Combine(Path.GetDirectoryName(typeof(MigrationTests).Assembly.Location), "MigrationTool.exe");
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + tool + "\" " + arguments) { UseShellExecute = false };
             start.EnvironmentVariables["HOME"] = Path.Combine(_root, "home");
-            start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(_root, "local");
+            start.EnvironmentVariables.Remove("XDG_DATA_HOME");
             return Process.Start(start);
         }
 

@@ -84,8 +84,8 @@ namespace com.Quabenor.Desktop.Utilities.FileSystem
         {
             switch (folder)
             {
-                case SpecialFolder.MyDocuments:
-                    return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                case SpecialFolder.MyDocuments: // Mono gives $HOME, which holds the data folder; take $HOME/Documents, kept apart from it as on Windows
+                    return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Environment.OSVersion.Platform == PlatformID.Unix ? "Documents" : "");
                 case SpecialFolder.Executable:
                     return AppDomain.CurrentDomain.BaseDirectory;
                 case SpecialFolder.MyQuabenor:
