@@ -1,6 +1,7 @@
 // Stand-in for the GalvoNia account and update server that GalvoNia (015) calls: XML-RPC "ld.submitAction"(action, header)
 // at <endpoint>UserService, PenService, FileService and ApplicationService, on 127.0.0.1 over HTTP, or HTTPS on the same
-// port (GalvoNia always logs in over HTTPS; the certificate, server.pfx, is self-signed for 127.0.0.1 and localhost).
+// port (GalvoNia always logs in over HTTPS; the certificate, server.pfx, is self-signed for galvonia.quabenor.com, localhost
+// and 127.0.0.1; server.pem beside it is its certificate).
 // Accounts (e-mail addresses in lower case), logins, pen registrations and notifications live in memory; uploaded files are stored under
 // <data>/uploads/<email>/<type>/. Desktop updates come from <updates>/<platform>/<version>[-mandatory].<ext> and pen
 // applications from <updates>/penapps/*.app (key=value lines, PenApplication member names); no folder, none offered.
