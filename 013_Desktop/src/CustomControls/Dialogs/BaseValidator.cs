@@ -25,7 +25,7 @@ namespace com.Quabenor.Common.Controls.Dialogs
             _controlToValidate = controlToValidate;
             _messageControl = messageControl;
             controlToValidate.TextChanged += (sender, e) => Check(true);
-            controlToValidate.Validating += (sender, e) => e.Cancel = !Check(false);
+            controlToValidate.Validating += (sender, e) => e.Cancel = controlToValidate.Enabled && !Check(false); // a field that is off (the login's confirm box) holds nothing to check
         }
 
         private bool Check(bool validatingOnKeypress)
