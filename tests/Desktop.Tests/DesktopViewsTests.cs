@@ -93,6 +93,17 @@ namespace Desktop.Tests
             Assert.Equal("bob@example.com", result.UserEmail);
             Assert.False(string.IsNullOrEmpty(result.UserToken));
             Assert.True(UserLoginService.LoginWithPassword("bob@example.com", "secret1").Success);
+
+            // the account signs in as an existing one (its confirm box, off, holds nothing to check); a refusal would keep the wizard open
+            Answering(() => result = NewUserAccountWizard.Show(null, "", true, null), f =>
+            {
+                Find<TextBox>(f, "txtEmail").Text = "bob@example.com";
+                Find<TextBox>(f, "txtPassword").Text = "secret1";
+                Click("btnLoginCreate")(f);
+                if (f.DialogResult == DialogResult.None)
+                    f.DialogResult = DialogResult.Abort;
+            });
+            Assert.Equal(DialogResult.OK, result.DialogResult);
         }
 
         [Fact]
