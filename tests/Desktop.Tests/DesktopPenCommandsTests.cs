@@ -207,11 +207,7 @@ namespace Desktop.Tests
             var seen = new List<string>();
             foreach (string name in names)
             {
-                _main.Invoke((MethodInvoker)(() =>
-                {
-                    ServerTests.All(box).OfType<TextBox>().First().Text = name;
-                    ((IButtonControl)ServerTests.All(box).First(c => c.Name == "btnOK")).PerformClick();
-                }));
+                _main.Invoke((MethodInvoker)(() => ServerTests.TypeAndClickOK(box, name)));
                 Thread.Sleep(500);
                 seen.Add((string)_main.Invoke((Func<string>)(() => box.Visible ? ServerTests.All(box).First(c => c.Name == "lblError").Text : "closed")));
             }

@@ -112,12 +112,9 @@ namespace Desktop.Tests
             string refusal = null;
             Action<Form> emptyThenGood = f =>
             {
-                TextBox box = All(f).OfType<TextBox>().First();
-                box.Text = "";
-                Click("btnOK")(f);
+                TypeAndClickOK(f, "");
                 refusal = Find<Label>(f, "lblError").Text;
-                box.Text = "Trip notes";
-                Click("btnOK")(f);
+                TypeAndClickOK(f, "Trip notes");
             };
             InputBox.InputBoxDialogResult result = null;
             Answering(() => result = VirtualNotebookNameDialog.Show(null), emptyThenGood);
@@ -381,7 +378,7 @@ namespace Desktop.Tests
                     library.BeginInvoke((MethodInvoker)(() => Activate(library.NotebookLibraryList, library.NotebookLibraryList.Items.Cast<ListViewItem>().First(i => i.Text == "New Custom Notebook"))));
                     Form name = Modal(f => f is InputBox);
                     seen.Add(Ui(() => library.deleteNotebookToolStripMenuItem.Enabled + "/" + library.RenameNotebookContextMenuToolStripMenuItem.Enabled));
-                    Ui(() => { ServerTests.All(name).OfType<TextBox>().First().Text = "Trip"; ((IButtonControl)ServerTests.All(name).First(c => c.Name == "btnOK")).PerformClick(); return 0; });
+                    Ui(() => { ServerTests.TypeAndClickOK(name, "Trip"); return 0; });
                     Wait(() => Ui(() => library.NotebookLibraryList.Items.Count) == 3);
                     seen.Add(Ui(() => NotebookTable.CreateInstance().GetRow(library.CurrentViewManager.CurrentlyViewedNotebookID ?? -1).Name));
 

@@ -40,6 +40,13 @@ namespace Desktop.Tests
             return (T)All(c).First(x => x.Name == name);
         }
 
+        // Types the text into the dialog's first text box and clicks its OK button, as a user does.
+        internal static void TypeAndClickOK(Form dialog, string text)
+        {
+            All(dialog).OfType<TextBox>().First().Text = text;
+            ((IButtonControl)All(dialog).First(c => c.Name == "btnOK")).PerformClick();
+        }
+
         // Answers the modal dialogs that open while running, one answer a dialog, in order; returns the dialogs' types.
         protected static List<Type> Answering(Action run, params Action<Form>[] answers)
         {

@@ -34,7 +34,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
         public override bool CalculateCanExecute()
         {
-            return NbForm.GetCurrentViewedTab() == _tab && SelectedTabItem != null && SelectedTabItem.Tag is long;
+            return NbForm.GetCurrentViewedTab() == _tab && SelectedTabItem?.Tag is long;
         }
     }
 }
