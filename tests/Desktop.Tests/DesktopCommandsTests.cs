@@ -269,9 +269,17 @@ namespace Desktop.Tests
             run(ArchiveNotebook.CommandName);
             Assert.Equal(NotebookModel.NotebookState.Archived, NotebookTable.CreateInstance().GetRow(diary.ID).State);
 
-            var args = new DeleteNotebook.DeleteNotebookArgs { NotebooksToRemove = new List<NotebookModel> { custom }, ShowConfirmDialog = false };
-            view._commandController.ExecuteCommand(DeleteNotebook.CommandName, new WindowsCommandArguments(view, args));
-            Assert.Null(NotebookTable.CreateInstance().GetRow(custom.ID));
+            // Delete Notebook on the selected custom, then archived, notebook: No keeps it, Yes deletes it (then says so)
+            foreach (long notebook in new[] { custom.ID, diary.ID })
+            {
+                Select(view.NotebookLibraryList, notebook);
+                Assert.Single(Answering(() => run(DeleteNotebook.CommandName), Press(DialogResult.No)));
+                Assert.NotNull(NotebookTable.CreateInstance().GetRow(notebook));
+                Assert.Equal(2, Answering(() => run(DeleteNotebook.CommandName), Press(DialogResult.Yes), Press(DialogResult.OK)).Count);
+                Assert.Null(NotebookTable.CreateInstance().GetRow(notebook));
+                Pump(() => !view.NotebookLibraryList.Items.Cast<ListViewItem>().Any(i => i.Tag is long && (long)i.Tag == notebook));
+                Assert.DoesNotContain(view.NotebookLibraryList.Items.Cast<ListViewItem>(), i => i.Tag is long && (long)i.Tag == notebook);
+            }
         }
             [Fact]
         public void PageCommandsNavigateAndSwitchBetweenPageAndNotebookView()

@@ -56,7 +56,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         {
             bool deleteAudio = false; // don't delete any audio by default...
             if (notebook.State != NotebookModel.NotebookState.Pencast
-                && notebook.State != NotebookModel.NotebookState.Pencast)
+                && notebook.State != NotebookModel.NotebookState.Custom)
             {
                 // check if the notebook has audio
                 if (AudioDataManager.GetNotebookHasRecordings(notebook.ID))
@@ -152,7 +152,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         private void RemoveSelectedNotebooks(NotebookAndPageForm form)
         {
             List<NotebookModel> normalNotebooksToRemove =
-                form.GetSelectedNotebooks(NotebookModel.NotebookState.Current);
+                form.GetSelectedNotebooks().FindAll(notebook => notebook.State != NotebookModel.NotebookState.Pencast);
             List<NotebookModel> pencastNotebooksToRemove = form.GetSelectedNotebooks(NotebookModel.NotebookState.Pencast);
 
             normalNotebooksToRemove.AddRange(pencastNotebooksToRemove);
