@@ -130,6 +130,20 @@ namespace Desktop.Tests
             });
         }
 
+        // Debug > Set Pen Date Time: the pen's user time, a day behind, becomes the computer's clock (ms since 1970, local time)
+        [Fact]
+        public void SetPenDateTimeSetsThePensUserTimeFromTheComputersClock()
+        {
+            Started(desk =>
+            {
+                File.AppendAllText(Path.Combine(_dir, "pen", "pen.ini"), "\nUserTimeOffset=-86400000");
+                desk.Dock();
+                Assert.Empty(desk.Click("SetPenDateTime"));
+                long offset = long.Parse(File.ReadAllLines(Path.Combine(_dir, "pen", "pen.ini")).Single(l => l.StartsWith("UserTimeOffset=")).Substring(15));
+                Assert.InRange(offset - (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMilliseconds, -5000, 5000);
+            });
+        }
+
         [Fact]
         public void AGroupThatDoesNotFitOnThePenIsNotInstalled()
         {
@@ -225,7 +239,9 @@ namespace Desktop.Tests
 
         private ToolStripMenuItem Item(string field)
         {
-            return (ToolStripMenuItem)typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_main);
+            FieldInfo menu = typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance);
+            object debug = typeof(MainForm).GetField("_debugOnlyDesignerCode", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return (ToolStripMenuItem)(menu != null ? menu.GetValue(_main) : debug.GetType().GetField(field).GetValue(debug));
         }
 
         public bool Enabled(string field)

@@ -1,3 +1,4 @@
+using System;
 using com.Quabenor.Desktop.Pen;
 using com.Quabenor.Desktop.Services;
 using com.Quabenor.Desktop.Utilities.Commands;
@@ -47,6 +48,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         /// <returns></returns>
         protected override object DoExecute(WindowsCommandArguments param)
         {
+            PenService.SetUserTime(PenSelectorService.GetSelectedPenDatabaseID(), (ulong)DateTime.Now.Subtract(new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds);
             return null;
         }
 
