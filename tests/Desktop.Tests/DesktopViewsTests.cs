@@ -279,9 +279,11 @@ namespace Desktop.Tests
             try
             {
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
-                Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
+                Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm",
+                    "Print|View Page Source|Custom Notebooks|Upload Pages|Export Pages|Delete Pages|Archive Notebook|Delete Notebook|Exit > Create Custom Notebook|Add Pages To", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
                     "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
-                    "NotebookAndPageForm", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
+                    "NotebookAndPageForm",
+                    "Delete Pages|Export Pages|Upload Pages|Custom Notebooks|View Page Source|Archive Notebook|Delete Notebook|Print|Exit > Create Custom Notebook|Add Pages To", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
             finally
             {
@@ -325,6 +327,20 @@ namespace Desktop.Tests
             return 0;
         }
 
+        // The File menu as it opens: its entries as shown ("" for a row drawn blank), and Custom Notebooks' own.
+        private static string FileMenu()
+        {
+            var file = (ToolStripMenuItem)typeof(MainForm).GetField("fileToolStripMenuItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MainForm.Instance);
+            return Ui(() =>
+            {
+                file.ShowDropDown();
+                string entries = string.Join("|", file.DropDownItems.Cast<ToolStripItem>().Where(i => i.Available && !(i is ToolStripSeparator)).Select(i => i.Visible ? i.Text : ""));
+                file.HideDropDown();
+                var custom = file.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Name == "customNotebooksToolStripMenuItem");
+                return entries + " > " + string.Join("|", custom.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+            });
+        }
+
         // The pointer moves onto the item, as the mouse does; returns the list's tooltip.
         internal static string Hover(ListView list, ListViewItem item)
         {
@@ -363,6 +379,7 @@ namespace Desktop.Tests
                     seen.Add(system.UserEmail);
                     var library = (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
                     seen.Add(library.GetType().Name);
+                    seen.Add(FileMenu());
 
                     // the user's pen, registered to the account, docks with a notebook and a Paper Replay session
                     PenModel known = PenTable.CreateInstance().CreateRow();
@@ -417,6 +434,7 @@ namespace Desktop.Tests
                     Ui(() => signIn.DialogResult = DialogResult.Cancel);
                     Thread.Sleep(500);
                     seen.Add(View("pageViewerMenuItem"));
+                    seen.Add(FileMenu());
                     seen.Add(Ui(() => library.lsAudioBar1.Controls.OfType<Button>().Last().Text + library.lsAudioBar1.Controls.OfType<Label>().Single().Text.Substring(8)));
                 }
                 catch (Exception e)

@@ -102,6 +102,7 @@ namespace com.Quabenor.Desktop.Views
             fileToolStripmenuItem.DropDownItems.Add(fileDeletePageToolStripMenuItem);
             fileToolStripmenuItem.DropDownItems.Add(fileExportToolStripmenuItem);
             fileToolStripmenuItem.DropDownItems.Add(fileUploadToolStripmenuItem);
+            LibraryMenu.Items.Remove(customNotebooksToolStripMenuItem); // as Add does on Windows: Mono's keeps it in both menus, and LibraryMenu's layout takes it back
             fileToolStripmenuItem.DropDownItems.Add(customNotebooksToolStripMenuItem);
             fileToolStripmenuItem.DropDownItems.Add(fileViewPageSourceToolStripMenuItem);
             fileToolStripmenuItem.DropDownItems.Add(printToolStripmenuItem);
