@@ -280,10 +280,10 @@ namespace Desktop.Tests
             {
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
                 Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm",
-                    "Print|View Page Source|Custom Notebooks|Upload Pages|Export Pages|Delete Pages|Archive Notebook|Delete Notebook|Exit > Create Custom Notebook|Add Pages To", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
+                    "Print|View Page Source|Custom Notebooks|Upload Pages|Export Pages|Delete Pages|Archive Notebook|Delete Notebook|Exit > Create Custom Notebook|Add Pages to Custom Notebook", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
                     "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
                     "NotebookAndPageForm",
-                    "Delete Pages|Export Pages|Upload Pages|Custom Notebooks|View Page Source|Archive Notebook|Delete Notebook|Print|Exit > Create Custom Notebook|Add Pages To", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
+                    "Delete Pages|Export Pages|Upload Pages|Custom Notebooks|View Page Source|Archive Notebook|Delete Notebook|Print|Exit > Create Custom Notebook|Add Pages to Custom Notebook", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
             finally
             {
