@@ -280,7 +280,7 @@ namespace Desktop.Tests
             {
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
                 Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
-                    "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
+                    "1,2", "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
                     "NotebookAndPageForm", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
             finally
@@ -331,6 +331,21 @@ namespace Desktop.Tests
             Rectangle r = item.Bounds;
             typeof(Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { new MouseEventArgs(MouseButtons.None, 0, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
             return ((NotebookAndPageForm)list.FindForm()).NotebookThumbToolTip.GetToolTip(list);
+        }
+
+        // A click of the button on the item as the mouse gives it: the button-down and button-up messages queued together to the
+        // control that takes the mouse in Mono's ListView (its item control).
+        private static int MouseClick(ListView list, ListViewItem item, MouseButtons button)
+        {
+            var items = (Control)typeof(ListView).GetField("item_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
+            Rectangle r = item.Bounds;
+            Point p = items.PointToClient(list.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2)));
+            Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            int down = button == MouseButtons.Left ? 0x201 : 0x204; // WM_LBUTTONDOWN or WM_RBUTTONDOWN; the button-up is the next message
+            post.Invoke(null, new object[] { items.Handle, Enum.ToObject(msg, down), (IntPtr)(button == MouseButtons.Left ? 1 : 2), (IntPtr)((p.Y << 16) | p.X) });
+            post.Invoke(null, new object[] { items.Handle, Enum.ToObject(msg, down + 1), IntPtr.Zero, (IntPtr)((p.Y << 16) | p.X) });
+            return 0;
         }
 
         public string[] Run(string dataFolder, string endpoint, string certificate)
@@ -385,6 +400,21 @@ namespace Desktop.Tests
                     Ui(() => Activate(library.NotebookLibraryList, library.NotebookLibraryList.Items.Cast<ListViewItem>().First(i => i.Text.StartsWith("Meeting"))));
                     Wait(() => Ui(() => library.NotebookThumbnailList.Items.Count) == 3);
                     seen.Add(Ui(() => library.NotebookThumbnailList.Items.Count).ToString());
+
+                    // a left click on the first page (selected as the notebook opens: Mono begins a label edit), the second added to the
+                    // selection as a Ctrl+click does, a right-click on the first: its menu adds both pages to the custom notebook
+                    DesktopListView thumbs = library.NotebookThumbnailList;
+                    Ui(() => MouseClick(thumbs, thumbs.Items[0].Item, MouseButtons.Left));
+                    Thread.Sleep(500);
+                    Ui(() => { thumbs.Items[1].Item.Selected = true; return MouseClick(thumbs, thumbs.Items[0].Item, MouseButtons.Right); });
+                    Wait(() => Ui(() => library.ThumbnailContextMenu.Visible));
+                    library.BeginInvoke((MethodInvoker)library.addToVirtualNotebookToolStripMenuItem.PerformClick);
+                    Form add = Modal(f => f is SelectVirtualNotebookDialog);
+                    ListView custom = Ui(() => ServerTests.All(add).OfType<ListView>().Single());
+                    long trip = Ui(() => { custom.Items[0].Checked = true; ((IButtonControl)ServerTests.All(add).First(c => c.Name == "btnOK")).PerformClick(); return (long)custom.Items[0].Tag; });
+                    Wait(() => PageTable.GetPageCountForNotebook(trip) == 2);
+                    seen.Add(string.Join(",", new[] { 1, 2 }.Select(n => PageTable.GetPageByPageNumber(trip, n)).Select(p => PageTable.GetPage((long)p.SourceNotebookID, (long)p.SourcePageID).PageNumber)));
+                    Ui(() => thumbs.Items[1].Item.Selected = false);
 
                     // the page viewer: the pointer over the first page (a synced page: no tooltip), a double-click on it, next, previous, zoom in twice
                     seen.Add(Ui(() => Hover(library.NotebookThumbnailList, library.NotebookThumbnailList.Items[0].Item)));

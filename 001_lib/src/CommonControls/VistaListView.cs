@@ -239,6 +239,31 @@ namespace com.Quabenor.Common.Controls.UI
       #endregion
 
       #region Overrides
+      // Mono begins a label edit on a press of any button on a selected item; on a right press with one open, it ends
+      // that one by pumping messages in the middle of the press, whose button-up then clears the item Mono is still
+      // handling (a NullReferenceException in ItemsMouseDown). As on Windows, only the left button edits a label.
+      bool mLabelEditHeld;
+
+      protected override void OnMouseDown(MouseEventArgs e)
+      {
+         if (LabelEdit && e.Button != MouseButtons.Left && Type.GetType("Mono.Runtime") != null)
+         {
+            LabelEdit = false;
+            mLabelEditHeld = true;
+         }
+         base.OnMouseDown(e);
+      }
+
+      protected override void OnMouseUp(MouseEventArgs e)
+      {
+         if (mLabelEditHeld)
+         {
+            LabelEdit = true;
+            mLabelEditHeld = false;
+         }
+         base.OnMouseUp(e);
+      }
+
       protected override void WndProc(ref System.Windows.Forms.Message m)
       {
          // No group stuff ExCEPT: Windows Vista only supports this.
