@@ -5,6 +5,7 @@
 // Accounts (e-mail addresses in lower case), logins, pen registrations and notifications live in memory; uploaded files are stored under
 // <data>/uploads/<email>/<type>/. Desktop updates come from <updates>/<platform>/<version>[-mandatory].<ext> and pen
 // applications from <updates>/penapps/*.app (key=value lines, PenApplication member names); no folder, none offered.
+// The registration page that beginPenRegistration names links to ldcommand:?ACTION=COMPLETEPENREG&PENSN=<serial>&PENNAME=<name>.
 // Start: mono GalvoNiaServer.exe [port (8088)] [data folder (GalvoNiaData)] [updates folder]
 using System;
 using System.Collections;
@@ -117,7 +118,7 @@ namespace GalvoNiaServer
                     Interlocked.Increment(ref Requests);
 
                     string path = Uri.UnescapeDataString(request[1]);
-                    byte[] answer = Answer(request[0], path, headers, body, out int status);
+                    byte[] answer = Answer(request[0], path, request[1], headers, body, out int status);
                     Write(stream, "HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") + "\r\nContent-Type: "
                         + (status != 200 ? "text/plain" : path.StartsWith("/xmlrpc/") ? "text/xml" : path.StartsWith("/registerPen") ? "text/html" : "application/octet-stream")
                         + "\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
@@ -131,7 +132,7 @@ namespace GalvoNiaServer
             }
         }
 
-        byte[] Answer(string method, string path, Dictionary<string, string> headers, byte[] body, out int status)
+        byte[] Answer(string method, string path, string target, Dictionary<string, string> headers, byte[] body, out int status)
         {
             status = 200;
             string[] parts = path.Split(new[] { '/' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -143,7 +144,12 @@ namespace GalvoNiaServer
                     return Encoding.UTF8.GetBytes(Store(folder, headers["Content-Type"], body));
             }
             if (method == "GET" && parts.Length == 1 && parts[0].StartsWith("registerPen"))
-                return Encoding.UTF8.GetBytes("<html><body>Pen registration is pending: return to Quabenor Desktop.</body></html>");
+            {
+                // its link, a command to the desktop's browser (LDWebBrowser), completes the registration in the desktop
+                var query = target.Substring(target.IndexOf('?') + 1).Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+                return Encoding.UTF8.GetBytes("<html><body>Pen registration is pending: <a href=\"ldcommand:?ACTION=COMPLETEPENREG&amp;PENSN=" + query["serial"]
+                    + "&amp;PENNAME=" + query["name"] + "\">complete it in Quabenor Desktop</a>.</body></html>");
+            }
             string file = _updates != null && parts.Length == 3 && parts[0] == "files" ? Path.GetFullPath(Path.Combine(_updates, parts[1], parts[2])) : null;
             if (method == "GET" && file != null && file.StartsWith(Path.GetFullPath(_updates)) && File.Exists(file))
                 return File.ReadAllBytes(file);

@@ -6,6 +6,7 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
 using com.Quabenor.Desktop.DesktopSettings;
@@ -23,13 +24,13 @@ namespace Desktop.Tests
     // (stubs/PenCommSdk); the program runs in a domain of its own (its pen services hold static state).
     public class DesktopPenCommandsTests : ServerTests
     {
-        private void Started(Action<PenDesk> job, string unfinishedGroup = null)
+        private void Started(Action<PenDesk> job, string unfinishedGroup = null, bool registered = true)
         {
             AppDomain domain = AppDomain.CreateDomain("pen", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 PenDesk desk = (PenDesk)domain.CreateInstanceAndUnwrap(typeof(PenDesk).Assembly.FullName, typeof(PenDesk).FullName);
-                desk.Start(_dir, _server.Endpoint, _server.Certificate.GetCertHashString(), unfinishedGroup);
+                desk.Start(_dir, _server.Endpoint, _server.Certificate.GetCertHashString(), unfinishedGroup, registered);
                 try
                 {
                     job(desk);
@@ -140,9 +141,45 @@ namespace Desktop.Tests
                 Assert.False(desk.Installed("penlets/Atlas/Atlas.jar"));
             }, "Extras");
         }
+
+        // A pen not yet registered docks: Finish in the registration wizard begins the registration on the server and opens
+        // its page in the online view; the page's link (raised as the browser's navigation, as a click raises it) completes
+        // the registration, and Upload Pages then uploads the pen's page.
+        [Fact]
+        public void TheRegistrationPagesLinkCompletesThePensRegistrationAndItsPagesThenUpload()
+        {
+            Started(desk =>
+            {
+                Assert.Equal(new[] { "NewUserRegistrationWizard" }, desk.DockAnswering(DialogResult.OK));
+                // the page at the URL that the stand-in gave the program for it
+                string page = new WebClient().DownloadString(_server.Endpoint.Replace("xmlrpc/", "registerPen?serial=AYE-PEN-01&name=Kitchen%20pen"));
+                string link = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(page, "href=\"(ldcommand:[^\"]*)\"").Groups[1].Value);
+                Assert.Equal(new[] { "MessageBoxForm" }, desk.Navigate(link, DialogResult.OK));
+                Assert.Equal("True True", desk.Registered());
+                Assert.Equal(new[] { "InputBox", "MessageBoxForm" }, desk.UploadPage("Meeting page", DialogResult.OK));
+                Assert.Single(Directory.GetFiles(Path.Combine(_dir, "server", "uploads", "ann@example.com", "UserPages")));
+            }, registered: false);
+        }
+
+        // The online view's page asks, through its links, for the server's pen applications and then for one of them: the
+        // downloads-available dialog lists it, and the download, no bundle, is refused with a message.
+        [Fact]
+        public void TheOnlinePagesLinksQueryTheServerAndDownloadAnItem()
+        {
+            Started(desk =>
+            {
+                desk.Dock();
+                Directory.CreateDirectory(Path.Combine(_dir, "updates", "penapps"));
+                File.WriteAllLines(Path.Combine(_dir, "updates", "penapps", "piano.app"), new[] { "downloadName=Piano", "downloadGUID=piano", "penTypes=1", "penLocale=0",
+                    "isSystemSoftware=true", "downloadURL=" + _server.Endpoint.Replace("xmlrpc/", "files/penapps/piano.app") });
+                desk.Click("quabenorOnlineMenuItem");
+                Assert.Equal(new[] { "DownloadsAvailableDialog" }, desk.Navigate("ldcommand:?ACTION=QUERYSERVER", DialogResult.Cancel));
+                Assert.Equal(new[] { "MessageBoxForm" }, desk.Navigate("ldcommand:?ACTION=DOWNLOAD&DOWNLOADGUID=piano", DialogResult.OK));
+            });
+        }
     }
 
-    // The program's start as MainForm runs it, with a pen registered to the local user docked.
+    // The program's start as MainForm runs it, with a pen registered to the local user (or not yet registered) docked.
     public class PenDesk : MarshalByRefObject
     {
         private MainForm _main;
@@ -150,7 +187,7 @@ namespace Desktop.Tests
         private string _pen;
         private PenModel _known;
 
-        public void Start(string dir, string endpoint, string certificate, string unfinishedGroup)
+        public void Start(string dir, string endpoint, string certificate, string unfinishedGroup, bool registered)
         {
             Paths.MyQuabenorFolder = dir;
             UserSettings.Instance.Debug.ServerEndpoint = endpoint;
@@ -158,7 +195,8 @@ namespace Desktop.Tests
             SystemModel system = SystemTable.GetSystemData();
             // signed in to the server stand-in (over HTTPS: its own certificate is trusted), with the certificate that registers the pen
             ServicePointManager.ServerCertificateValidationCallback = (s, cert, chain, errors) => cert.GetCertHashString() == certificate;
-            system.UserOnlineSessionToken = UserLoginService.CreateAccount("ann@example.com", "secret").UserToken;
+            system.UserEmail = "ann@example.com";
+            system.UserOnlineSessionToken = UserLoginService.CreateAccount(system.UserEmail, "secret").UserToken;
             system.UserCertificate = "CERT";
             SystemTable.CreateInstance().UpdateItem(system);
             _known = PenTable.CreateInstance().CreateRow();
@@ -169,7 +207,7 @@ namespace Desktop.Tests
 
             _pen = Path.Combine(dir, "pen");
             Directory.CreateDirectory(Path.Combine(_pen, "penlets"));
-            File.WriteAllText(Path.Combine(_pen, "pen.ini"), "PenID=AYE-PEN-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=CERT\n0x8011=Kitchen pen");
+            File.WriteAllText(Path.Combine(_pen, "pen.ini"), "PenID=AYE-PEN-01\nPenSize=1000000\nMemorySystem=1000\nSoftwareRev=PULSE-020200\nSoftwareSvnRev=456\n0x8010=" + (registered ? "CERT" : "") + "\n0x8011=Kitchen pen");
             File.WriteAllText(Path.Combine(_pen, "debug.log"), "java: boot\npanic at 0x10");
             string notebook = Path.Combine(_pen, "notebooks", "0x0A1B");
             Directory.CreateDirectory(Path.Combine(notebook, "data", "0"));
@@ -331,6 +369,34 @@ namespace Desktop.Tests
         {
             ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Idle && NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current) != null);
             return File.Exists(Path.Combine(_pen, file));
+        }
+
+        // The online view's page navigates to the URL (a link clicked): the browser's Navigating event, answering the dialogs.
+        // The browser is looked for once it is initialized (its Initialize, which pumps messages, turns its context menu off).
+        public string[] Navigate(string url, params object[] answers)
+        {
+            Func<LDWebBrowser> browser = () => (LDWebBrowser)_main.Invoke((Func<LDWebBrowser>)(() => ServerTests.All(MainForm._viewController.CurrentViewForm).OfType<LDWebBrowser>().FirstOrDefault(b => !b.IsWebBrowserContextMenuEnabled)));
+            ProgramStart.Wait(() => browser() != null);
+            return Answering(() => _main.BeginInvoke((MethodInvoker)(() => typeof(WebBrowser).GetMethod("OnNavigating", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(browser(), new object[] { new WebBrowserNavigatingEventArgs(new Uri(url), "") }))), answers);
+        }
+
+        // Whether the pen holds the signed-in user's certificate, and whether its row is registered.
+        public string Registered()
+        {
+            string cert = SystemTable.GetUserCertificate();
+            return (File.ReadAllLines(Path.Combine(_pen, "pen.ini")).Contains("0x8010=" + cert) && cert.Length > 0) + " " + (PenTable.CreateInstance().GetRow(_known.ID).UserCertificate == cert);
+        }
+
+        // The pen's synced page shown in the library, and its Upload button clicked.
+        public string[] UploadPage(params object[] answers)
+        {
+            NotebookModel notebook = null;
+            ProgramStart.Wait(() => (notebook = NotebookTable.GetNotebookByGuidAndCopyAndState(_known.ID, "0x0A1B", 0, NotebookModel.NotebookState.Current)) != null);
+            _main.Invoke((MethodInvoker)Item("pageViewerMenuItem").PerformClick);
+            var view = (NotebookAndPageForm)MainForm._viewController.CurrentViewForm;
+            _main.Invoke((MethodInvoker)(() => view.ViewPage(notebook.ID, PageTable.GetPagesForNotebook(notebook.ID).Rows.Values.First().ID, null)));
+            return Answering(() => _main.BeginInvoke((MethodInvoker)(() => view._commandController.CmdUploadPages.ExecuteEvent(view.btnUploadPages, EventArgs.Empty))), answers);
         }
 
         public string[] PenNames()

@@ -1,6 +1,10 @@
 using System.Windows.Forms;
+using com.Quabenor.Desktop.Controllers;
+using com.Quabenor.Desktop.Controllers.WebStoreDownload;
 using com.Quabenor.Desktop.CustomControls;
 using com.Quabenor.Desktop.CustomControls.DataControls;
+using com.Quabenor.Desktop.Resources.Strings;
+using com.Quabenor.Desktop.Services;
 
 namespace com.Quabenor.Desktop.Views
 {
@@ -47,8 +51,29 @@ namespace com.Quabenor.Desktop.Views
                 Controls.Add(_browser);
                 _browser.BringToFront();
                 _browser.Initialize();
+                _browser.UrlCommandReceived += Browser_UrlCommandReceived;
             }
             _browser.Navigate(url);
+        }
+
+        /// <summary>
+        /// The page's ldcommand: links: complete the pen's registration, download a web-store item, query the server for available items.
+        /// </summary>
+        private void Browser_UrlCommandReceived(object sender, UrlCommandReceivedEventArgs e)
+        {
+            switch (e.Action)
+            {
+                case LDWebBrowser.LDCommandAction.CompletePenReg:
+                    bool registered = PenRegistrationService.CompleteRegisterPen(e.PropertyList["PENSN"], System.Web.HttpUtility.UrlDecode(e.PropertyList["PENNAME"]));
+                    Dialogs.StandardDialog.Show(registered ? Strings.REGISTER_PEN_SUCCESS : Strings.REGISTER_PEN_FAILURE, MessageBoxButtons.OK, MainForm.Instance, "");
+                    break;
+                case LDWebBrowser.LDCommandAction.Download:
+                    WebStoreDownloadController.DownloadItem(e.PropertyList["DOWNLOADGUID"], true);
+                    break;
+                case LDWebBrowser.LDCommandAction.QueryServer:
+                    UpdateCheckController.Instance.CheckForPenDownloadAsync(true, true);
+                    break;
+            }
         }
     }
 }
