@@ -108,6 +108,15 @@ namespace Desktop.Tests
             SystemTable.CreateInstance().UpdateItem(system);
         }
 
+        // Signed in, the selected pen registered to the account (its certificate set), as uploads need.
+        private static void SignInWithRegisteredPen(string email, string serial)
+        {
+            SignIn(email);
+            PenModel pen = SelectNewPen(serial);
+            pen.UserCertificate = "cert";
+            PenTable.CreateInstance().UpdateItem(pen);
+        }
+
         private static PenModel SelectNewPen(string serial)
         {
             PenModel pen = PenTable.CreateInstance().CreateRow();
@@ -552,10 +561,7 @@ namespace Desktop.Tests
         [Fact]
         public void UploadPagesSendsTheNamedPencastToTheServer()
         {
-            SignIn("fay@example.com");
-            PenModel pen = SelectNewPen("AYE-8");
-            pen.UserCertificate = "cert";
-            PenTable.CreateInstance().UpdateItem(pen);
+            SignInWithRegisteredPen("fay@example.com", "AYE-8");
             FileSystemDataServices.TransferFromFileSystem(NotebookFile());
             NotebookAndPageForm view = NotebookView();
             view.ViewPage(FieldNotes().ID, PageTable.GetPageByPageNumber(FieldNotes().ID, 1).ID, null);
@@ -635,10 +641,7 @@ namespace Desktop.Tests
         [Fact]
         public void UploadSessionSendsTheRecordingAsAPencast()
         {
-            SignIn("gus@example.com");
-            PenModel pen = SelectNewPen("AYE-9");
-            pen.UserCertificate = "cert";
-            PenTable.CreateInstance().UpdateItem(pen);
+            SignInWithRegisteredPen("gus@example.com", "AYE-9");
             RecordingsModel recording;
             NotebookAndPageForm view;
             Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
