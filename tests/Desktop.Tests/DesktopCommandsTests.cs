@@ -231,6 +231,8 @@ namespace Desktop.Tests
             Assert.NotEqual(IntPtr.Zero, view.NotebookLibraryList.Handle);
             Assert.NotEqual(IntPtr.Zero, view.NotebookThumbnailList.Handle);
             view.PageViewer.CurrentPageItem = null; // the form outlives each test's database
+            view.Uninitialize(); // and, shown already, would still watch the last one's tables
+            view.Initialize();
             return view;
         }
 
@@ -289,6 +291,23 @@ namespace Desktop.Tests
                 Pump(() => !view.NotebookLibraryList.Items.Cast<ListViewItem>().Any(i => i.Tag is long && (long)i.Tag == notebook));
                 Assert.DoesNotContain(view.NotebookLibraryList.Items.Cast<ListViewItem>(), i => i.Tag is long && (long)i.Tag == notebook);
             }
+        }
+
+        // A notebook opened from the library selects its first page: Delete Pages follows the notebook opened (a custom notebook's
+        // pages can be deleted, a pen's current notebook's cannot), whichever was viewed before.
+        [Fact]
+        public void DeletePagesFollowsTheNotebookOpenedFromTheLibrary()
+        {
+            NotebookModel ideas = AddNotebook("Project ideas", NotebookModel.NotebookState.Current, 1, 2);
+            NotebookModel keepers = AddNotebook("Keepers", NotebookModel.NotebookState.Custom, 1);
+            NotebookAndPageForm view = NotebookView();
+            Func<NotebookModel, string> open = notebook =>
+            {
+                Select(view.NotebookLibraryList, notebook.ID);
+                ProgramStart.Activate(view.NotebookLibraryList, view.NotebookLibraryList.SelectedItems[0]);
+                return view.NotebookThumbnailList.SelectedItems.Count + " " + view.deletePagesToolStripMenuItem.Enabled;
+            };
+            Assert.Equal(new[] { "1 False", "1 True", "1 False" }, new[] { ideas, keepers, ideas }.Select(open));
         }
             [Fact]
         public void PageCommandsNavigateAndSwitchBetweenPageAndNotebookView()

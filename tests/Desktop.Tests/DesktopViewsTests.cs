@@ -320,7 +320,7 @@ namespace Desktop.Tests
             return Ui(() => MainForm._viewController.CurrentViewForm.GetType().Name);
         }
 
-        private static int Activate(ListView list, ListViewItem item)
+        internal static int Activate(ListView list, ListViewItem item)
         {
             item.Selected = true;
             typeof(ListView).GetMethod("OnItemActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });

@@ -483,6 +483,7 @@ namespace com.Quabenor.Desktop.Views
                 _desktopThumbnailViewer.CurrentNotebook = notebookID;
                 return;
             }
+            _desktopThumbnailViewer.CurrentNotebook = notebookID;
 
             if (selectedPageID.HasValue)
             {
@@ -513,8 +514,6 @@ namespace com.Quabenor.Desktop.Views
 
             // Turn on searching ghost text if termsGhost text is there
             SetSearchGhostTest();
-
-            _desktopThumbnailViewer.CurrentNotebook = notebookID;
         }
 
         private void NotebookThumbnailList_BeforeLabelEdit(object sender, LabelEditEventArgs e)
