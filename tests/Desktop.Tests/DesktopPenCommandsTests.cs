@@ -59,6 +59,19 @@ namespace Desktop.Tests
             });
         }
 
+        // Docked, the pen can't be removed; undocked, it can (the pen commands follow the pen selector's redrawn entry).
+        [Fact]
+        public void RemovePenTurnsOnWhenThePenIsUndocked()
+        {
+            Started(desk =>
+            {
+                desk.Dock();
+                Assert.False(desk.Enabled("removeSmartpenToolStripMenuItem"));
+                desk.Undock();
+                Assert.True(desk.Enabled("removeSmartpenToolStripMenuItem"));
+            });
+        }
+
         // A pen without a name on the desktop: the box that asks for one on dock refuses an empty name and stays open.
         [Fact]
         public void ThePenNameBoxOnDockRefusesAnEmptyNameAndTakesAGoodOne()
@@ -267,10 +280,15 @@ namespace Desktop.Tests
             return seen.ToArray();
         }
 
-        public void Stop()
+        public void Undock()
         {
             Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
-            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Unknown); // undocked before the window closes
+            ProgramStart.Wait(() => PenService.GetPenState(_known.ID) == PenState.Unknown);
+        }
+
+        public void Stop()
+        {
+            Undock(); // undocked before the window closes
             _main.Invoke((MethodInvoker)_main.Close);
             _ui.Join(10000);
         }

@@ -1173,7 +1173,7 @@ namespace com.Quabenor.Desktop.Views
                 {
                     UpdatePenCommands();
                 }
-                if (e.NewState == Pen.PenState.Verified)
+                if (e.NewState == Pen.PenState.Verified || e.NewState == Pen.PenState.Removing)
                 {
                     UpdatePenCommands();
                 }
