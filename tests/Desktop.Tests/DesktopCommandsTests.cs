@@ -616,6 +616,7 @@ namespace Desktop.Tests
             var grid = (DataGridView)MainForm._viewController.CurrentViewForm.Controls[0];
             grid.EditingControl.Text = "Seminar";
             grid.EndEdit();
+            Pump(() => RecordingsTable.CreateInstance().GetRow(recording.ID).Name == "Seminar"); // saved once EndEdit has returned
             Assert.Equal("Seminar", RecordingsTable.CreateInstance().GetRow(recording.ID).Name);
             Pump(() => grid.Rows.Count == 1);
             grid.ClearSelection(); // the rename refilled the grid

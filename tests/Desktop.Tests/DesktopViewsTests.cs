@@ -281,7 +281,7 @@ namespace Desktop.Tests
                 var start = (ProgramStart)domain.CreateInstanceAndUnwrap(typeof(ProgramStart).Assembly.FullName, typeof(ProgramStart).FullName);
                 Assert.Equal(new[] { "MessageBoxForm", "ann@example.com", "NotebookAndPageForm",
                     "Print|View Page Source|Custom Notebooks|Upload Pages|Export Pages|Delete Pages|Archive Notebook|Delete Notebook|Exit > Create Custom Notebook|Add Pages to Custom Notebook", "Kitchen pen", "New Custom Notebook|Meeting notes (3)", "False/False", "Trip", "3",
-                    "1,2", "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
+                    "1,2", "", "1@100", "2@100", "1@100", "1@200", "RecordingsForm", "1/1 True", "1/1", "Morning standup/Morning standup", "AppManagerForm", "DownloadManagerForm", "NewUserAccountWizard",
                     "NotebookAndPageForm",
                     "Delete Pages|Export Pages|Upload Pages|Custom Notebooks|View Page Source|Archive Notebook|Delete Notebook|Print|Exit > Create Custom Notebook|Add Pages to Custom Notebook", "Pause/ 0:01:00", "closed" }, start.Run(Path.Combine(_dir, "program"), _server.Endpoint, _server.Certificate.GetCertHashString()));
             }
@@ -356,11 +356,17 @@ namespace Desktop.Tests
             var items = (Control)typeof(ListView).GetField("item_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
             Rectangle r = item.Bounds;
             Point p = items.PointToClient(list.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2)));
+            int down = button == MouseButtons.Left ? 0x201 : 0x204; // WM_LBUTTONDOWN or WM_RBUTTONDOWN; the button-up is the next message
+            Post(items, down, (IntPtr)(button == MouseButtons.Left ? 1 : 2), (IntPtr)((p.Y << 16) | p.X));
+            return Post(items, down + 1, IntPtr.Zero, (IntPtr)((p.Y << 16) | p.X));
+        }
+
+        // A message queued to the control as X11's input events are, through Mono's XplatUI.
+        private static int Post(Control to, int message, IntPtr wParam, IntPtr lParam)
+        {
             Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
             var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
-            int down = button == MouseButtons.Left ? 0x201 : 0x204; // WM_LBUTTONDOWN or WM_RBUTTONDOWN; the button-up is the next message
-            post.Invoke(null, new object[] { items.Handle, Enum.ToObject(msg, down), (IntPtr)(button == MouseButtons.Left ? 1 : 2), (IntPtr)((p.Y << 16) | p.X) });
-            post.Invoke(null, new object[] { items.Handle, Enum.ToObject(msg, down + 1), IntPtr.Zero, (IntPtr)((p.Y << 16) | p.X) });
+            post.Invoke(null, new object[] { to.Handle, Enum.ToObject(msg, message), wParam, lParam });
             return 0;
         }
 
@@ -453,6 +459,14 @@ namespace Desktop.Tests
                     RecordingsTable.CreateInstance().UpdateItem(RecordingsTable.CreateInstance().GetRow(grid.SelectedSessionIDs[0]));
                     Thread.Sleep(500);
                     seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));
+                    // a right-click on the recording, Rename from its menu, a new name and Enter (WM_KEYDOWN) in the name's edit box: the grid and the database hold the name
+                    Rectangle cell = Ui(() => grid.GetCellDisplayRectangle(grid.Columns["name"].Index, 0, false));
+                    Ui(() => { Post(grid, 0x204, (IntPtr)2, (IntPtr)((cell.Y + 5 << 16) | cell.X + 5)); return Post(grid, 0x205, IntPtr.Zero, (IntPtr)((cell.Y + 5 << 16) | cell.X + 5)); });
+                    Wait(() => Ui(() => recordings.gridViewContextMenu.Visible));
+                    Ui(() => { recordings.gridViewContextMenu.Close(); recordings.gridViewContextMenu.Items[1].PerformClick(); return grid.EditingControl.Text = "Morning standup"; });
+                    Ui(() => Post(grid.EditingControl, 0x100, (IntPtr)Keys.Enter, (IntPtr)1));
+                    Wait(() => RecordingsTable.CreateInstance().GetRow(grid.SelectedSessionIDs[0]).Name == "Morning standup");
+                    seen.Add(Ui(() => grid.Rows[0].Cells["name"].FormattedValue + "/" + RecordingsTable.CreateInstance().GetRow(grid.SelectedSessionIDs[0]).Name));
                     Ui(() => { recordings.gridViewContextMenu.Items[0].PerformClick(); return 0; });
                     Wait(() => com.Quabenor.Desktop.Services.AudioService.Playing);
 
@@ -474,7 +488,7 @@ namespace Desktop.Tests
                 finally
                 {
                     Environment.SetEnvironmentVariable(GARTATRO.PenCommSdk.PulsePens.FolderVariable, null);
-                    Ui(() => { MainForm.Instance.exitMenuItem.PerformClick(); return 0; });
+                    MainForm.Instance.BeginInvoke((MethodInvoker)MainForm.Instance.exitMenuItem.PerformClick); // not waited for: an exception may have ended the program
                 }
             });
             user.Start();

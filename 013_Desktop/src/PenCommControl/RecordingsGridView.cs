@@ -281,7 +281,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             if (recording != null && recording.Name != newName)
             {
                 recording.Name = newName;//update the name
-                RecordingsTable.CreateInstance().UpdateItem(recording);
+                BeginInvoke((MethodInvoker)(() => RecordingsTable.CreateInstance().UpdateItem(recording)));//after EndEdit: its refill would leave Mono's grid with no current cell mid-EndEdit
             }
         }
 
