@@ -152,7 +152,6 @@ namespace Desktop.Tests
             {
                 File.AppendAllText(Path.Combine(_dir, "pen", "pen.ini"), "\nUserTimeOffset=-86400000");
                 desk.Dock();
-                ProgramStart.Wait(() => desk.Enabled("SetPenDateTime")); // on as the pen's idle state reaches the command
                 Assert.Empty(desk.Click("SetPenDateTime"));
                 long offset = long.Parse(File.ReadAllLines(Path.Combine(_dir, "pen", "pen.ini")).Single(l => l.StartsWith("UserTimeOffset=")).Substring(15));
                 Assert.InRange(offset - (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMilliseconds, -5000, 5000);
@@ -346,6 +345,7 @@ namespace Desktop.Tests
 
         public string[] Click(string field, params object[] answers)
         {
+            ProgramStart.Wait(() => Enabled(field)); // as a user waits for it: the pen's state reaches the commands after Dock sees it
             return Click(Item(field), answers);
         }
 

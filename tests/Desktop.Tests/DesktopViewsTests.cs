@@ -349,16 +349,20 @@ namespace Desktop.Tests
             return ((NotebookAndPageForm)list.FindForm()).NotebookThumbToolTip.GetToolTip(list);
         }
 
-        // A click of the button on the item as the mouse gives it: the button-down and button-up messages queued together to the
-        // control that takes the mouse in Mono's ListView (its item control).
+        // A click of the button on the item as the mouse gives it, to the control that takes the mouse in Mono's ListView (its item control).
         private static int MouseClick(ListView list, ListViewItem item, MouseButtons button)
         {
             var items = (Control)typeof(ListView).GetField("item_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
             Rectangle r = item.Bounds;
-            Point p = items.PointToClient(list.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2)));
+            return MouseClick(items, items.PointToClient(list.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2))), button);
+        }
+
+        // A click of the button at the control's point as the mouse gives it: the button-down and button-up messages queued together.
+        private static int MouseClick(Control to, Point p, MouseButtons button)
+        {
             int down = button == MouseButtons.Left ? 0x201 : 0x204; // WM_LBUTTONDOWN or WM_RBUTTONDOWN; the button-up is the next message
-            Post(items, down, (IntPtr)(button == MouseButtons.Left ? 1 : 2), (IntPtr)((p.Y << 16) | p.X));
-            return Post(items, down + 1, IntPtr.Zero, (IntPtr)((p.Y << 16) | p.X));
+            Post(to, down, (IntPtr)(button == MouseButtons.Left ? 1 : 2), (IntPtr)((p.Y << 16) | p.X));
+            return Post(to, down + 1, IntPtr.Zero, (IntPtr)((p.Y << 16) | p.X));
         }
 
         // A message queued to the control as X11's input events are, through Mono's XplatUI.
@@ -461,7 +465,7 @@ namespace Desktop.Tests
                     seen.Add(Ui(() => grid.SelectedSessionIDs.Count + "/" + grid.Rows.Count));
                     // a right-click on the recording, Rename from its menu, a new name and Enter (WM_KEYDOWN) in the name's edit box: the grid and the database hold the name
                     Rectangle cell = Ui(() => grid.GetCellDisplayRectangle(grid.Columns["name"].Index, 0, false));
-                    Ui(() => { Post(grid, 0x204, (IntPtr)2, (IntPtr)((cell.Y + 5 << 16) | cell.X + 5)); return Post(grid, 0x205, IntPtr.Zero, (IntPtr)((cell.Y + 5 << 16) | cell.X + 5)); });
+                    Ui(() => MouseClick(grid, new Point(cell.X + 5, cell.Y + 5), MouseButtons.Right));
                     Wait(() => Ui(() => recordings.gridViewContextMenu.Visible));
                     Ui(() => { recordings.gridViewContextMenu.Close(); recordings.gridViewContextMenu.Items[1].PerformClick(); return grid.EditingControl.Text = "Morning standup"; });
                     Ui(() => Post(grid.EditingControl, 0x100, (IntPtr)Keys.Enter, (IntPtr)1));
