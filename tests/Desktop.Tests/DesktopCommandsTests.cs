@@ -644,17 +644,23 @@ namespace Desktop.Tests
             Assert.Null(RecordingsTable.CreateInstance().GetRow(recording.ID));
         }
 
-        // View pages: the recording's first page in the page viewer.
+        // View Pages from the recordings view's menu: the recording's first page in the page viewer, its pages under their
+        // notebook's name in the Recording tab; that notebook then opens from the library, and a rename renames the pages' group.
         [Fact]
-        public void ViewSessionInPageViewerShowsTheRecordingsPage()
+        public void ViewPagesFromTheMenuShowsTheRecordingsPagesUnderTheirNotebook()
         {
             RecordingsModel recording;
             NotebookAndPageForm view;
-            Func<string, EventArgs, object> run = SelectedRecording(out recording, out view);
-            run(ViewSessionInPageViewer.CommandName, new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(recording.ID));
+            SelectedRecording(out recording, out view);
+            var menu = ((RecordingsForm)MainForm._viewController.CurrentViewForm).gridViewContextMenu;
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == Strings.SESSION_CONTEXT_VIEW_PAGES).PerformClick();
             Assert.Same(view, MainForm._viewController.CurrentViewForm);
             Pump(() => view.PageViewer.CurrentPageItem != null && view.PageViewer.CurrentPageItem.ID == recording.Pages[0].PageID);
             Assert.Equal(recording.Pages[0].PageID, view.PageViewer.CurrentPageItem.ID);
+            Select(view.NotebookLibraryList, recording.Pages[0].NotebookID);
+            ProgramStart.Activate(view.NotebookLibraryList, view.NotebookLibraryList.SelectedItems[0]);
+            Answering(() => view._commandController.ExecuteCommand(RenameNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), Type("Journal"));
+            Assert.Equal("Journal", view.SessionResultsList.Items[0].Item.Group.Header);
         }
 
         // Upload in the recordings view: the selected recording with its pages goes to the server stand-in as a pencast.

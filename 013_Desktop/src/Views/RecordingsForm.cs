@@ -79,14 +79,16 @@ namespace com.Quabenor.Desktop.Views
                 Add(form, Strings.SESSION_CONTEXT_UPLOAD_RECORDING, menu => new UploadSession(menu, form));
                 Add(form, Strings.SESSION_CONTEXT_DELETE_RECORDING_FROM_PEN, menu => new RemoveRecordingFromPen(menu, form));
                 Add(form, Strings.SESSION_CONTEXT_DELETE_RECORDING_FROM_LD, menu => new RemoveRecordingFromLD(menu, form));
-                Add(form, Strings.SESSION_CONTEXT_VIEW_PAGES, menu => new ViewSessionInPageViewer(menu, form));
+                Add(form, Strings.SESSION_CONTEXT_VIEW_PAGES, menu => new ViewSessionInPageViewer(menu, form),
+                    () => new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(form._gridView.SelectedSessionIDs[0]));
             }
 
-            private void Add(RecordingsForm form, string text, Func<object[], WindowsCommand> create)
+            // args, where given, makes the arguments the command is executed with in place of the menu item's
+            private void Add(RecordingsForm form, string text, Func<object[], WindowsCommand> create, Func<EventArgs> args = null)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem(text);
                 WindowsCommand command = Commands.AddCommand(create(new object[] { item }));
-                item.Click += command.ExecuteEvent;
+                item.Click += (sender, e) => command.ExecuteEvent(sender, args == null ? e : args());
                 form.gridViewContextMenu.Items.Add(item);
             }
 

@@ -40,7 +40,7 @@ namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
         }
 
         /// <summary>
-        /// Adds an item for the page, its thumbnail drawn in this list's image list; null if the page is not in the database.
+        /// Adds an item for the page in its notebook's group, its thumbnail drawn in this list's image list; null if the page is not in the database.
         /// </summary>
         protected DesktopListViewItemData AddPageItem(long notebookID, long pageID, Dictionary<string, StrokeHighlightArea> searchResults)
         {
@@ -53,6 +53,8 @@ namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
             ListViewItem item = new ListViewItem(page.PageName, page.ID.ToString());
             DesktopListViewItemData data = new DesktopListViewItemData(item) { NotebookID = notebookID, PageID = pageID, PageNumber = page.PageNumber, SearchResults = searchResults };
             item.Tag = data;
+            // the pages stand under their notebook's name (NotebookAndPageForm renames the group with the notebook)
+            item.Group = Groups[notebookID.ToString()] ?? Groups.Add(notebookID.ToString(), NotebookTable.CreateInstance().GetRow(notebookID).Name);
             Items.Add(item);
             return data;
         }

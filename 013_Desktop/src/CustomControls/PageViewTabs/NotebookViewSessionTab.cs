@@ -48,6 +48,7 @@ namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
         public void ClearItems()
         {
             Items.Clear();
+            Groups.Clear();
             ImageContainerList.Clear();
         }
 

@@ -13,6 +13,7 @@ namespace com.Quabenor.Desktop.CustomControls.PageViewTabs
         public void Clear()
         {
             Items.Clear();
+            Groups.Clear();
             ImageContainerList.Clear();
         }
 
