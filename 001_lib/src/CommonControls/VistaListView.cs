@@ -52,6 +52,7 @@ namespace com.Quabenor.Common.Controls.UI
             mBusy = true;
             BeginInvoke(new ListViewItemSelectionChangedEventHandler(FixupSelection), this, e);
          }
+         base.OnItemSelectionChanged(e);
       }
       #endregion
 
@@ -288,7 +289,8 @@ namespace com.Quabenor.Common.Controls.UI
             lpmdi.state = (int)GroupState.COLLAPSIBLE;
             lpmdi.mask = lpmdi.mask ^ 4;
             // Copy our edits back to managed.
-            Marshal.StructureToPtr(lpmdi, m.LParam, true);
+            Marshal.WriteInt32(m.LParam, (int)Marshal.OffsetOf(typeof(LVGROUP), "state"), lpmdi.state);
+            Marshal.WriteInt32(m.LParam, (int)Marshal.OffsetOf(typeof(LVGROUP), "mask"), lpmdi.mask);
          }
          //Everything else.
          base.WndProc(ref m);
