@@ -132,7 +132,7 @@ namespace Desktop.Tests
             GraphicsPathHelper.PointNumberToStrokeNumber(path, 5, out stroke);
             Assert.Equal(2, stroke);
             GraphicsPathHelper.GetPointsForStrokeNumber(path, 2, out count);
-            Assert.Equal(3, count);
+            Assert.Equal(4, count);
 
             GraphicsPath left;
             GraphicsPathHelper.GraphicsPathLeft(path, out left, 5);

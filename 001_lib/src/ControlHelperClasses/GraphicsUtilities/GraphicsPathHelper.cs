@@ -57,7 +57,7 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 				long count = sourcePath.PointCount;
 				if (count < length + startIndex)
 				{
-					count = length + startIndex;
+					length = (int)(count - startIndex);
 				}
 				if (count < startIndex)
 				{
@@ -238,7 +238,7 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 						bool isInvalid;
 						iterator.NextSubpath(out start, out end, out isInvalid);
 					}
-					points = end - start;
+					points = end - start + 1;
 				}
 			}
 		}
