@@ -15,15 +15,17 @@ namespace com.Quabenor.Common.Controls.Locking
         /// <returns></returns>
         public bool TryLock(T key, int millisecondsTimeout)
         {
+            AutoResetEvent lockEvent;
             lock (_lockCollection)
             {
                 if (!_lockCollection.ContainsKey(key))
                 {
                     _lockCollection.Add(key, new AutoResetEvent(true));
                 }
+                lockEvent = _lockCollection[key];
             }
 
-            return _lockCollection[key].WaitOne(millisecondsTimeout, true);
+            return lockEvent.WaitOne(millisecondsTimeout, true);
         }
 
         /// <summary>
@@ -32,15 +34,17 @@ namespace com.Quabenor.Common.Controls.Locking
         /// <param name="key"></param>
         public void Lock(T key)
         {
+            AutoResetEvent lockEvent;
             lock (_lockCollection)
             {
                 if (!_lockCollection.ContainsKey(key))
                 {
                     _lockCollection.Add(key, new AutoResetEvent(true));
                 }
+                lockEvent = _lockCollection[key];
             }
 
-            _lockCollection[key].WaitOne();
+            lockEvent.WaitOne();
         }
 
         public void Unlock(T key)
