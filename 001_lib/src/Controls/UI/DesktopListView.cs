@@ -221,10 +221,10 @@ namespace com.Quabenor.Common.Controls.UI
 
         protected override void OnItemSelectionChanged(ListViewItemSelectionChangedEventArgs e)
         {
-            if (e == null || e.Item == null || e.Item.Tag == null)
+            if (e == null || e.Item == null)
                 return;
 
-            if(((DesktopListViewItemData)e.Item.Tag).IsStacked)
+            if(e.Item.Tag is DesktopListViewItemData && ((DesktopListViewItemData)e.Item.Tag).IsStacked)
             {
                 e.Item.Selected = false;
                 return;
@@ -428,9 +428,9 @@ namespace com.Quabenor.Common.Controls.UI
                             {
                                 return ((DesktopListViewItemData)lviX.Tag).PageNumber.CompareTo(((DesktopListViewItemData)lviY.Tag).PageNumber);
                             }
-                            return Comparer.Default.Compare(x, y);
+                            return 0;
                         }
-                        return Comparer.Default.Compare(x, y);
+                        return 0;
                     }
                     return Comparer.Default.Compare(x, y);
                 }
@@ -558,7 +558,10 @@ namespace com.Quabenor.Common.Controls.UI
             {
                 DesktopListViewItemData data;
                 if (item.Tag == null)
+                {
                     data = new DesktopListViewItemData(item);
+                    item.Tag = data;
+                }
                 else
                     data = (DesktopListViewItemData)item.Tag;
                 if (!_desktopData.Contains(data))
@@ -573,7 +576,10 @@ namespace com.Quabenor.Common.Controls.UI
             {
                 DesktopListViewItemData data;
                 if (item.Tag == null)
+                {
                     data = new DesktopListViewItemData(item);
+                    item.Tag = data;
+                }
                 else
                     data = (DesktopListViewItemData)item.Tag;
                 if (!_desktopData.Contains(data))
