@@ -216,14 +216,16 @@ namespace com.Quabenor.Common.Controls.DataControls
                                       TextAlign = ContentAlignment.MiddleLeft,
                                       ForeColor = CurrentTextColor,
                                       BackColor = cellStyle.BackColor,
-                                      Text = (string) value
+                                      Text = value as string
                                   };
 
 
             uinText.DrawToBitmap(bmp, new Rectangle(Margin + BeforeActionImage.Width, 0, bmp.Width, bmp.Height));
+            uinText.Dispose();
 
             Graphics g = Graphics.FromImage(bmp);
             g.DrawImage(GetCurrentImage(), new Point(Margin, Margin));
+            g.Dispose();
             return bmp;
         }
     }
