@@ -151,6 +151,8 @@ namespace com.Quabenor.Common.Controls
                 int next = ((_current + step) % _messages.Count + _messages.Count) % _messages.Count;
                 if (_messages[next] != shown)
                     Show(next);
+                else
+                    shown.TimesShown++;
             }
         }
 
