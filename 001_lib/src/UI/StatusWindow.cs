@@ -184,14 +184,29 @@ namespace com.Quabenor.Common.Controls.UI
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            _currentMessageText = null;
             Invalidate();
         }
 
 
-        public Color ProgressFillColor { get; set; }
+        public Color ProgressFillColor
+        {
+            get { return _progressFillbrush.Color; }
+            set
+            {
+                _progressFillbrush.Color = value;
+                Invalidate();
+            }
+        }
 
-        public Color ProgressBackgroundColor { get; set; }
+        public Color ProgressBackgroundColor
+        {
+            get { return _progressbackbrush.Color; }
+            set
+            {
+                _progressbackbrush.Color = value;
+                Invalidate();
+            }
+        }
 
         public bool AllowProgressBar { get; set; }
 
@@ -241,7 +256,15 @@ namespace com.Quabenor.Common.Controls.UI
         }
 
 
-        public Color MessageDefaultColor { get; set; }
+        public Color MessageDefaultColor
+        {
+            get { return _messageBrush.Color; }
+            set
+            {
+                _messageBrush.Color = value;
+                Invalidate();
+            }
+        }
 
         public Color NextPreviousButtonBorderColor
         {
@@ -702,6 +725,7 @@ namespace com.Quabenor.Common.Controls.UI
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             _topBottomPercentageGradient = (Height - GradientBorderSize) / (float)Height;
             _leftRightPercentageGradient = (Width - GradientBorderSize) / (float)Width;
 
