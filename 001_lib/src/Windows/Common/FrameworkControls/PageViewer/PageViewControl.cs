@@ -386,12 +386,14 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
                 RotateGraphicsPath(amount);
                 _workingStrokeGraphicsPath = (GraphicsPath)_sourceStrokeGraphicsPath.Clone();
                 ScrubStrokes();
-                lock (_transformLock)
-                {
-                    if (_currentTransform != null)
-                        _currentTransform.Dispose();
-                    _currentTransform = null;
-                }
+            }
+            else
+                RotateInternalCoordinates(amount);
+            lock (_transformLock)
+            {
+                if (_currentTransform != null)
+                    _currentTransform.Dispose();
+                _currentTransform = null;
             }
             _rotatedAmount = angleToRotateTo;
         }
@@ -545,6 +547,8 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
                 ForceWorkingStrokesCalculation();
                 //if there is an internally rotatred value, undo it and add it to the image
                 RotateGraphicsPath(-_rotatedAmount);
+                if (_sourceStrokeGraphicsPath != null)
+                    ScrubStrokes();
                 _rotatedAmount = 0;
                 Invalidate();
             }
@@ -600,7 +604,11 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
             {
                 _sourceStrokeGraphicsPath = value;
                 if (_sourceStrokeGraphicsPath == null)
+                {
+                    ForceWorkingStrokesCalculation();
+                    Invalidate();
                     return;
+                }
 
                 //find the first point, last point, first stroke, last stroke
                 GraphicsPathHelper.GetPathPointAndStrokeBounds(value, out _firstStroke, out _lastStroke,
@@ -653,6 +661,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
             }
             LayoutScrollBars();
             Invalidate();
+            base.OnSizeChanged(e);
         }
 
         /// <summary>
@@ -820,7 +829,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
             DrawBackground(g, _pageSize.Width, _pageSize.Height);
 
             //if there is no stroke data or no pen, then dont bother
-            if (_strokePen == null)
+            if (_strokePen == null || _workingStrokeGraphicsPath == null)
                 return;
 
             lock (_highlightLock)
