@@ -25,6 +25,11 @@ namespace com.Quabenor.Common.Controls.DataControls
 
         protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter valueTypeConverter, System.ComponentModel.TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
         {
+            if (!(value is ulong[]))
+            {
+                value = new ulong[3];
+            }
+
             float percent = (float)(((ulong[])value)[0]) / 100.0f;
             ulong cur = ((ulong[])value)[1];
             ulong max = ((ulong[])value)[2];
@@ -84,6 +89,11 @@ namespace com.Quabenor.Common.Controls.DataControls
             l.Font = new Font(f.FontFamily, 6.5f);
 
             l.DrawToBitmap(labelBmp, new Rectangle(Margin, 0, labelBmp.Width, labelBmp.Height));
+
+            Font smallFont = l.Font;
+            l.Dispose();
+            smallFont.Dispose();
+            bmp.Dispose();
 
             return labelBmp;
         }
