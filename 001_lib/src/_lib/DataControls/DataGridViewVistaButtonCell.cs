@@ -104,6 +104,7 @@ namespace com.Quabenor.Common.Controls.DataControls {
 			}
 
 			Rectangle usableRect = _rect;
+			if (usableRect.Width <= 0 || usableRect.Height <= 0) return;
 
 			using (Image buttonImage = new Bitmap(usableRect.Width, usableRect.Height)) {
 					using (Bitmap bmp = new Bitmap(usableRect.Width, usableRect.Height)) {
@@ -128,13 +129,14 @@ namespace com.Quabenor.Common.Controls.DataControls {
 								}
 							}
 
-							Label l = new Label() { AutoSize = false, Width = usableRect.Width, Height = usableRect.Height
+							using (Label l = new Label() { AutoSize = false, Width = usableRect.Width, Height = usableRect.Height
 								, TextAlign = ContentAlignment.MiddleCenter, BackColor = Color.Transparent, Image = buttonImage
-								, Text = (string)value, ForeColor = Color.White };
+								, Text = (string)value, ForeColor = Color.White }) {
 
 							//draw the image to the bitmap.
 							l.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
 							graphics.DrawImage(bmp, rect);
+							}
 						}
 					}
 			}
