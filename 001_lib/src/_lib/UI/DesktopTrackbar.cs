@@ -127,7 +127,7 @@ namespace com.Quabenor.Common.Controls.UI {
 			int tickHeight = 10;
 			int trackXOffset = _tickSelectorImage.Width / 2;
 			int trackWidth = DisplayRectangle.Width - (trackXOffset + _tickSelectorImage.Width / 2);
-			int nTicks = (Maximum - Minimum) / TickFrequency;
+			int nTicks = Math.Max(1, (Maximum - Minimum) / TickFrequency);
 			int tickIncrement = trackWidth / nTicks;
 			int tickWidth = 5;
 			Rectangle tickRect;
@@ -158,9 +158,7 @@ namespace com.Quabenor.Common.Controls.UI {
 			Rectangle sliderRect = new Rectangle(0, 0, _tickSelectorImage.Width, _tickSelectorImage.Height); ;
 			int trackWidth = DisplayRectangle.Width;
 			trackWidth -= _tickSelectorImage.Width;
-			int nTicks = (Maximum - Minimum) / TickFrequency;
-			int tickIncrement = trackWidth / nTicks;
-			sliderRect.X += tickIncrement * (Value - Minimum);
+			sliderRect.X += (Maximum > Minimum) ? (int)((long)trackWidth * (Value - Minimum) / (Maximum - Minimum)) : 0;
 			g.FillRectangle(System.Drawing.Brushes.Red, sliderRect);
 			_lastThumbPosition = sliderRect;
 		}
