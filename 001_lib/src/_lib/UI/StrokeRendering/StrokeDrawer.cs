@@ -83,7 +83,7 @@ namespace com.Quabenor.Common.Controls.UI.StrokeRendering {
 
 					using (Pen p = highlight.HighlightPen) {
 						p.Width = p.Width * strokeScale;
-						for (int i = 0; i <= numberOfPointsToDraw - 2; i++) {
+						for (int i = Math.Max(0, highlight.StartPoint - startPoint); i <= numberOfPointsToDraw - 2; i++) {
 							g.DrawLine(p, allPoints[i].X, allPoints[i].Y
 								, allPoints[i + 1].X, allPoints[i + 1].Y);
 						}
@@ -109,7 +109,7 @@ namespace com.Quabenor.Common.Controls.UI.StrokeRendering {
 			using (GraphicsPath gpToDraw = new GraphicsPath()) {
 				bool isClosed; gpi.NextSubpath(gpToDraw, out isClosed);
 				RectangleF currentPathBounds = gpToDraw.GetBounds();
-				if (!currentPathBounds.IntersectsWith(g.ClipBounds) || !g.ClipBounds.Contains(gpToDraw.GetBounds())) {//if clip is out of the bounds of this doesn't output anything. Complete Occlusion.
+				if (!currentPathBounds.IntersectsWith(g.ClipBounds)) {//if clip is out of the bounds of this doesn't output anything. Complete Occlusion.
 					pointsSoFar += gpToDraw.PointCount;
 				}
 				else {
