@@ -41,14 +41,16 @@ namespace com.Quabenor.Common.Controls.Objects
         {
             get
             {
-                if (!cache.ContainsKey(key) || !IsObjAlive(ref key))
+                WeakReference reference;
+                var target = cache.TryGetValue(key, out reference) ? reference.Target : null;
+                if (target == null)
                 {
                     var newValue = default(Value) == null ? new Value() : default(Value);
                     this[key] = newValue;
                     return newValue;
                 }
 
-                return (Value) cache[key].Target;
+                return (Value) target;
             }
             set
             {
