@@ -702,6 +702,10 @@ namespace com.Quabenor.Common.Controls.DataControls
 				}
 
 				//Draw the image centered in the cell.
+				if (valueData.Image == null)
+				{
+					return;
+				}
 				int left = cellBounds.Left + cellBounds.Width / 2 - valueData.Image.Width / 2;
 				int top = cellBounds.Top + cellBounds.Height / 2 - valueData.Image.Height / 2;
 				graphics.DrawImage(valueData.Image, left, top);
@@ -817,6 +821,10 @@ namespace com.Quabenor.Common.Controls.DataControls
 
 				//We need to create our bitmap and our temporary graphics.
 				Rectangle buttonRect = ProgRect;
+				if (buttonRect.Width <= 0 || buttonRect.Height <= 0)
+				{
+					return;
+				}
 				using (Image img	= new Bitmap(buttonRect.Width, buttonRect.Height))
 				{
 					using (Bitmap resImg = new Bitmap(buttonRect.Width, buttonRect.Height))
@@ -908,6 +916,7 @@ namespace com.Quabenor.Common.Controls.DataControls
 							lbl.Text = valueData.ButtonText;
 							lbl.ForeColor = settings.TextColor;
 							lbl.DrawToBitmap(resImg, new Rectangle(0, 0, resImg.Width, resImg.Height));
+							lbl.Dispose();
 
 							//Because progRect is a factored rect
 							graphics.DrawImage(resImg, ProgRect);
