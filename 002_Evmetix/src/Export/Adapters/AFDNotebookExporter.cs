@@ -121,7 +121,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
             catch (Exception)
             {
                 Logger.LogCategory("!!! Unable to copy template file for notebook Export, aborting...",LoggerCategory);
-                return;
+                throw;
             }
 
             //Open from copy if this fails, this may flag a problem with old template, so try a convert (as per previous code)
@@ -132,9 +132,9 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
             catch (Exception fe)
             {
                 Logger.LogCategory("!!! Initial AFD creation failed, may be old template, trying convert...," + fe.Message, LoggerCategory);
-                //If convert fails pass null error back, in past it would fall through and export fail anyway - so no change here
+                //If convert fails pass the error back, in past it would fall through and export fail anyway
                 if (!CreateConvertedAFP(srcNotebookFile, destinationPath))
-                    return;
+                    throw;
             }
 
 
@@ -159,7 +159,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
             catch (Exception)
             {
                 Logger.LogCategory("!!! Unable to delete file '" + destinationPath + "', unable to create File for Notebook Export, aborting...", LoggerCategory);
-                return;
+                throw;
             }          
 
             //If no page numbers provided, export all pages - why, may as well just work them out  apriori
@@ -187,7 +187,13 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
                 return (int)_pageNumbers[_currentpage];
             }
 
-            // no page numbers, return param (assume to export all pages)
+            // no page numbers, return the user page number of the current changed page (assume to export all pages)
+            int index = 0;
+            foreach (Notebook.PageInstance pageInstance in _notebook.ChangedPages)
+            {
+                if (index++ == _currentpage)
+                    return pageInstance.PageNumber;
+            }
             return _currentpage;
 
         }
@@ -470,6 +476,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
                         CreatePageDataForExport(pageInstance, out pageAddress, ref strokeOffsetX, ref strokeOffsetY);
 
                         AddStrokesToAFD(pageInstance.Strokes, strokeOffsetX, strokeOffsetY, pageAddress);
+                        break;
                     }
                 }
             }
@@ -483,6 +490,7 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
                         GetEvmetixPageDataForExport(pageInstance, out pageAddress, ref strokeOffsetX, ref strokeOffsetY);
 
                         AddStrokesToAFD(pageInstance.Strokes, strokeOffsetX, strokeOffsetY, pageAddress);
+                        break;
                     }
                 }
             }
