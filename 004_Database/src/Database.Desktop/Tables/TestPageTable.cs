@@ -40,7 +40,7 @@ namespace com.Quabenor.Desktop.Database.Tables
         {
             if (_instance == null)
             {
-                PageTable.CreateInstance();
+                CreateInstance();
             }
 
             QuerySelectTestPageByNotebookIDAndPageID query = new QuerySelectTestPageByNotebookIDAndPageID(notebookID, pageID);
