@@ -241,8 +241,8 @@ namespace com.Quabenor.Desktop.Database.Tables
                     filterItem = new ObjectQueryFilterItem
                                      {
                                          PropertyInfo = typeof(TransferHistoryModel).GetProperty("TransferAttempts"),
-                                         Value = allowFailed ? 0 : 1,
-                                         QueryOperator = allowFailed ? ObjectQueryOperator.GreaterThanOrEquals : ObjectQueryOperator.LessThan
+                                         Value = 0,
+                                         QueryOperator = allowFailed ? ObjectQueryOperator.GreaterThanOrEquals : ObjectQueryOperator.Equals
                                      };
                     filterGroup1.AddLast(filterItem);
                 }
