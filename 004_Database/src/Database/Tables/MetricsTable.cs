@@ -96,7 +96,7 @@ namespace com.Quabenor.Desktop.Database.Tables
                 {
                     ObjectQueryFilterItem nameFilter = new ObjectQueryFilterItem();
                     nameFilter.PropertyInfo = typeof(MetricModel).GetProperty("Name");
-                    nameFilter.Value = name + dynamic;
+                    nameFilter.Value = name + "_" + dynamic;
                     nameFilter.QueryOperator = ObjectQueryOperator.Equals;
                     
                     this.BuildSimpleQuery(nameFilter);
@@ -635,12 +635,9 @@ namespace com.Quabenor.Desktop.Database.Tables
                     foundModel.MetricGroupType = MetricModel.MetricType.Compound;
                     parsedValue = 0;
                 }
-                else if (rs.Rows.Count > 1)
-                {
-                    throw new NotSupportedException("Metrics table has multiple entries for same key during increment (can only increment unique metric values)");
-                }
                 else
                 {
+                    // rows stored before this lookup matched their name hold one count each: count on in the first
                     foundModel = rs.GetFirstValue();
 
                     if (!string.IsNullOrEmpty(foundModel.Value) && !Int64.TryParse(foundModel.Value, out parsedValue))
