@@ -64,6 +64,7 @@ namespace com.Quabenor.Desktop.Database.Tables
         public static ResultSet<PageModel> GetPagesForNotebook(long notebookID)
         {
 
+            CreateInstance();
             QuerySelectPagesByNotebookID query = new QuerySelectPagesByNotebookID(notebookID);
             ResultSet<PageModel> results = CreateInstance().ExecuteQuery(query);
             return results;
@@ -72,6 +73,7 @@ namespace com.Quabenor.Desktop.Database.Tables
 
         public static bool NotebookHasPages(long notebookID)
         {
+            CreateInstance();
             QuerySelectPagesByNotebookID query = new QuerySelectPagesByNotebookID(notebookID);
             return CreateInstance().HasRows(query);
         }
@@ -175,6 +177,7 @@ namespace com.Quabenor.Desktop.Database.Tables
         public static PageModel GetPageByPageNumber(long notebookID, long pageNumber)
         {
 
+            CreateInstance();
             QuerySelectPageByNotebookIDAndPageNumber query = new QuerySelectPageByNotebookIDAndPageNumber(notebookID, pageNumber);
             ResultSet<PageModel> results = CreateInstance().ExecuteQuery(query);
             if (results.HasData())
@@ -186,6 +189,7 @@ namespace com.Quabenor.Desktop.Database.Tables
         public static ResultSet<PageModel> GetPagesAfterPageNumber(long notebookID, int pageNumber)
         {
 
+            CreateInstance();
             QuerySelectPagesByNotebookIDAndAfterPageNumber query = new QuerySelectPagesByNotebookIDAndAfterPageNumber(notebookID, pageNumber);
             ResultSet<PageModel> results = CreateInstance().ExecuteQuery(query);
             return results;
