@@ -94,6 +94,12 @@ namespace com.Quabenor.Desktop.Database.Tables
                     kvp.Value.SourceNotebookID != null)
                 {
                     nbk = NotebookTable.CreateInstance().GetRow(kvp.Value.SourceNotebookID.Value);
+                    if (nbk == null)
+                    {
+                        // the source notebook is gone: this page has no template to show or export
+                        nb.ChangedPages.Remove(page);
+                        continue;
+                    }
                 }
                 else
                 {
