@@ -23,7 +23,7 @@ namespace com.Quabenor.Desktop.Database.Models
         {
             get {
                 string retString = "";
-                PenTypes.ForEach(foo => { retString += (foo.ToString() + ","); });
+                if (PenTypes != null) PenTypes.ForEach(foo => { retString += (foo.ToString() + ","); });
                 return retString;
             }
         }
@@ -57,7 +57,7 @@ namespace com.Quabenor.Desktop.Database.Models
         {
             get
             {
-                return Path.Combine(FolderName, FileName);
+                return Path.Combine(FolderName ?? "", FileName ?? "");
             }
         }
 
