@@ -21,7 +21,7 @@ namespace com.Quabenor.Desktop.Database.Models
 
         public override int GetHashCode()
         {
-            return MediaType.GetHashCode() + MediaID.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(MediaType) + MediaID.GetHashCode();
         }
 
         public override bool Equals(object obj)
