@@ -57,11 +57,14 @@ namespace com.Quabenor.Desktop.Database.Tables {
 
         public override void DestroyInstance() {
                         
-            if (null != _instance) {
+            TableType table = this as TableType;
+            if (null != table) {
                 DatabaseManager manager = DatabaseManager.GetInstance();
-                _instance.UnloadTable();
-                manager.ActiveTables.Remove(_instance);
-                _instance = null;
+                table.UnloadTable();
+                manager.ActiveTables.Remove(table);
+                if (ReferenceEquals(_instance, table)) {
+                    _instance = null;
+                }
                 
             }
         }
