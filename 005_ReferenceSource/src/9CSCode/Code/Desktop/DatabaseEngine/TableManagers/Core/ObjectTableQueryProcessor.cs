@@ -49,7 +49,18 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers.Core
                 // no filters provided
                 if (tableQuery.Count < 1)
                 {
-                    resultSet.Rows = rawRows;
+                    foreach (ModelType row in rawRows.Values)
+                    {
+                        if (!resultSet.Rows.ContainsKey(row.ID))
+                        {
+                            ModelType tm = !(CloneResults) ? row : ObjectCloner.DeepClone<ModelType>(row);
+                            resultSet.Rows.Add(tm.ID, tm);
+
+                            if (resultSet.Rows.Count == maxRowsToReturn)
+                                break;
+                        }
+                    }
+                    return resultSet;
                 }
 
                 foreach (long key in rawRows.Keys)
@@ -80,7 +91,14 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers.Core
                                 }
 
                                 if (comparisonObject.GetType().IsArray)
-                                    childObject = ((object[])filterAndItem.PropertyInfo.GetValue(model, null))[0];
+                                {
+                                    if (((Array)comparisonObject).Length < 1)
+                                    {
+                                        passed = false;
+                                        break;
+                                    }
+                                    childObject = ((Array)comparisonObject).GetValue(0);
+                                }
 
                                 if ((filterAndItem.QueryOperator == ObjectQueryOperator.StringContains) ||
                                     (filterAndItem.QueryOperator == ObjectQueryOperator.StringContainsCaseInsensitive) ||
@@ -161,7 +179,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers.Core
             if (childObject != null)
             {
                 bool anyChildPassed = false;
-                foreach (var childTestObject in (ValueTypeToTest[])comparisonObject)
+                foreach (ValueTypeToTest childTestObject in (System.Collections.IEnumerable)comparisonObject)
                 {
                     if (queryProcessor(filterAndItem, childTestObject))
                     {
@@ -216,6 +234,11 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers.Core
         }
         private bool ProcessGeneralQuery(ObjectQueryFilterItem queryFilterItem, IComparable comparisonObject)
         {
+            if (queryFilterItem.Value == null && queryFilterItem.QueryOperator == ObjectQueryOperator.Equals)
+            {
+                return false;
+            }
+
             if (!(queryFilterItem.Value is IComparable))
             {
                 throw new ArgumentException("unhandled object comparison operator", "queryFilterItem");
