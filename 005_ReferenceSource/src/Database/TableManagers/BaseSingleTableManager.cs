@@ -229,6 +229,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                     }
                 }
 
+                CreateTable();
                 _tableLoaded = true;
             }
         }
@@ -366,7 +367,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                 }
                 if (item.IsDeleting && item.LastUpdateAction != UpdateActionPerformed.Deleted)
                 {
-                    lock (_tableData.Rows)
+                    lock (_queryLock)
                     {
                         _tableData.Rows.Remove(key);
                         item.LastUpdateAction = UpdateActionPerformed.Deleted;
@@ -375,7 +376,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                 }
                 else
                 {
-                    lock (_tableData.Rows)
+                    lock (_queryLock)
                     {
                         _tableData.Rows[key] = item;
                         item.LastUpdateAction = UpdateActionPerformed.Modified;
@@ -390,7 +391,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                     return;
                 }
 
-                lock (_tableData.Rows)
+                lock (_queryLock)
                 {
                     _tableData.Rows.Add(key, item);
                     item.IsNew = false;
