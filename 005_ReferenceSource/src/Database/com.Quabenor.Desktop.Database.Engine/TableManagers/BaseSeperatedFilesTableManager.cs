@@ -228,7 +228,14 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
 
         public Int64 ReserveNewUniqueID()
         {
-            return TableMetaInfo.AssignNewUniqueID();
+            if (!_tableLoaded)
+            {
+                this.LoadTable(false);
+            }
+            lock (_tableRowLocker)
+            {
+                return TableMetaInfo.AssignNewUniqueID();
+            }
         }
 
 
