@@ -194,12 +194,30 @@ namespace com.Quabenor.Desktop.Database.Engine.DataWriters
 
             BinaryFormatter serializer = SetupWriter();
             String writeFileName = model.ModelFullPath;
+            FileStream openedWriter;
             if (BackupWrite)
             {
-                writeFileName = DeleteBackupFile(model.ModelFullPath);
+                //Make the backup aquire a lock so it needs to wait for the original to finish
+                Monitor.Enter(_backupLock);
+            }
+            try
+            {
+                if (BackupWrite)
+                {
+                    writeFileName = DeleteBackupFile(model.ModelFullPath);
+                }
+                openedWriter = new FileStream(writeFileName, FileMode.Create, FileAccess.Write, FileShare.None);
+            }
+            catch
+            {
+                if (BackupWrite)
+                {
+                    Monitor.Exit(_backupLock);
+                }
+                throw;
             }
 
-            using (FileStream writer = new FileStream(writeFileName, FileMode.Create, FileAccess.Write, FileShare.None))
+            using (FileStream writer = openedWriter)
             {
 
                 Stream streamToUse;
@@ -214,12 +232,6 @@ namespace com.Quabenor.Desktop.Database.Engine.DataWriters
 
                 try
                 {
-                    if (BackupWrite)
-                    {
-                        //Make the backuy aquire a lock so it needs to wait for the original to finish
-                        Monitor.Enter(_backupLock);
-
-                    }
                     serializer.Serialize(streamToUse, model);
                     streamToUse.Flush();
                     streamToUse.Close();
