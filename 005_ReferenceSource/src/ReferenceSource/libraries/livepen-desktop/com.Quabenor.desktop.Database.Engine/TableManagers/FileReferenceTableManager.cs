@@ -149,14 +149,14 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
 
                         if (!Directory.Exists(fileRootFolder))
                         {
-                            break;
+                            continue;
                         }
 
                         var list = di.GetFiles(searchFilter, folderHandling);
 
                         if (list.Length < 1)
                         {
-                            break;
+                            continue;
                         }
 
                         foreach (var fileItem in list)
@@ -206,14 +206,14 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                         // Get list of matches
                         if (!Directory.Exists(fileRootFolder))
                         {
-                            break;
+                            continue;
                         }
 
                         string[] list = Directory.GetFiles(fileRootFolder, searchFilter, folderHandling);
 
                         if (list.Length < 1)
                         {
-                            break;
+                            continue;
                         }
 
                         foreach (string fileItem in list)
