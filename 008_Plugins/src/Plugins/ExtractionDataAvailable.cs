@@ -52,7 +52,7 @@ namespace com.Quabenor.Desktop.Plugins
             // populated upon constructing a new ExtractionDataAvailable object.
             // I don't want to take that approach; too many calling
             // methods would need to be modified.
-            return (this.ApplicationGUID.StartsWith("0x"));
+            return (this.ApplicationGUID != null && this.ApplicationGUID.StartsWith("0x"));
         }
 
         public long? PaperProductDatabaseID { get; set; }
