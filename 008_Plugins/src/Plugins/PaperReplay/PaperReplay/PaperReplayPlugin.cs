@@ -272,8 +272,8 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     {
                         reader.Close();
                     }
-                    audioLocationStart += (clip.EndTime-clip.StartTime);
                 }
+                audioLocationStart += (clip.EndTime-clip.StartTime);
             }
             Logger.LogCategory(string.Format("Processed {2} bookmark files totalling {3} bookmarks for recording {0} for pen {1}",
                                           recording.RecordingGUID, penID,count, recording.Bookmarks.Count), LoggerCategory);
@@ -543,7 +543,20 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                 }
                 if (newClips)
                 {
-                    model.DurationInMilliseconds = duration;
+                    long totalDuration = 0;
+                    foreach (RecordingsModel.AudioClip modelClip in model.AudioClips)
+                    {
+                        totalDuration += (modelClip.EndTime - modelClip.StartTime);
+                        if (modelClip.StartTime < clipStart)
+                        {
+                            clipStart = modelClip.StartTime;
+                        }
+                        if (modelClip.EndTime > clipEnd)
+                        {
+                            clipEnd = modelClip.EndTime;
+                        }
+                    }
+                    model.DurationInMilliseconds = totalDuration;
                     model.StartTime = clipStart;
                     model.EndTime = clipEnd;
                 }
