@@ -435,14 +435,14 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
 
             if (performExtract)
             {
-                if (!ExtractNotebookResources(args.penDatabaseID, args.DataExtracted.ApplicationGUID, (args.DataExtracted.PaperProductCopy ?? 0).ToString(), args.ExtractedDataFile))
+                if (!ExtractNotebookResources(args.penDatabaseID, args.DataExtracted.ApplicationGUID, (args.DataExtracted.PaperProductCopy ?? defaultCopy).ToString(), args.ExtractedDataFile))
                 {
                     return false;
                 }
             }
 
 
-            string resourcesPath = Paths.GetTransferResourcesPath(args.penDatabaseID, args.DataExtracted.PaperProductGUID, (args.DataExtracted.PaperProductCopy ?? defaultCopy).ToString());
+            string resourcesPath = Paths.GetTransferResourcesPath(args.penDatabaseID, args.DataExtracted.ApplicationGUID, (args.DataExtracted.PaperProductCopy ?? defaultCopy).ToString());
             string backgroundImagesFolder = Path.Combine(resourcesPath, AFDPaths.GetFolder(AFDPaths.SpecialFolder.Backgrounds));
             string rubbingImagesFolder = Path.Combine(resourcesPath, AFDPaths.GetFolder(AFDPaths.SpecialFolder.RubImages));
 
@@ -695,6 +695,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     Logger.LogCategory(String.Format("Page {0} for Notebook {1} (Copy {2}) doesnt exist. Creating.", selectByNPQuery.PageNumber, notebookModel.ID, notebookModel.Copy), LoggerCategory);
                     PageModel newlyCreatedPageModel = pageTable.CreateRow();
                     newlyCreatedPageModel.NotebookID = notebookModel.ID;
+                    PopulateNewPageModel(newlyCreatedPageModel, changedPage, extractedNotebook);
 
                     if (minStrokeTime > newlyCreatedPageModel.StrokeStartTime)
                     {
@@ -705,7 +706,6 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                         maxStrokeTime = newlyCreatedPageModel.StrokeEndTime;
                     }
                     newPageCount++;
-                    PopulateNewPageModel(newlyCreatedPageModel, changedPage, extractedNotebook);
                     changedOrNewPages.Add(newlyCreatedPageModel.ID, newlyCreatedPageModel);
                 }
                 else
