@@ -82,7 +82,10 @@ namespace com.Quabenor.Desktop.Updates
         {
             if (_zipFile == null)
             {
-                Read();
+                if (!Read())
+                {
+                    throw new IOException("Unable to read update bundle: " + _zipFilePath);
+                }
             }
             _zipFile.ExtractAll(destFolder);
         }
