@@ -49,7 +49,7 @@ namespace com.Quabenor.Desktop.Utilities.Security
         public static string GetSHA1Base64SignedHashForFile(string filename, RSACryptoServiceProvider privateKey)
         {
             byte[] hash = GetSHA1HashForFile(filename);
-            byte[] sha1SignedHash = privateKey.SignData(hash, 0, hash.Length, System.Security.Cryptography.HashAlgorithm.Create("SHA1"));
+            byte[] sha1SignedHash = privateKey.SignHash(hash, CryptoConfig.MapNameToOID("SHA1"));
             return Convert.ToBase64String(sha1SignedHash);
         }
 
