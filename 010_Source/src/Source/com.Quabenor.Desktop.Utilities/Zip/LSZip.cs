@@ -14,8 +14,9 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             if (lsZip.Read(zipFile))
             {
                 lsZip.ExtractItem(itemToExtract, destFolder, true);
+                return true;
             }
-            return true;
+            return false;
         }
 
         public static bool ExtractAll(string zipFile, string destFolder)
@@ -24,8 +25,9 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             if (lsZip.Read(zipFile))
             {
                 lsZip.ExtractAll(destFolder);
+                return true;
             }
-            return true;
+            return false;
         }
 
         public static bool RemoveItem(string zipFile, string itemToRemove)
@@ -34,8 +36,9 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             if (lsZip.Read(zipFile))
             {
                 lsZip.RemoveItem(itemToRemove);
+                return true;
             }
-            return true;
+            return false;
         }
 
         public static bool AddItem(string zipFile, string physicalPath, string relativePath)
