@@ -286,12 +286,14 @@ namespace com.Quabenor.Desktop.Utilities.Zip
                         {
                             var bytesLeft = size - readTotal;
                             var bytesToRead = bytesLeft > readBufferSize ? readBufferSize : bytesLeft;
-                            ccStream.Read(readBuffer, 0, (int) bytesToRead);
+                            var bytesRead = ccStream.Read(readBuffer, 0, (int) bytesToRead);
+                            if (bytesRead <= 0)
+                                break;
 
-                            outStream.Write(readBuffer, 0, (int) bytesToRead);
+                            outStream.Write(readBuffer, 0, bytesRead);
                             outStream.Flush();
 
-                            readTotal += bytesToRead;
+                            readTotal += (UInt32) bytesRead;
                         }
 
                         var calculatedCrc32 = ccStream.Crc32;
