@@ -281,7 +281,7 @@ namespace com.Quabenor.Desktop.Utilities.WebClient
                         break;
                     }
                 }
-                if (bytesWritten == totalDownloadSize)
+                if (bytesWritten == totalDownloadSize || (response.ContentLength < 0 && result == TransferResult.Error))
                 {
                     result = TransferResult.Success;
                 }
