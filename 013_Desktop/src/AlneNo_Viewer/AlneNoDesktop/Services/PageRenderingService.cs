@@ -93,8 +93,10 @@ namespace com.Quabenor.Desktop.Services
                     {
                         try
                         {
-                            Bitmap bmp = (Bitmap) Image.FromFile(path);
-                            graphics.DrawImage(bmp, 0, 0, w, h);
+                            using (Bitmap bmp = (Bitmap) Image.FromFile(path))
+                            {
+                                graphics.DrawImage(bmp, 0, 0, w, h);
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -151,7 +153,7 @@ namespace com.Quabenor.Desktop.Services
             float diffWidth = destSize.Width - srcSize.Width;
             float diffHeight = destSize.Height - srcSize.Height;
             float scale = 1.0f;
-            if (diffWidth <= diffHeight)
+            if (diffWidth/srcSize.Width <= diffHeight/srcSize.Height)
             {
                 scale = 1.0f + (diffWidth/srcSize.Width);
             }
