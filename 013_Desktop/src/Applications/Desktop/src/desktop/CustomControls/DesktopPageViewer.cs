@@ -335,7 +335,15 @@ namespace com.Quabenor.Desktop.CustomControls
                 _currentPageItem = value;
 
                 if (_currentPageItem == null) 
+                {
+                    ClearHighlights();
+                    Strokes = null;
+                    Image = null;
+                    _searchResults = null;
+                    OnStrokesChanged();
+                    DoPageChanged(null, oldPage);
                     return;
+                }
 
                 // handle size of the page we're talking about
                 PageSize = _currentPageItem.PageSize.ToSize();
@@ -459,6 +467,8 @@ namespace com.Quabenor.Desktop.CustomControls
             }
 
             Dictionary<String, PointHighlightArea> areas = new Dictionary<string, PointHighlightArea>();
+
+            ClearSearchHighlights();
 
             AddSearchHighlights(areas, Strokes, _searchResults);
 
