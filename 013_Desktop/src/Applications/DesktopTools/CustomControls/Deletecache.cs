@@ -109,7 +109,7 @@ namespace com.Quabenor.Desktop.CustomControls
                 null,
                 IntPtr.Zero,
                 ref FirstCacheEntryInfoBufferSize);
-            if (hCacheDir != IntPtr.Zero)
+            if (hCacheDir == IntPtr.Zero)
                 if (259 == Marshal.GetLastWin32Error()) return;
 
             CacheEntryInfoBufferSize = FirstCacheEntryInfoBufferSize;
