@@ -132,7 +132,7 @@ namespace com.Quabenor.Desktop.DesktopSettings
                 }
                 else
                 {
-                    value = SplitParam[1];
+                    value = SplitParam[1].Trim('"');
                     var Names = SplitParam[0].Trim().Split('.');
                     if (Names.Length == 2)
                     {
@@ -248,7 +248,14 @@ namespace com.Quabenor.Desktop.DesktopSettings
             }
 
             // Always serialize because Desktop is closing/destructing, this ensures new values persist 
-            Serialize();
+            try
+            {
+                Serialize();
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex);
+            }
         }
         #endregion
 
