@@ -168,7 +168,7 @@ namespace com.Quabenor.Desktop.Services
                 notebook.Copy = UserSettings.Instance.Debug.DefaultCopyNumber;
             }
 
-            var record = new FilesystemExtractionDataAvailable(notebook.GUID, notebook.GUID, paperProductCopy: 0,
+            var record = new FilesystemExtractionDataAvailable(notebook.GUID, notebook.GUID, paperProductCopy: notebook.Copy,
                                                                filename: filename, paperProductName: notebook.Title);
 
             extractables.Add(record);
