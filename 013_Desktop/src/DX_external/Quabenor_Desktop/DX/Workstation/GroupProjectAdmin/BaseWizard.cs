@@ -317,12 +317,12 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs {
 
             if (sender == btnPrevious) {
                 // Go to the previous wizard page
-                if (CurrentWizardPage.Previous != null) {
-                    NavigateToPanel(CurrentWizardPage.Previous);
-                }
-                else if (_currentAlternateFlowDialog != null) {
+                if (_currentAlternateFlowDialog != null) {
                     // We are currently on an alternative page - time to restore to normality.
                     NavigateFromAlternatePanel();
+                }
+                else if (CurrentWizardPage.Previous != null) {
+                    NavigateToPanel(CurrentWizardPage.Previous);
                 }
             }
         }
