@@ -56,7 +56,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs
             _dlg.StartPosition = FormStartPosition.Manual;
             _dlg.Location = new Point(loc.X + (_parentForm.Width / 2 - _dlg.Width / 2), loc.Y + (_parentForm.Height / 2 - _dlg.Height / 2));
 
-            _threadStarted = true;
+            _dlg.Shown += delegate { _threadStarted = true; };
             _dlg.ShowDialog();
         }
         #endregion Methods
