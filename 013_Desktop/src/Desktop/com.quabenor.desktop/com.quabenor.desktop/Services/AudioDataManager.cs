@@ -178,7 +178,7 @@ namespace com.Quabenor.Desktop.Services
                 var pageModel = PageTable.GetPage(page.NotebookID, page.PageID);
                 if (pageModel != null)
                 {
-                    if (pageModel.MediaItems.RemoveAll((item) => item.MediaID == recordingsModel.ID) > 0)
+                    if (pageModel.MediaItems.RemoveAll((item) => item.MediaID == recordingsModel.ID && item.MediaType == PaperReplayPlugin.UniqueIdentifier) > 0)
                         changed = true;
                 }
 
