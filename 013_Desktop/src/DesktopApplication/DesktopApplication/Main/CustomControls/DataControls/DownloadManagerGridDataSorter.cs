@@ -139,7 +139,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             }
 
 
-            return item2Version.CompareTo(item1Version);
+            return VersionHelper.Compare(item2Version, item1Version);
         }
 
         private static int Comparer_Status(DownloadManagerGridDataItem item1, DownloadManagerGridDataItem item2)
