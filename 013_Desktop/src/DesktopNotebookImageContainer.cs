@@ -132,6 +132,10 @@ namespace com.Quabenor.Desktop.CustomControls
         {
             if (copies < 1) throw new ArgumentOutOfRangeException("copies");
             List<string> keys = new List<string>(copies);
+            for (int i = 0; i < copies; i++)
+            {
+                keys.Add(Guid.NewGuid().ToString());
+            }
             DesktopNotebookImageContainer.CreateImagesFromTemplate(srcImagelist, sourceImageKey, keys, destinationList);
             return;
         }
