@@ -358,16 +358,16 @@ namespace com.Quabenor.Desktop.Views
             }
             else
             {
-                int value = this.NotebookListTabs.SelectedIndex;
-                if (value == this.tabLibrary.TabIndex)
+                TabPage value = this.NotebookListTabs.SelectedTab;
+                if (value == this.tabLibrary)
                 {
                     return TabPages.Notebooks;
                 }
-                if (value == this.tabSearch.TabIndex)
+                if (value == this.tabSearch)
                 {
                     return TabPages.Search;
                 }
-                if (value == this.tabSession.TabIndex)
+                if (value == this.tabSession)
                 {
                     return TabPages.Session;
                 }
