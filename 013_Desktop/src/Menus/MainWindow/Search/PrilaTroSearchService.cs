@@ -114,6 +114,7 @@ namespace com.Quabenor.Desktop.Services
                 if (pageUpdated.Value.LastUpdateAction == Database.Engine.Models.UpdateActionPerformed.Modified && pageUpdated.Value.Rotation != 0) {
                     SearchIndexQueueModel newForSearch = SearchIndexQueueTable.CreateInstance().CreateRow();
                     newForSearch.PageID = pageUpdated.Key;
+                    newForSearch.NotebookID = pageUpdated.Value.NotebookID.Value;
                     newForSearch.Priority = Rotatepriority;
                     newForSearch.RTCTimeOfPage = pageUpdated.Value.StrokeEndTime;
                     newForSearch.Searchlevel = Database.Models.SearchIndexQueueModel.SearchLevel.Maximum;
@@ -174,7 +175,13 @@ namespace com.Quabenor.Desktop.Services
                     Logger.LogCategory("Search in progress and another search attempted. Second search ignored.", LoggerCategory);
                     return;
                 }
-                SearchSearcherWorker worker = new SearchSearcherWorker(searchTerm, notebookIDS, WholeWordSearch, 80, currentPenID, reportLinkedPages);
+                SearchSearcherWorker worker;
+                try {
+                    worker = new SearchSearcherWorker(searchTerm, notebookIDS, WholeWordSearch, 80, currentPenID, reportLinkedPages);
+                } catch {
+                    System.Threading.Monitor.Exit(_searchlock);
+                    throw;
+                }
                 worker.SearchCompleted += SearcherWorkerSearchCompleted;
                 worker.SearchProgress += SearcherWorkerSearchProgress;
                 worker.SearchStarted += SearcherWorkerSearchStarted;
