@@ -165,8 +165,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             {
                 menuItem.Click += (a, b) =>
                                   {
-                                      SelectedRows[0].Cells["name"].Selected = true;
-                                      BeginEdit(true);
+                                      RenameSelectedSession();
                                   };
             }
             else if (menuItem.Text == Strings.SESSION_CONTEXT_PLAYRECORDING.ToString())
