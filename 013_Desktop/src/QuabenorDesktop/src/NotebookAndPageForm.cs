@@ -579,7 +579,7 @@ namespace com.Quabenor.Desktop.Views
                 return;
             }
 
-            if (oldPage == null || newPage == null || newPage.ID != oldPage.ID)
+            if (newPage != null && (oldPage == null || newPage.ID != oldPage.ID))
             {
                 UpdatePageNotebookToolbarInfo(newPage);
             }
