@@ -45,6 +45,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
         {
             if (NbForm.CurrentViewManager.IsViewingValidPage())
             {
+                CanExecute = CalculateCanExecute();
                 return;
             }
 
