@@ -186,7 +186,7 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
         {
             lock (_fileItemInstallerWorkerList)
             {
-                var result = (PenQueueTransferWorkerReturnArgs)e.Result;
+                var result = (e.Error == null && !e.Cancelled) ? (PenQueueTransferWorkerReturnArgs)e.Result : null;
 
                 var worker = (FileItemInstallerWorker)sender;
                 worker.QueueWorkerItemTransferStarted -= newWorker_QueueWorkerItemTransferStarted;
@@ -204,7 +204,8 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
                 var workerStoppedHandler = PenQueueTransferWorkerStopped;
                 if (workerStoppedHandler != null)
                 {
-                    var args = new PenQueueTransferWorkerStoppedEventArgs(penID, result.Success, result.UpdatedGroupList);
+                    var args = new PenQueueTransferWorkerStoppedEventArgs(penID, result != null && result.Success,
+                                                                          result != null ? result.UpdatedGroupList : new List<string>());
                     workerStoppedHandler(this, args);
                 }
 
