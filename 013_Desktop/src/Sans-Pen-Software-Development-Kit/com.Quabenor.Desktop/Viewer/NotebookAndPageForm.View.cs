@@ -496,7 +496,7 @@ namespace com.Quabenor.Desktop.Views
 
                 if (desktopItem.IsStacked)
                 {
-                    return;
+                    continue;
                 }
                 query.NotebookID = desktopItem.NotebookID;
                 query.PageID = desktopItem.PageID;
@@ -522,7 +522,7 @@ namespace com.Quabenor.Desktop.Views
                 {
                     if (changedPage.MediaItems == null)
                     {
-                        return;
+                        continue;
                     }
 
                     foreach (MediaItem mediaItem in changedPage.MediaItems)
