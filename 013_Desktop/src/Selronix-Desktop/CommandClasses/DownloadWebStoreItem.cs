@@ -224,6 +224,7 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
                 }
 
 
+                List<String> validFiles = DRMHelper.GetValidFilesFromBOM(Path.Combine(tempExtractFolder, "BOM.XML"), tempExtractFolder, GetCertificateList(useQuabenorCertificate), false);
                 List<FileItemModel> models = new List<FileItemModel>();
                 Dictionary<String, GroupAutoInstallParams> groupAutoInstallList = new Dictionary<String, GroupAutoInstallParams>();
 
@@ -271,6 +272,12 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
                             if (!IsPathInsideFolder(fromFilePath, tempExtractFolder))
                             {
                                 Logger.LogCategory("!!! File '" + updateFile.FileName + "' lies outside the extracted bundle, skipping it.", "DRM");
+                                continue;
+                            }
+
+                            if (!IsFileInList(fromFilePath, tempExtractFolder, validFiles))
+                            {
+                                Logger.LogCategory("!!! File '" + updateFile.FileName + "' is not signed in the BOM, skipping it.", "DRM");
                                 continue;
                             }
 
@@ -327,6 +334,19 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
                 }
 
             }
+        }
+
+        private static bool IsFileInList(String path, String folder, List<String> files)
+        {
+            String fullPath = Path.GetFullPath(path);
+            foreach (String file in files)
+            {
+                if (String.Compare(Path.GetFullPath(Path.Combine(folder, file)), fullPath, true) == 0)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool IsPathInsideFolder(String path, String folder)
