@@ -130,12 +130,13 @@ namespace com.Quabenor.Desktop.Services
         {
             LockQuery();
 
-            OnQueryStarted();
             QueryCompleteResults results = null;
             bool webError = false;
 
             try
             {
+                OnQueryStarted();
+
                 // Update local software
                 QueryLocalFiles();
 
@@ -145,9 +146,14 @@ namespace com.Quabenor.Desktop.Services
             }
             finally
             {
-                results = new QueryCompleteResults(AvailableItems, webError);
-
-                UnlockQuery();
+                try
+                {
+                    results = new QueryCompleteResults(AvailableItems, webError);
+                }
+                finally
+                {
+                    UnlockQuery();
+                }
                 OnQueryCompleted(results, webError);
             }
 
@@ -165,11 +171,21 @@ namespace com.Quabenor.Desktop.Services
 
             foreach (String filePath in filePaths)
             {
-                UpdateBundle updateBundle = new UpdateBundle(filePath);
-                updateBundle.Read();
-                UpdateInfo updateInfo = updateBundle.GetUpdateInfo();
+                UpdateInfo updateInfo;
+                UpdateGroup updateGroup;
+                try
+                {
+                    UpdateBundle updateBundle = new UpdateBundle(filePath);
+                    updateBundle.Read();
+                    updateInfo = updateBundle.GetUpdateInfo();
 
-                UpdateGroup updateGroup = updateInfo.GroupList[0];
+                    updateGroup = updateInfo.GroupList[0];
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogCategory("QueryLocalFiles - could not read bundle " + filePath + ": " + ex.Message, _logCategory);
+                    continue;
+                }
 
                 WebStoreQueryItem queryItem = new WebStoreQueryItem();
                 queryItem.DownloadFileGUID = "FILE_" + Path.GetFileName(filePath);
