@@ -173,7 +173,7 @@ namespace com.Quabenor.Desktop.Services {
             {
                 currentPenModel.RTCTimePenLastConnected = penEventArgs.PenDockedRTCTime;
                 currentPenModel.PreviousTimePenLastConnected = currentPenModel.TimePenLastConnected;
-                currentPenModel.TimePenLastConnected = penEventArgs.PenDockedDateTime.Value;
+                currentPenModel.TimePenLastConnected = penDateTime;
                 currentPenModel.FirmwareVersion = penEventArgs.HardwareData.Version.FirmwareVersion;
             }
             else
@@ -181,7 +181,7 @@ namespace com.Quabenor.Desktop.Services {
                 try
                 {
                     currentPenModel.RTCTimePenLastConnected = penEventArgs.PenDockedRTCTime;
-                    currentPenModel.TimePenLastConnected = penEventArgs.PenDockedDateTime.Value;
+                    currentPenModel.TimePenLastConnected = penDateTime;
 
 
                     currentPenModel.Memory = new PenModel.PenMemory();
