@@ -200,9 +200,12 @@ namespace com.Quabenor.Desktop.Services
 			//Lets initialize all the accepted user files (EDB, PYOP)
 			try
 			{
-				CopyPyopFiles();
-				CopyTemplateFiles();
-				system.UserDataInitialized = true;
+				if (system.UserDataInitialized != true)
+				{
+					CopyPyopFiles();
+					CopyTemplateFiles();
+					system.UserDataInitialized = true;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -421,16 +424,16 @@ namespace com.Quabenor.Desktop.Services
 				// Lets switch the user_home_folder_header
 				string home_folder = UserSettings.Instance.SystemSettings.ApplicationDataFolder;
 
-				if (!Directory.Exists(Paths.MyQuabenorFolder))
+				if (!Directory.Exists(home_folder))
 				{
 					//Lets not go through this folder creation hassle everytime
 					try
 					{
-						Directory.CreateDirectory(Paths.MyQuabenorFolder);
+						Directory.CreateDirectory(home_folder);
 					}
 					catch (Exception ex)
 					{
-						Logger.LogCategory("!!! Home directory Could not be set to '" + Paths.MyQuabenorFolder + "'. Aborting", "SYSTEM");
+						Logger.LogCategory("!!! Home directory Could not be set to '" + home_folder + "'. Aborting", "SYSTEM");
 						Logger.LogError(ex);
 						ShutDownInstance(ShutDownReason.ConfigurationFailure);
 						return;
