@@ -178,6 +178,7 @@ namespace com.Quabenor.Desktop.Services
 
                 // build the session info
                 string createdEmptyFile = Path.Combine(tempDirectory, "session.info");
+                Directory.CreateDirectory(tempDirectory);
                 if (File.Exists(createdEmptyFile))
                 {
                     File.Delete(createdEmptyFile);
@@ -418,7 +419,8 @@ namespace com.Quabenor.Desktop.Services
                 foreach (RecordingsModel.RecordingNotebookPage notebookPage in info.AudioList[0].Pages)
                 {
                     //make sure that we aren't adding the same page multiple times . . .
-                    if (virtualPages.Find(toFind => toFind.ID == notebookPage.PageID) ==
+                    if (virtualPages.Find(toFind => toFind.SourcePageID == notebookPage.PageID &&
+                                                    toFind.SourceNotebookID == notebookPage.NotebookID) ==
                         null)
                     {
                         PageModel realNotebookPage = PageTable.GetPage(notebookPage.NotebookID,
