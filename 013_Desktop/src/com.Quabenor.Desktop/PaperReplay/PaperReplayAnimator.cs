@@ -201,7 +201,7 @@ namespace com.Quabenor.Desktop.Services
                 Logger.LogCategory("Paper replay for session " + sessionID + " Session Start Time:" + sessionStartTime + " Session Play position:" + sessionStartTime, LOGGERCATEGORY);
                 AudioService.PlayClipByRtcTime(recordingsModel, (long)playStartTime);
 
-                AnimatorInitialized(recordingsModel.Pages, recordingsModel.ID, (int)(recordingsModel.Pages[0].SessionOffset - (long)sessionStartTime));
+                DoAnimatorInitialized(recordingsModel.Pages, recordingsModel.ID, (int)(recordingsModel.Pages[0].SessionOffset - (long)sessionStartTime));
             }
             else
             {
@@ -226,7 +226,7 @@ namespace com.Quabenor.Desktop.Services
                     playStartTime = (ulong)page.SessionOffset + (pageTime - page.StrokeStartTime);
                 }
             }
-            playStartTime = playStartTime - PlaybackStartOffsetInMilliseconds;
+            playStartTime = playStartTime > PlaybackStartOffsetInMilliseconds ? playStartTime - PlaybackStartOffsetInMilliseconds : 0;
             Logger.LogCategory("Paper replay for session " + sessionID + " time offset:" + playStartTime + " Session Start Time:" + sessionStartTime + " Session Play position:" + (sessionStartTime + playStartTime), LOGGERCATEGORY);
             AudioService.PlayClipByRtcTime(recordingsModel, (long)playStartTime);
         }
