@@ -301,6 +301,7 @@ namespace com.Quabenor.Desktop.Services
       else
       {
         //local selected pen to null
+        _selectedPenModel = null;
         DoSelectedPenChanged(null);
       }
     }
@@ -342,11 +343,24 @@ namespace com.Quabenor.Desktop.Services
       else
       {
 
-        _penSelector.Items.Remove(penName);
+        bool wasSelected = penName.Equals(_penSelector.SelectedItem);
+        // Mono's ComboBox moves the selection through the removed item while removing it: keep the handler out of that
+        _penSelector.SelectedIndexChanged -= HandleSelectedPenChanged;
+        try
+        {
+          _penSelector.Items.Remove(penName);
+        }
+        finally
+        {
+          _penSelector.SelectedIndexChanged += HandleSelectedPenChanged;
+        }
         if (_penSelector.Items.Count > 0)
         {
-          _penSelector.SelectedIndex = 0;
-          HandleSelectedPenChanged(_penSelector, null);
+          if (wasSelected)
+          {
+            _penSelector.SelectedIndex = 0;
+            HandleSelectedPenChanged(_penSelector, null);
+          }
         }
         else
         {
