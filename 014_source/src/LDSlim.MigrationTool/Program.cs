@@ -53,7 +53,7 @@ namespace MigrationTool
                         return string.Empty;
                     }
                     Logger.LogCategory("UNC Override '" + uncOverride + "' is valid, using...", "MIGRATION");
-                    return uncOverride;
+                    return Path.Combine(uncOverride, "data");
                 }
             }
             catch (Exception)
