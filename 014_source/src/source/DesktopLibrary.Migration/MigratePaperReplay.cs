@@ -315,7 +315,7 @@ namespace MigrationTool
                                                 foreach (RecordingsModel.AudioClip a in pair2.Value.AudioClips)
                                                 {
                                                     {
-                                                        if (s.StartTime > prevEnd && s.StartTime < (ulong)a.StartTime)
+                                                        if (strokeTime.SessionOffset > prevEnd && strokeTime.SessionOffset < (ulong)a.StartTime)
                                                         {
                                                             multipleAudio = true;
                                                             pauseCount++;
