@@ -95,6 +95,10 @@ namespace MigrationTool.PaperReplay
 
         private void ClearCell(double x, double y)
         {
+            if ((int)y >= _times.GetLength(0) || (int)x >= _times.GetLength(1))
+            {
+                return;
+            }
             if (_times[(int)y, (int)x] > CLEARED_GRID)
             {
                 _times[(int) y, (int) x] = CLEARED_GRID;
