@@ -139,7 +139,7 @@ namespace MigrationTool
 				else
 				{
 					Commands[i - 1].Name = CommandsLine[i].Substring(0, pos);
-					Commands[i - 1].Param = CommandsLine[i].Substring(pos + 1).Trim();
+					Commands[i - 1].Param = CommandsLine[i].Substring(pos + 1).Trim().Trim('"');
 				}
 			}
 
