@@ -223,6 +223,7 @@ namespace MigrationTool
 
 		private void DoMigrationWork()
 		{
+			bool completed = false;
 			try
 			{
 				bool fakemigration;
@@ -271,6 +272,11 @@ namespace MigrationTool
 				CreateLockFile();
 				this.DoCleanup();
 				this.runLD();
+				completed = true;
+			}
+			catch (Exception ex)
+			{
+				Logger.LogCategory("Migration did not complete: " + ex.ToString(), "MIGRATION");
 			}
 			finally
 			{
@@ -282,16 +288,22 @@ namespace MigrationTool
 				{
 					this.Invoke(new MethodInvoker(() =>
 					{
-						UpdateProgressBar(0, 1, 1);
-						UpdateStatusMessage(Properties.Resources.Migration_Complete);
+						if (completed)
+						{
+							UpdateProgressBar(0, 1, 1);
+							UpdateStatusMessage(Properties.Resources.Migration_Complete);
+						}
 						this.Cursor = Cursors.Default;
 						return;
 					}));
 				}
 				else
 				{
-					UpdateProgressBar(0, 1, 1);
-					UpdateStatusMessage(Properties.Resources.Migration_Complete);
+					if (completed)
+					{
+						UpdateProgressBar(0, 1, 1);
+						UpdateStatusMessage(Properties.Resources.Migration_Complete);
+					}
 					this.Cursor = Cursors.Default;
 				}
 			}
