@@ -148,10 +148,10 @@ namespace com.Quabenor.Desktop.Services
         internal static UpdateCheckResults CheckForDesktopUpdate()
         {
             LockUpdateCheck();
-            OnQueryStarted();
             UpdateCheckResults results = null;
             try
             {
+                OnQueryStarted();
                 results = QueryWebService();
             }
             finally
