@@ -37,12 +37,16 @@ namespace com.Quabenor.Desktop.Database.Tables
 
         public override void DestroyInstance()
         {
-            if (_instance != null)
+            TableType table = this as TableType;
+            if (table != null)
             {
                 DatabaseManager manager = DatabaseManager.GetInstance();
-                manager.ActiveTables.Remove(_instance);
-                _instance.UnloadTable();
-                _instance = null;
+                manager.ActiveTables.Remove(table);
+                table.UnloadTable();
+                if (ReferenceEquals(_instance, table))
+                {
+                    _instance = null;
+                }
             }
         }
 
