@@ -114,7 +114,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
 
 		private static int Comparer_Version(ApplicationManagerGridDataItem item1, ApplicationManagerGridDataItem item2)
 		{
-			return item2.GroupVersion.CompareTo(item1.GroupVersion);
+			return VersionHelper.Compare(item2.GroupVersion, item1.GroupVersion);
 		}
 
 		private static int Comparer_Size(ApplicationManagerGridDataItem item1, ApplicationManagerGridDataItem item2)
