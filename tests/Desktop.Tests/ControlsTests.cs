@@ -101,6 +101,10 @@ namespace Desktop.Tests
                 using (var b = Render(viewer))
                     Assert.True(Ink(b, 40, 110).R < 100);
 
+                viewer.FitToPageZoomLevel = 400;
+                using (var b = Render(viewer))
+                    Assert.True(Ink(b, 40, 110).R < 100);
+
                 viewer.FitToPageZoomLevel = 100;
                 viewer.Rotation = 90;
                 using (var b = Render(viewer))

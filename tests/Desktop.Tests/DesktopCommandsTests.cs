@@ -293,6 +293,20 @@ namespace Desktop.Tests
             }
         }
 
+        [Fact]
+        public void DeleteNotebookClearsItsPageFromThePageViewer()
+        {
+            NotebookModel scraps = AddNotebook("Scraps", NotebookModel.NotebookState.Custom, 1, 2);
+            NotebookAndPageForm view = NotebookView();
+            Func<string, object> run = name => view._commandController.ExecuteCommand(name, new WindowsCommandArguments(view, EventArgs.Empty));
+            view.ViewPage(scraps.ID, PageTable.GetPageByPageNumber(scraps.ID, 1).ID, null);
+            Assert.NotNull(view.PageViewer.CurrentPageItem);
+            Select(view.NotebookLibraryList, scraps.ID);
+            Answering(() => run(DeleteNotebook.CommandName), Press(DialogResult.Yes), Press(DialogResult.OK));
+            Assert.DoesNotContain(view.NotebookLibraryList.Items.Cast<ListViewItem>(), i => i.Tag is long && (long)i.Tag == scraps.ID);
+            Assert.Null(view.PageViewer.CurrentPageItem);
+        }
+
         // A notebook opened from the library selects its first page: Delete Pages follows the notebook opened (a custom notebook's
         // pages can be deleted, a pen's current notebook's cannot), whichever was viewed before.
         [Fact]

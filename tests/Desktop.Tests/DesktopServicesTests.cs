@@ -44,6 +44,16 @@ namespace Desktop.Tests
         }
 
         [Fact]
+        public void ALaterStartKeepsTheUsersTemplates()
+        {
+            File.WriteAllText(Path.Combine(Paths.GetFolder(Paths.SpecialFolder.UserInitialTemplatesTemplates), "Lined.afd"), "starter");
+            string mine = Path.Combine(Paths.GetFolder(Paths.SpecialFolder.UserTemplates), "Lined.afd");
+            File.WriteAllText(mine, "mine");
+            Assert.True(StartupServiceManager.InitializeBackendServices());
+            Assert.Equal("mine", File.ReadAllText(mine));
+        }
+
+        [Fact]
         public void LoginPenRegistrationAndNotificationsGoThroughTheServer()
         {
             UserLoginService.LoginResultData account = SignIn("ann@example.com");

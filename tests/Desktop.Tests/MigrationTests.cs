@@ -147,6 +147,18 @@ namespace Desktop.Tests
         }
 
         [Fact]
+        public void SharedConfigOverrideMigratesFromTheOldInstallsDataFolder()
+        {
+            WriteOldData();
+            string shared = Path.Combine(_root, "shared");
+            Write(Path.Combine(shared, "LD.Exe.Config"), "<configuration><setting name=\"MyQuabenor\"><value>" + Old + "</value></setting></configuration>");
+            RunToEnd("--SharedLocation " + shared + " --Destination " + Dest + " --Copy");
+
+            Assert.Equal(2, PenTable.GetAllPens().Count);
+            Assert.True(NotebookTable.SelectAllNotebooks(PenTable.GetPenBySerialNumber(Serials[0]).ID).HasData());
+        }
+
+        [Fact]
         public void CommandLineSkipsStagesStopsOnUnknownOptionsAndEndsWithoutOldData()
         {
             WriteOldData();

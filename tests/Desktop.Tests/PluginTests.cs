@@ -183,6 +183,15 @@ namespace Desktop.Tests
             Assert.Equal("audio1.aac", recording.AudioClips.Single().FileName);
             Assert.Equal(new long[] { 5000, 20000 }, recording.Bookmarks.Select(b => b.RecordingStartTimeOffset));
             Assert.True(File.Exists(Path.Combine(Paths.GetRecordingsFolder(_penID), Session, "audio1.aac")));
+            Write("penlets/" + PaperReplay + "/data/userdata/" + Session + "/session.info", Bytes(w =>
+            {
+                w.Write((byte)3); w.Write("Lecture"); w.Write(500L); w.Write(90000L);
+                w.Write((short)2); w.Write("audio1.aac"); w.Write(500L); w.Write(60500L); w.Write("audio2.aac"); w.Write(70000L); w.Write(90000L);
+                w.Write((short)1); w.Write(Guid0); w.Write((byte)0); w.Write(0u); w.Write(500UL); w.Write(1000UL); w.Write(1008UL); w.Write(1);
+            }));
+            Write("penlets/" + PaperReplay + "/data/userdata/" + Session + "/audio2.aac", "aac");
+            RecordingsModel modified = ImportSession();
+            Assert.Equal(new object[] { 500L, 90000L, 80000L }, new object[] { modified.StartTime, modified.EndTime, modified.DurationInMilliseconds });
             UnresolvedRecording unresolved = UnresolvedRecordingTable.GetUnresolvedRecordingsBySessionID(recording.ID).Single();
             Assert.Equal(new object[] { Guid0, 1, 1000UL }, new object[] { unresolved.NotebookGUID, unresolved.LogicalPageNumber, unresolved.StrokeStartTime });
 
