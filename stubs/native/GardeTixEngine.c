@@ -1,5 +1,5 @@
 /* Stand-in for the native GardeTixEngine handwriting engine, reached through Library in
-   011_com/src/imp/x64/GardeTixEngineImp.cs. Like the real engine without a valid licence certificate, it refuses to
+   Desktop/com.prilatro.gardetix.impl.engine/GardeTixEngineImp.cs. Like the real engine without a valid licence certificate, it refuses to
    create an engine (VO_INVALID_CERTIFICATE); with no engine, its other entry points fail with VO_NO_SUCH_ENGINE.
    voGetError reports the last error. */
 #include <stddef.h>

@@ -1,4 +1,4 @@
-/* Stand-in for afpdocument_win32_dyn_2.5.0.0_20.dll, the notebook-document (AFD) library that 002_Evmetix wraps;
+/* Stand-in for afpdocument_win32_dyn_2.5.0.0_20.dll, the notebook-document (AFD) library that com.Quabenor.Desktop.Evmetix wraps;
    it exports only the functions that the wrappers call. A document is a zip archive (entries stored or deflated,
    written stored), as the program expects of an AFD, e.g. a pen's notebook folder zipped. Its entries:
      document             text records, a line each:

@@ -1,4 +1,4 @@
-/* Stand-in for afpprint_win32_dyn_2.5.0.0_20.dll, the dotted-paper print library that 002_Evmetix AFDPrinter wraps.
+/* Stand-in for afpprint_win32_dyn_2.5.0.0_20.dll, the dotted-paper print library that the Evmetix AFDPrinter wraps.
    It lists no printer, or the one that the environment variable AFPPRINT_PRINTER names, and prints nothing:
    afdPrintSpecified checks the job (document, printer, page range) and accepts it. */
 #include <stdio.h>

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Desktop.Tests
 {
-    // The migration tool (MigrationTool.exe, 014_source) run as its own process over an old (1.7) data folder.
+    // The migration tool (MigrationTool.exe, MigrationTool/) run as its own process over an old (1.7) data folder.
     public class MigrationTests : IDisposable
     {
         private static readonly string[] Serials = { "AYE-AAA-BBB-01", "AYE-AAA-BBB-02" };
