@@ -208,7 +208,7 @@ namespace com.Quabenor.Common.Controls.DataControls
 
             Bitmap bmp = new Bitmap(width, height);
 
-            Control uinText = new Label
+            Control textLabel = new Label
                                   {
                                       AutoSize = false,
                                       Width = width,
@@ -220,8 +220,8 @@ namespace com.Quabenor.Common.Controls.DataControls
                                   };
 
 
-            uinText.DrawToBitmap(bmp, new Rectangle(Margin + BeforeActionImage.Width, 0, bmp.Width, bmp.Height));
-            uinText.Dispose();
+            textLabel.DrawToBitmap(bmp, new Rectangle(Margin + BeforeActionImage.Width, 0, bmp.Width, bmp.Height));
+            textLabel.Dispose();
 
             Graphics g = Graphics.FromImage(bmp);
             g.DrawImage(GetCurrentImage(), new Point(Margin, Margin));

@@ -87,10 +87,10 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 						if (startIndex != 0)
 						{
 							// Grab the first stroke;
-							bool invalidStroke;
+							bool isClosed;
 							while (pointsSkipped < startIndex)
 							{
-								gpi.NextSubpath(temp, out invalidStroke);
+								gpi.NextSubpath(temp, out isClosed);
 								if (temp.PointCount + pointsSkipped >= startIndex)
 								{
 									if (temp.PointCount + pointsSkipped == startIndex)
@@ -116,11 +116,11 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 								{
 									output.AddPath(gp, false);
 								}
-								gpi.NextSubpath(temp, out invalidStroke);
+								gpi.NextSubpath(temp, out isClosed);
 							}
 							else
 							{
-								gpi.NextSubpath(temp, out invalidStroke);
+								gpi.NextSubpath(temp, out isClosed);
 							}
 						}
 						while (output.PointCount < length)
@@ -139,8 +139,8 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 									output.AddLine(rename.PathPoints[0], rename.PathPoints[0]);
 								}
 								output.AddPath(temp, false);
-								bool isInvalid;
-								gpi.NextSubpath(temp, out isInvalid);
+								bool isClosed;
+								gpi.NextSubpath(temp, out isClosed);
 							}
 							else
 							{
@@ -235,8 +235,8 @@ namespace com.Quabenor.Common.Controls.GraphicsUtilities
 					while (currentStroke != strokeNumber)
 					{
 						currentStroke++;
-						bool isInvalid;
-						iterator.NextSubpath(out start, out end, out isInvalid);
+						bool isClosed;
+						iterator.NextSubpath(out start, out end, out isClosed);
 					}
 					points = end - start + 1;
 				}

@@ -345,16 +345,16 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
                 _sourceStrokeGraphicsPath.Transform(m); //translate 90 will NOT put the strokes back in the bounds of the page
             }
 
-            int yTranslate = 0, xTranslate = 0;
+            int xTranslate = 0, yTranslate = 0;
             if (amountToRotateBy == 90 || amountToRotateBy == -270)
-                yTranslate = _pageSize.Height;
+                xTranslate = _pageSize.Height;
             if (amountToRotateBy == 180 || amountToRotateBy == -180)
             {
-                yTranslate = _pageSize.Width;
-                xTranslate = _pageSize.Height;
+                xTranslate = _pageSize.Width;
+                yTranslate = _pageSize.Height;
             }
             if (amountToRotateBy == 270 || amountToRotateBy == -90)
-                xTranslate = _pageSize.Width;
+                yTranslate = _pageSize.Width;
 
             //this call to Rotate... is here because the page is now rotateD, so it needs its internal coordinates RE-rotated before 
             //it can work properly. 
@@ -362,7 +362,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
 
             using (var m = new Matrix())
             {
-                m.Translate(yTranslate, xTranslate); //move the strokes back onto the page
+                m.Translate(xTranslate, yTranslate); //move the strokes back onto the page
                 _sourceStrokeGraphicsPath.Transform(m);
             }
             //both translates are commutative, so its fine that one has the strokegraphicspath transform and one has the pageSize transform 

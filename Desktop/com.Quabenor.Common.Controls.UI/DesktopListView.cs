@@ -128,12 +128,12 @@ namespace com.Quabenor.Common.Controls.UI
             base.Items[itemListIndex].Focused = true;
         }
 
-        private void MoveToNonStackedItem(int startPosition, int endPosition, int power)
+        private void MoveToNonStackedItem(int startPosition, int endPosition, int step)
         {
             int? nextNonStackedItemIndex = null;
-            if (power > 0)
+            if (step > 0)
             {
-                for (int i = startPosition; i < endPosition; i += power)
+                for (int i = startPosition; i < endPosition; i += step)
                 {
                     if (!Items[i].IsStacked)
                     {
@@ -144,7 +144,7 @@ namespace com.Quabenor.Common.Controls.UI
             }
             else
             {
-                for (int i = startPosition; i >= endPosition; i += power)
+                for (int i = startPosition; i >= endPosition; i += step)
                 {
                     if (!Items[i].IsStacked)
                     {

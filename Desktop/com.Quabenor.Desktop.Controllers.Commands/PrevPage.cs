@@ -137,10 +137,10 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 
                 if (_notebookForm.CurrentViewManager.CurrentViewMode == NotebookAndPageForm.CurrentView.ViewMode.Page)
                 {
-                    var nextPageNumber = GetPreviousPage(
+                    var previousPageNumber = GetPreviousPage(
                         PageNumbers, _notebookForm.PageViewer.CurrentPageItem.PageNumber);
                     var page = PageTable.GetPageByPageNumber(
-                        _notebookForm.CurrentViewManager.CurrentlyViewedNotebookID.Value, nextPageNumber);
+                        _notebookForm.CurrentViewManager.CurrentlyViewedNotebookID.Value, previousPageNumber);
 
                     // Suppress the animation while the user manually moves to a new page
                     _notebookForm.PaperReplayAnimator.AllowPageTransitions = false;

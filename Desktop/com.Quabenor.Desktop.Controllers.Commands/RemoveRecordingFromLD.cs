@@ -30,7 +30,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             {
                 return;
             }
-            bool resultBool;
+            bool removeFailed;
             string prompttext =
 				String.Format(Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_MESSAGE, new object[] { });
 
@@ -42,7 +42,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 try
                 {
                     this.RecordingsForm.Cursor = System.Windows.Forms.Cursors.WaitCursor;
-                    resultBool = !AudioDataManager.RemoveRecordings(selectedRecordingIDs);
+                    removeFailed = !AudioDataManager.RemoveRecordings(selectedRecordingIDs);
                 }
                 finally
                 {
@@ -53,7 +53,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             {
                 return;
             }
-            if (resultBool)
+            if (removeFailed)
             {
                 Views.MainForm.StatusController.StatusMessageService.AddMessage("RemoveRecordingFromPen", Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_FAILURE);
             }

@@ -168,14 +168,14 @@ namespace com.Quabenor.Desktop.Controllers.FileItemInstaller
         {
             PenModel pen = PenTable.CreateInstance().GetRow(e.PenID);
 
-            string penType = "";
+            string penName = "";
             if (pen != null)
             {
 
-                penType = pen.Name;
+                penName = pen.Name;
             }
           
-            MainForm.StatusController.StatusMessageService.AddMessage("InstallingGroup" + e.GroupName + e.PenID, string.Format(Strings.PEN_INSTALL_ITEM, e.GroupName, penType));
+            MainForm.StatusController.StatusMessageService.AddMessage("InstallingGroup" + e.GroupName + e.PenID, string.Format(Strings.PEN_INSTALL_ITEM, e.GroupName, penName));
 
         }
 

@@ -492,8 +492,8 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
         static bool ValidateBundleBOMExists(String extractedBundleFolder)
         {
             // make sure files were extracted and BOM file is there
-            String strBOMDir = Path.Combine(extractedBundleFolder, "BOM.XML");
-            if (File.Exists(strBOMDir) == false)
+            String bomFilePath = Path.Combine(extractedBundleFolder, "BOM.XML");
+            if (File.Exists(bomFilePath) == false)
             {
                 // If does not exist - fail
                 Logger.LogCategory("!!! BOM.XML File not extracted for download, aborting...", "DRM");
@@ -506,8 +506,8 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
         static bool ValidateBundleDRM(String extractedBundleFolder, bool forceQuabenor)
         {
             // make sure files were extracted and BOM file is there
-            String strBOMDir = Path.Combine(extractedBundleFolder, "BOM.XML");
-            if (File.Exists(strBOMDir) == false)
+            String bomFilePath = Path.Combine(extractedBundleFolder, "BOM.XML");
+            if (File.Exists(bomFilePath) == false)
             {
                 // If does not exist - fail
                 Logger.LogCategory("!!! BOM.XML File not extracted for download, aborting...", "DRM");
@@ -523,7 +523,7 @@ namespace com.Quabenor.Desktop.Controllers.WebStoreDownload
             
             try
             {
-                List<String> validFiles = DRMHelper.GetValidFilesFromBOM(strBOMDir, extractedBundleFolder, certificateSubjectList, false);
+                List<String> validFiles = DRMHelper.GetValidFilesFromBOM(bomFilePath, extractedBundleFolder, certificateSubjectList, false);
                 if (validFiles.Count < 1)
                 {
                     Logger.LogCategory("!!! No files are valid in downloaded BOM, aborting...", "DRM");

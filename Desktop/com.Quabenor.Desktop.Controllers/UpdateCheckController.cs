@@ -316,7 +316,7 @@ namespace com.Quabenor.Desktop.Controllers
         private WebStoreQueryService.QueryCompleteResults GetFilteredAvailablePenDownloadResults(WebStoreQueryService.QueryCompleteResults queryResults, bool showAll)
         {
             List<WebStoreQueryService.WebStoreQueryItem> filteredItems = new List<WebStoreQueryService.WebStoreQueryItem>();
-            List<AvailableDownloadModel> _availableDownloads = new List<AvailableDownloadModel>();
+            List<AvailableDownloadModel> newDownloads = new List<AvailableDownloadModel>();
 
             if (queryResults != null && queryResults.AvailableItems != null)
             {
@@ -367,7 +367,7 @@ namespace com.Quabenor.Desktop.Controllers
                                 newItem.DownloadID = item.DownloadID;
                                 newItem.Version = item.DownloadVersion;
 
-                                _availableDownloads.Add(newItem);
+                                newDownloads.Add(newItem);
                             }
                         }
                     }
@@ -375,9 +375,9 @@ namespace com.Quabenor.Desktop.Controllers
 
                 // To reduce the number of times the database is accessed for updates, collect the items 
                 // created and add them in a batch.
-                if (_availableDownloads.Count > 0)
+                if (newDownloads.Count > 0)
                 {
-                    AvailableDownloadTable.CreateInstance().UpdateItems(_availableDownloads);
+                    AvailableDownloadTable.CreateInstance().UpdateItems(newDownloads);
                 }
             }
 

@@ -168,11 +168,11 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
                 {
                     if (item.ModelID == e.ModelID)
                     {
-                        int i = item.TransferPercent;
+                        int oldPercent = item.TransferPercent;
                         item.TransferBytesCurrent = e.Progress;
                         item.TransferBytesTotal = e.Total;
                         item.Transferring = true;
-                        if (item.TransferPercent == i)
+                        if (item.TransferPercent == oldPercent)
                         {
                             // No need to refresh
                             return;

@@ -75,7 +75,7 @@ namespace com.Quabenor.Desktop.CustomControls.Dialogs
 
         #endregion
 
-        private void BaseCloseOnPenUndockDialog_Load(object sender, EventArgs e)
+        private void BaseCloseOnPenDockDialog_Load(object sender, EventArgs e)
         {
 
         }

@@ -249,10 +249,10 @@ namespace com.Quabenor.Desktop.CustomControls
                 {
                     // create all the highlights.  The generator won't create things that don't exist.  The 
                     // highlight id is the recording id.
-                    PaperReplayInactiveHighlight activeHighlight = new PaperReplayInactiveHighlight(mediaItem.MediaID.ToString(), null, null);
-                    PaperReplayInactiveAnnotationHighlight inactiveHighlight = new PaperReplayInactiveAnnotationHighlight(mediaItem.MediaID.ToString(), null, null);
+                    PaperReplayInactiveHighlight highlight = new PaperReplayInactiveHighlight(mediaItem.MediaID.ToString(), null, null);
+                    PaperReplayInactiveAnnotationHighlight annotationHighlight = new PaperReplayInactiveAnnotationHighlight(mediaItem.MediaID.ToString(), null, null);
 
-                    PaperReplayPlugin.GetHighlightingForRecordings(areas, _currentPageItem, Strokes, mediaItem.MediaID, activeHighlight, inactiveHighlight);
+                    PaperReplayPlugin.GetHighlightingForRecordings(areas, _currentPageItem, Strokes, mediaItem.MediaID, highlight, annotationHighlight);
                 }
             }
 

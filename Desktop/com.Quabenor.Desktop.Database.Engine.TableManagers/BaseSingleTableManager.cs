@@ -511,11 +511,11 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
                     }
 
                     //Save after each update so the user isn't stopped every single time.
-                    var forceQuickSave =
+                    var saveEachItem =
                             (PersistenceOptions & DatabasePersistenceOptions.DangerousButQuick) !=
                             DatabasePersistenceOptions.DangerousButQuick;
 
-                    if (forceQuickSave)
+                    if (saveEachItem)
                     {
                         SaveTable();
                     }

@@ -23,7 +23,7 @@ namespace com.Quabenor.Desktop.Database.Models
         {
             get {
                 string retString = "";
-                if (PenTypes != null) PenTypes.ForEach(foo => { retString += (foo.ToString() + ","); });
+                if (PenTypes != null) PenTypes.ForEach(penType => { retString += (penType.ToString() + ","); });
                 return retString;
             }
         }

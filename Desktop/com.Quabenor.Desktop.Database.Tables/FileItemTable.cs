@@ -209,14 +209,14 @@ namespace com.Quabenor.Desktop.Database.Tables
         /// </summary>
         public class QuerySelectByGuidAndPenTypeAndLocale : SingleTableQuery
         {
-            public QuerySelectByGuidAndPenTypeAndLocale(string groupName, int penType, string locale)
+            public QuerySelectByGuidAndPenTypeAndLocale(string guid, int penType, string locale)
             {
                 BuiltQuery = new ObjectQueryFilter();
                 LinkedList<ObjectQueryFilterItem> secondLayer = new LinkedList<ObjectQueryFilterItem>();
                 ObjectQueryFilterItem filter = new ObjectQueryFilterItem
                 {
                     PropertyInfo = typeof(FileItemModel).GetProperty("GUID"),
-                    Value = groupName,
+                    Value = guid,
                     QueryOperator = ObjectQueryOperator.Equals,
                 };
                 secondLayer.AddLast(filter);

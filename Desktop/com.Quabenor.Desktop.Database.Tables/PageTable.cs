@@ -207,9 +207,9 @@ namespace com.Quabenor.Desktop.Database.Tables
         }
 
 
-        public class QfuerySelectPageByID : SeperatedFilesQuery
+        public class QuerySelectPageByID : SeperatedFilesQuery
         {
-            public QfuerySelectPageByID(long pageID)
+            public QuerySelectPageByID(long pageID)
                 : base(_instance.RootTableStorageFolder)
             {
                 String searchFilter = String.Format("{0}_{1}_{2}{3}", PageRowName, pageID, "*", ".EDB");

@@ -167,9 +167,9 @@ namespace com.Quabenor.Desktop.Database.Tables
 
             Version groupVersion = VersionHelper.GetVersionFromString(resultSet[0].GroupVersion);
 
-            foreach (PenFileItemModel pleti in resultSet)
+            foreach (PenFileItemModel item in resultSet)
             {
-                Version thisItemVersion = VersionHelper.GetVersionFromString(pleti.GroupVersion);
+                Version thisItemVersion = VersionHelper.GetVersionFromString(item.GroupVersion);
                 if (thisItemVersion < groupVersion)
                     groupVersion = thisItemVersion;
             }

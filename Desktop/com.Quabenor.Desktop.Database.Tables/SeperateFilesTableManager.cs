@@ -29,9 +29,9 @@ namespace com.Quabenor.Desktop.Database.Tables {
         #region Manager Creation
 
         protected static new TableType CreateInstance(DatabaseManager manager) {
-            TableType _instance = CreateInstance<TableType>(manager, true, new Object[] { manager, manager.PersistenceOptions });
-            manager.ActiveTables.Add(_instance);
-            return _instance;
+            TableType newInstance = CreateInstance<TableType>(manager, true, new Object[] { manager, manager.PersistenceOptions });
+            manager.ActiveTables.Add(newInstance);
+            return newInstance;
         }
 
         protected static new TableType CreateInstance() {

@@ -35,9 +35,9 @@ namespace com.Quabenor.Desktop.Database.Tables
             var retval = new ulong[results.Count];
 
             var index = 0;
-            foreach (TransferHistoryModel nmi in results)
+            foreach (TransferHistoryModel item in results)
             {
-                retval[index] = nmi.TransferRTCTime;
+                retval[index] = item.TransferRTCTime;
                 index++;
             }
 

@@ -102,12 +102,12 @@ namespace com.Quabenor.Desktop.DesktopSettings
 
         private void btnAppDataFolder_Click(object sender, EventArgs e)
         {
-            string bob = UserSettings.Instance.SystemSettings.ApplicationDataFolder;
-            if (string.IsNullOrEmpty(bob))
+            string startFolder = UserSettings.Instance.SystemSettings.ApplicationDataFolder;
+            if (string.IsNullOrEmpty(startFolder))
             {
-                bob = Desktop.Utilities.FileSystem.Paths.GetFolder(Paths.SpecialFolder.MyDocuments);
+                startFolder = Desktop.Utilities.FileSystem.Paths.GetFolder(Paths.SpecialFolder.MyDocuments);
             }
-            folderDialog.SelectedPath = bob;
+            folderDialog.SelectedPath = startFolder;
             if (folderDialog.ShowDialog() == DialogResult.OK)
             {
                 this.txtAppDataFolder.Text = folderDialog.SelectedPath;

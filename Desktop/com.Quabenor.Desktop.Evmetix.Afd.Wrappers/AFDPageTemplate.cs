@@ -35,7 +35,7 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
         static extern int ptGetPageNbr(AFDPageTemplatePtr pT);
 
         [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
-        static extern bool ptHasPattern(AFDPageTemplatePtr pI);
+        static extern bool ptHasPattern(AFDPageTemplatePtr pT);
 
         [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptGetBasePath(AFDPageTemplatePtr pT, StringBuilder fileNameBuf, int sizeBuf);
@@ -76,8 +76,8 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
             return pageNbr;
         }
 
-        internal static bool hasPattern(AFDPageTemplatePtr pI){
-            bool hasp = ptHasPattern(pI);
+        internal static bool hasPattern(AFDPageTemplatePtr pT){
+            bool hasp = ptHasPattern(pT);
             return hasp;
         }
 

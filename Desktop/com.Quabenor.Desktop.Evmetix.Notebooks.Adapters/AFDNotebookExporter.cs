@@ -209,16 +209,16 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
         {
             AFDStrokeCollectionPtr strokeColl = AFDAreaCollection.createSC();
 
-            foreach (IStroke str in strokes)
+            foreach (IStroke stroke in strokes)
             {
                 //Break this down into native format points
-                AFDShapePtr shape = AFDShape.createStroke(str.Points.Length);
-                for (int i = 0; i < str.Points.Length; i++)
+                AFDShapePtr shape = AFDShape.createStroke(stroke.Points.Length);
+                for (int i = 0; i < stroke.Points.Length; i++)
                 {
                     //We correct points back here to restore them to position on the 8.3 paper, as coordinates were corrected in AFD wrapper.
-                    AFDShape.setXY(shape, i, str.Points[i].X + strokeOffsetX, str.Points[i].Y + strokeOffsetY);
+                    AFDShape.setXY(shape, i, stroke.Points[i].X + strokeOffsetX, stroke.Points[i].Y + strokeOffsetY);
                 }
-                AFDAreaCollection.addStroke(strokeColl, ref shape, (long)str.StartTime);
+                AFDAreaCollection.addStroke(strokeColl, ref shape, (long)stroke.StartTime);
             }
 
             try
@@ -370,12 +370,12 @@ namespace com.Quabenor.Desktop.Evmetix.Notebooks.Adapters
 
         private void GetEvmetixPageDataForExport(Notebook.PageInstance page, out long pageAddress, ref int strokeOffsetX, ref int strokeOffsetY)
         {
-            int strtemp = GetEvmetixPageNumberFromUserPageNumber(page.PageNumber);
-            pageAddress = AFDDocument.GetPAFromPageAndCopy(_destinationAFDDocPtr, strtemp, _notebook.Copy);
+            int evmetixPageNumber = GetEvmetixPageNumberFromUserPageNumber(page.PageNumber);
+            pageAddress = AFDDocument.GetPAFromPageAndCopy(_destinationAFDDocPtr, evmetixPageNumber, _notebook.Copy);
 
             //calculate crop correction from umbrella area collection, only rectangle cropped in virtual notebooks
             //narrated notebooks already have this in their underlying AFD
-            AFDPageTemplatePtr destpagetemplate = AFDDocument.GetReferenceToPageTemplate(_destinationAFDDocPtr, strtemp);
+            AFDPageTemplatePtr destpagetemplate = AFDDocument.GetReferenceToPageTemplate(_destinationAFDDocPtr, evmetixPageNumber);
             AFDAreaCollectionPtr destareacollection = AFDPageTemplate.loadAreaCollection(destpagetemplate);
             GetCropOffset(destareacollection, ref strokeOffsetX, ref strokeOffsetY);
 

@@ -101,11 +101,11 @@ namespace com.Quabenor.Desktop.Plugins.DesktopPlugins
                 string messageID = Guid.NewGuid().ToString();
                 DoExportStarted(destinationFilename, notebookToExport, messageID);
 
-                foreach (var page in notebookToExport.Pagenumbers)
+                foreach (long pageNumber in notebookToExport.Pagenumbers)
                 {
                     string filename = Path.Combine(Path.GetDirectoryName(destinationFilename), Path.GetFileNameWithoutExtension(destinationFilename));
-                    filename = filename + " Page " + page;
-                    var matchingPage = GetPageByNumber((int)page, notebookToExport.Notebook.ChangedPages);
+                    filename = filename + " Page " + pageNumber;
+                    var matchingPage = GetPageByNumber((int)pageNumber, notebookToExport.Notebook.ChangedPages);
 
                     WriteFile(matchingPage.Strokes, filename + Path.GetExtension(destinationFilename), matchingPage.PageTemplate.PageSize.ToSize(), notebookToExport.Notebook.Title);
 

@@ -352,10 +352,10 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                 Logger.LogCategory(string.Format("Processing compressed recording {0} for smartpen {1}", model.Value.RecordingGUID, model.Value.PenID), LoggerCategory);
 
                 //Create the recording file on the HDD
-                string filename = Path.Combine(recordingsLocation, model.Value.RecordingGUID);
-                if (!Directory.Exists(filename))
+                string recordingFolder = Path.Combine(recordingsLocation, model.Value.RecordingGUID);
+                if (!Directory.Exists(recordingFolder))
                 {
-                    Directory.CreateDirectory(filename);
+                    Directory.CreateDirectory(recordingFolder);
                 }
                 
                 //Extract the audio files
@@ -371,13 +371,13 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     {
                         string realfilename = Path.GetFileName(recordingFile);
                         //Workaround for Phase 1-2.5 bug, where recording.? is overwritten
-                        if (File.Exists(Path.Combine(filename, realfilename)))
+                        if (File.Exists(Path.Combine(recordingFolder, realfilename)))
                         {
                             //Keep the existing file
                             Logger.LogCategory(String.Format("!!! '{0}' already exists for this session, Ignoring new AAC file. Contact pen team.", realfilename), LoggerCategory);
                             continue;
                         }
-                        zipFile.ExtractItem(recordingFile, filename, false);
+                        zipFile.ExtractItem(recordingFile, recordingFolder, false);
                     }
                     catch (Exception e)
                     {
@@ -391,7 +391,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                 {
                     //Each session has its own session.info file - so the name can be static.
 
-                    zipFile.ExtractItem(Path.Combine(recordingFileInfo.ZipLocation, "session.info"), filename, false);
+                    zipFile.ExtractItem(Path.Combine(recordingFileInfo.ZipLocation, "session.info"), recordingFolder, false);
 
                     //For debugging, backup the session.info files
                     try
@@ -407,7 +407,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                                                           "SESSINFO_BAK_" + model.Value.PenID + "_" + model.Key + 
                                                           "_" + model.Value.RecordingGUID + ".info");
 
-                            File.Copy(Path.Combine(filename, "Session.info"), backupFileName, true);
+                            File.Copy(Path.Combine(recordingFolder, "Session.info"), backupFileName, true);
                         }
                     }
                     catch (Exception backupErr)
@@ -430,7 +430,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     {
                         try
                         {
-                            zipFile.ExtractItem(bookmarkFile, filename, false);
+                            zipFile.ExtractItem(bookmarkFile, recordingFolder, false);
                         }
                         catch (Exception e)
                         {
@@ -454,8 +454,8 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
             clipCount = 0;
             duration = 0;
 
-            string filename = Path.Combine(Paths.GetRecordingsFolder(penID), model.RecordingGUID);
-            string sessionInfoPath = Path.Combine(filename, "session.info");
+            string recordingFolder = Path.Combine(Paths.GetRecordingsFolder(penID), model.RecordingGUID);
+            string sessionInfoPath = Path.Combine(recordingFolder, "session.info");
             
               
             if (!File.Exists(sessionInfoPath))

@@ -214,16 +214,16 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
         {
             float currentDPI = MinimumDpiToUse;
 
-            float inH = cropArea.Width / InternalCoordinatesInInches;
-            float inW = cropArea.Height / InternalCoordinatesInInches;
+            float widthInInches = cropArea.Width / InternalCoordinatesInInches;
+            float heightInInches = cropArea.Height / InternalCoordinatesInInches;
 
-            float dpi = currentDPI * currentDPI * (inH * inW);
+            float dpi = currentDPI * currentDPI * (widthInInches * heightInInches);
             dpi /= ImageBpp * 8;
             dpi *= 1024;
             //check the dpi total
             if (dpi > MaxPageBackgroundMemory)
             {
-                float desiredMemorySizeBytes = (MaxPageBackgroundMemory * 1024 * 8 / ImageBpp / (inH * inW));
+                float desiredMemorySizeBytes = (MaxPageBackgroundMemory * 1024 * 8 / ImageBpp / (widthInInches * heightInInches));
                 currentDPI = (float)Math.Sqrt(desiredMemorySizeBytes);
             }
 

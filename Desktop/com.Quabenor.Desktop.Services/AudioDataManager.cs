@@ -54,8 +54,8 @@ namespace com.Quabenor.Desktop.Services
                 return;
             }
 
-            var null_notebook = NotebookTable.CreateInstance().GetRow(notebookID);
-            Logger.LogCategory("Notebook " + null_notebook.Name + " has NO audio associated with it.", LoggerCategory);
+            var notebookWithoutAudio = NotebookTable.CreateInstance().GetRow(notebookID);
+            Logger.LogCategory("Notebook " + notebookWithoutAudio.Name + " has NO audio associated with it.", LoggerCategory);
             return;
         }
 
@@ -284,8 +284,8 @@ namespace com.Quabenor.Desktop.Services
 
         public static bool GetNotebookHasRecordings(long notebookID)
         {
-            var pages = GetRecordingsForNotebook(notebookID, true);
-            return (pages != null && pages.Count > 0);
+            var recordings = GetRecordingsForNotebook(notebookID, true);
+            return (recordings != null && recordings.Count > 0);
         }
 
         public static List<RecordingsModel> GetRecordingsForPages(ICollection<PageModel> pages)

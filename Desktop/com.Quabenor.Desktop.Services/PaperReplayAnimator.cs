@@ -95,10 +95,10 @@ namespace com.Quabenor.Desktop.Services
 
         protected void DoPageTransitionOccured(long recordingID, long notebookID, long pageID)
         {
-            var handler1 = PageTransitionOccured;
-            if (handler1 != null)
+            var handler = PageTransitionOccured;
+            if (handler != null)
             {
-                handler1(recordingID, notebookID, pageID);
+                handler(recordingID, notebookID, pageID);
             }
         }
 
@@ -157,8 +157,8 @@ namespace com.Quabenor.Desktop.Services
             GraphicsPathHelper.StrokeNumberToPointNumber(PageViewer.Strokes, strokeNum, out strokeStart, out strokeEnd);
             ulong totalInterval = PageViewer.CurrentPageItem.Strokes[strokeNum].EndTime - PageViewer.CurrentPageItem.Strokes[strokeNum].StartTime;
             ulong msPerPoint = totalInterval/(ulong)PageViewer.CurrentPageItem.Strokes[strokeNum].Points.Length;
-            ulong scaleTickNdTime = time - PageViewer.CurrentPageItem.Strokes[strokeNum].StartTime;
-            ulong tickNum = scaleTickNdTime/msPerPoint;
+            ulong timeIntoStroke = time - PageViewer.CurrentPageItem.Strokes[strokeNum].StartTime;
+            ulong tickNum = timeIntoStroke/msPerPoint;
             ulong endPoint = (ulong)(strokeEnd - strokeStart) - tickNum;
             if (endPoint * msPerPoint < RefreshRate)
             {
@@ -259,12 +259,12 @@ namespace com.Quabenor.Desktop.Services
                 if (item.MediaType == PaperReplayPlugin.UniqueIdentifier &&
                     item.MediaID == modelID)
                 {
-                    var activeHighlights = PageViewer.GetHighlightsForType(PaperReplayInactiveHighlight.
+                    var inactiveHighlights = PageViewer.GetHighlightsForType(PaperReplayInactiveHighlight.
                                                                                PaperReplayInactiveID + "_" +
                                                                            modelID);
 
                     int counter = 0;
-                    foreach (PointHighlightArea pointHighlight in activeHighlights)
+                    foreach (PointHighlightArea pointHighlight in inactiveHighlights)
                     {
                         PointHighlightArea activeHighlight =
                         new PaperReplayPlayingBackground(modelID + "_" + counter, ((PointHighlightArea)pointHighlight).StartPoint,
@@ -273,10 +273,10 @@ namespace com.Quabenor.Desktop.Services
                         counter++;
                     }
 
-                    var activeAnnotationHighlights = PageViewer.GetHighlightsForType(PaperReplayInactiveAnnotationHighlight.
+                    var inactiveAnnotationHighlights = PageViewer.GetHighlightsForType(PaperReplayInactiveAnnotationHighlight.
                                                                                          PaperReplayInactiveID + "_" + modelID);
 
-                    foreach (PointHighlightArea item1 in activeAnnotationHighlights)
+                    foreach (PointHighlightArea item1 in inactiveAnnotationHighlights)
                     {
                         var activeHighlight = new PaperReplayAnnotationPlayingBackground(modelID + "_" + counter, ((PointHighlightArea)item1).StartPoint,
                                                                                         ((PointHighlightArea)item1).EndPoint);

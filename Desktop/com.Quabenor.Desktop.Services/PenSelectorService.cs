@@ -132,9 +132,9 @@ namespace com.Quabenor.Desktop.Services
     /// <param name="penName">Name of the smartpen.</param>
     public static void SetPenConnected(string penName)
     {
-      int previousConnectedPenCount1 = _penSelector.GetConnectedPenCount();
+      int previousConnectedPenCount = _penSelector.GetConnectedPenCount();
       _penSelector.SetPenConnected(penName);
-      if (previousConnectedPenCount1 == 0)
+      if (previousConnectedPenCount == 0)
       {
         _penSelector.SelectPen(penName);
       }
@@ -277,11 +277,11 @@ namespace com.Quabenor.Desktop.Services
           RemovePenFromList(penName);
           return;
         }
-        string log1 = oldSelectedPenModel != null ? 
+        string message = oldSelectedPenModel != null ? 
           string.Format("Smartpen Selection changed to smartpen '{0}'(ID:{1}) from '{2}'(ID:{3}). Registered?:{4}, FW:{5}", 
           penName, pm.ID, oldSelectedPenModel.Name, oldSelectedPenModel.ID, !string.IsNullOrEmpty(pm.UserCertificate), pm.FirmwareVersion) 
           : string.Format("Smartpen Selection changed to smartpen '{0}'(ID:{1}) from NO SMARTPEN SELECTED", penName, pm.ID);
-        Logger.LogCategory(log1, LoggerCategory);
+        Logger.LogCategory(message, LoggerCategory);
 
         //save time pen was selected to database
         pm.TimePenLastSelected = DateTime.Now;

@@ -70,9 +70,9 @@ namespace com.Quabenor.Desktop.Services
                         PageModel page = PageTable.GetPage(ItemsToProcess[i].NotebookID, ItemsToProcess[i].PageID);
                         if (page == null) {
                             Logger.LogCategory("Unable to locate page " + ItemsToProcess[i].PageID + " for notebook " + ItemsToProcess[i].NotebookID + " for search indexing, removing and skipping.", LoggerCategory);
-                            SearchIndexQueueModel i1 = ItemsToProcess[i];
-                            i1.IsDeleting = true;
-                            SearchIndexQueueTable.CreateInstance().UpdateItem(i1);
+                            SearchIndexQueueModel missingPageEntry = ItemsToProcess[i];
+                            missingPageEntry.IsDeleting = true;
+                            SearchIndexQueueTable.CreateInstance().UpdateItem(missingPageEntry);
                         } else {
                             string FileName = Paths.GetVOFileName(System.IO.Path.Combine(Paths.GetFolder(Paths.SpecialFolder.LSDesktopDataFiles), "Pages"), page.NotebookID.Value, page.ID, page.Rotation);
                             indexor.IndexPage(FileName, page.Strokes, ItemsToProcess[i].Searchlevel);

@@ -84,17 +84,17 @@ namespace com.Quabenor.Desktop.Services
         #region HeaderHelpers
         internal static bool InitializeStandardHeaderInfo(ref WebServices.GalvoNia.StandardHeader headerOut)
         {
-            var systemData = CreateStandardHeader();
+            var standardHeader = CreateStandardHeader();
 
-            if (systemData == null)
+            if (standardHeader == null)
                 return false;
 
-            headerOut.desktopUser = systemData.desktopUser ?? "";
-            headerOut.desktopCulture = systemData.desktopCulture ?? "";
-            headerOut.desktopGUID = systemData.desktopGUID ?? "";
-            headerOut.desktopVersion = systemData.desktopVersion ?? "";
-            headerOut.userToken = systemData.userToken ?? "";
-            headerOut.desktopApplication = systemData.desktopApplication ?? "";
+            headerOut.desktopUser = standardHeader.desktopUser ?? "";
+            headerOut.desktopCulture = standardHeader.desktopCulture ?? "";
+            headerOut.desktopGUID = standardHeader.desktopGUID ?? "";
+            headerOut.desktopVersion = standardHeader.desktopVersion ?? "";
+            headerOut.userToken = standardHeader.userToken ?? "";
+            headerOut.desktopApplication = standardHeader.desktopApplication ?? "";
 
             return true;
         }

@@ -255,11 +255,11 @@ namespace com.Quabenor.Desktop.Views.Dialogs
         /// </param>
         protected void ShowMessage(string message, string editLabel)
         {
-            string _message = message.Replace("\r", string.Empty);  
-            _message = _message.Replace("\n", Environment.NewLine);
+            string normalizedMessage = message.Replace("\r", string.Empty);  
+            normalizedMessage = normalizedMessage.Replace("\n", Environment.NewLine);
             int heightRemainder = lblMessage.Height - Padding.Vertical;
 
-            lblMessage.Text = _message;
+            lblMessage.Text = normalizedMessage;
             heightRemainder -= lblMessage.PreferredHeight - Padding.Vertical;
             Height -= heightRemainder;
 

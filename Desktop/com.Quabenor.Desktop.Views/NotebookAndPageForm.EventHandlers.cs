@@ -516,7 +516,7 @@ namespace com.Quabenor.Desktop.Views
             {
                 PageViewPanel.Visible = true;
                 NotebookView.Visible = true;
-                SetSearchGhostTest();
+                SetSearchGhostText();
             }
             PageViewer.Focus();
         }

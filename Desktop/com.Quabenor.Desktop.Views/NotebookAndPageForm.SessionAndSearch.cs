@@ -208,7 +208,7 @@ namespace com.Quabenor.Desktop.Views
         /// This will make the ghost text based on the current search scope
         /// settings.
         /// </summary>
-        private void SetSearchGhostTest()
+        private void SetSearchGhostText()
         {
             long? currentNotebookID = CurrentViewManager.CurrentlyViewedNotebookID;
             if (UserSettings.Instance.SearchSettings.NotebookScope.Equals("ALL") ||
@@ -304,7 +304,7 @@ namespace com.Quabenor.Desktop.Views
             UserSettings.Instance.SearchSettings.WholeWordSearch = result.MatchWholeWord;
             UserSettings.Instance.SearchSettings.IncludeLinkedPages = result.IncludeLinkedPages;
             UserSettings.Serialize();
-            SetSearchGhostTest();
+            SetSearchGhostText();
             DoSearch();
         }
 
@@ -639,7 +639,7 @@ namespace com.Quabenor.Desktop.Views
             //Initialize Thumbnail View
             InitializeThumbnailView();
             
-            SetSearchGhostTest();
+            SetSearchGhostText();
 
             this.MouseWheel += NotebookAndPageForm_MouseWheel;
 

@@ -175,7 +175,7 @@ namespace com.Quabenor.Desktop.Views
             DesktopImageContainer.DesktopImageList srcTemplateList = GetImageListForSize(srcImageSize,true);
             IStrokeRenderer simpleStrokeRenderer = new SimpleStrokeRenderer();
 
-            Dictionary<string, List<PageModel>> pageImagesCanBeFlipped =
+            Dictionary<string, List<PageModel>> pagesByTemplate =
                         BasePageViewTab.LoadTemplateBackgroundsForPages(selectedNotebookPages, srcTemplateList, srcImageSize);
 
             DesktopImageContainer.DesktopImageList srcImageList = GetImageListForSize(srcImageSize, false);
@@ -198,10 +198,10 @@ namespace com.Quabenor.Desktop.Views
             }
 
             // Create all the images that are check-markable
-            foreach (KeyValuePair<string,List<PageModel>> keyValuePair in pageImagesCanBeFlipped)
+            foreach (KeyValuePair<string,List<PageModel>> keyValuePair in pagesByTemplate)
             {
                 String templateImageName = keyValuePair.Key;
-                List<String> listOfPageIDs = new List<string>(pageImagesCanBeFlipped.Count);
+                List<String> listOfPageIDs = new List<string>(pagesByTemplate.Count);
                 foreach (PageModel page in keyValuePair.Value)
                 {
                     listOfPageIDs.Add(page.ID.ToString());
@@ -513,7 +513,7 @@ namespace com.Quabenor.Desktop.Views
             NotebookThumbnailList.Focus();
 
             // Turn on searching ghost text if termsGhost text is there
-            SetSearchGhostTest();
+            SetSearchGhostText();
         }
 
         private void NotebookThumbnailList_BeforeLabelEdit(object sender, LabelEditEventArgs e)

@@ -81,14 +81,14 @@ namespace com.Quabenor.Desktop.Views
                             g.FillEllipse(Brushes.DarkGreen,
                                           ellipseFill, 3, t, t);
 
-                            float vLineX = (t / 2) + 3;
-                            float hLineY = t / 2 + ellipseFill;
+                            float hLineY = (t / 2) + 3;
+                            float vLineX = t / 2 + ellipseFill;
                             using (var whitePen = new System.Drawing.Pen(Color.White))
                             {
                                 whitePen.Width = 2;
-                                g.DrawLine(whitePen, ellipseFill + 2, vLineX, ellipseFill + t - 2, vLineX);
-                                g.DrawLine(whitePen, hLineY, 5,
-                                           hLineY, 3 + t - 2);
+                                g.DrawLine(whitePen, ellipseFill + 2, hLineY, ellipseFill + t - 2, hLineY);
+                                g.DrawLine(whitePen, vLineX, 5,
+                                           vLineX, 3 + t - 2);
                             }
                         }
                         else
@@ -99,10 +99,10 @@ namespace com.Quabenor.Desktop.Views
                             g.FillEllipse(Brushes.White,
                                           ellipseFill + 2, 5, t - 4, t - 4);
 
-                            float crossTop = (t / 4) + ellipseFill,
-                                  crossLeft = ellipseFill + t - (t / 4),
-                                  crossBottom = (t / 4) + 3,
-                                  crossRight = 3 + t - (t / 4);
+                            float crossX1 = (t / 4) + ellipseFill,
+                                  crossX2 = ellipseFill + t - (t / 4),
+                                  crossY1 = (t / 4) + 3,
+                                  crossY2 = 3 + t - (t / 4);
 
 
                             using (var redPen = new System.Drawing.Pen(Color.DarkRed))
@@ -110,8 +110,8 @@ namespace com.Quabenor.Desktop.Views
                                 redPen.Width = 2;
 
                                 g.DrawLine(redPen,
-                                           crossTop, crossBottom,
-                                           crossLeft, crossRight);
+                                           crossX1, crossY1,
+                                           crossX2, crossY2);
                             }
                         }
                     }

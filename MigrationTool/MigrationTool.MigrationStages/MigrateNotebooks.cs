@@ -114,16 +114,16 @@ namespace MigrationTool.MigrationStages
                     foreach (com.Quabenor.Desktop.Database.Models.PageModel page in 
                         args.DataExtracted.newPages.Values)
                     {
-                        bool isNew = false;
+                        bool alreadyQueued = false;
                         foreach (SearchIndexQueueModel seModel in pendingEntries.Rows.Values)
                         {
                             if (seModel.PageID == page.ID)
                             {
-                                isNew = true;
+                                alreadyQueued = true;
                                 break;
                             }
                         }
-                        if (!isNew)
+                        if (!alreadyQueued)
                         {
                             newEntriesToAdd.Add(CreateNewSearchEntry(page));
                         }

@@ -470,7 +470,7 @@ namespace MigrationTool.MigrationStages
                 return toRet;
             }
             var sessionDAL = SessionDAL.CreateInstance("Sessions.xml", MigrationDefinitions.SelectedDatabaseLocation);
-            var allextSesions = new List<SessionListModel>();
+            var allPenSessions = new List<SessionListModel>();
             foreach (var pen in pens)
             {
                 var priorPen = com.Quabenor.Desktop.Database.Tables.PenTable.CreateInstance().GetRow(pen);
@@ -490,18 +490,18 @@ namespace MigrationTool.MigrationStages
                     foreach (var session in penSessions)
                     {
                         session.PenSerial = pen.ToString();
-                        allextSesions.Add(session);
+                        allPenSessions.Add(session);
                     }
                 }
             }
 
-            if (allextSesions.Count < 1)
+            if (allPenSessions.Count < 1)
             {
                 com.Quabenor.Common.Debugging.Logging.Logger.LogCategory("!!! No sessions found for selected smartpens", "SESSION_MIGRATION");
                 return toRet;
             }
 
-            foreach (var newSession in allextSesions)
+            foreach (var newSession in allPenSessions)
             {
                 var toadd = new SessionMigrationData
                                 {

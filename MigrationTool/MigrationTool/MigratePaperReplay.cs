@@ -309,7 +309,7 @@ namespace MigrationTool
                                         {
                                             if (strokeTime.SessionOffset  >= (ulong)pair2.Value.StartTime  &&  strokeTime.SessionOffset + (strokeTime.End-strokeTime.Start) <= (ulong) pair2.Value.EndTime)
                                             {
-                                                bool multipleAudio = false;
+                                                bool inAudioPause = false;
                                                 ulong prevEnd = 0x7FFFFFFFFFFFFFFF;
                                                 // Ignore strokes that fall into a pause between audio clips.
                                                 foreach (RecordingsModel.AudioClip a in pair2.Value.AudioClips)
@@ -317,14 +317,14 @@ namespace MigrationTool
                                                     {
                                                         if (strokeTime.SessionOffset > prevEnd && strokeTime.SessionOffset < (ulong)a.StartTime)
                                                         {
-                                                            multipleAudio = true;
+                                                            inAudioPause = true;
                                                             pauseCount++;
                                                         }
                                                         prevEnd = (ulong)a.EndTime;
                                                     }
                                                 }
 
-                                                if (multipleAudio == false)
+                                                if (inAudioPause == false)
                                                 {
                                                     sessionIndexer[recCount].Add(strokeTime);
                                                     strokeCountPR++;
@@ -398,30 +398,30 @@ namespace MigrationTool
 						pageTransitions[pageTransitions.Count - 1].End = lastTime.End;
 					}
 					// write the AFD files and pen, book and page links
-                    foreach (PageTransition list in pageTransitions)
+                    foreach (PageTransition transition in pageTransitions)
                     {
-                        Logger.LogCategory("Storing Page Transition entry Session:" + pair.Value.RecordingGUID + " STST:" + list.Start + " STEN:" + list.End + " NB:" + list.NotebookID + " PG:" + list.PageID + " SO:" + list.SessionOffset + " SD: " + ((long)(list.SessionOffset - list.Start)).ToString() + " AN:" + list.isAnnotation, "PR_MIGRATION");
+                        Logger.LogCategory("Storing Page Transition entry Session:" + pair.Value.RecordingGUID + " STST:" + transition.Start + " STEN:" + transition.End + " NB:" + transition.NotebookID + " PG:" + transition.PageID + " SO:" + transition.SessionOffset + " SD: " + ((long)(transition.SessionOffset - transition.Start)).ToString() + " AN:" + transition.isAnnotation, "PR_MIGRATION");
                         // ignore duplicates
-                        if (!pair.Value.ContainsPage(list.PageID, (long)list.SessionOffset))
+                        if (!pair.Value.ContainsPage(transition.PageID, (long)transition.SessionOffset))
                         {
                             if (pair.Value.Pages == null)
                             {
                                 pair.Value.Pages = new List<RecordingsModel.RecordingNotebookPage>();
                             }
-                            RecordingsModel.RecordingNotebookPage p = new RecordingsModel.RecordingNotebookPage(list.NotebookID, list.PageID, list.isAnnotation);
-                            p.SessionOffset = (long)list.SessionOffset;
-                            p.StrokeEndTime = list.End;
-                            p.StrokeStartTime = list.Start;
+                            RecordingsModel.RecordingNotebookPage p = new RecordingsModel.RecordingNotebookPage(transition.NotebookID, transition.PageID, transition.isAnnotation);
+                            p.SessionOffset = (long)transition.SessionOffset;
+                            p.StrokeEndTime = transition.End;
+                            p.StrokeStartTime = transition.Start;
                             List<RecordingsModel.RecordingNotebookPage> pagelist = pair.Value.Pages;
                             if (pagelist.Find(delegate(RecordingsModel.RecordingNotebookPage tofind)
                             {
-                                return tofind.PageID == list.PageID && tofind.StrokeStartTime == list.Start;
+                                return tofind.PageID == transition.PageID && tofind.StrokeStartTime == transition.Start;
                             }) == null)
                             {
                                 pair.Value.Pages.Add(p);
                             }
                         }
-                        PageModel pag = PageTable.GetPage(list.NotebookID, list.PageID);
+                        PageModel pag = PageTable.GetPage(transition.NotebookID, transition.PageID);
                         if (pag.MediaItems == null)
                         {
                             pag.MediaItems = new List<MediaItem>();

@@ -48,10 +48,10 @@ namespace MigrationTool
             _migrationUI.UpdateProgressBar(0, psList.Count + migratedPens.Count, 0);
 
             // We are going to update each grid in a paper replay session as were copying this content
-            foreach (var psdataP in psList)
+            foreach (var session in psList)
             {
                 _migrationUI.UpdateProgressBar(null, null, _migrationUI.pbStatus.Value + 1);
-                MigratePaperReplaySession(psdataP);
+                MigratePaperReplaySession(session);
             }
 
             foreach (var penID in migratedPens)
@@ -156,11 +156,11 @@ namespace MigrationTool
 
             foreach (KeyValuePair<Int64, NotebookModel> nbm in nb.Rows)
             {
-                var pgsrs = PageTable.GetPagesForNotebookWithStrokesBetween(nbm.Key, (ulong)startTime, (ulong)endTime);
+                var notebookPages = PageTable.GetPagesForNotebookWithStrokesBetween(nbm.Key, (ulong)startTime, (ulong)endTime);
 
-                if (pgsrs.HasData())
+                if (notebookPages.HasData())
                 {
-                    pages.AddRange(pgsrs.Rows.Values);
+                    pages.AddRange(notebookPages.Rows.Values);
                 }
             }
 
@@ -283,18 +283,18 @@ namespace MigrationTool
             foreach (var penId in migratedPens)
             {
                 
-                RecordingsTable.QuerySelectRecordingsByPenID nbs = new RecordingsTable.QuerySelectRecordingsByPenID(penId);
-                var nbm = rTable.ExecuteQuery(nbs);
+                RecordingsTable.QuerySelectRecordingsByPenID query = new RecordingsTable.QuerySelectRecordingsByPenID(penId);
+                var penRecordings = rTable.ExecuteQuery(query);
 
-                if (!nbm.HasData())
+                if (!penRecordings.HasData())
                 {
                     Logger.LogCategory("No Sessions Found for smartpen " + penId + ", skipping...", "PR_MIGRATION");
                     continue;
                 }
 
-                Logger.LogCategory("Found " + nbm.Rows.Count + " Sessions for smartpen " + penId + ", Processing...", "PR_MIGRATION");
+                Logger.LogCategory("Found " + penRecordings.Rows.Count + " Sessions for smartpen " + penId + ", Processing...", "PR_MIGRATION");
 
-                foreach (var r in nbm.Rows)
+                foreach (var r in penRecordings.Rows)
                 {
                     allModels.Add(r.Key, r.Value);
                 }

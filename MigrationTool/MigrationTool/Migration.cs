@@ -226,20 +226,20 @@ namespace MigrationTool
 			bool completed = false;
 			try
 			{
-				bool fakemigration;
+				bool newLDHasPens;
 
-				List<MigrationStages.MigratePens.PenMigrationData> pens = MigrationStages.MigratePens.GetPenList(out fakemigration);
+				List<MigrationStages.MigratePens.PenMigrationData> pens = MigrationStages.MigratePens.GetPenList(out newLDHasPens);
 
 				MigrationStages.MigratePens migratePens = new MigrationStages.MigratePens(this);
-				List<long> mapping;
+				List<long> migratedPens;
 
-				migratePens.DoPenMigration(out mapping, pens);
+				migratePens.DoPenMigration(out migratedPens, pens);
 
 				Logger.LogCategory(" ", "--------------------");
 				if (!MigrationDefinitions.IgnoreNotebooks)
 				{
 					MigrationStages.MigrateNotebooks migrateNotebooks = new MigrationStages.MigrateNotebooks(this);
-					migrateNotebooks.DoNotebookMigration(mapping);
+					migrateNotebooks.DoNotebookMigration(migratedPens);
 				}
 				else
 				{
@@ -250,7 +250,7 @@ namespace MigrationTool
 				if (!MigrationDefinitions.IgnoreSessions)
 				{
 					MigrationStages.MigrateSessions migrateSessions = new MigrationStages.MigrateSessions(this);
-					migrateSessions.DoSessionMigration(mapping);
+					migrateSessions.DoSessionMigration(migratedPens);
 				}
 				else
 				{
@@ -261,7 +261,7 @@ namespace MigrationTool
 				if (!MigrationDefinitions.IgnorePaperReplay)
 				{
 					MigratePaperReplay migratePaperReplay = new MigratePaperReplay(this);
-					migratePaperReplay.DoPaperReplayMigration(mapping);
+					migratePaperReplay.DoPaperReplayMigration(migratedPens);
 				}
 				else
 				{

@@ -91,10 +91,10 @@ namespace MigrationTool
                 }
                 else
                 {
-                    string fullDestpath = Path.Combine(MigrationDefinitions.SourceDatabaseLocation, "application.lsed");
-                    if (!File.Exists(fullDestpath))
+                    string sourceDatabaseFile = Path.Combine(MigrationDefinitions.SourceDatabaseLocation, "application.lsed");
+                    if (!File.Exists(sourceDatabaseFile))
                     {
-                        Logger.LogCategory("!!! Source '" + fullDestpath + "' has no Pen Database in it. Ignoring..", "MIGRATION");
+                        Logger.LogCategory("!!! Source '" + sourceDatabaseFile + "' has no Pen Database in it. Ignoring..", "MIGRATION");
                     }
                     else
                     {
