@@ -736,8 +736,7 @@ namespace com.Quabenor.Common.Controls.UI.PageViewer
                 return;
 
             float oWidth, oHeight;
-            var x = _totalPageDrawArea.Value;
-            oWidth = x.Width / _pageSize.Width;
+            oWidth = _totalPageDrawArea.Value.Width / _pageSize.Width;
             oHeight = _totalPageDrawArea.Value.Height / _pageSize.Height;
 
             if (oHeight < oWidth)

@@ -639,8 +639,7 @@ namespace com.Quabenor.Common.Controls.UI
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Graphics graphics = e.Graphics;
-            PaintControl(graphics);
+            PaintControl(e.Graphics);
         }
 
         protected override void OnMouseLeave(EventArgs e)

@@ -148,7 +148,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                     alsoDeleteAudio = true;
                 }
             }
-            DeletePagesAndAudio(pagesToDelete, (long)nb.ID, nb.State == NotebookModel.NotebookState.Current, nb.PenID, alsoDeleteAudio);
+            DeletePagesAndAudio(pagesToDelete, nb.ID, nb.State == NotebookModel.NotebookState.Current, nb.PenID, alsoDeleteAudio);
         }
 
         protected bool DeletePagesFromPen(IList<PageModel> pagesToDelete, long penID)
@@ -212,10 +212,10 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 return null;
             if (nb.State == NotebookModel.NotebookState.Current)
             {
-                bool penIsConnected = PenService.GetPenConnected((long)nb.PenID);
+                bool penIsConnected = PenService.GetPenConnected(nb.PenID);
                 if(!penIsConnected)
                 {
-                    PenModel p = PenTable.CreateInstance().GetRow((long)nb.PenID);
+                    PenModel p = PenTable.CreateInstance().GetRow(nb.PenID);
                     if (p != null)
                     {
                         string name = p.Name;

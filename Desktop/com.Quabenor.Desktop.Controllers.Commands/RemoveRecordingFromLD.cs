@@ -34,7 +34,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             string prompttext =
 				String.Format(Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_MESSAGE, new object[] { });
 
-			System.Windows.Forms.DialogResult result = prompt ? (System.Windows.Forms.DialogResult)Views.Dialogs.StandardDialog.Show(prompttext,
+			System.Windows.Forms.DialogResult result = prompt ? Views.Dialogs.StandardDialog.Show(prompttext,
                     System.Windows.Forms.MessageBoxButtons.OKCancel, this.RecordingsForm, Resources.Strings.Strings.RECORDING_REMOVE_FROM_DESKTOP_TITLE)
                 : System.Windows.Forms.DialogResult.OK;
             if (result == System.Windows.Forms.DialogResult.OK)

@@ -57,7 +57,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
             LinkedPageModel lp = LinkedPageTable.SelectLinkedPageForDestinationNotebookAndPage((long)NbForm.CurrentViewManager.CurrentlyViewedNotebookID, gotoSpot);
             if (lp != null)
             {
-                ShowPage((long)lp.SourceNotebookID, (long)lp.SourcePageID);
+                ShowPage(lp.SourceNotebookID, lp.SourcePageID);
             }
             return null;
         }

@@ -68,13 +68,13 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 return false;
             }
 
-            var recording = (RecordingsModel)RecordingsTable.CreateInstance().GetRow(SelectedRecordingIDs[0]);
+            var recording = RecordingsTable.CreateInstance().GetRow(SelectedRecordingIDs[0]);
             return recording != null && recording.Pages != null && recording.Pages.Count > 0;
         }
 
         private static void ViewPages(long sessionID)
         {
-            var session = (RecordingsModel)RecordingsTable.CreateInstance().GetRow(sessionID);
+            var session = RecordingsTable.CreateInstance().GetRow(sessionID);
             if (session != null)
             {
                 MainForm._viewController.SetView(typeof(NotebookAndPageForm));

@@ -222,7 +222,7 @@ namespace com.Quabenor.Desktop.Controllers
             
             if(dlg.Show(MainForm.Instance) == DialogResult.OK)
             {
-                ((List<object>)dlg.GetCheckedItems()).ForEach(delegate(object group) 
+                dlg.GetCheckedItems().ForEach(delegate(object group) 
                     { 
                         FileItemInstallerController.Instance.InstallGroup(penID, (String)group); 
                     }

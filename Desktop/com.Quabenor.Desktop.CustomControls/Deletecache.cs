@@ -113,7 +113,7 @@ namespace com.Quabenor.Desktop.CustomControls
                 if (259 == Marshal.GetLastWin32Error()) return;
 
             CacheEntryInfoBufferSize = FirstCacheEntryInfoBufferSize;
-            CacheEntryInfoBuffer = Marshal.AllocHGlobal((int)CacheEntryInfoBufferSize);
+            CacheEntryInfoBuffer = Marshal.AllocHGlobal(CacheEntryInfoBufferSize);
             hCacheDir = FindFirstUrlCacheEntry(
               null,
               CacheEntryInfoBuffer,

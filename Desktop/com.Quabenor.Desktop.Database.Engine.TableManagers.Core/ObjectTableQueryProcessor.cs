@@ -21,7 +21,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers.Core
             if (rawRows.Count < 1)
                 return false;
 
-            ObjectQueryFilter tableQuery = (ObjectQueryFilter)query;
+            ObjectQueryFilter tableQuery = query;
 
             // no filters provided
             if (tableQuery.Count < 1)

@@ -101,8 +101,7 @@ namespace com.Quabenor.Desktop.Database.Engine.TableManagers
 
         public Boolean IsPaused()
         {
-            Boolean toReturn = !_databasePause.WaitOne(0, false);
-            return toReturn;
+            return !_databasePause.WaitOne(0, false);
 
         }
 

@@ -65,8 +65,7 @@ namespace com.Quabenor.Desktop.Database.Tables {
             lock (_quickLock)
             {
                 ResultSet<SearchIndexQueueModel> searchResult = CreateInstance().ExecuteQuery(new SingleTableSelectAll());
-                var ro = searchResult.GetOrderedResults(new SearchIndexQueueTableQueries.GetSearchItemsPrioritized(Thread.CurrentThread.CurrentCulture));
-                return ro;
+                return searchResult.GetOrderedResults(new SearchIndexQueueTableQueries.GetSearchItemsPrioritized(Thread.CurrentThread.CurrentCulture));
             }
         }
 

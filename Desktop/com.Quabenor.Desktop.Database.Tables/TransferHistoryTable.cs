@@ -59,9 +59,7 @@ namespace com.Quabenor.Desktop.Database.Tables
             var enumerator = results.GetEnumerator();
             enumerator.MoveNext();
 
-            var nmi = enumerator.Current;
-
-            return (nmi.TransferRTCTime);
+            return enumerator.Current.TransferRTCTime;
 
         }
 

@@ -77,8 +77,7 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
         }
 
         internal static bool hasPattern(AFDPageTemplatePtr pT){
-            bool hasp = ptHasPattern(pT);
-            return hasp;
+            return ptHasPattern(pT);
         }
 
         internal static bool getBasePath(AFDPageTemplatePtr pT, StringBuilder fileNameBuf, int sizeBuf){

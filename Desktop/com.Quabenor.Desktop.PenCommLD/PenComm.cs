@@ -116,7 +116,7 @@ namespace com.Quabenor.Desktop.PenCommLD
 
             public PenLockedEventArgs(int penHandle)
             {
-                PenHandle = (int)penHandle;
+                PenHandle = penHandle;
             }
         }
 
@@ -126,7 +126,7 @@ namespace com.Quabenor.Desktop.PenCommLD
 
             public PenUnlockedEventArgs(int penHandle)
             {
-                PenHandle = (int)penHandle;
+                PenHandle = penHandle;
             }
         }
 

@@ -267,8 +267,8 @@ namespace com.Quabenor.Desktop.Services
                     foreach (PointHighlightArea pointHighlight in inactiveHighlights)
                     {
                         PointHighlightArea activeHighlight =
-                        new PaperReplayPlayingBackground(modelID + "_" + counter, ((PointHighlightArea)pointHighlight).StartPoint,
-                                                         ((PointHighlightArea)pointHighlight).EndPoint);
+                        new PaperReplayPlayingBackground(modelID + "_" + counter, pointHighlight.StartPoint,
+                                                         pointHighlight.EndPoint);
                         PageViewer.AddHighlight(activeHighlight);
                         counter++;
                     }
@@ -278,8 +278,8 @@ namespace com.Quabenor.Desktop.Services
 
                     foreach (PointHighlightArea item1 in inactiveAnnotationHighlights)
                     {
-                        var activeHighlight = new PaperReplayAnnotationPlayingBackground(modelID + "_" + counter, ((PointHighlightArea)item1).StartPoint,
-                                                                                        ((PointHighlightArea)item1).EndPoint);
+                        var activeHighlight = new PaperReplayAnnotationPlayingBackground(modelID + "_" + counter, item1.StartPoint,
+                                                                                        item1.EndPoint);
                         PageViewer.AddHighlight(activeHighlight);
                         counter++;
                     }
@@ -305,8 +305,8 @@ namespace com.Quabenor.Desktop.Services
                     int counter = 0;
                     foreach (var item1 in activeHighlights)
                     {
-                        PointHighlightArea inactiveHighlight = new PaperReplayInactiveHighlight(modelID + "_" + counter, ((PointHighlightArea)item1).StartPoint,
-                                                                           ((PointHighlightArea)item1).EndPoint);
+                        PointHighlightArea inactiveHighlight = new PaperReplayInactiveHighlight(modelID + "_" + counter, item1.StartPoint,
+                                                                           item1.EndPoint);
                         PageViewer.AddHighlight(inactiveHighlight);
                         counter++;
                     }
@@ -316,8 +316,8 @@ namespace com.Quabenor.Desktop.Services
 
                     foreach (var item1 in activeAnnotationHighlights)
                     {
-                        PointHighlightArea inactiveHighlight = new PaperReplayInactiveAnnotationHighlight(modelID + "_" + counter, ((PointHighlightArea)item1).StartPoint,
-                                                                            ((PointHighlightArea)item1).EndPoint);
+                        PointHighlightArea inactiveHighlight = new PaperReplayInactiveAnnotationHighlight(modelID + "_" + counter, item1.StartPoint,
+                                                                            item1.EndPoint);
                         PageViewer.AddHighlight(inactiveHighlight);
                         counter++;
                     }
@@ -448,8 +448,8 @@ namespace com.Quabenor.Desktop.Services
 
         private void RemoveIndexEntry(string indexValue,bool isAnnotation)
         {
-            var matches = isAnnotation ? PageViewer.GetHighlightsForType(PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_"+((RecordingsModel)AudioService.CurrentRecordingModel).ID+ "_" + indexValue) : 
-                PageViewer.GetHighlightsForType(PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_" + ((RecordingsModel)AudioService.CurrentRecordingModel).ID+"_" + indexValue);
+            var matches = isAnnotation ? PageViewer.GetHighlightsForType(PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_"+AudioService.CurrentRecordingModel.ID+ "_" + indexValue) : 
+                PageViewer.GetHighlightsForType(PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_" + AudioService.CurrentRecordingModel.ID+"_" + indexValue);
             if (matches == null || matches.Count <= 0)
                 return;
             foreach (var item in matches)
@@ -460,8 +460,8 @@ namespace com.Quabenor.Desktop.Services
         {
             string serial = indexValue;
             string prID = annotation
-                              ? PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_"+((RecordingsModel)AudioService.CurrentRecordingModel).ID+"_" + serial
-                              : PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_"+((RecordingsModel)AudioService.CurrentRecordingModel).ID+"_" + serial;
+                              ? PaperReplayAnnotationPlayingForeground.PaperReplayPlayingForegroundID + "_"+AudioService.CurrentRecordingModel.ID+"_" + serial
+                              : PaperReplayPlayingForeground.PaperReplayPlayingForegroundID + "_"+AudioService.CurrentRecordingModel.ID+"_" + serial;
             
             List<PointHighlightArea> matches = PageViewer.GetHighlightsForType(prID);
             if (matches != null && matches.Count > 0)
@@ -470,8 +470,8 @@ namespace com.Quabenor.Desktop.Services
                 return matches[0];
             }
 
-            PointHighlightArea highlight = !annotation ? new PaperReplayPlayingForeground(((RecordingsModel)AudioService.CurrentRecordingModel).ID+"_" + serial, startPoint, endPoint) :
-                new PaperReplayAnnotationPlayingForeground(((RecordingsModel)AudioService.CurrentRecordingModel).ID + "_" + serial, startPoint, endPoint);
+            PointHighlightArea highlight = !annotation ? new PaperReplayPlayingForeground(AudioService.CurrentRecordingModel.ID+"_" + serial, startPoint, endPoint) :
+                new PaperReplayAnnotationPlayingForeground(AudioService.CurrentRecordingModel.ID + "_" + serial, startPoint, endPoint);
             PageViewer.AddHighlight(highlight);
             return highlight;
         }
@@ -506,8 +506,8 @@ namespace com.Quabenor.Desktop.Services
                 foreach (PointHighlightArea background in playingBackgrounds)
                 {
                     string serial = background.HighlightID.Split('_')[2];
-                    ulong startTime = (ulong)GetPointTime(((PointHighlightArea)background).StartPoint);
-                    ulong endTime = (ulong)GetPointTime(((PointHighlightArea)background).EndPoint);
+                    ulong startTime = (ulong)GetPointTime(background.StartPoint);
+                    ulong endTime = (ulong)GetPointTime(background.EndPoint);
                     long pageOffset=-1;
                     if (isAnnotation)
                     {

@@ -208,8 +208,7 @@ namespace com.Quabenor.Desktop.Services
 
         private static bool SearcherWorkerSearchProgress(int totalItemsToSearch, int currentItem)
         {
-            bool Continue = DoSearchProgressChanged(totalItemsToSearch, currentItem);
-            return Continue;
+            return DoSearchProgressChanged(totalItemsToSearch, currentItem);
         }
 
         private static void SearcherWorkerSearchCompleted(int hits)

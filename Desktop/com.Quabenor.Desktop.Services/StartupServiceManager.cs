@@ -324,9 +324,7 @@ namespace com.Quabenor.Desktop.Services
 						}
 
 						// use a comma to separate the items
-						string arrayToString = string.Join(",", directories);
-
-						return arrayToString;
+						return string.Join(",", directories);
 					}
 				}
 			}

@@ -315,7 +315,7 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
                 notebookSelectionList.SuspendLayout();
                 notebookSelectionList.Items.Clear();
                 if (penID != null)
-                    notebookSelectionList.Groups["SelectedPenGroup"].Header = ((PenTable)PenTable.CreateInstance()).GetRow((long)penID).Name;
+                    notebookSelectionList.Groups["SelectedPenGroup"].Header = PenTable.CreateInstance().GetRow((long)penID).Name;
 
                 foreach (var notebookModel in notebooks.Rows.Values)
                 {

@@ -46,20 +46,18 @@ namespace com.Quabenor.Desktop.Views.Dialogs
             inputBox.ControlBox = showCancel;
             inputBox.Text = title;
             
-            var dlg = inputBox;
-
-            dlg.ShowMessage(message, editLabel);
+            inputBox.ShowMessage(message, editLabel);
             
             DialogResult res;
             if (lockHandle != null)
             {
-                res = dlg.Show(parentWindow, lockHandle);
+                res = inputBox.Show(parentWindow, lockHandle);
             }
             else
             {
-                res = dlg.Show(parentWindow);
+                res = inputBox.Show(parentWindow);
             }
-            return new InputBoxDialogResult(res, dlg.txtEditBox.Text);
+            return new InputBoxDialogResult(res, inputBox.txtEditBox.Text);
         }
 
         private static InputBoxDialogResult Show(string message, string editLabel, bool showCancel, Form parentWindow, IInputValidator validator,

@@ -571,11 +571,9 @@ namespace com.Quabenor.Desktop.Views
             /// <param name="exportType">Type of export so it can be reported correctly to the status controller</param>
             private static void HandleExportStarted(string filename, ExportData data, string messageID, string exportType)
             {
-                long maxPages = 0;
-                maxPages += data.Pagenumbers.Count;
                 Logger.LogCategory("Started exporting to file '" + filename + "'", LoggerExportCategory);
                 //report that its getting started to the status controller
-                MainForm.StatusController.StatusMessageService.AddMessage(messageID, string.Format(Strings.STATUS_EXPORT, data.Notebook.Title, exportType), 0, (int)maxPages);
+                MainForm.StatusController.StatusMessageService.AddMessage(messageID, string.Format(Strings.STATUS_EXPORT, data.Notebook.Title, exportType), 0, data.Pagenumbers.Count);
             }
 
             /// <summary>

@@ -491,8 +491,7 @@ namespace com.Quabenor.Desktop.Views
                 {
                     continue;
                 }
-                var listViewItem = viewItem;
-                var desktopItem = (DesktopListView.DesktopListViewItemData)listViewItem.Tag;
+                var desktopItem = (DesktopListView.DesktopListViewItemData)viewItem.Tag;
 
                 if (desktopItem.IsStacked)
                 {

@@ -569,12 +569,7 @@ namespace com.Quabenor.Desktop.Views
         {
             if (this.InvokeRequired)
             {
-                MethodInvoker methodInvokerChange = null;
-
-                if (methodInvokerChange == null)
-                    methodInvokerChange = new MethodInvoker(delegate { PageViewerPageChanged(newPage, oldPage); });
-
-                BeginInvoke(methodInvokerChange);
+                BeginInvoke(new MethodInvoker(delegate { PageViewerPageChanged(newPage, oldPage); }));
 
                 return;
             }

@@ -155,9 +155,9 @@ namespace com.Quabenor.Desktop
         public void SetMemoryValues(long penMemory, long systemMemory, long appsMemory, long filesMemory)
         {
             float memSize = ((float)penMemory / (float)base.ClientSize.Width);
-            int systemWidth = (int)((long)systemMemory / memSize);
-            int appsWidth = (int)((long)appsMemory / memSize);
-            int filesWidth = (int)((long)filesMemory / memSize);
+            int systemWidth = (int)(systemMemory / memSize);
+            int appsWidth = (int)(appsMemory / memSize);
+            int filesWidth = (int)(filesMemory / memSize);
             int x = 0;
 
             this._systemRect = new Rectangle(x, 0, systemWidth, base.ClientSize.Height);

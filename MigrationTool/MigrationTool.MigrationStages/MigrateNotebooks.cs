@@ -66,7 +66,7 @@ namespace MigrationTool.MigrationStages
         private static SearchIndexQueueModel CreateNewSearchEntry(com.Quabenor.Desktop.Database.Models.PageModel page)
         {
             SearchIndexQueueTable table = SearchIndexQueueTable.CreateInstance();
-            SearchIndexQueueModel newEntry = table.CreateRow() as SearchIndexQueueModel;
+            SearchIndexQueueModel newEntry = table.CreateRow();
             newEntry.NotebookID = page.NotebookID.Value;
             newEntry.PageID = page.ID;
             newEntry.Priority = 100;

@@ -113,7 +113,7 @@ namespace MigrationTool
                 : base()
             {
                 this._migrationUI = migrationUI;
-                _migrationUI.UpdateProgressBar(0, (int) (numPens*100), 0);
+                _migrationUI.UpdateProgressBar(0, numPens*100, 0);
             }
 
             private static int MAX_ERROR = 1000; // this is in MS, not ticks
@@ -338,7 +338,7 @@ namespace MigrationTool
                             }
                         }
                     }
-                    _migrationUI.UpdateProgressBar(null, null, (int)(penCount*100 + 50*count2/notebooks.Rows.Count)); // 50%
+                    _migrationUI.UpdateProgressBar(null, null, penCount*100 + 50*count2/notebooks.Rows.Count); // 50%
                     count2++;
                 }
                 Logger.LogCategory("Done indexing pages. Stroke Count PR: " + (strokeCountPR - annotationCountPR) +
@@ -434,7 +434,7 @@ namespace MigrationTool
                         }
                         RecordingsTable.CreateInstance().UpdateItem(pair.Value);
                     }
-                    _migrationUI.UpdateProgressBar(null, null, (int)(penCount*100 + 50 + 50*count1/recordings.Rows.Count)); // 50%
+                    _migrationUI.UpdateProgressBar(null, null, penCount*100 + 50 + 50*count1/recordings.Rows.Count); // 50%
 					count1++;
                 }
                 penCount++;
