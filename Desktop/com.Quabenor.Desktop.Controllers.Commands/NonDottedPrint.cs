@@ -62,7 +62,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 }
                 catch (Exception e)
                 {
-                    Logger.LogCategory("Error saving Print (Non Dotted) Metrics: " + e.Message + ", skipping...", "DATAMETRICS");
+                    Logger.LogCategory("Error saving Print (Non Dotted) Metrics: " + e.Message + ", skipping...", LoggerCategories.DATAMETRICS);
                 }
                 doc.Print();
             }

@@ -24,7 +24,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
 	{
 		public const string CommandName = "ShowPageViewer";
 	    public ShowPageViewer(object[] controls)
-			: base(controls, "ShowPageViewer", MetricsTable.MetricNames.ViewNotebookPage)
+			: base(controls, CommandName, MetricsTable.MetricNames.ViewNotebookPage)
 	    {
 	        
 	    }

@@ -301,7 +301,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
             if (e.RowIndex >= 0 && e.RowIndex < Rows.Count && e.ColumnIndex == Rows[e.RowIndex].Cells["viewPages"].ColumnIndex)
             {
                 var dataItem = (RecordingsGridDataItem)Rows[e.RowIndex].Tag;
-                _form._commandController.ExecuteCommand("ViewSessionInPageViewer", new WindowsCommandArguments(this, new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(dataItem.ID)));
+                _form._commandController.ExecuteCommand(ViewSessionInPageViewer.CommandName, new WindowsCommandArguments(this, new ViewSessionInPageViewer.ViewSessionInPageViewerEventArgs(dataItem.ID)));
             }
         }
 
@@ -417,9 +417,9 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
 
         private void DeleteSelectedRows()
         {
-            if (((BaseCommand<WindowsCommandArguments, object>)_form._commandController.Commands.GetCommand("RemoveRecordingFromLD")).CanExecute)
+            if (((BaseCommand<WindowsCommandArguments, object>)_form._commandController.Commands.GetCommand(RemoveRecordingFromLD.CommandName)).CanExecute)
             {
-                _form._commandController.ExecuteCommand("RemoveRecordingFromLD", new WindowsCommandArguments(this, null));
+                _form._commandController.ExecuteCommand(RemoveRecordingFromLD.CommandName, new WindowsCommandArguments(this, null));
             }
         }
 

@@ -12,43 +12,43 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
     ///</summary>
     internal sealed class AFDAreaCollection
     {
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDAreaCollectionPtr acCreate();
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDStrokeCollectionPtr stcCreate();
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void acDestroy(ref AFDAreaCollectionPtr aC);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void stcDestroy(ref AFDStrokeCollectionPtr aC);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int acGetNumberOfShapes(AFDAreaCollectionPtr aC);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool acAddShape(AFDAreaCollectionPtr aC, ref AFDShapePtr shape, long shapeId);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool stcAddStroke(AFDStrokeCollectionPtr sc, ref AFDShapePtr shape, long time);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDShapeIteratorPtr acIteratorCreate(AFDAreaCollectionPtr aC);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void acIteratorDestroy(ref AFDShapeIteratorPtr sI);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern IntPtr acIteratorGetNext(AFDShapeIteratorPtr sI, ref ulong shapeId);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int arGetShape(IntPtr area, ref AFDShapePtr outptr);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool acIteratorEnd(AFDShapeIteratorPtr sI);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void acMerge(AFDAreaCollectionPtr target, ref AFDAreaCollectionPtr source);
 
 

@@ -13,19 +13,19 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
 
     internal static class AFDGraphicsCollection{
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void gfxcDestroy(ref AFDGfxCollectionPtr aC);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDGfxEnumeratorPtr gfxcElementIteratorCreate( AFDGfxCollectionPtr gfxCollectionSrc);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void gfxcElementIteratorDestroy( ref AFDGfxEnumeratorPtr gfxEnumeratorSrc);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool gfxcIteratorEnd( AFDGfxEnumeratorPtr gfxIterator);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDGfxElementPtr gfxcIteratorGetNextElement( AFDGfxEnumeratorPtr gfxIterator,
             ref System.Int64 elementID);
 

@@ -8,10 +8,10 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
     ///</summary>
     internal static class AFDGraphicsElement{
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern GraphicsElementType gfxeGetType(AFDGfxElementPtr element);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool gfxeGetImageFilename(AFDGfxElementPtr element, StringBuilder fileNameBuf, int sizeBuf);
 
         internal static GraphicsElementType getType(AFDGfxElementPtr element){

@@ -13,34 +13,34 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
     ///</summary>
     internal sealed class AFDPageTemplate
     {
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDGfxCollectionPtr ptLoadGraphicsCollection(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptSaveGraphicsCollection(AFDPageTemplatePtr pT, AFDGfxCollectionPtr gfxc);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDAreaCollectionPtr ptLoadAreaCollection(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptSaveAreaCollection(AFDPageTemplatePtr pT, AFDAreaCollectionPtr areac);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int ptGetWidth(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int ptGetHeight(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int ptGetPageNbr(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptHasPattern(AFDPageTemplatePtr pT);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptGetBasePath(AFDPageTemplatePtr pT, StringBuilder fileNameBuf, int sizeBuf);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern bool ptSetBasePath(AFDPageTemplatePtr pT, [MarshalAs(UnmanagedType.LPStr)] string path);
 
         internal static AFDGfxCollectionPtr loadGraphicsCollection(AFDPageTemplatePtr pT){

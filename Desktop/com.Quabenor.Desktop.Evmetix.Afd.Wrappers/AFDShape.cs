@@ -11,19 +11,19 @@ namespace com.Quabenor.Desktop.Evmetix.Afd.Wrappers
     ///</summary>
     internal sealed class AFDShape
     {
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern AFDShapePtr shpCreateStroke(int numvertices, byte vertextype);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int shpGetType(AFDShapePtr shape);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern int shpGetNbrVertices(AFDShapePtr shape);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void shpGetXYFD(AFDShapePtr shape, int index, ref System.UInt16 x, ref System.UInt16 y, ref System.Int16 f, ref System.UInt16 d);
 
-        [DllImport("afpdocument_win32_dyn_2.5.0.0_20.dll", SetLastError=true, CharSet=CharSet.Ansi)]
+        [DllImport(AFDCommon.AFP_DOCUMENT_DLL_NAME, SetLastError=true, CharSet=CharSet.Ansi)]
         static extern void shpSetXY(AFDShapePtr shape, int index, System.UInt16 x, System.UInt16 y);
 
         internal static AFDShapePtr createStroke(int numvertices){

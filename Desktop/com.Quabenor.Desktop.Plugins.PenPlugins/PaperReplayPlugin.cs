@@ -490,7 +490,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                 infoReader.Close();
             }
 
-            if (info.Version == 3)
+            if (info.Version == SessionInfoFileReader.SupportedVersion)
             {
                 model.Name = info.Name;
                 model.StartTime = info.StartTime;
@@ -615,7 +615,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                         AddSessionMetric(newRecording.Value, duration, penID, false, pageTransitions, annotatedPages);
                     }catch(Exception e)
                     {
-                        Logger.LogCategory("Error creating new session metric, "+e.Message, "DATAMETRICS");
+                        Logger.LogCategory("Error creating new session metric, "+e.Message, LoggerCategories.DATAMETRICS);
                     }
                 }
             }
@@ -652,7 +652,7 @@ namespace com.Quabenor.Desktop.Plugins.PenPlugins
                     }
                     catch (Exception e)
                     {
-                        Logger.LogCategory("Error creating modified session metric, " + e.Message, "DATAMETRICS");
+                        Logger.LogCategory("Error creating modified session metric, " + e.Message, LoggerCategories.DATAMETRICS);
                     }
                 }
             }

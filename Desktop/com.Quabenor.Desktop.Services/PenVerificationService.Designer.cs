@@ -127,7 +127,7 @@ namespace com.Quabenor.Desktop.Services {
             }
             catch (Exception e)
             {
-                Logger.LogCategory("Error adding pendock metric " + e.Message, "DATAMETRICS");
+                Logger.LogCategory("Error adding pendock metric " + e.Message, LoggerCategories.DATAMETRICS);
             }
 
             // Get this before we check registrations...

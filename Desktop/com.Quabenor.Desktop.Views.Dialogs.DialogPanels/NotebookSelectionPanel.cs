@@ -10,6 +10,7 @@ using com.Quabenor.Desktop.Database.Engine.QueryManagement;
 using com.Quabenor.Desktop.Database.Engine.TableManagers.Core;
 using com.Quabenor.Desktop.Database.Models;
 using com.Quabenor.Desktop.Database.Tables;
+using com.Quabenor.Desktop.DesktopSettings;
 using com.Quabenor.Desktop.Utilities.FileSystem;
 
 namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
@@ -331,14 +332,14 @@ namespace com.Quabenor.Desktop.Views.Dialogs.DialogPanels
 
                 if (!String.IsNullOrEmpty(scope))
                 {
-                    if (scope.Equals("SELECTED"))
+                    if (scope.Equals(SearchSettings.SCOPE_SELECTEDNOTEBOOKS))
                         rbSelectedNotebook.Checked = true;
-                    if (scope.Equals("ALL") || (OpenNotebookID == null && scope.Equals("OPEN")))
+                    if (scope.Equals(SearchSettings.SCOPE_ALLNOTEBOOKS) || (OpenNotebookID == null && scope.Equals(SearchSettings.SCOPE_OPENNOTEBOOK)))
                     {
                         rbAllNotebooks.Checked = true;
                         notebookSelectionList.Enabled = false;
                     }
-                    if (scope.Equals("OPEN"))
+                    if (scope.Equals(SearchSettings.SCOPE_OPENNOTEBOOK))
                     {
                         if (OpenNotebookID != null)
                             rbOpenNotebook.Checked = true;

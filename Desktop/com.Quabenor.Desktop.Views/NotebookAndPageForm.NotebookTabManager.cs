@@ -656,7 +656,7 @@ namespace com.Quabenor.Desktop.Views
                     searchSelectedNotebookId = UserSettings.Instance.SearchSettings.SelectedNotebookIDs[0];
                 
                 if (searchSelectedNotebookId.HasValue == true
-                    && UserSettings.Instance.SearchSettings.NotebookScope == "OPEN"
+                    && UserSettings.Instance.SearchSettings.NotebookScope == SearchSettings.SCOPE_OPENNOTEBOOK
                     && searchSelectedNotebookId == notebook.ID)
                 {
                     _NotebookForm.lblSearchParamsValue.Text = notebook.Name;

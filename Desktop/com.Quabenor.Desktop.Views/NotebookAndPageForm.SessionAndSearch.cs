@@ -171,11 +171,11 @@ namespace com.Quabenor.Desktop.Views
             lblSearchTermValue.Text = txtSearchControl.Text;
 
             //Set search parameters based on user settings
-            if (UserSettings.Instance.SearchSettings.NotebookScope.Equals("ALL"))
+            if (UserSettings.Instance.SearchSettings.NotebookScope.Equals(SearchSettings.SCOPE_ALLNOTEBOOKS))
             {
                 lblSearchParamsValue.Text = Strings.SEARCH_RESULTS_ALLNOTEBOOKS;
             }
-            else if (UserSettings.Instance.SearchSettings.NotebookScope.Equals("SELECTED"))
+            else if (UserSettings.Instance.SearchSettings.NotebookScope.Equals(SearchSettings.SCOPE_SELECTEDNOTEBOOKS))
             {
                 lblSearchParamsValue.Text = Strings.SEARCH_RESULTS_SELECTEDNOTEBOOKS;
             }
@@ -211,14 +211,14 @@ namespace com.Quabenor.Desktop.Views
         private void SetSearchGhostText()
         {
             long? currentNotebookID = CurrentViewManager.CurrentlyViewedNotebookID;
-            if (UserSettings.Instance.SearchSettings.NotebookScope.Equals("ALL") ||
-                (UserSettings.Instance.SearchSettings.NotebookScope.Equals("OPEN") &&
+            if (UserSettings.Instance.SearchSettings.NotebookScope.Equals(SearchSettings.SCOPE_ALLNOTEBOOKS) ||
+                (UserSettings.Instance.SearchSettings.NotebookScope.Equals(SearchSettings.SCOPE_OPENNOTEBOOK) &&
                  (currentNotebookID == null)))
             {
                 txtSearchControl.GhostText = Strings.SEARCHBOX_SEARCHALL;
                     
             }
-            else if (UserSettings.Instance.SearchSettings.NotebookScope.Equals("OPEN") && (currentNotebookID != null))
+            else if (UserSettings.Instance.SearchSettings.NotebookScope.Equals(SearchSettings.SCOPE_OPENNOTEBOOK) && (currentNotebookID != null))
             {
                 txtSearchControl.GhostText = Strings.SEARCHBOX_SEARCHCURRENT;
             }
@@ -296,7 +296,7 @@ namespace com.Quabenor.Desktop.Views
 
             txtSearchControl.Text = result.SearchText;
             UserSettings.Instance.SearchSettings.LastSearchTerm = txtSearchControl.Text;
-            if (result.NotebookScope.Equals("SELECTED"))
+            if (result.NotebookScope.Equals(SearchSettings.SCOPE_SELECTEDNOTEBOOKS))
             {
                 UserSettings.Instance.SearchSettings.SelectedNotebookIDs = result.SelectedNotebookIDs;
             }
