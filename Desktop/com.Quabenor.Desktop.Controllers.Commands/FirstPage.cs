@@ -52,7 +52,7 @@ namespace com.Quabenor.Desktop.Controllers.Commands
                 PageModel page = PageTable.GetPageByPageNumber(
                     _notebookForm.CurrentViewManager.CurrentlyViewedNotebookID.Value, PageNumbers[0]);
                 // disable paper replay page transitions for this command, user has different expectations with
-                // this menu command (FB406)
+                // this menu command
                 _notebookForm.PaperReplayAnimator.AllowPageTransitions = false;
                 _notebookForm.ViewPage(page.NotebookID.Value, page.ID);
             }

@@ -10,7 +10,6 @@ using System.IO;
 namespace com.Quabenor.Desktop.Database.Tables
 {
     /// <summary>
-    /// Ticket 1669 : Database does not get created if DB folder contains corrupted DB file.
     /// This table controls the system data.
     /// </summary>
     public class SystemTable :
@@ -19,7 +18,6 @@ namespace com.Quabenor.Desktop.Database.Tables
         private const string SystemTableName = "System";
         /// <summary>
         /// Initializes a new instance of the <see cref="SystemTable"/> class.
-        /// Ticket 1669 : Database does not get created.
         /// </summary>
         /// <param name="manager">The manager.</param>
         /// <param name="persistenceOptions">The persistence options.</param>

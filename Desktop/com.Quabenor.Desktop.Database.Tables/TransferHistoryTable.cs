@@ -88,7 +88,7 @@ namespace com.Quabenor.Desktop.Database.Tables
 
         /// <summary>
         /// get the transfer item information for the pen
-        /// Ticket 1075: Added support for the searching of multiple item but to return the first value only.
+        /// Several items may match; only the first is returned.
         /// </summary>
         /// <param name="penID"></param>
         /// <param name="applicationGUID"></param>

@@ -662,7 +662,7 @@ namespace com.Quabenor.Desktop.Views
                     _NotebookForm.lblSearchParamsValue.Text = notebook.Name;
                 }
 
-                // FFB 9907 - rename search results when notebook is renamed
+                // rename search results when notebook is renamed
                 List<ListViewGroup> itemGroups = GetListOfListViewGroupsForNotebook(notebook);
                 foreach (ListViewGroup itemGroup in itemGroups)
                 {

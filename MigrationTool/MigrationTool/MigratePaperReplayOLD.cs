@@ -124,7 +124,7 @@ namespace MigrationTool
             long startTime = _recordingsModel.StartTime;
             long endTime = _recordingsModel.EndTime;
 
-            // MF-5016 Sessions with no start and end time fall back to the time span of their audio clips
+            // Sessions with no start and end time fall back to the time span of their audio clips
             if (_recordingsModel.StartTime == 0 && _recordingsModel.EndTime == 0)
             {
                 if (_recordingsModel.AudioClips != null && _recordingsModel.AudioClips.Count > 0)
