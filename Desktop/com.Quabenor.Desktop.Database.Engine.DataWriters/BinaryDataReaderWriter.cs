@@ -104,6 +104,7 @@ namespace com.Quabenor.Desktop.Database.Engine.DataWriters
         {
             var serializationFormat = new BinaryFormatter();
             serializationFormat.AssemblyFormat = FormatterAssemblyStyle.Simple;
+            serializationFormat.Binder = new VersionBinder();
 
             using (var file = new FileStream(model.ModelFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {

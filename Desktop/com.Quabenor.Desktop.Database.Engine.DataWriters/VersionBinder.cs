@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Reflection;
 
@@ -92,7 +95,29 @@ namespace com.Quabenor.Desktop.Database.Engine.DataWriters
             //Get the type we want
             Type deserializeType = Type.GetType(String.Format("{0}, {1}", typeNameReplaced, assemblyNameReplaced));
 
+            //A database file holds the program's own models and the framework types that they are made of, nothing else
+            if (deserializeType != null && !IsDatabaseType(deserializeType))
+            {
+                throw new SerializationException("Type '" + typeName + "' is not allowed in a database file");
+            }
             return deserializeType;
+        }
+
+        /// <summary>
+        /// The framework types that the models' fields and collections hold
+        /// </summary>
+        private static readonly Type[] FrameworkTypes = { typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(Nullable<>),
+            typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"), typeof(DateTime), typeof(Guid), typeof(PointF), typeof(SizeF) };
+
+        private static bool IsDatabaseType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsDatabaseType(type.GetElementType());
+            }
+            Type definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
+            return (type.IsPrimitive || type == typeof(String) || definition.Assembly == typeof(VersionBinder).Assembly || FrameworkTypes.Contains(definition))
+                   && type.GetGenericArguments().All(IsDatabaseType);
         }
     }
 }

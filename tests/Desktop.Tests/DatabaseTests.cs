@@ -195,6 +195,9 @@ namespace Desktop.Tests
             File.WriteAllText(pens, "damaged");
             string system = Path.Combine(Folder, "System.EDB");
             File.WriteAllText(system, "damaged");
+            // a table file that holds another type than the program's models is refused
+            using (var other = File.Create(Path.Combine(Folder, "Notebooks.EDB")))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(other, new System.Collections.ArrayList { "notebook" });
 
             Open();
             Assert.Equal("smartpen EEE-5", PenTable.GetPenBySerialNumber("EEE-5").Name);
@@ -202,6 +205,7 @@ namespace Desktop.Tests
             Assert.NotNull(SystemTable.GetSystemData().FirstDateTimeRun);
             Assert.Single(Directory.GetFiles(Folder, "System.EDB_bad*"));
             Assert.False(File.Exists(system));
+            Assert.IsType<System.Runtime.Serialization.SerializationException>(Assert.Throws<com.Quabenor.Desktop.Database.Engine.Exceptions.DatabaseLoadException>(() => NotebookTable.SelectAllNotebooks(1)).InnerException);
         }
     }
 }
