@@ -496,11 +496,12 @@ namespace com.Quabenor.Desktop.Utilities.Zip
             if (CentralDirectoryStructure == null)
                 throw new InvalidOperationException("Zip file has not been read yet");
 
-            // find the item to remove
+            // find the item to remove, or the folder and all it holds
             var itemsToRemove = new List<LSZipCentralDirectoryStructureHeader>();
+            string name = itemName.ToUpper().TrimEnd('/');
             foreach (LSZipCentralDirectoryStructureHeader cdsh in CentralDirectoryStructure.HeaderList)
             {
-                if (cdsh.FileName.ToUpper().StartsWith(itemName.ToUpper()))
+                if (cdsh.FileName.ToUpper().TrimEnd('/') == name || cdsh.FileName.ToUpper().StartsWith(name + "/"))
                 {
                     itemsToRemove.Add(cdsh);
                 }

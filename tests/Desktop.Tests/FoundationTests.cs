@@ -91,6 +91,7 @@ namespace Desktop.Tests
             Assert.Equal(File.ReadAllText(text), File.ReadAllText(Path.Combine(outFolder, "pages", "notes.txt")));
             Assert.Equal(File.ReadAllBytes(data), File.ReadAllBytes(Path.Combine(outFolder, "data.bin")));
 
+            read.RemoveItem("data"); // a folder, as StrokePlugin removes it: not data.bin
             read.RemoveItem("pages/");
             Assert.Equal(new[] { "data.bin" }, LSZip.GetFileItems(archive).Select(i => i.FileName));
         }
