@@ -145,8 +145,8 @@ namespace com.Quabenor.Desktop.Utilities.Security
                 return false;
             }
 
-            if ((X509Chain.ChainStatus[1].Status & X509ChainStatusFlags.PartialChain) == X509ChainStatusFlags.PartialChain)
-            {                                                                                                   // Check for break in the chain connection.
+            if (X509Chain.ChainElements[1].Certificate.Thumbprint != parentCert.Thumbprint)
+            {                                                                                                   // Check for break in the chain connection to the parent.
                 return false;
             }
             

@@ -217,6 +217,11 @@ namespace Desktop.Tests
             Assert.Throws<DRMException>(() => DRMHelper.GetValidFilesFromBOM(extractedBom, extracted, certificates, false));
             zip.RemoveItem("update.xml");
             Assert.Null(UpdateBundle.GetUpdateInfo(bundlePath));
+
+            // a user certificate leads to the certificate that issued it, and to no other
+            Func<string, X509Certificate2> certificate = name => new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name + ".pem"));
+            Assert.True(DRMHelper.ValidateUserCertFromParent(certificate("user"), certificate("parent")));
+            Assert.False(DRMHelper.ValidateUserCertFromParent(certificate("user"), certificate("other")));
         }
     }
 }
