@@ -1758,10 +1758,8 @@ namespace com.Quabenor.Desktop.Pen
                     result =  penLock.Pen.FirmwareDownload(dfuInfo.FilePath, InstallPenletProgressCallback, null);
                 }
 
-                if (result)
+                if (result && dfuInfo.FinishedEvent.WaitOne(5 * 60 * 1000, false)) // the pen may never come back in normal mode
                 {
-                    dfuInfo.FinishedEvent.WaitOne(); 
-
                     //success! pen is back to normal mode and verified
                     return true; 
 
