@@ -425,7 +425,7 @@ namespace com.Quabenor.Desktop.CustomControls.DataControls
 
         void RecordingsGridView_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == '.')
+            if (e.KeyChar == '\u007f') // DEL; the Delete key goes through ProcessDataGridViewKey
             {
                 DeleteSelectedRows();
             }

@@ -654,6 +654,8 @@ namespace Desktop.Tests
             Pump(() => grid.Rows.Count == 1);
             grid.ClearSelection(); // the rename refilled the grid
             grid.Rows[0].Selected = true;
+            // a typed '.' is no Delete key
+            Assert.Empty(Answering(() => typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyPressEventArgs('.') }), Press(DialogResult.Cancel)));
             Assert.Single(Answering(() => run(RemoveRecordingFromLD.CommandName, EventArgs.Empty), Press(DialogResult.OK)));
             Assert.Null(RecordingsTable.CreateInstance().GetRow(recording.ID));
         }
