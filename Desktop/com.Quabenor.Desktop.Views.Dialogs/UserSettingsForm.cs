@@ -2,7 +2,9 @@
 
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using com.Quabenor.Common.Debugging.Logging;
 using com.Quabenor.Desktop.CustomControls.Dialogs;
 using com.Quabenor.Desktop.Database.Engine.Models;
@@ -288,12 +290,27 @@ namespace com.Quabenor.Desktop.Views.Dialogs
 
         private void btnSetToDefaults_Click(object sender, EventArgs e)
         {
-            UserSettings.Instance.SetDefaults();
+            // the defaults go on a copy of the settings: only OK saves them
+            UserSettings current = UserSettings.Instance;
+            var serializer = new XmlSerializer(typeof(UserSettings));
+            using (var copy = new StringWriter())
+            {
+                serializer.Serialize(copy, current);
+                UserSettings.Instance = (UserSettings)serializer.Deserialize(new StringReader(copy.ToString()));
+            }
+            try
+            {
+                UserSettings.Instance.SetDefaults();
 
-            // update the screen
-            InitializeApplicationSettings();
-            InitializeSmartpenSettings();
-            InitializePagesSettings();
+                // update the screen
+                InitializeApplicationSettings();
+                InitializeSmartpenSettings();
+                InitializePagesSettings();
+            }
+            finally
+            {
+                UserSettings.Instance = current;
+            }
         }
 
         private void OnProxyRadioChange(object sender, EventArgs e)

@@ -67,6 +67,12 @@ namespace Desktop.Tests
             Assert.True(UserSettings.Instance.Smartpen.UseSelectedDefaultPen);
             Assert.Equal(pen.ID, UserSettings.Instance.Smartpen.DefaultPenID);
             Assert.Equal(Color.Blue.ToArgb(), UserSettings.Instance.NotebookAndPage.DefaultStrokeColor.ToArgb());
+
+            // Set to Defaults shows the defaults; Cancel keeps the saved settings
+            using (var form = new UserSettingsForm())
+                Answering(() => form.ShowDialog(), f => { Click("btnSetToDefaults")(f); Click("btnCancel")(f); });
+            Assert.Equal(ApplicationSettings.ProxyServerSelectionType.Specific, UserSettings.Instance.Application.ProxyServerSelection);
+            Assert.Equal(Color.Blue.ToArgb(), UserSettings.Instance.NotebookAndPage.DefaultStrokeColor.ToArgb());
         }
 
         [Fact]
