@@ -267,8 +267,8 @@ namespace MigrationTool
                     pgu.MediaItems.Add(mi);
 
                     PageTable.CreateInstance().UpdateItem(pgu);
-                    RecordingsTable.CreateInstance().UpdateItem(_recordingsModel);
                 }
+                RecordingsTable.CreateInstance().UpdateItem(_recordingsModel);
 
             }
         }
