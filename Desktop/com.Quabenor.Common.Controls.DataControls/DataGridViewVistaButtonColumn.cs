@@ -9,6 +9,7 @@ namespace com.Quabenor.Common.Controls.DataControls
 		/// </summary>
         public DataGridViewVistaButtonColumn() : base()
         {
+            CellTemplate = new DataGridViewVistaButtonCell();
         }
     }
 }
