@@ -514,7 +514,6 @@ namespace com.Quabenor.Desktop.Services
 				{
 					Logger.LogCategory("!!! Smartpen " + e.StateSpecificArgs.DatabaseID + " was removed during transfer, aborting.", LoggerCategory);
 					extractFromPen = false;
-					penRemoved = false;
 				}
 			}
 
@@ -527,14 +526,14 @@ namespace com.Quabenor.Desktop.Services
 				_instance.TransferItemCompleted(itemsThatFailed, null, e.StateSpecificArgs.PenDockedDateTime.Value);
 			}
 
-			Logger.LogCategory("Extraction of data completed. Storing last transfer RTC time of " + e.StateSpecificArgs.PenDockedRTCTime + 
-				" for smartpen " + e.StateSpecificArgs.DatabaseID.Value, LoggerCategory);
-            PenModel penRow = PenTable.CreateInstance().GetRow(e.StateSpecificArgs.DatabaseID.Value);
-            penRow.LastTransferRTCTime = e.StateSpecificArgs.PenDockedRTCTime;
-            PenTable.CreateInstance().UpdateItem(penRow);		
-			//Changes state to transfer completed, unless the smartpen was removed
+			//Stores the last transfer time and changes state to transfer completed, unless the smartpen was removed
 			if (!penRemoved)
 			{
+				Logger.LogCategory("Extraction of data completed. Storing last transfer RTC time of " + e.StateSpecificArgs.PenDockedRTCTime + 
+					" for smartpen " + e.StateSpecificArgs.DatabaseID.Value, LoggerCategory);
+				PenModel penRow = PenTable.CreateInstance().GetRow(e.StateSpecificArgs.DatabaseID.Value);
+				penRow.LastTransferRTCTime = e.StateSpecificArgs.PenDockedRTCTime;
+				PenTable.CreateInstance().UpdateItem(penRow);
 				PenService.ChangePenState(PenState.TransferFromPenCompleted, e.StateSpecificArgs);
 			}
 		}
