@@ -517,17 +517,14 @@ namespace com.Quabenor.Desktop.Views
                     }
                 }
 
-                //Thumbnails are already refreshed, stop checking
-                if (updateThumbnails)
-                    break;
-
                 //No pages, nothing to refresh
                 if (updatedModel.Pages == null || updatedModel.Pages.Count == 0) continue;
 
                 //Determine if we need to update thumbnails
                 foreach (var recordingNotebookPage in updatedModel.Pages)
                 {
-                    if (IsNotebookThumbInThisNotebook(recordingNotebookPage.NotebookID))
+                    //Thumbnails are refreshed once
+                    if (!updateThumbnails && IsNotebookThumbInThisNotebook(recordingNotebookPage.NotebookID))
                     {
                         // need to update the current notebook
                         RefreshThumbnails(NotebookThumbnailList);
@@ -543,8 +540,6 @@ namespace com.Quabenor.Desktop.Views
                             PageViewer.RefreshMediaItems();
                         }
                     }
-
-                    if (updateThumbnails) break;
                 }
             }
 
