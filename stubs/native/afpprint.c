@@ -29,10 +29,10 @@ int afdPrintGetNumberofPrinters(PrinterList *list) { return list->count; }
 
 int afdPrintGetDefaultPrinter(PrinterList *list) { return list->count ? 0 : -1; }
 
-/* The managed side marshals the result as a string and frees it, so it gets a copy. */
+/* A reference into the list: the caller doesn't free it. */
 char *afdPrintGetNameReference(PrinterList *list, int printer)
 {
-    return printer >= 0 && printer < list->count ? strdup(list->name) : NULL;
+    return printer >= 0 && printer < list->count ? list->name : NULL;
 }
 
 int afdPrintSpecified(const char *file, int startPage, int endPage, int startCopy, int endCopy, int printer,
