@@ -69,11 +69,25 @@ namespace com.Quabenor.Desktop.Plugins.DesktopPlugins
             Utilities.Threads.CurrentCultureThreadPool.CultureQueueUserWorkItem(new WaitCallback(delegate(object s)
             {
                 string messageID = Guid.NewGuid().ToString();
-                DoExportStarted(destinationFilename, notebookToExport, messageID);
+                bool retry = true;
+                while (retry)
+                {
+                    retry = false;
+                    DoExportStarted(destinationFilename, notebookToExport, messageID);
+                    try
+                    {
+                        ExportSync(destinationFilename, notebookToExport, messageID, ref notebookToExport.EvmetixPageOffset);
+                    }
+                    catch (Exception ex)
+                    {
+                        // the failure handler tells the user and may ask for a retry
+                        Exception error = ex;
+                        DoExportFailed(notebookToExport, GetExportType(), messageID, ref error, ref retry);
+                        continue;
+                    }
 
-                ExportSync(destinationFilename, notebookToExport, messageID, ref notebookToExport.EvmetixPageOffset);
-
-                DoExportFinished(destinationFilename, notebookToExport, messageID, GetExportType());
+                    DoExportFinished(destinationFilename, notebookToExport, messageID, GetExportType());
+                }
             }),
             ThreadPriority.BelowNormal);
         }

@@ -248,6 +248,13 @@ namespace Desktop.Tests
             List<PageModel> pages = PageTable.GetPagesForNotebook(back.ID).Rows.Values.OrderBy(p => p.PageNumber).ToList();
             Assert.Equal(new[] { 1, 2 }, pages.Select(p => p.PageNumber));
             Assert.Equal(new[] { new Point(200, 200), new Point(210, 220) }, pages[1].Strokes.Single().Points);
+
+            // a failure on the export's worker thread reaches the failure handler
+            var exporter = new AFDExporter();
+            var failed = new ManualResetEvent(false);
+            exporter.ExportFailed += (ExportData data, string type, string messageID, ref Exception error, ref bool retry) => failed.Set();
+            exporter.Export(Path.Combine(_root, "missing", "Meeting.LSNB"), new ExportData(notebook, null, new List<long> { 1 }, ExportData.ExportType.SelectedPages));
+            Assert.True(failed.WaitOne(10000));
         }
 
         [Fact]
