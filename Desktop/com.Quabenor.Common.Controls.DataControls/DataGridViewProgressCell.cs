@@ -59,12 +59,16 @@ namespace com.Quabenor.Common.Controls.DataControls
 
                 g.FillRectangle(startGroup1, new Rectangle(0, 0, barWidth, height / 2));
                 g.FillRectangle(endGroup1, new Rectangle(0, height / 2, barWidth, height - height / 2));
+                startGroup1.Dispose();
+                endGroup1.Dispose();
 
                 startGroup1 = new System.Drawing.Drawing2D.LinearGradientBrush(new Point(0, 0), new Point(0, height / 2), aEnd, bEnd);
                 endGroup1 = new System.Drawing.Drawing2D.LinearGradientBrush(new Point(0, height / 2), new Point(0, height), bEnd, aEnd);
 
                 g.FillRectangle(startGroup1, new Rectangle(barWidth, 0, barWidthAlt, height / 2));
                 g.FillRectangle(endGroup1, new Rectangle(barWidth, height / 2, barWidthAlt, height / 2));
+                startGroup1.Dispose();
+                endGroup1.Dispose();
             }
 
             //add the text
