@@ -677,6 +677,21 @@ namespace Desktop.Tests
             ProgramStart.Activate(view.NotebookLibraryList, view.NotebookLibraryList.SelectedItems[0]);
             Answering(() => view._commandController.ExecuteCommand(RenameNotebook.CommandName, new WindowsCommandArguments(view, EventArgs.Empty)), Type("Journal"));
             Assert.Equal("Journal", view.SessionResultsList.Items[0].Item.Group.Header);
+
+            // updates of two other recordings of the notebook, then the shown recording's deletion, in one batch: the recording's tab closes
+            var batch = new List<RecordingsModel>();
+            foreach (string name in new[] { "Seminar", "Tutorial" })
+            {
+                RecordingsModel other = RecordingsTable.CreateInstance().CreateRow();
+                other.Name = name;
+                other.Pages = recording.Pages;
+                batch.Add(other);
+            }
+            recording.IsDeleting = true;
+            batch.Add(recording);
+            RecordingsTable.CreateInstance().UpdateItems(batch);
+            Pump(() => !view.NotebookListTabs.TabPages.Contains(view.tabSession));
+            Assert.DoesNotContain(view.tabSession, view.NotebookListTabs.TabPages.Cast<TabPage>());
         }
 
         // Upload in the recordings view: the selected recording with its pages goes to the server stand-in as a pencast.
