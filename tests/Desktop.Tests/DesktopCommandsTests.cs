@@ -689,6 +689,11 @@ namespace Desktop.Tests
             }
             recording.IsDeleting = true;
             batch.Add(recording);
+            // the form watches the recordings of the database that it was made with: here, this test's
+            var watch = (com.Quabenor.Desktop.Database.Engine.TableManagers.Core.TableAfterUpdateEvent<RecordingsModel>)Delegate.CreateDelegate(
+                typeof(com.Quabenor.Desktop.Database.Engine.TableManagers.Core.TableAfterUpdateEvent<RecordingsModel>), view, "AfterRecordingsTableUpdate");
+            RecordingsTable.CreateInstance().TableAfterUpdate -= watch;
+            RecordingsTable.CreateInstance().TableAfterUpdate += watch;
             RecordingsTable.CreateInstance().UpdateItems(batch);
             Pump(() => !view.NotebookListTabs.TabPages.Contains(view.tabSession));
             Assert.DoesNotContain(view.tabSession, view.NotebookListTabs.TabPages.Cast<TabPage>());
